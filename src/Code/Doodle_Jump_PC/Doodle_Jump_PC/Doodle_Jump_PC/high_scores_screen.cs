@@ -1,0 +1,275 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using DemoBaseXNA.ScreenSystem;
+using Microsoft.Xna.Framework.Input;
+using System;
+using System.Threading;
+using Doodle_Jump_PC;
+
+public sealed class MainMenuScreen2
+{
+    public static MainMenuScreen2 Instance;
+    private Thread uploadThread;
+    private Texture2D backgroundTexture;
+    private Vector2 mousePosition;
+    private MouseState mouseState;
+    private ClickableSprite playAgainButton;
+    private ClickableSprite twitterButton;
+    private ClickableSprite facebookButton;
+    private ClickableSprite menuButton;
+    private ClickableSprite nameFieldButton;
+    private Sprite themeBackground;
+    private Sprite scoreBackground;
+    private Sprite resultBanner;
+    private Color submitMessageColor = Color.Black;//online submit message color
+    private string submitMessage = string.Empty;//online submit message
+    private Color unusedColor = Color.White;
+    private bool isObscured;
+    private TextInputBox nameInput;//player name
+    private int score;//This score
+    private ScoreStore scoreStore;//high scores
+    public float scrollOffset = 0;
+
+    public MainMenuScreen2(bool a)
+    {
+        Logger.CurrentStep = StringTable.Decode(351366179);
+        Instance = this;
+        Logger.CurrentStep = StringTable.Decode(351366089);
+        Doodle_Jump_PC.Properties.Settings.Default.TotalJumps += GameplayScreen.Instance.initialHeight;
+        Doodle_Jump_PC.Properties.Settings.Default.LastJumps = GameplayScreen.Instance.initialHeight;
+        if (GameplayScreen.Instance.initialHeight > Doodle_Jump_PC.Properties.Settings.Default.MaxJumps)
+        {
+            Doodle_Jump_PC.Properties.Settings.Default.MaxJumps = GameplayScreen.Instance.initialHeight;
+        }//if
+        score = -Convert.ToInt32(Bootstrap.GetScale()) + Bootstrap.GetHeight() * Bootstrap.GetDepth();
+        Logger.GetInstance().Log(StringTable.Decode(351355838) + Bootstrap.GetToken() + StringTable.Decode(351366125) + score);
+        Logger.CurrentStep = StringTable.Decode(351366031);
+        scoreStore = new ScoreStore();
+        Bootstrap.SetUserProfile(scoreStore.GetTopEntry());
+        Bootstrap.SetToken(scoreStore.GetPlayerName());
+        Doodle_Jump_PC.Properties.Settings.Default.TotalScore += score;
+        Logger.CurrentStep = StringTable.Decode(351366033);
+        if (!a)
+        {
+            uploadThread = new Thread(UploadScore);
+            Bootstrap.SetInvariantCulture(uploadThread);
+            uploadThread.Priority = ThreadPriority.Lowest;
+            uploadThread.IsBackground = true;
+            uploadThread.Start();
+        }
+        else
+        {
+            Logger.GetInstance().Log(StringTable.Decode(351366071));
+        }//else
+        Bootstrap.SetProgress(Bootstrap.GetProgress() + 1);
+    }
+
+    public static float lastUpdateSeconds = 0;
+
+    private void UploadScore()
+    {
+        try
+        {
+            Logger.GetInstance().Log(StringTable.Decode(351365953));
+            scoreStore.SaveScore(score, Bootstrap.GetToken());
+            if (Doodle_Jump_PC.Properties.Settings.Default.NetConnected && Doodle_Jump_PC.Properties.Settings.Default.submitScore && Bootstrap.CommandArgs.Length == 0 && score >= 10000)
+            {
+                Logger.GetInstance().Log(StringTable.Decode(351365995));
+                string e = scoreStore.SubmitOnline(score, Bootstrap.GetToken(), false);
+                if (e.Contains(StringTable.Decode(351355885)))
+                    submitMessageColor = Color.Red;
+                else
+                    submitMessageColor = Color.DarkGreen;
+                submitMessage = e;
+            }//if
+            Logger.GetInstance().Log(StringTable.Decode(351365902));
+        }
+        catch (System.Threading.ThreadAbortException) { }
+        catch (System.Threading.ThreadInterruptedException) { }
+        catch (Exception exc)
+        {
+            Bootstrap.ShowException(exc);
+        }//catch
+    }//upload_score
+
+    public void LoadContent()
+    {
+        if (scoreStore == null) //first load
+        {
+            scoreStore = new ScoreStore();
+            Bootstrap.SetUserProfile(scoreStore.GetTopEntry());
+            Bootstrap.SetToken(scoreStore.GetPlayerName());
+        }//if
+
+        Texture2D texture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.Decode(351356875));
+        SpriteFont font = Bootstrap.LoadContent<SpriteFont>(ScreenManager.ContentManager, StringTable.Decode(351356887));
+        nameInput = new TextInputBox(Bootstrap.Screens.Game, texture, font);
+        nameInput.SetPosition(new Vector2(139f, 224f));
+        nameInput.SetColor(Color.Black);
+        nameInput.SetRotation(0);
+        nameInput.SetLayerDepth(0);
+        nameInput.SetScale(new Vector2(0.75f));
+        nameInput.SetAlignment(Alignments.TextAlignment.HAutoVCenter);
+        nameInput.SetMultiline(false);
+        nameInput.SetTextOffset(new Vector2(5 * nameInput.GetScale().X, 42 * -nameInput.GetScale().Y));
+        nameInput.SetPlaceholderText(StringTable.Decode(351356922));
+        nameInput.SetText(scoreStore.GetPlayerName());
+        nameInput.SetWidth(280);
+        nameInput.SetMaxLength(24);
+        nameInput.Initialize();
+
+        backgroundTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.Decode(351356914));
+
+        scoreBackground = new Sprite();
+        scoreBackground.Load(ScreenManager.ContentManager, StringTable.Decode(351365932));
+        scoreBackground.Position = new Vector2(184f, 248f);
+
+        themeBackground = new Sprite();
+        themeBackground.Load(ScreenManager.ContentManager, StringTable.Decode(351365936));
+        themeBackground.Position = new Vector2(0f, 427f);
+
+        resultBanner = new Sprite();
+        resultBanner.Position = new Vector2(45f, 54f);
+        if (Bootstrap.GetUserProfile().Score < score)
+            resultBanner.Load(ScreenManager.ContentManager, StringTable.Decode(351365849));
+        else
+            resultBanner.Load(ScreenManager.ContentManager, StringTable.Decode(351365858));
+
+        playAgainButton = new ClickableSprite();
+        playAgainButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(105, 272), StringTable.Decode(351365771), StringTable.Decode(351365778));
+
+        twitterButton = new ClickableSprite();
+        twitterButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(14, 324), StringTable.Decode(351365814), StringTable.Decode(351365720));
+
+        facebookButton = new ClickableSprite();
+        facebookButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(44, 382), StringTable.Decode(351365751), StringTable.Decode(351365658));
+
+        menuButton = new ClickableSprite();
+        menuButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(179, 341), StringTable.Decode(351356852), StringTable.Decode(351356737));
+        nameFieldButton = new ClickableSprite();
+        nameFieldButton.LoadSizedTexture(ScreenManager.ContentManager, new Vector2(146, 228), new Vector2(169, 21));
+        Logger.GetInstance().Log(StringTable.Decode(351365690));
+    }//LoadContent
+
+    public void UpdateScreen(GameTime a, bool d, bool e)
+    {
+        UpdateMouseCoords();//update mouse coords
+        mouseState = Mouse.GetState();
+        if (mouseState.LeftButton == ButtonState.Pressed)
+        {
+            nameInput.ReleaseInput();
+            if (!nameInput.IsFocused())
+                nameInput.HandleClick(new Point(mouseState.X, mouseState.Y));
+        }//if
+        if (nameInput.GetText() != Bootstrap.GetToken())
+        {
+            Bootstrap.SetToken(nameInput.GetText());
+            scoreStore.SetPlayerName(Bootstrap.GetToken());
+        }//if
+        KeyboardState state = Keyboard.GetState();
+        if (nameInput.IsFocused() && state.IsKeyDown(Keys.Enter))
+        {
+            if (nameInput.IsFocused())
+            {
+                nameInput.ReleaseInput();
+                nameInput.SetText(scoreStore.GetPlayerName());
+            }//if
+        }//if
+        nameInput.Update(a);
+
+        isObscured = d || e;
+
+        lastUpdateSeconds = (float)a.TotalGameTime.TotalSeconds;
+
+        nameFieldButton.UpdateState();
+        playAgainButton.UpdateState();
+        facebookButton.UpdateState();
+        menuButton.UpdateState();
+        twitterButton.UpdateState();
+        if (nameFieldButton.ConsumeClick())
+        {
+            nameInput.HandleClick(new Point(Convert.ToInt32(nameInput.GetPosition().X), Convert.ToInt32(nameInput.GetPosition().Y)));
+        }//if
+
+        if (playAgainButton.ConsumeClick() || (state.IsKeyDown(Keys.Enter) && !nameInput.IsFocused()))
+        {
+            GameplayScreen.Instance.ScreenManager.RemoveAllScreens();
+            GameplayScreen.Instance.ScreenManager.AddScreen(new GameplayScreen());
+        }//if
+
+        if (menuButton.ConsumeClick())
+        {
+            GameplayScreen.Instance.ScreenManager.RemoveAllScreens();
+            GameplayScreen.Instance.ScreenManager.AddScreen(new MainMenuScreen());
+        }//if
+
+        if (facebookButton.ConsumeClick())//facebook
+        {
+            string newText = score.ToString(StringTable.Decode(351365598));
+            string shareText = StringTable.Decode(351365612) + newText + StringTable.Decode(351365623);
+            shareText = Uri.EscapeDataString(shareText);
+            System.Windows.Forms.Help.ShowHelp(null, StringTable.Decode(351365493) + shareText);
+            facebookButton.SetClickPending(false);
+            facebookButton.IsEnabled = false;
+        }//if
+
+        if (twitterButton.ConsumeClick())//twitter
+        {
+            string twitter_a = Uri.EscapeDataString(StringTable.Decode(351365423));
+            string newText = score.ToString(StringTable.Decode(351365598));
+            string twitter_b = StringTable.Decode(351365612) + newText + StringTable.Decode(351365318);
+            twitter_b = Uri.EscapeDataString(twitter_b);
+            System.Windows.Forms.Help.ShowHelp(null, StringTable.Decode(351365190) + twitter_a + StringTable.Decode(351356089) + twitter_b);
+            twitterButton.SetClickPending(false);
+            twitterButton.IsEnabled = false;
+        }//if
+
+    }//Update
+
+    public void DrawScreen(GameTime a)
+    {
+        Matrix matrix = Matrix.CreateTranslation(new Vector3(-160f, scrollOffset + 720f, 0f)) * Matrix.CreateRotationZ(0f) * Matrix.CreateScale(new Vector3(1f, 1f, 0f)) * Matrix.CreateTranslation(new Vector3(160f, 240f, 0f));
+
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, matrix);
+
+        Themes theme = Bootstrap.GetTheme();
+        if (theme == Themes.Default || theme == Themes.Bunny || theme == Themes.Creeps || theme == Themes.Ooga)
+        {
+            themeBackground.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+        }//if
+
+        scoreBackground.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+        resultBanner.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+
+        //buttons
+        nameFieldButton.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+        playAgainButton.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+        menuButton.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+        twitterButton.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+        facebookButton.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365242), new Vector2(73, 128), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, score.ToString(StringTable.Decode(351359721)), new Vector2(185, 123), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365127), new Vector2(63, 162), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, Bootstrap.GetUserProfile().Score.ToString(StringTable.Decode(351359721)), new Vector2(171, 158), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365140) + Bootstrap.GetUserProfile().PlayerName, new Vector2(20, 195), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365183), new Vector2(34, 224), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        nameInput.DrawBackground(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+        nameInput.Draw(a);
+
+        if (submitMessage != "")
+        {
+            GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, submitMessage, new Vector2(155, 400), submitMessageColor, 0f, Vector2.Zero, 0.5f, 0, 0f);
+        }//if
+
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.End();
+    }//Draw
+
+    private void UpdateMouseCoords()
+    {
+        mouseState = Mouse.GetState();
+        mousePosition.X = mouseState.X;
+        mousePosition.Y = mouseState.Y;
+    }//updateMouseCoords
+
+}//high_scores_screen

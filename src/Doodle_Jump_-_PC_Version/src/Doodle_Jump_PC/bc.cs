@@ -1,0 +1,194 @@
+using System.Collections.Generic;
+
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using FarseerGames.FarseerPhysics.Factories;
+using FarseerGames.FarseerPhysics.Dynamics;
+
+public sealed class PlayerSprite
+{
+
+    public int LowerLimit = 1400;
+    public int UpperLimit = 1700;
+
+    public bool IsBouncing;
+    public bool IsActive;
+    public bool IsFacingLeft;
+
+    public float StartTime;
+    public float StartY;
+
+    public int FrameIndex;
+
+    public Body PhysicsBody;
+    public Vector2 Offset = new Vector2(0, 0);
+
+    public CharacterAnimation Animation;
+    private Texture2D playerShadow;
+    private ContentManager content;
+
+    Rectangle[] aniRect = 
+    {
+        new Rectangle(0,0,32,32),
+        new Rectangle(32,0,32,32),
+        new Rectangle(0,32,32,32),
+        new Rectangle(32,32,32,32)
+    };
+
+    int animationLoopStart = 1;
+    int animationLoopEnd = 3;
+
+    public PlayerSprite(ContentManager _content)
+    {
+        content = _content;
+        LoadContent(content);
+    }
+
+    public void Spawn()
+    {
+        if (PhysicsBody != null) PhysicsBody.Dispose();
+        Animation.Restart();
+        StartTime = GameplayScreen.Instance.elapsedTime;
+        StartY = GameplayScreen.Instance.playerBody.Position.Y;
+        
+        PhysicsBody = BodyFactory.Instance.CreateRectangleBody(32f, 32f, 1f);
+        Bootstrap.Physics.Add(PhysicsBody);                
+        GameplayScreen.Instance.Avatar.GetBody().ClearForce();
+        GameplayScreen.Instance.Avatar.GetBody().ClearTorque();
+        GameplayScreen.Instance.Avatar.GetBody().ClearImpulse();
+        IsActive = true;          
+    }
+
+    public void Despawn()
+    {
+        IsActive = false;
+        if (PhysicsBody != null) 
+        { 
+            PhysicsBody.Dispose();
+            Bootstrap.Physics.Remove(PhysicsBody);
+        }            
+    }
+
+    public void LoadContent(ContentManager _content)
+    {
+        Animation = new CharacterAnimation(content, @"Helpers/Sheet");
+        playerShadow = Bootstrap.LoadContent<Texture2D>(_content, GameplayScreen.ResolveAssetPath(@Pic.Icons2));
+        
+    }
+
+    public void Draw(SpriteBatch sb)
+    {
+        if (PhysicsBody == null) return;
+        if (GameplayScreen.Instance.Avatar.IsHidden()) return;
+        if (!IsBouncing) { 
+      
+        Vector2 drawVector = GameplayScreen.Instance.CameraView.Transform(PhysicsBody.Position) + new Vector2(10f, 15f);
+
+        if (drawVector.Y > 480f || drawVector.Y < 0) {
+            if (!PhysicsBody.IsDisposed) Despawn();
+            return; 
+        }
+
+        if (!IsActive) return;
+
+        if (IsFacingLeft == true)
+        {
+            sb.Draw(playerShadow,
+                drawVector,
+                aniRect[0],
+                Color.White,
+                PhysicsBody.Rotation,
+                new Vector2(aniRect[0].Center.X, aniRect[0].Center.Y),
+                1.0f,
+                SpriteEffects.None,
+                0);
+            PhysicsBody.Rotation += 0.1f;
+        }
+        else
+        {
+            sb.Draw(playerShadow,
+                drawVector,
+                aniRect[0],
+                Color.White,
+                PhysicsBody.Rotation,
+                new Vector2(aniRect[0].Center.X, aniRect[0].Center.Y),
+                1.0f,
+                SpriteEffects.FlipHorizontally,
+                0);
+            PhysicsBody.Rotation += 0.1f;
+        }
+    }
+        else
+        {
+
+            PhysicsBody.Position = GameplayScreen.Instance.Avatar.GetBody().Position;
+            PhysicsBody.LinearVelocity = new Vector2(0, 0);
+
+            if (GameplayScreen.Instance.Avatar.GetBody().LinearVelocity.X > 0)
+            {
+                IsFacingLeft = false;
+                Vector2 _pos = GameplayScreen.Instance.Avatar.StartPosition - new Vector2(0f, 20f);
+                sb.Draw(playerShadow,
+                _pos,
+                aniRect[FrameIndex],
+                Color.White,
+                0,
+                new Vector2(aniRect[0].Center.X, aniRect[0].Center.Y),
+                1.0f,
+                SpriteEffects.FlipHorizontally,
+                0);
+            } else {
+                IsFacingLeft = true;
+                Vector2 _pos = GameplayScreen.Instance.Avatar.StartPosition - new Vector2(0f, 20f);
+                sb.Draw(playerShadow,
+                _pos,
+                aniRect[FrameIndex],
+                Color.White,
+                0,
+                new Vector2(aniRect[0].Center.X, aniRect[0].Center.Y),
+                1.0f,
+                SpriteEffects.None,
+                0);                    
+            }
+
+        }
+    }
+    int ani = 0;
+    public void Update()
+    {
+        if (GameplayScreen.Instance.CloudLayer.IsStopped) IsBouncing = false;
+
+        if (GameplayScreen.Instance.isPaused)
+        {
+            Animation.Pause();
+        }
+        else
+        {
+            Animation.Update();
+        }
+
+        if (IsBouncing && !GameplayScreen.Instance.isPaused)
+        {
+            ani++;
+            if (ani > 2)
+            {
+                FrameIndex++;
+                ani = 0;
+            }
+            if (FrameIndex > animationLoopEnd)
+                FrameIndex = animationLoopStart;
+
+
+            if (GameplayScreen.Instance.elapsedTime - StartTime < 3)
+            {
+                GameplayScreen.Instance.Avatar.GetBody().LinearVelocity = new Vector2(GameplayScreen.Instance.Avatar.GetBody().LinearVelocity.X, -(440f * ((GameplayScreen.Instance.elapsedTime - StartTime) * 0.7f)));
+                return;
+            }
+
+            IsBouncing = false;
+            GameplayScreen.Instance.Avatar.GetBody().LinearVelocity *= 0.8f;
+        }
+    }
+
+}

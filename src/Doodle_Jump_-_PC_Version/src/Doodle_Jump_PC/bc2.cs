@@ -1,0 +1,69 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+public sealed class Particle
+{
+    public float Age;
+
+    Texture2D pointTexture;
+    public float Tick;
+    public Vector2 DisplayPosition;
+    public Vector2 TargetPosition;
+
+    public float Lifetime = 0.3f;
+
+    Color c = Color.White;
+    float velocity = 3.0f;
+    float s = 1.0f;
+
+    public Particle(Texture2D _texture, Vector2 _pos, float _scale)
+    {
+        velocity = GameplayScreen.Rng.Next(20, 30) / 10.0f;
+        pointTexture = _texture;
+        TargetPosition = _pos;
+        DisplayPosition = _pos;
+        Lifetime = _scale;
+        s = (float)GameplayScreen.Rng.Next(3, 10) / 10.0f;
+    }
+
+    public void Update(GameTime gameTime)
+    {
+        Age += (float)gameTime.ElapsedGameTime.TotalSeconds;
+        if (Tick > 3.00f) Tick = -2;
+        if (Tick > 0) { 
+            TargetPosition -= new Vector2(-GameplayScreen.Rng.Next(5), (velocity + (GameplayScreen.Instance.previousOffset.Y - GameplayScreen.Instance.cameraOffset.Y)) );
+        } else {
+            TargetPosition -= new Vector2(GameplayScreen.Rng.Next(5), (velocity + (GameplayScreen.Instance.previousOffset.Y - GameplayScreen.Instance.cameraOffset.Y)));
+        }
+        if (Age > Lifetime / 3f * 2f)
+        {
+            float alpha = Lifetime / 3f * 2f / (Age / 3f) * 255f;
+            if (alpha < 254) c.A = (byte)alpha;
+        }
+        Tick++;
+    }
+
+    public void Draw(SpriteBatch sb, GameTime gameTime)
+    {
+        float delta = (float)gameTime.ElapsedGameTime.TotalSeconds;
+        Vector2 lerp = Vector2.Lerp(DisplayPosition, TargetPosition, 4.0f * delta);
+        sb.Draw(
+                pointTexture,
+                lerp,
+                null,
+                c,
+                0,
+                Vector2.Zero,
+                s,
+                SpriteEffects.None,
+                0
+            );
+       DisplayPosition = lerp;
+    }
+
+}

@@ -1,0 +1,597 @@
+using System;
+using DemoBaseXNA.ScreenSystem;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+public sealed class KeyBindingScreen : GameScreen
+{
+	Texture2D backgroundTexture;
+	Vector2 mousePosition;
+	MouseState mouseState;
+	ClickableSprite doneButton;
+	ClickableSprite backButton;
+	Sprite background;
+	
+	Texture2D noseTexture;
+	Texture2D shooterTexture;
+	Texture2D arrowTexture;
+
+	TextInputBox shootLeftBox;
+	TextInputBox shootTopLeftBox;
+	TextInputBox shootUpBox;
+	TextInputBox shootTopRightBox;
+	TextInputBox shootRightBox;
+	TextInputBox leftBox;
+	TextInputBox rightBox;
+	TextInputBox fastLeftBox;
+	TextInputBox fastRightBox;
+
+	bool mouseInitialized;
+	bool isCoveredOrInactive;
+	
+	public override void Initialize()
+	{
+		base.Initialize();
+	}
+	
+	public override void LoadContent()
+	{
+		var a = Bootstrap.LoadContent<Texture2D>( ScreenManager.ContentManager, StringTable.Get( 351364486 ) );
+		var d = ScreenManager.SpriteFonts.textFont;
+
+		shootLeftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootLeftBox.Position = new Vector2( 50, 20 );
+
+		shootLeftBox.Color = Color.Black;
+		shootLeftBox.Scale = new Vector2( 0.65f );
+		shootLeftBox.Type = Alignment.Left;
+		shootLeftBox.ScaleChange = new Vector2( 1.0f );
+		shootLeftBox.ScaleMax = 8f;
+		shootLeftBox.Permanent = false;
+		shootLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		shootLeftBox.SetPlaceholderText( string.Empty );
+		shootLeftBox.FadeTimer2 = 999;
+		shootLeftBox.FontSize = 24;
+
+		shootLeftBox.Initialize();
+
+		shootTopLeftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootTopLeftBox.Position = new Vector2( 50, 80 );
+
+		shootTopLeftBox.Color = Color.Black;
+		shootTopLeftBox.ScaleChange = new Vector2( 1.0f );
+		shootTopLeftBox.Scale = new Vector2( 0.65f );
+		shootTopLeftBox.ScaleMax = 8f;
+		shootTopLeftBox.Type = Alignment.Left;
+		shootTopLeftBox.Permanent = false;
+		shootTopLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		shootTopLeftBox.SetPlaceholderText( string.Empty );
+		shootTopLeftBox.FadeTimer2 = 280;
+		shootTopLeftBox.FontSize = 24;
+
+		shootTopLeftBox.Initialize();
+
+		shootUpBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootUpBox.Position = new Vector2( 50, 140 );
+
+		shootUpBox.Color = Color.Black;
+		shootUpBox.ScaleChange = new Vector2( 1.0f );
+		shootUpBox.Scale = new Vector2( 0.65f );
+		shootUpBox.ScaleMax = 8f;
+		shootUpBox.Type = Alignment.Left;
+		shootUpBox.Permanent = false;
+		shootUpBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootUp ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		shootUpBox.FadeTimer2 = 280;
+		shootUpBox.FontSize = 24;
+		shootUpBox.SetPlaceholderText( string.Empty );
+
+		shootUpBox.Initialize();
+
+		shootTopRightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootTopRightBox.Position = new Vector2( 50, 200 );
+
+		shootTopRightBox.Color = Color.Black;
+		shootTopRightBox.ScaleChange = new Vector2( 1.0f );
+		shootTopRightBox.Scale = new Vector2( 0.65f );
+		shootTopRightBox.ScaleMax = 8f;
+		shootTopRightBox.Type = Alignment.Left;
+		shootTopRightBox.Permanent = false;
+		shootTopRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		shootTopRightBox.FadeTimer2 = 280;
+		shootTopRightBox.FontSize = 24;
+		shootTopRightBox.SetPlaceholderText( string.Empty );
+
+		shootTopRightBox.Initialize();
+
+		shootRightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootRightBox.Position = new Vector2( 50, 260 );
+
+		shootRightBox.Color = Color.Black;
+		shootRightBox.ScaleChange = new Vector2( 1.0f );
+		shootRightBox.Scale = new Vector2( 0.65f );
+		shootRightBox.ScaleMax = 8f;
+		shootRightBox.Type = Alignment.Left;
+		shootRightBox.Permanent = false;
+		shootRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		shootRightBox.FadeTimer2 = 280;
+		shootRightBox.FontSize = 24;
+		shootRightBox.SetPlaceholderText( string.Empty );
+
+		shootRightBox.Initialize();
+
+		rightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		rightBox.Position = new Vector2( 166, 368 );
+
+		rightBox.Color = Color.Black;
+		rightBox.ScaleChange = new Vector2( 1.0f );
+		rightBox.Scale = new Vector2( 0.65f );
+		rightBox.ScaleMax = 8f;
+		rightBox.Permanent = false;
+		rightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		rightBox.FadeTimer2 = 280;
+		rightBox.FontSize = 24;
+		rightBox.SetPlaceholderText( string.Empty );
+
+		rightBox.Initialize();
+
+		leftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		leftBox.Position = new Vector2( 43, 368 );
+
+		leftBox.Color = Color.Black;
+		leftBox.ScaleChange = new Vector2( 1.0f );
+		leftBox.Scale = new Vector2( 0.65f );
+		leftBox.ScaleMax = 8f;
+		leftBox.Permanent = false;
+		leftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		leftBox.FadeTimer2 = 280;
+		leftBox.FontSize = 24;
+		leftBox.SetPlaceholderText( string.Empty );
+
+		leftBox.Initialize();
+
+		fastLeftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		fastLeftBox.Position = new Vector2( 187, 231 );
+
+		fastLeftBox.Color = Color.Black;
+		fastLeftBox.ScaleChange = new Vector2( 1.0f );
+		fastLeftBox.Scale = new Vector2( 0.65f );
+		fastLeftBox.ScaleMax = 8f;
+		fastLeftBox.Permanent = false;
+		fastLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		fastLeftBox.FadeTimer2 = 280;
+		fastLeftBox.FontSize = 24;
+		fastLeftBox.SetPlaceholderText( string.Empty );
+
+		fastLeftBox.Initialize();
+
+		fastRightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		fastRightBox.Position = new Vector2( 187, 111 );
+
+		fastRightBox.Color = Color.Black;
+		fastRightBox.ScaleChange = new Vector2( 1.0f );
+		fastRightBox.Scale = new Vector2( 0.65f );
+		fastRightBox.ScaleMax = 8f;
+		fastRightBox.Permanent = false;
+		fastRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		fastRightBox.FadeTimer2 = 280;
+		fastRightBox.FontSize = 24;
+		fastRightBox.SetPlaceholderText( string.Empty );
+
+		fastRightBox.Initialize();
+
+		backgroundTexture = Bootstrap.LoadContent<Texture2D>( ScreenManager.ContentManager, StringTable.Get ( 351356914 ) );
+
+		background = new Sprite();
+		background.Load( ScreenManager.ContentManager, StringTable.Get ( 351356831 ) );
+
+		shooterTexture = Bootstrap.LoadContent<Texture2D>( ScreenManager.ContentManager, StringTable.Get ( 351364514 ) );
+		noseTexture = Bootstrap.LoadContent<Texture2D>( ScreenManager.ContentManager, StringTable.Get ( 351364416 ) );
+		arrowTexture = Bootstrap.LoadContent<Texture2D>( ScreenManager.ContentManager, StringTable.Get ( 351364479 ) );
+
+		doneButton = new ClickableSprite();
+		doneButton.LoadHoverTexturePath( ScreenManager.ContentManager, new Vector2( 200, 429 ), StringTable.Get ( 351356852 ), StringTable.Get ( 351356737 ) );
+
+		backButton = new ClickableSprite();
+		backButton.LoadHoverTexturePath( ScreenManager.ContentManager, new Vector2( 76, 429 ), StringTable.Get ( 351361854 ), StringTable.Get ( 351361736 ) );
+
+		base.LoadContent();
+		Logger.GetInstance().Write( StringTable.Get ( 351364354 ) );
+	}
+
+	public override void UnloadContent()
+	{
+
+	}
+
+	public override void Update( GameTime a, bool d, bool e )
+	{
+		isCoveredOrInactive = d || e;
+
+		doneButton.UpdateState();
+		backButton.UpdateState();
+
+		if ( doneButton.ConsumeClick() )
+		{
+			Bootstrap.SaveSettings();
+			ScreenManager.AddScreen( new MainMenuScreen() );
+			ScreenManager.RemoveScreen( this );
+		}
+
+		if ( backButton.ConsumeClick() )
+		{
+			Bootstrap.SaveSettings();
+			ScreenManager.AddScreen( new OptionsScreen() );
+			ScreenManager.RemoveScreen( this );
+		}
+
+		if ( leftBox == null )
+		{
+			return;
+		}
+
+		mouseState = Mouse.GetState();
+
+		if ( ( mouseState.LeftButton == ButtonState.Pressed ) || ( !mouseInitialized ) )
+		{
+			if ( !mouseInitialized )
+			{
+				mouseInitialized = true;
+				mouseState = new MouseState( 0, 0, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released );
+			}
+
+			shootLeftBox.ReleaseInput();
+			shootRightBox.ReleaseInput();
+			shootTopLeftBox.ReleaseInput();
+			shootTopRightBox.ReleaseInput();
+			shootUpBox.ReleaseInput();
+			leftBox.ReleaseInput();
+			fastLeftBox.ReleaseInput();
+			fastRightBox.ReleaseInput();
+			rightBox.ReleaseInput();
+
+			if ( shootLeftBox.IsFocused() == false )
+			{
+				shootLeftBox.HandleClick( new Point( mouseState.X, mouseState.Y ) );
+			}
+
+			if ( shootRightBox.IsFocused() == false )
+			{
+				shootRightBox.HandleClick( new Point( mouseState.X, mouseState.Y ) );
+			}
+
+			if ( shootTopLeftBox.IsFocused() == false )
+			{
+				shootTopLeftBox.HandleClick( new Point( mouseState.X, mouseState.Y ) );
+			}
+
+			if ( shootTopRightBox.IsFocused() == false )
+			{
+				shootTopRightBox.HandleClick( new Point( mouseState.X, mouseState.Y ) );
+			}
+
+			if ( shootUpBox.IsFocused() == false )
+			{
+				shootUpBox.HandleClick( new Point( mouseState.X, mouseState.Y ) );
+			}
+
+			if ( leftBox.IsFocused() == false )
+			{
+				leftBox.HandleClick( new Point( mouseState.X, mouseState.Y ) );
+			}
+
+			if ( rightBox.IsFocused() == false )
+			{
+				rightBox.HandleClick( new Point( mouseState.X, mouseState.Y ) );
+			}
+
+			if ( fastLeftBox.IsFocused() == false )
+			{
+				fastLeftBox.HandleClick( new Point( mouseState.X, mouseState.Y ) );
+			}
+
+			if ( fastRightBox.IsFocused() == false )
+			{
+				fastRightBox.HandleClick( new Point( mouseState.X, mouseState.Y ) );
+			}
+		}
+
+		KeyboardState n = Keyboard.GetState();
+		Keys[] t = n.GetPressedKeys();
+
+		if ( t != null && t.Length > 0 )
+		{
+			if ( t[ 0 ] == Keys.Escape )
+			{
+				return;
+			}
+
+			if ( t[ 0 ] == Keys.Enter )
+			{
+				return;
+			}
+
+			if ( t[ 0 ] == Keys.LeftWindows )
+			{
+				return;
+			}
+
+			if ( t != null && t.Length > 0 )
+			{
+				if ( shootLeftBox.IsFocused() )
+				{
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft = t[ 0 ];
+				}
+
+				if ( shootRightBox.IsFocused() )
+				{
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootRight = t[ 0 ];
+				}
+
+				if ( shootUpBox.IsFocused() )
+				{
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootUp = t[ 0 ];
+				}
+
+				if ( shootTopLeftBox.IsFocused() )
+				{
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft = t[ 0 ];
+				}
+
+				if ( shootTopRightBox.IsFocused() )
+				{
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight = t[ 0 ];
+				}
+
+				if ( fastLeftBox.IsFocused() )
+				{
+					Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft = t[ 0 ];
+				}
+
+				if ( fastRightBox.IsFocused() )
+				{
+					Doodle_Jump_PC.Properties.Settings.Default.keyFastRight = t[ 0 ];
+				}
+
+				if ( leftBox.IsFocused() )
+				{
+					Doodle_Jump_PC.Properties.Settings.Default.keyLeft = t[ 0 ];
+				}
+
+				if ( rightBox.IsFocused() )
+				{
+					Doodle_Jump_PC.Properties.Settings.Default.keyRight = t[ 0 ];
+				}
+
+				shootLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+				shootRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+				shootTopLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+				shootTopRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+				shootUpBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootUp ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+				leftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+				fastLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+				fastRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+				rightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+			}
+		}
+
+		leftBox.Update( a );
+		fastLeftBox.Update( a );
+		fastRightBox.Update( a );
+		rightBox.Update( a );
+		shootLeftBox.Update( a );
+		shootRightBox.Update( a );
+		shootTopLeftBox.Update( a );
+		shootTopRightBox.Update( a );
+		shootUpBox.Update( a );
+
+		UpdateMousePosition();
+
+		base.Update( a, false, false );
+	}
+
+	public override void Draw( GameTime a )
+	{
+		ScreenManager.GraphicsDevice.Clear( Color.White );
+
+		ScreenManager.SpriteBatch.Begin( SpriteBlendMode.AlphaBlend );
+
+		background.Draw( ScreenManager.SpriteBatch );
+
+		shootLeftBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootLeftBox.Draw( a );
+
+		shootTopLeftBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootTopLeftBox.Draw( a );
+
+		shootUpBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootUpBox.Draw( a );
+
+		shootTopRightBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootTopRightBox.Draw( a );
+
+		shootRightBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootRightBox.Draw( a );
+
+		leftBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		leftBox.Draw( a );
+
+		fastLeftBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		fastLeftBox.Draw( a );
+
+		fastRightBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		fastRightBox.Draw( a );
+
+		rightBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		rightBox.Draw( a );
+
+		Color d = Color.White;
+		Color e = Color.Red;
+
+		Color n = d;
+		Vector2 t = new Vector2(30, 30);
+
+		if( shootLeftBox.IsFocused() )
+		{
+			n = e;
+		}
+		else
+		{
+			n = d;
+		}
+
+		var s = -0.69813170f;
+
+		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+			0.0f );
+
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+			SpriteEffects.None, 0.0f );
+
+		if( shootTopLeftBox.IsFocused() )
+		{
+			n = e;
+		}
+		else
+		{
+			n = d;
+		}
+
+		t = new Vector2(30, 90);
+		s = -0.34906585f;
+
+		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+			0.0f );
+
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+			SpriteEffects.None, 0.0f );
+
+		if( shootUpBox.IsFocused() )
+		{
+			n = e;
+		}
+		else
+		{
+			n = d;
+		}
+
+		t = new Vector2(30, 150);
+		s = 0.0f;
+
+		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+			0.0f );
+
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+			SpriteEffects.None, 0.0f );
+
+		if( shootTopRightBox.IsFocused() )
+		{
+			n = e;
+		}
+		else
+		{
+			n = d;
+		}
+
+		t = new Vector2(30, 210);
+		s = 0.34906584f;
+
+		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+			0.0f );
+
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+			SpriteEffects.None, 0.0f );
+
+		if( shootRightBox.IsFocused() )
+		{
+			n = e;
+		}
+		else
+		{
+			n = d;
+		}
+
+		t = new Vector2(30, 270);
+		s = 0.69813170f;
+
+		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+			0.0f );
+
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+			SpriteEffects.None, 0.0f );
+
+		Color cc = Color.White;
+
+		if( fastRightBox.IsFocused() )
+		{
+			cc = e;
+		}
+		else
+		{
+			cc = d;
+		}
+
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 197, 37 ), null, new Color( cc.R, cc.G, cc.B, 25 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 202, 37 ), null, new Color( cc.R, cc.G, cc.B, 50 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 207, 37 ), null, new Color( cc.R, cc.G, cc.B, 100 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 212, 37 ), null, new Color( cc.R, cc.G, cc.B, 255 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+
+		if( fastLeftBox.IsFocused() )
+		{
+			cc = e;
+		}
+		else
+		{
+			cc = d;
+		}
+
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 227, 157 ), null, new Color( cc.R, cc.G, cc.B, 25 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 222, 157 ), null, new Color( cc.R, cc.G, cc.B, 50 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 217, 157 ), null, new Color( cc.R, cc.G, cc.B, 100 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 212, 157 ), null, new Color( cc.R, cc.G, cc.B, 255 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+
+		if( rightBox.IsFocused() )
+		{
+			cc = e;
+		}
+		else
+		{
+			cc = d;
+		}
+
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 188, 302 ), null, cc, 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+
+		if( leftBox.IsFocused() )
+		{
+			cc = e;
+		}
+		else
+		{
+			cc = d;
+		}
+
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 69, 302 ), null, cc, 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+
+		doneButton.Draw( ScreenManager.SpriteBatch );
+		backButton.Draw( ScreenManager.SpriteBatch );
+
+		ScreenManager.SpriteBatch.DrawString( ScreenManager.SpriteFonts.Arial, StringTable.Get ( 351364394 ), new Vector2( 165f, 0 ), Color.Black, 0.0f, Vector2.Zero, 0.5f, SpriteEffects.None, 0.0f );
+
+		ScreenManager.SpriteBatch.End();
+
+		if ( TransitionAlpha <= 255 )
+		{
+			ScreenManager.FadeBackBufferToBlack(255 - TransitionAlpha);
+		}
+
+		base.Draw(a);
+	}
+
+	void UpdateMousePosition()
+	{
+		mouseState = Mouse.GetState();
+		mousePosition.X = mouseState.X;
+		mousePosition.Y = mouseState.Y;
+	}
+}

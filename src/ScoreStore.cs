@@ -1,0 +1,481 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.IO;
+
+using System.Windows.Forms;
+using System.Threading;
+using Doodle_Jump_PC.Properties;
+
+internal sealed class ScoreStore
+{
+    public static string DataFilePath = String.Concat(Bootstrap.AppDataPath, StringTable.aff(351355736));
+    public static string LastLogPath = String.Empty;
+
+    public ScoreEntry GetTopEntry()
+    {
+        List<ScoreEntry> list = GetTopEntries(1, true);
+
+        if (list.Count >= 1)
+        {
+            return list[0];
+        }
+        return null;
+    }
+
+    public ScoreEntry GetTopEntryFor(Period t)
+    {
+        List<ScoreEntry> list = FetchOnline(1, t);
+        if (list.Count >= 1)
+        {
+            return list[0];
+        }
+        return null;
+    }
+
+    public List<ScoreEntry> FetchOnline(int intNumElementsWantReturned, Period TimeFrame)
+    {
+        List<ScoreEntry> list = new List<ScoreEntry>();
+        int intQuantityAdded = 0;
+        String strLine;
+        String strUrl = StringTable.aff(351356156) + intNumElementsWantReturned + StringTable.aff(351356089) + TimeFrame.ToString();
+        System.IO.StreamReader stream = null;
+        try
+        {
+            System.Net.WebRequest webRequest = System.Net.WebRequest.Create(strUrl);
+            stream = new System.IO.StreamReader(webRequest.GetResponse().GetResponseStream());
+
+            while ((intQuantityAdded < (intNumElementsWantReturned + 1)) && ((strLine = stream.ReadLine()) != null))
+            {
+                if (strLine.Contains(StringTable.aff(351355983)))
+                {
+                    string[] parts = strLine.Split('|');
+                    ScoreEntry s = new ScoreEntry(parts[0], Convert.ToInt32(parts[1]), parts[2]);
+                    list.Add(s);
+                    if (intNumElementsWantReturned != 0)
+                        intQuantityAdded++;
+                }
+            }
+        }
+        catch { }
+        finally
+        {
+            try { stream.Close(); }
+            catch { }
+            try { stream.Dispose(); }
+            catch { }
+        }
+        return list;
+    }
+
+    public List<ScoreEntry> GetTopEntries(int intNumElementsWantReturned, bool sort)
+    {
+        List<ScoreEntry> list = LoadLocalEntries();
+        return list.GetRange(0, Math.Min(intNumElementsWantReturned, list.Count));
+    }
+
+    private List<ScoreEntry> ReadEntries(int intNumElementsWantReturned, bool sort, String strFileName)
+    {
+        return ReadEntries(intNumElementsWantReturned, sort, strFileName, 0);
+    }
+
+    private List<ScoreEntry> ReadEntries(int intNumElementsWantReturned, bool sort, String strFileName, int method)
+    {
+        string[] parts;
+        List<ScoreEntry> list;
+
+        List<ScoreEntry> retList = new List<ScoreEntry>();
+
+        System.IO.StreamReader s = null;
+
+        try
+        {
+            string line;
+            int intQuantityAdded = 0;
+            s = new System.IO.StreamReader(strFileName);
+
+            while ((intQuantityAdded < (intNumElementsWantReturned + 1)) && ((line = s.ReadLine()) != null))
+            {
+                if (line.Contains(StringTable.aff(351355983)))
+                {
+                    parts = line.Split('|');
+                    string zScore = ComputeChecksum(parts[0] + parts[1] + parts[2]);
+                    if (parts[3] == zScore)
+                    {
+                        ScoreEntry s2 = new ScoreEntry(parts[0], Convert.ToInt32(parts[1]), parts[2], parts[3]);
+                        retList.Add(s2);
+                        if (intNumElementsWantReturned != 0)
+                            intQuantityAdded++;
+                    }
+                }
+            }
+            if (sort)
+            {
+                retList = SortEntries(retList);
+            }
+            list = retList;
+        }
+        catch
+        {
+            try { s.Close(); }
+            catch { }
+            try { s.Dispose(); }
+            catch { }
+
+
+            if (method < 10)
+            {
+                Application.DoEvents();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Thread.Sleep(5);
+                list = ReadEntries(intNumElementsWantReturned, sort, strFileName, method + 1);
+            }
+            else
+            {
+                List<ScoreEntry> retList2 = new List<ScoreEntry>();
+                retList2.Add(new ScoreEntry(StringTable.aff(351355975), 0, String.Empty, String.Empty));
+                list = retList2;
+            }
+        }
+        finally
+        {
+            try { s.Close(); }
+            catch { }
+            try { s.Dispose(); }
+            catch { }
+        }
+        return list;
+    }
+
+    public void SaveScore(int intScore, String strName)
+    {
+        AppendScoreLog(intScore, strName, 0);
+    }
+
+    public void AppendScoreLog(int intScore, String strName, int iteration)
+    {
+        LastLogPath = DataFilePath;
+
+        if ((intScore > 1) && (Bootstrap.CommandArgs.Length == 0))
+        {
+            System.IO.StreamWriter s = null;
+            try
+            {
+                if (strName.Length < 1)
+                    strName = Environment.UserName;
+
+                DateTime now = DateTime.Now;
+
+                String strUrlDate = now.ToShortDateString();
+                String strUrlChecksum = String.Empty;
+
+                strUrlChecksum = ComputeChecksum(strName + intScore + strUrlDate);
+
+                String lineToWrite = strName + StringTable.aff(351355983) + intScore + StringTable.aff(351355983) + strUrlDate + StringTable.aff(351355983) + strUrlChecksum;
+                if (iteration > 4)
+                {
+                    do
+                    {
+                        LastLogPath = Path.GetDirectoryName(DataFilePath)
+                            + StringTable.aff(351356011)
+                            + Path.GetFileNameWithoutExtension(DataFilePath)
+                            + iteration.ToString() + GameplayScreen.Rng.Next(0, 1000)
+                            + Path.GetExtension(DataFilePath);
+                    } while (File.Exists(LastLogPath));
+                }
+
+                s = File.AppendText(LastLogPath);
+                s.WriteLine(lineToWrite);
+            }
+            catch
+            {
+                try { s.Flush(); }
+                catch { }
+                try { s.Close(); }
+                catch { }
+                try { s.Dispose(); }
+                catch { }
+
+                if (iteration < 10)
+                {
+                    Application.DoEvents();
+                    GC.Collect();
+                    GC.WaitForPendingFinalizers();
+                    Thread.Sleep(5);
+                    AppendScoreLog(intScore, strName, iteration + 1);
+                }
+            }
+            finally
+            {
+                try { s.Flush(); }
+                catch { }
+                try { s.Close(); }
+                catch { }
+                try { s.Dispose(); }
+                catch { }
+            }
+        }
+    }
+
+    public string SubmitOnline(int intScore, String strName, bool recurs)
+    {
+        try
+        {
+            if (Settings.Default.useCustomMaps != 0)
+            {
+                return String.Empty;
+            }
+            else if (Settings.Default.NetConnected == false)
+            {
+                return String.Empty;
+            }
+            else if (Settings.Default.submitScore == false)
+            {
+                return String.Empty;
+            }
+            else
+            {
+                if (strName.Length < 1)
+                    strName = Environment.UserName;
+
+                if (intScore < 10000)
+                {
+                    return String.Empty;
+                }
+
+                DateTime now = DateTime.Now;
+                String strUrlDate = now.ToShortDateString();
+                String strChecksum = String.Empty;
+
+                strChecksum = ComputeChecksum(strName + intScore + strUrlDate);
+                String strUrlChecksum = strChecksum;
+
+                String strUrl = MessageDialog.bbx(StringTable.aff(351356003), StringTable.aff(351355944)
+                    + ToBase64(strName)
+                    + StringTable.aff(351355967) + ToBase64(intScore.ToString())
+                    + StringTable.aff(351355957) + ToBase64(strUrlDate)
+                    + StringTable.aff(351355851) + strUrlChecksum
+                    + StringTable.aff(351355841) + ToBase64(Settings.Default.CurrentVersion)
+                    + StringTable.aff(351355863) + Settings.Default.cpuInfo);
+                if (strUrl.Contains(StringTable.aff(351355885)))
+                {
+                    strUrl = strUrl.Replace(StringTable.aff(351355877), "");
+                    strUrl = strUrl.Replace(StringTable.aff(351355898), "");
+                    strUrl = strUrl.Replace(StringTable.aff(351355791), "");
+
+                    Logger.awr().aws(StringTable.aff(351355781) + strUrl.Substring(0, Math.Min(50, strUrl.Length))
+                        + StringTable.aff(351355838));
+
+                    return strUrl;
+                }
+                else
+                {
+                    if (!recurs)
+                    {
+                        return SubmitOnline(intScore, strName, true);
+                    }
+                    return String.Empty;
+                }
+            }
+        }
+        catch
+        {
+            return String.Empty;
+        }
+    }
+
+    public List<ScoreEntry> LoadLocalEntries()
+    {
+        if (File.Exists(DataFilePath))
+        {
+            List<ScoreEntry> retList = new List<ScoreEntry>();
+            string[] fileNames = Directory.GetFiles(Path.GetDirectoryName(DataFilePath),
+                StringTable.aff(351355830) + Path.GetExtension(DataFilePath));
+            foreach (string file in fileNames)
+            {
+                retList.InsertRange(0, ReadEntries(0, false, file));
+                if (file != DataFilePath)
+                    File.Delete(file);
+            }
+
+            retList = SortEntries(retList);
+            int scoreSaved = 100;
+
+            if (retList.Count > scoreSaved)
+            {
+                retList.RemoveRange(scoreSaved, retList.Count - scoreSaved);
+            }
+
+            int numTriesLeft = 0;
+            while (true)
+            {
+                StreamWriter sw = null;
+                try
+                {
+                    sw = new StreamWriter(DataFilePath);
+                    for (int i = 0; i < retList.Count; i++)
+                    {
+                        if (retList[i].name.Length >= 1)
+                            sw.WriteLine(retList[i].name + StringTable.aff(351355983) + retList[i].score + StringTable.aff(351355983) +
+                                retList[i].time + StringTable.aff(351355983) +
+                                retList[i].checksum);
+                    }
+                }
+                catch
+                {
+                    try { sw.Flush(); }
+                    catch { }
+                    try { sw.Close(); }
+                    catch { }
+                    try { sw.Dispose(); }
+                    catch { }
+                    if (numTriesLeft++ < 10)
+                    {
+
+                        Application.DoEvents();
+                        GC.Collect();
+                        GC.WaitForPendingFinalizers();
+                        Thread.Sleep(5);
+                        continue;
+                    }
+                }
+                finally
+                {
+                    try { sw.Flush(); }
+                    catch { }
+                    try { sw.Close(); }
+                    catch { }
+                    try { sw.Dispose(); }
+                    catch { }
+                }
+                break;
+            }
+            return retList;
+        }
+        else
+        {
+            return new List<ScoreEntry>();
+        }
+    }
+
+    public List<ScoreEntry> GetEntriesByName(String name)
+    {
+        return ReadEntriesByName(name, 0);
+    }
+
+    public List<ScoreEntry> ReadEntriesByName(String name, int numTriesLeft)
+    {
+        string[] parts;
+        List<ScoreEntry> list;
+        List<ScoreEntry> retList = new List<ScoreEntry>();
+        System.IO.StreamReader s = null;
+        try
+        {
+            if (File.Exists(DataFilePath))
+            {
+                s = new System.IO.StreamReader(DataFilePath);
+                string line;
+
+
+                while ((line = s.ReadLine()) != null)
+                {
+                    parts = line.Split('|');
+                    string zScore = ComputeChecksum(parts[0] + parts[1] + parts[2]);
+
+                    if (parts[3] == zScore && parts[0] == name)
+                    {
+                        ScoreEntry score = new ScoreEntry(parts[0], Convert.ToInt32(parts[1]), parts[2], parts[3]);
+                        retList.Add(score);
+                    }
+                }
+            }
+            list = retList;
+        }
+        catch
+        {
+            try { s.Close(); }
+            catch { }
+            try { s.Dispose(); }
+            catch { }
+
+            if (numTriesLeft < 10)
+            {
+
+                Application.DoEvents();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Thread.Sleep(5);
+                list = ReadEntriesByName(name, numTriesLeft + 1);
+            }
+            else
+            {
+                List<ScoreEntry> retList2 = new List<ScoreEntry>();
+                retList2.Add(new ScoreEntry(StringTable.aff(351355975), 0, String.Empty, String.Empty));
+                list = retList2;
+            }
+        }
+        finally
+        {
+            try { s.Close(); }
+            catch { }
+            try { s.Dispose(); }
+            catch { }
+        }
+        return list;
+    }
+
+    public List<ScoreEntry> SortEntries(List<ScoreEntry> list)
+    {
+        List<ScoreEntry> retList = list;
+        retList.Sort(delegate(ScoreEntry s1, ScoreEntry s2)
+        {
+            if (s1.score < s2.score) return 1;
+            else if (s1.score > s2.score) return -1;
+            else return 0;
+        });
+        return list;
+    }
+
+    private String ComputeChecksum(String input)
+    {
+        input += StringTable.aff(351355726);
+        System.Security.Cryptography.MD5CryptoServiceProvider x = new System.Security.Cryptography.MD5CryptoServiceProvider();
+        byte[] bs = System.Text.Encoding.UTF8.GetBytes(input);
+        bs = x.ComputeHash(bs);
+        StringBuilder s = new StringBuilder();
+        foreach (byte b in bs)
+        {
+            s.Append(b.ToString(StringTable.aff(351355713)).ToLower());
+        }
+        String password = s.ToString();
+        return password.Substring(0, 15).ToUpper();
+    }
+
+    public String GetPlayerName()
+    {
+        return Settings.Default.Name;
+    }
+
+    public void SetPlayerName(String setTo)
+    {
+        if (setTo.Length < 1)
+            setTo = Environment.UserName;
+        Settings.Default.Name = setTo;
+    }
+
+    public static string ToBase64(string setTo)
+    {
+        System.Text.ASCIIEncoding aencoder = new System.Text.ASCIIEncoding();
+        byte[] encbuff = aencoder.GetBytes(setTo);
+        string base64 = Convert.ToBase64String(encbuff);
+        return base64;
+    }
+
+    public enum Period
+    {
+        TODAY = 0,
+        MONTH = 1,
+        ALL = 2
+    }
+}

@@ -1,0 +1,1644 @@
+using DemoBaseXNA.ScreenSystem;
+using Doodle_Jump_PC;
+using FarseerGames.FarseerPhysics.Collisions;
+using FarseerGames.FarseerPhysics.Dynamics;
+using FarseerGames.FarseerPhysics.Factories;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Properties = Doodle_Jump_PC.Properties;
+
+public sealed class GameplayScreen : GameScreen
+{
+	public static GameplayScreen Instance = null;
+
+	private MainMenuScreen2 gameOverScreen;
+
+	public TimeSpan PlayTime = new TimeSpan();
+
+	private ScoreStore scoreStore;
+
+	private List<ScoreEntry> topScores = null;
+
+	private Thread spawnThread = null;
+
+	private Thread alertThread = null;
+
+	private bool isShifting = false;
+
+	private bool isSpawning = false;
+
+	private CharacterAnimation itemNearbyLoop;
+
+	private CharacterAnimation coinNearbyLoop;
+
+	private Level currentLevel = null;
+
+	public bool hasEnded = false;
+
+	private Texture2D backgroundTexture = null;
+
+	private Vector2 mousePosition;
+
+	private MouseState previousMouse;
+
+	private MouseState currentMouse;
+
+	private Vector2 cameraTarget = new Vector2(160f, 0f);
+
+	public Doodler Avatar;
+
+	public Hazard CloudLayer;
+
+	public ChasingEnemy BatSwarm;
+
+	public PlayerSprite BirdFlock;
+
+	public Puff Scenery;
+
+	public BouncePlatform EnemyManager;
+
+	public Cannon[] Cannons = null;
+
+	public Platform2[] Springs;
+
+	public Platform[] Platforms;
+
+	public Platform3[] Monsters;
+
+	public short spawnCounter;
+
+	private short platformIndex;
+
+	private short monsterIndex;
+
+	private short springIndex;
+
+	private float spawnHeight;
+
+	public static Rectangle ScreenBounds = new Rectangle(0, 0, 320, 480);
+
+	public float scrollSpeed = 4f;
+
+	public Camera CameraView;
+
+	public Body playerBody;
+
+	public static Random Rng = new Random();
+
+	public static string ContentPathOne = string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359454));
+
+	public static string ContentPathTwo = string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359468));
+
+	public static string ContentPathThree = string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359481));
+
+	public static string ContentPathFour = string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359365));
+
+	public static Dictionary<string, string> resolvedPathCache = new Dictionary<string, string>();
+
+	private SlideMessage slideMessage;
+
+	private double lastSpawnCheck = 0.0;
+
+	private Sprite astroOverlay;
+
+	private Sprite scoreMarkerSprite;
+
+	private List<ScoreMarker> scoreMarkers;
+
+	private Sprite pauseMenu;
+
+	private Sprite shortBackground;
+
+	private Sprite grassForeground;
+
+	private RepeatingSprite moonSprite;
+
+	private Sprite backgroundLayerA;
+
+	private Sprite backgroundLayerB;
+
+	private ClickableSprite resumeButton;
+
+	private ClickableSprite pauseButton;
+
+	private ClickableSprite restartButton;
+
+	public bool isPaused = false;
+
+	public float elapsedTime = 0f;
+
+	private KeyboardState currentKeyboard;
+
+	private KeyboardState previousKeyboard;
+
+	private CloudField cloudField;
+
+	public ProjectileManager bubbles;
+
+	public float waterTimer = 0f;
+
+	private bool suspiciousJump = false;
+
+	public float initialHeight = 0f;
+
+	public float pendingHeight = 0f;
+
+	public float currentHeight = 0f;
+
+	public float previousHeight = 0f;
+
+	public float scrollDelta = 0f;
+
+	public Vector2 previousOffset;
+
+	public Vector2 cameraOffset;
+
+	public bool mouseLeftEdge = false;
+
+	public bool mouseRightEdge = false;
+
+	public bool infoShown = false;
+
+	private bool isGameOver = false;
+
+	private Dictionary<string, object> backLayers = new Dictionary<string, object>();
+
+	private Dictionary<string, object> frontLayers = new Dictionary<string, object>();
+
+	public GameplayScreen()
+	{
+		Bootstrap.Physics = GameScreen.PhysicsSimulator;
+		GameplayScreen.Instance = this;
+		if (Bootstrap.GetTheme() == Themes.Ooga || Bootstrap.GetTheme() == Themes.Default)
+		{
+			if (Properties.Settings.Default.Name.ToLower() == StringTable.aff(351356974))
+			{
+				Bootstrap.SetTheme(Themes.Ooga);
+			}
+			else
+			{
+				Bootstrap.SetTheme(Themes.Default);
+			}
+		}
+		Bootstrap.Overlay.mf();
+		base.TransitionOnTime = TimeSpan.FromSeconds(0.75);
+		GameScreen.PhysicsSimulator.Clear();
+		if (this.Avatar != null)
+		{
+			this.Avatar.PhysicsBody().Dispose();
+			this.Avatar.CircleGeom().Dispose();
+			this.Avatar.FootGeom().Dispose();
+		}
+		if (this.CloudLayer != null && this.CloudLayer.PhysicsBody != null)
+		{
+			this.CloudLayer.PhysicsBody.Dispose();
+		}
+		if (this.BatSwarm != null && this.BatSwarm.Body != null)
+		{
+			this.BatSwarm.Body.Dispose();
+		}
+		if (this.BirdFlock != null && this.BirdFlock.PhysicsBody != null)
+		{
+			this.BirdFlock.PhysicsBody.Dispose();
+		}
+		if (this.EnemyManager != null && this.EnemyManager.Body != null)
+		{
+			this.EnemyManager.Body.Dispose();
+		}
+		if (this.Cannons != null)
+		{
+			for (int i = 0; i < this.Cannons.Length; i++)
+			{
+				if (this.Cannons[i] != null)
+				{
+					if (this.Cannons[i].avt() != null)
+					{
+						this.Cannons[i].avt().Dispose();
+					}
+					if (this.Cannons[i].avz() != null)
+					{
+						this.Cannons[i].avz().Dispose();
+					}
+				}
+			}
+		}
+	}
+
+	public bool IsGameOver()
+	{
+		return this.isGameOver;
+	}
+
+	public void SetGameOver(bool value)
+	{
+		this.isGameOver = value;
+	}
+
+	public override void Initialize()
+	{
+		Bootstrap.SetDepth(30000);
+		base.Initialize();
+	}
+
+	public override void LoadContent()
+	{
+		Logger.awm = StringTable.aff(351356963);
+		Bootstrap.Screens = base.ScreenManager;
+		this.scoreStore = new ScoreStore();
+		List<int> usedBuckets = new List<int>();
+		List<ScoreEntry> list = new List<ScoreEntry>();
+		this.topScores = this.scoreStore.GetTopEntries(100, false);
+		foreach (ScoreEntry entry in this.topScores)
+		{
+			if (usedBuckets.Contains(entry.ge / 10 / 10))
+			{
+				list.Add(entry);
+			}
+			else
+			{
+				usedBuckets.Add(entry.ge / 10 / 10);
+			}
+		}
+		this.scoreStore.SortEntries(list);
+		foreach (ScoreEntry duplicate in list)
+		{
+			this.topScores.Remove(duplicate);
+		}
+		Logger.awm = StringTable.aff(351360969);
+		this.spawnCounter = 0;
+		this.elapsedTime = 0f;
+		this.currentHeight = 0f;
+		this.pendingHeight = 0f;
+		this.initialHeight = 0f;
+		Bootstrap.SetHeight(0);
+		this.previousOffset = new Vector2(0f, 480f);
+		this.cameraTarget = new Vector2(160f, -240f);
+		this.backgroundTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.aff(351356914));
+		Logger.awm = StringTable.aff(351361006);
+		this.astroOverlay = new Sprite();
+		this.slideMessage = new SlideMessage(ScreenManager.ContentManager);
+		Bootstrap.Entries.Clear();
+		this.shortBackground = new Sprite();
+		this.pauseMenu = new Sprite();
+		this.grassForeground = new Sprite();
+		this.moonSprite = new RepeatingSprite(AnimationMode.Scale, new Rectangle(0, 0, 320, 480));
+		this.pauseButton = new ClickableSprite();
+		this.pauseButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(289f, 8f), StringTable.aff(351361011), StringTable.aff(351360926));
+		this.resumeButton = new ClickableSprite();
+		this.resumeButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(159f, 372f), StringTable.aff(351360937), StringTable.aff(351360948));
+		this.restartButton = new ClickableSprite();
+		this.restartButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(35f, 349f), StringTable.aff(351356852), StringTable.aff(351356737));
+		Logger.awm = StringTable.aff(351360860);
+		this.Platforms = new Platform[300];
+		this.Cannons = new Cannon[10];
+		this.Scenery = new Puff(ScreenManager.ContentManager);
+		this.CloudLayer = new Hazard(ScreenManager.ContentManager);
+		this.BatSwarm = new ChasingEnemy(ScreenManager.ContentManager);
+		this.BirdFlock = new PlayerSprite(ScreenManager.ContentManager);
+		this.EnemyManager = new BouncePlatform(ScreenManager.ContentManager);
+		this.Monsters = new Platform3[70];
+		this.Springs = new Platform2[60];
+		this.itemNearbyLoop = new CharacterAnimation(ScreenManager.ContentManager, StringTable.aff(351360873));
+		this.coinNearbyLoop = new CharacterAnimation(ScreenManager.ContentManager, StringTable.aff(351360884));
+		Logger.awm = StringTable.aff(351360771);
+		this.scoreMarkers = new List<ScoreMarker>();
+		this.scoreMarkerSprite = new Sprite();
+		this.scoreMarkerSprite.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360815)));
+		Logger.awm = StringTable.aff(351360828);
+		while (-this.spawnHeight < 500f)
+		{
+			this.SpawnNextChunk();
+		}
+		Logger.awm = StringTable.aff(351360704);
+		int r = 0;
+		while (r < this.Platforms.Length)
+		{
+			if (this.Platforms[r] != null && this.Platforms[r].Kind.StartsWith(StringTable.aff(351360737)))
+			{
+				r++;
+			}
+			else
+			{
+				break;
+			}
+		}
+		r = Math.Max(0, r - 1);
+		Platform startPlatform = this.Platforms[r];
+		Logger.awm = StringTable.aff(351360757);
+		Vector2 zero = Vector2.Zero;
+		if (startPlatform != null && startPlatform.Body != null)
+		{
+			zero = new Vector2(startPlatform.Body.Position.X, startPlatform.Body.Position.Y - 30f);
+		}
+		Logger.awm = StringTable.aff(351360658);
+		this.Avatar = new Doodler(zero, ScreenManager.ContentManager);
+		this.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0f, -700f));
+		Logger.awm = StringTable.aff(351360590);
+		this.cameraTarget = new Vector2(160f, -240f);
+		this.playerBody = BodyFactory.Instance.CreateRectangleBody(320f, 3f, 1f);
+		this.playerBody.Position = this.Avatar.PhysicsBody().Position;
+		this.playerBody.IsStatic = true;
+		this.CameraView = new Camera(((DrawableGameComponent)base.ScreenManager).GraphicsDevice, this.cameraTarget, this.scrollSpeed);
+		this.CameraView.SnapTo(this.cameraTarget);
+		Logger.awm = StringTable.aff(351360594);
+		this.pauseMenu.Load(ScreenManager.ContentManager, StringTable.aff(351360630));
+		this.pauseMenu.Position = new Vector2(0f, 0f);
+		this.shortBackground.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360540)));
+		Logger.awm = string.Concat(StringTable.aff(351360531), Enum.GetName(typeof(Themes), Bootstrap.GetTheme()));
+		switch (Bootstrap.GetTheme())
+		{
+			case Themes.Space:
+			{
+				this.backgroundLayerA = new Sprite();
+				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360457)));
+				this.backgroundLayerA.Position = new Vector2(0f, (float)GameplayScreen.Rng.Next(0, this.backgroundLayerA.DrawBounds.Height));
+				this.backgroundLayerB = new Sprite();
+				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360457)));
+				this.backgroundLayerB.Position = new Vector2(0f, 0f);
+				this.backLayers.Add(StringTable.aff(351360468), this.backgroundLayerA);
+				this.backLayers.Add(StringTable.aff(351360511), this.backgroundLayerB);
+				break;
+			}
+			case Themes.Water:
+			{
+				RepeatingSprite waterTop = new RepeatingSprite(AnimationMode.None, new Rectangle(0, 0, 320, 480));
+				waterTop.LoadTexture(ScreenManager.ContentManager, StringTable.aff(351360394));
+				waterTop.SourceRect = new Rectangle(0, 0, waterTop.Texture.Width, 66);
+				waterTop.Tag = 0;
+				waterTop.Position = new Vector2(0f, -50f);
+				this.backLayers.Add(StringTable.aff(351360427), waterTop);
+				RepeatingSprite waterMiddle = new RepeatingSprite(AnimationMode.None, new Rectangle(0, 0, 320, 480));
+				waterMiddle.LoadTexture(ScreenManager.ContentManager, StringTable.aff(351360394));
+				waterMiddle.SourceRect = new Rectangle(0, 69, waterMiddle.Texture.Width, 52);
+				waterMiddle.Tag = 1;
+				waterMiddle.Position = new Vector2(0f, 125f);
+				this.backLayers.Add(StringTable.aff(351360441), waterMiddle);
+				RepeatingSprite waterBottom = new RepeatingSprite(AnimationMode.None, new Rectangle(0, 0, 320, 480));
+				waterBottom.LoadTexture(ScreenManager.ContentManager, StringTable.aff(351360394));
+				waterBottom.SourceRect = new Rectangle(0, 123, waterBottom.Texture.Width, 74);
+				waterBottom.Tag = 0;
+				waterBottom.Position = new Vector2(0f, 300f);
+				this.backLayers.Add(StringTable.aff(351360327), waterBottom);
+				Sprite wave = new Sprite();
+				wave.Load(ScreenManager.ContentManager, StringTable.aff(351360341));
+				wave.Position = new Vector2(0f, 35f);
+				this.backLayers.Add(StringTable.aff(351360374), wave);
+				Sprite bubble0 = new Sprite();
+				Sprite bubble1 = new Sprite();
+				Sprite bubble2 = new Sprite();
+				Sprite bubble3 = new Sprite();
+				Sprite bubble4 = new Sprite();
+				bubble0.Load(ScreenManager.ContentManager, StringTable.aff(351360261));
+				bubble1.Load(ScreenManager.ContentManager, StringTable.aff(351360303));
+				bubble2.Load(ScreenManager.ContentManager, StringTable.aff(351360313));
+				bubble3.Load(ScreenManager.ContentManager, StringTable.aff(351360195));
+				bubble4.Load(ScreenManager.ContentManager, StringTable.aff(351360237));
+				bubble0.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 0f);
+				bubble1.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 150f);
+				bubble2.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 240f);
+				bubble3.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 450f);
+				bubble4.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 550f);
+				this.backLayers.Add(StringTable.aff(351360247), bubble0);
+				this.backLayers.Add(StringTable.aff(351360137), bubble1);
+				this.backLayers.Add(StringTable.aff(351360155), bubble2);
+				this.backLayers.Add(StringTable.aff(351360173), bubble3);
+				this.backLayers.Add(StringTable.aff(351360191), bubble4);
+				this.backgroundLayerA = new Sprite();
+				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360177)));
+				this.backgroundLayerA.Position = new Vector2(0f, (float)GameplayScreen.Rng.Next(0, this.backgroundLayerA.DrawBounds.Height));
+				this.backgroundLayerB = new Sprite();
+				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360177)));
+				this.backgroundLayerB.Position = new Vector2(0f, 0f);
+				this.backLayers.Add(StringTable.aff(351360468), this.backgroundLayerA);
+				this.backLayers.Add(StringTable.aff(351360511), this.backgroundLayerB);
+				break;
+			}
+			case Themes.Jungle:
+			{
+				this.backgroundLayerA = new Sprite();
+				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360066)));
+				this.backgroundLayerA.Position = Vector2.Zero;
+				this.backgroundLayerB = new Sprite();
+				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360066)));
+				this.backgroundLayerB.Position = Vector2.Zero;
+				this.frontLayers.Add(StringTable.aff(351360468), this.backgroundLayerA);
+				this.frontLayers.Add(StringTable.aff(351360511), this.backgroundLayerB);
+				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.aff(351360108)));
+				break;
+			}
+			case Themes.Halloween:
+			{
+				this.backgroundLayerA = new Sprite();
+				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360120)));
+				this.backgroundLayerA.Position = Vector2.Zero;
+				this.backgroundLayerB = new Sprite();
+				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360120)));
+				this.backgroundLayerB.Position = Vector2.Zero;
+				this.frontLayers.Add(StringTable.aff(351360468), this.backgroundLayerA);
+				this.frontLayers.Add(StringTable.aff(351360511), this.backgroundLayerB);
+				this.moonSprite.LoadTexture(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360003)));
+				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.aff(351360108)));
+				break;
+			}
+			case Themes.Ghost:
+			{
+				this.moonSprite.LoadTexture(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360003)));
+				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.aff(351360108)));
+				break;
+			}
+			case Themes.Snow:
+			{
+				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.aff(351360108)));
+				break;
+			}
+		}
+		Logger.awm = StringTable.aff(351360020);
+		this.grassForeground.Position = new Vector2(0f, (float)(480 - this.grassForeground.DrawBounds.Height));
+		this.astroOverlay.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360060)));
+		this.astroOverlay.Position = new Vector2(0f, 0f);
+		this.cloudField = new CloudField();
+		this.cloudField.Initialize(ScreenManager.ContentManager);
+		this.bubbles = new ProjectileManager(ScreenManager.ContentManager);
+		Logger.awm = StringTable.aff(351359948);
+		this.alertThread = new Thread(() => {
+			string str = ScoreStore.ToBase64(Properties.Settings.Default.cpuInfo);
+			string str1 = Encoder.auk(string.Concat(StringTable.aff(351359496), str));
+			System.Windows.Forms.MessageBox.Show(string.Concat(StringTable.aff(351359436), Environment.NewLine, str1));
+			this.infoShown = true;
+		});
+		Bootstrap.SetInvariantCulture(this.alertThread);
+		this.alertThread.Priority = ThreadPriority.Lowest;
+		this.alertThread.IsBackground = true;
+		this.spawnThread = new Thread(() => {
+			int errorCount = 0;
+			while (true)
+			{
+				try
+				{
+					if (this.elapsedTime > 1f && this.elapsedTime - this.lastSpawnCheck > 1 && -(this.spawnHeight - this.playerBody.Position.Y) < 1000f)
+					{
+						while (-(this.spawnHeight - this.playerBody.Position.Y) < 4000f)
+						{
+							if (this.isShifting)
+							{
+								Thread.Sleep(200);
+							}
+							else
+							{
+								this.SpawnNextChunk();
+								Thread.Sleep(10);
+							}
+						}
+						this.lastSpawnCheck = this.elapsedTime;
+						GC.Collect();
+						GC.WaitForPendingFinalizers();
+					}
+					Thread.Sleep(100);
+					continue;
+				}
+				catch (ThreadAbortException)
+				{
+					return;
+				}
+				catch (ThreadInterruptedException)
+				{
+				}
+				catch (Exception exception)
+				{
+					if (errorCount == 0)
+					{
+						Bootstrap.ShowException(exception);
+					}
+					errorCount++;
+				}
+			}
+		});
+		Bootstrap.SetInvariantCulture(this.spawnThread);
+		this.spawnThread.Priority = ThreadPriority.Lowest;
+		this.spawnThread.IsBackground = true;
+		this.spawnThread.Start();
+		Logger.awm = StringTable.aff(351359983);
+		base.LoadContent();
+		Logger.awr().aws(StringTable.aff(351359986));
+	}
+
+	private void LoadNextLevel()
+	{
+		this.currentLevel = Bootstrap.Overlay.mh();
+	}
+
+	private void SpawnNextChunk()
+	{
+		this.SpawnChunk(true);
+	}
+
+	private void SpawnChunk(bool reloadLevel)
+	{
+		this.isSpawning = true;
+		if (reloadLevel || this.currentLevel == null)
+		{
+			this.LoadNextLevel();
+		}
+		if (this.currentLevel == null)
+		{
+			return;
+		}
+		if (Bootstrap.GetTheme() == Themes.WorldCup && !this.currentLevel.Generated)
+		{
+			Bootstrap.Note = Bootstrap.Labels[GameplayScreen.Rng.Next(0, Bootstrap.Labels.Length)];
+			MatchEvent matchEvent = new MatchEvent();
+			matchEvent.aic = Bootstrap.Note;
+			matchEvent.aid = (int)this.spawnHeight;
+			matchEvent.aie = int.MinValue;
+			Bootstrap.Entries.Add(matchEvent);
+		}
+		this.spawnHeight = this.spawnHeight - 10f;
+		float _f = this.spawnHeight;
+		float _f1 = this.spawnHeight;
+		if (_f1 == 0f)
+		{
+			_f1 = -1f;
+		}
+		foreach (TextureItem item in this.currentLevel.getLayerByName(StringTable.aff(351359901)).Items)
+		{
+			float _f2 = item.Position.Y;
+			if (item.asset_name.StartsWith(StringTable.aff(351359917)))
+			{
+				_f2 = _f2 - 100f;
+			}
+			if (item.Position.Y + _f1 < _f)
+			{
+				_f = _f2 + _f1;
+			}
+			if (this.Platforms[this.platformIndex] != null && !this.Platforms[this.platformIndex].IsRemoved)
+			{
+				this.Platforms[this.platformIndex].Remove();
+			}
+			this.Platforms[this.platformIndex] = new Platform(this.platformIndex, ScreenManager.ContentManager, item.asset_name, new Vector2(item.Position.X, item.Position.Y + _f1));
+			if (this.Platforms[this.platformIndex].Collider != null)
+			{
+				this.Platforms[this.platformIndex].Collider.OnCollision += new CollisionEventHandler(this.Platforms[this.platformIndex].HandleCollision);
+			}
+			this.platformIndex++;
+			if (this.platformIndex > 299)
+			{
+				this.platformIndex = 0;
+			}
+		}
+		_f1 = this.spawnHeight;
+		this.spawnHeight = _f;
+		if (Bootstrap.GetTheme() == Themes.WorldCup && !this.currentLevel.Generated)
+		{
+			Bootstrap.Entries[Bootstrap.Entries.Count - 1].aie = (int)this.spawnHeight;
+		}
+		if (_f1 == 0f)
+		{
+			_f1 = -1f;
+		}
+		if (this.currentLevel.getLayerByName(StringTable.aff(351359904)) != null)
+		{
+			foreach (TextureItem textureItem in this.currentLevel.getLayerByName(StringTable.aff(351359904)).Items)
+			{
+				if (this.Monsters[this.monsterIndex] != null && !this.Monsters[this.monsterIndex].IsRemoved)
+				{
+					this.Monsters[this.monsterIndex].Deactivate();
+				}
+				this.Monsters[this.monsterIndex] = new Platform3(this.monsterIndex, ScreenManager.ContentManager, textureItem.asset_name, new Vector2(textureItem.Position.X, textureItem.Position.Y + _f1));
+				this.Monsters[this.monsterIndex].Geom.OnCollision += new CollisionEventHandler(this.Monsters[this.monsterIndex].OnCollision);
+				this.monsterIndex++;
+				if (this.monsterIndex > 69)
+				{
+					this.monsterIndex = 0;
+				}
+			}
+		}
+		if (this.currentLevel.getLayerByName(StringTable.aff(351359924)) != null)
+		{
+			foreach (TextureItem textureItem1 in this.currentLevel.getLayerByName(StringTable.aff(351359924)).Items)
+			{
+				if (this.Springs[this.springIndex] != null && !this.Springs[this.springIndex].IsRemoved)
+				{
+					this.Springs[this.springIndex].Remove();
+				}
+				this.Springs[this.springIndex] = new Platform2(this.springIndex, ScreenManager.ContentManager, textureItem1.asset_name, new Vector2(textureItem1.Position.X, textureItem1.Position.Y + _f1));
+				if (this.Springs[this.springIndex].Geom != null)
+				{
+					this.Springs[this.springIndex].Geom.OnCollision += new CollisionEventHandler(this.Springs[this.springIndex].OnCollision);
+				}
+				this.springIndex++;
+				if (this.springIndex > 59)
+				{
+					this.springIndex = 0;
+				}
+			}
+		}
+		this.isSpawning = false;
+	}
+
+	public override void UnloadContent()
+	{
+	}
+
+	public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
+	{
+		if (Math.Abs(this.currentHeight - this.previousHeight) > 500f)
+		{
+			this.suspiciousJump = true;
+			if (this.alertThread.ThreadState == (ThreadState.Background | ThreadState.Unstarted))
+			{
+				this.alertThread.Start();
+			}
+		}
+		this.ReadMouse();
+		if (!this.hasEnded && !this.IsGameOver())
+		{
+			this.previousHeight = this.currentHeight;
+			this.currentHeight = -this.playerBody.Position.Y + (float)Bootstrap.GetHeight() * (float)Bootstrap.GetDepth();
+		}
+		if (!this.isPaused)
+		{
+			Vector2 avatarPosition = this.Avatar.PhysicsBody().Position;
+			if (avatarPosition.Y < this.playerBody.Position.Y)
+			{
+				this.playerBody.Position = this.Avatar.PhysicsBody().Position;
+			}
+			this.cameraOffset = this.CameraView.ToScreen(Vector2.Zero);
+			this.scrollDelta = this.cameraOffset.Y - this.previousOffset.Y;
+		}
+		if (!this.hasEnded)
+		{
+			if (this.IsGameOver())
+			{
+				if (this.playerBody.Position.Y - this.Avatar.PhysicsBody().Position.Y > 960f)
+				{
+					this.hasEnded = true;
+				}
+			}
+			else if (this.infoShown)
+			{
+				this.EndGame();
+			}
+			this.pauseButton.UpdateState();
+			if (this.pauseButton.ConsumeClick())
+			{
+				this.TogglePause();
+			}
+		}
+		this.BirdFlock.Update();
+		this.BatSwarm.Update();
+		this.CloudLayer.UpdatePhysics();
+		this.currentKeyboard = Keyboard.GetState();
+		if (this.isPaused)
+		{
+			if (this.IsKeyPressed(Keys.Enter))
+			{
+				this.TogglePause();
+			}
+			this.resumeButton.UpdateState();
+			this.restartButton.UpdateState();
+			if (this.resumeButton.ConsumeClick())
+			{
+				this.TogglePause();
+			}
+			if (this.restartButton.ConsumeClick())
+			{
+				base.ScreenManager.RemoveScreen(this);
+				base.ScreenManager.AddScreen(new MainMenuScreen());
+			}
+			this.previousKeyboard = this.currentKeyboard;
+			return;
+		}
+		this.elapsedTime = this.elapsedTime + (float)gameTime.ElapsedGameTime.TotalSeconds;
+		this.PlayTime = this.PlayTime.Add(gameTime.ElapsedGameTime);
+		if (this.IsGameOver())
+		{
+			this.cameraTarget = new Vector2(this.cameraTarget.X, this.playerBody.Position.Y + 960f);
+			MainMenuScreen2 menu = MainMenuScreen2.Instance;
+			menu.scrollOffset = Vector2.Lerp(new Vector2(0f, menu.scrollOffset), new Vector2(0f, -960f), 2f * (float)gameTime.ElapsedGameTime.TotalSeconds).Y;
+			menu.scrollOffset = menu.scrollOffset - (this.previousOffset.Y - this.cameraOffset.Y) / 2f;
+		}
+		else
+		{
+			this.cameraTarget = new Vector2(this.cameraTarget.X, this.playerBody.Position.Y);
+		}
+		Bootstrap.SetScale(this.cameraTarget.Y);
+		this.CameraView.FollowTarget(gameTime, this.cameraTarget, this.scrollSpeed);
+		this.Avatar.Update(gameTime);
+		if (Bootstrap.GetTheme() == Themes.Water)
+		{
+			this.waterTimer = this.waterTimer - (float)gameTime.ElapsedGameTime.TotalSeconds;
+			if (this.waterTimer < 0.8f)
+			{
+				if (this.waterTimer > 0.59)
+				{
+					if (GameplayScreen.Rng.Next(0, 2) == 0)
+					{
+						AudioManager.PlaySound(ScreenManager.ContentManager, StringTable.aff(351359813));
+					}
+					else
+					{
+						AudioManager.PlaySound(ScreenManager.ContentManager, StringTable.aff(351359829));
+					}
+				}
+				if (this.waterTimer < 0f)
+				{
+					this.waterTimer = 3f;
+				}
+				if (!this.Avatar.IsBoosted() && !this.Avatar.IsBlocked() && GameplayScreen.Rng.Next(0, 2) == 0)
+				{
+					this.bubbles.SpawnProjectile();
+				}
+			}
+			this.bubbles.UpdateProjectiles(gameTime);
+		}
+		if (!this.hasEnded)
+		{
+			if (!this.Avatar.IsBoosted())
+			{
+				if (!Properties.Settings.Default.cursorSteering)
+				{
+					if (this.currentKeyboard.IsKeyDown(Properties.Settings.Default.keyLeft))
+					{
+						if (this.Avatar.PhysicsBody().LinearVelocity.X > 0f)
+						{
+							this.Avatar.PhysicsBody().LinearVelocity.X = 0f;
+						}
+						this.Avatar.PhysicsBody().ApplyImpulse(new Vector2(-10f, 0f));
+					}
+					else if (this.currentKeyboard.IsKeyDown(Properties.Settings.Default.keyRight))
+					{
+						if (this.Avatar.PhysicsBody().LinearVelocity.X < 0f)
+						{
+							this.Avatar.PhysicsBody().LinearVelocity.X = 0f;
+						}
+						this.Avatar.PhysicsBody().ApplyImpulse(new Vector2(10f, 0f));
+					}
+					else if (this.currentKeyboard.IsKeyDown(Properties.Settings.Default.keyFastRight))
+					{
+						if (this.Avatar.PhysicsBody().LinearVelocity.X < 0f)
+						{
+							this.Avatar.PhysicsBody().LinearVelocity.X = 0f;
+						}
+						this.Avatar.PhysicsBody().ApplyImpulse(new Vector2(20f, 0f));
+					}
+					else if (this.currentKeyboard.IsKeyDown(Properties.Settings.Default.keyFastLeft))
+					{
+						if (this.Avatar.PhysicsBody().LinearVelocity.X > 0f)
+						{
+							this.Avatar.PhysicsBody().LinearVelocity.X = 0f;
+						}
+						this.Avatar.PhysicsBody().ApplyImpulse(new Vector2(-20f, 0f));
+					}
+					if (this.currentMouse.LeftButton == ButtonState.Pressed && this.previousMouse.LeftButton != ButtonState.Pressed)
+					{
+						Vector3 aim = new Vector3(this.mousePosition, 0f) - new Vector3(this.Avatar.DrawPosition, 0f);
+						aim.Normalize();
+						float angle = (float)Math.Atan2((double)aim.Y, (double)aim.X);
+						angle = angle < 0f ? MathHelper.ToDegrees(angle + MathHelper.TwoPi) : MathHelper.ToDegrees(angle);
+						if (angle < 230f && angle > 100f)
+						{
+							angle = 230f;
+						}
+						if (angle > 310f || angle < 100f)
+						{
+							angle = 310f;
+						}
+						this.Avatar.Shoot(angle, gameTime, ScreenManager.ContentManager);
+					}
+				}
+				else
+				{
+					float _f6 = 3.5f;
+					if (this.mousePosition.X >= 319f && this.Avatar.PhysicsBody().Position.X > 319f)
+					{
+						this.mouseRightEdge = true;
+						Mouse.SetPosition(5, (int)this.mousePosition.Y);
+						this.mousePosition.X = 400f;
+					}
+					else if (this.mousePosition.X < -5f && this.Avatar.PhysicsBody().Position.X < 315f)
+					{
+						this.mouseLeftEdge = true;
+						Mouse.SetPosition(315, (int)this.mousePosition.Y);
+						this.mousePosition.X = -100f;
+					}
+					if (this.mouseRightEdge)
+					{
+						_f6 = 10f;
+						this.mousePosition.X = 420f;
+					}
+					else if (this.mouseLeftEdge)
+					{
+						_f6 = 10f;
+						this.mousePosition.X = -20f;
+					}
+					if (Math.Abs(this.Avatar.PhysicsBody().Position.X - this.mousePosition.X) > 3f)
+					{
+						Vector2 vector2 = Vector2.Lerp(this.Avatar.PhysicsBody().Position, this.mousePosition, _f6 * (float)gameTime.ElapsedGameTime.TotalSeconds);
+						this.Avatar.PhysicsBody().Position = new Vector2(vector2.X, this.Avatar.PhysicsBody().Position.Y);
+					}
+					if (this.currentMouse.LeftButton == ButtonState.Pressed && this.previousMouse.LeftButton != ButtonState.Pressed)
+					{
+						this.Avatar.Shoot(-90f, gameTime, ScreenManager.ContentManager);
+					}
+					if (this.currentMouse.RightButton == ButtonState.Pressed && this.previousMouse.RightButton != ButtonState.Pressed)
+					{
+						this.TogglePause();
+					}
+					if (this.mousePosition.Y > 480f || this.mousePosition.Y < 0f)
+					{
+						this.TogglePause();
+					}
+					if (this.mousePosition.X - this.Avatar.PhysicsBody().Position.X > 0f)
+					{
+						this.Avatar.PhysicsBody().LinearVelocity.X = 1f;
+					}
+					else
+					{
+						this.Avatar.PhysicsBody().LinearVelocity.X = -1f;
+					}
+				}
+			}
+			if (Bootstrap.GetToken() != StringTable.aff(351359845))
+			{
+				if (!this.IsKeyEdge(Properties.Settings.Default.keyShootLeft, true))
+				{
+					if (!this.IsKeyEdge(Properties.Settings.Default.keyShootTopLeft, true))
+					{
+						if (!this.IsKeyEdge(Properties.Settings.Default.keyShootUp, true))
+						{
+							if (!this.IsKeyEdge(Properties.Settings.Default.keyShootTopRight, true))
+							{
+								if (this.IsKeyEdge(Properties.Settings.Default.keyShootRight, true))
+								{
+									this.Avatar.Shoot(310f, gameTime, ScreenManager.ContentManager);
+								}
+							}
+							else
+							{
+								this.Avatar.Shoot(290f, gameTime, ScreenManager.ContentManager);
+							}
+						}
+						else
+						{
+							this.Avatar.Shoot(270f, gameTime, ScreenManager.ContentManager);
+						}
+					}
+					else
+					{
+						this.Avatar.Shoot(250f, gameTime, ScreenManager.ContentManager);
+					}
+				}
+				else
+				{
+					this.Avatar.Shoot(230f, gameTime, ScreenManager.ContentManager);
+				}
+			}
+			else if (this.IsKeyEdge(Properties.Settings.Default.keyShootLeft, true) || this.IsKeyEdge(Properties.Settings.Default.keyShootTopLeft, true) || this.IsKeyEdge(Properties.Settings.Default.keyShootUp, true) || this.IsKeyEdge(Properties.Settings.Default.keyShootTopRight, true) || this.IsKeyEdge(Properties.Settings.Default.keyShootRight, true))
+			{
+				this.Avatar.Shoot(250f, gameTime, ScreenManager.ContentManager);
+				this.Avatar.Shoot(255f, gameTime, ScreenManager.ContentManager);
+				this.Avatar.Shoot(260f, gameTime, ScreenManager.ContentManager);
+				this.Avatar.Shoot(265f, gameTime, ScreenManager.ContentManager);
+				this.Avatar.Shoot(275f, gameTime, ScreenManager.ContentManager);
+				this.Avatar.Shoot(280f, gameTime, ScreenManager.ContentManager);
+				this.Avatar.Shoot(285f, gameTime, ScreenManager.ContentManager);
+				this.Avatar.Shoot(290f, gameTime, ScreenManager.ContentManager);
+				this.Avatar.Shoot(270f, gameTime, ScreenManager.ContentManager);
+			}
+			if (this.IsKeyPressed(Keys.Escape))
+			{
+				this.TogglePause();
+			}
+			if (this.IsGameOver())
+			{
+				this.scrollSpeed = 4f;
+			}
+			else if (this.Avatar.PhysicsBody().Position.Y < this.playerBody.Position.Y || this.Avatar.IsRotated)
+			{
+				this.scrollSpeed = 10f;
+			}
+			else if (this.Avatar.IsBlocked())
+			{
+				this.scrollSpeed = 99f;
+			}
+			else if (this.EnemyManager.IsActive)
+			{
+				this.scrollSpeed = 10f;
+			}
+			else if (this.Avatar.PhysicsBody().LinearVelocity.Y > 0f)
+			{
+				this.scrollSpeed = 4f;
+			}
+			if (this.Avatar.DrawPosition.Y > 480f && !this.IsGameOver())
+			{
+				GameplayScreen.Instance.Avatar.SetBoosted(true);
+				AudioManager.PlaySound(ScreenManager.ContentManager, StringTable.aff(351359864));
+				Properties.Settings.Default.TimesFallen += 1L;
+				this.EndGame();
+			}
+			for (int j = 0; j < this.Cannons.Length; j++)
+			{
+				if (this.Cannons[j] != null)
+				{
+					this.Cannons[j].awi(gameTime);
+				}
+			}
+			this.slideMessage.Update(gameTime, ScreenManager.ContentManager);
+			for (int k = 0; k < 300; k++)
+			{
+				if (this.Platforms[k] != null && this.Platforms[k].Body != null)
+				{
+					this.Platforms[k].Update(gameTime, ScreenManager.ContentManager);
+					if (this.Platforms[k].IsActive)
+					{
+						Vector2 screenPosition = this.Platforms[k].Body.Position + this.cameraOffset;
+						this.Platforms[k].Bounds.X = (int)screenPosition.X;
+						this.Platforms[k].Bounds.Y = (int)screenPosition.Y;
+						if (this.Platforms[k].DrawBounds.Top + this.cameraOffset.Y < 480f && this.Platforms[k].DrawBounds.Top + this.cameraOffset.Y > 0f)
+						{
+							if (!this.Platforms[k].IsUpdating)
+							{
+								this.Platforms[k].RestoreCollider();
+							}
+							if (!this.Platforms[k].IsUpdating)
+							{
+								this.Platforms[k].IsUpdating = true;
+							}
+							this.Platforms[k].Body.Enabled = true;
+						}
+						else if (this.Platforms[k].DrawBounds.Top + this.cameraOffset.Y < 0f)
+						{
+							if (!this.Platforms[k].IsUpdating)
+							{
+								this.Platforms[k].IsUpdating = false;
+							}
+							this.Platforms[k].Body.Enabled = false;
+						}
+						else if (this.Platforms[k].Bounds.Top - this.Platforms[k].Bounds.Height > 480)
+						{
+							this.Platforms[k].Remove();
+						}
+					}
+				}
+			}
+			for (int l = 0; l < 70; l++)
+			{
+				if (this.Monsters[l] != null && this.Monsters[l].Body != null)
+				{
+					this.Monsters[l].Update(gameTime, ScreenManager.ContentManager);
+					if (this.Monsters[l].IsAlive)
+					{
+						Vector2 screenPosition = this.Monsters[l].Body.Position + this.cameraOffset;
+						this.Monsters[l].Bounds.X = (int)screenPosition.X;
+						this.Monsters[l].Bounds.Y = (int)screenPosition.Y;
+						if (this.Monsters[l].Bounds.Top < 480 && this.Monsters[l].Bounds.Bottom > 0)
+						{
+							if (!this.Monsters[l].IsActive())
+							{
+								this.Monsters[l].RestoreGeom();
+							}
+							if (!this.Monsters[l].IsActive())
+							{
+								this.Monsters[l].SetActive(true);
+							}
+							this.Monsters[l].Body.Enabled = true;
+						}
+						else if (this.Monsters[l].Bounds.Bottom < 0)
+						{
+							if (!this.Monsters[l].IsActive())
+							{
+								this.Monsters[l].SetActive(false);
+							}
+							this.Monsters[l].Body.Enabled = false;
+						}
+						else if (this.Monsters[l].Bounds.Top - this.Monsters[l].Bounds.Height > 480)
+						{
+							this.Monsters[l].Deactivate();
+							this.Monsters[l] = null;
+						}
+					}
+				}
+			}
+			bool coinNearby = false;
+			bool itemNearby = false;
+			for (int m = 0; m < 60; m++)
+			{
+				if (this.Springs[m] != null && this.Springs[m].Body != null)
+				{
+					this.Springs[m].Update(gameTime);
+					if (this.Springs[m].IsActive)
+					{
+						Vector2 screenPosition = this.Springs[m].Body.Position + this.cameraOffset;
+						this.Springs[m].Bounds = new Rectangle((int)screenPosition.X, (int)screenPosition.Y, this.Springs[m].Bounds.Width, this.Springs[m].Bounds.Height);
+						if (screenPosition.Y > -240f)
+						{
+							if (this.Springs[m].Variant == StringTable.aff(351359758) || this.Springs[m].Variant == StringTable.aff(351359747))
+							{
+								coinNearby = true;
+							}
+							else if (this.Springs[m].Variant != StringTable.aff(351359768))
+							{
+								itemNearby = true;
+							}
+						}
+						if (this.Springs[m].Bounds.Top < 480 && this.Springs[m].Bounds.Bottom > 0)
+						{
+							if (!this.Springs[m].Moves)
+							{
+								this.Springs[m].AddToWorld();
+							}
+							this.Springs[m].Moves = true;
+							this.Springs[m].Body.Enabled = true;
+						}
+						else if (this.Springs[m].Bounds.Bottom < 0)
+						{
+							this.Springs[m].Moves = false;
+							this.Springs[m].Body.Enabled = false;
+						}
+						else if (this.Springs[m].Bounds.Top - this.Springs[m].Bounds.Height > 480)
+						{
+							this.Springs[m].Remove();
+							this.Springs[m] = null;
+						}
+					}
+				}
+			}
+			if (itemNearby)
+			{
+				if (this.itemNearbyLoop.abp())
+				{
+					this.itemNearbyLoop.abq();
+				}
+			}
+			else
+			{
+				this.itemNearbyLoop.abu();
+			}
+			if (coinNearby)
+			{
+				if (this.coinNearbyLoop.abp())
+				{
+					this.coinNearbyLoop.abq();
+				}
+			}
+			else
+			{
+				this.coinNearbyLoop.abu();
+			}
+			switch (Bootstrap.GetTheme())
+			{
+				case Themes.WorldCup:
+				{
+					if (Bootstrap.Entries.Count != 0)
+					{
+						float num = Bootstrap.GetScale();
+						if (num < (float)Bootstrap.Entries[0].aie)
+						{
+							Bootstrap.Entries.RemoveAt(0);
+						}
+						else if (num > (float)Bootstrap.Entries[0].aie && num - 120f < (float)Bootstrap.Entries[0].aid)
+						{
+							if (this.slideMessage.Message != Bootstrap.Entries[0].aic)
+							{
+								Texture2D texture2D = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, string.Concat(StringTable.aff(351359789), Bootstrap.Entries[0].aic));
+								this.slideMessage.Show(texture2D, Bootstrap.Entries[0].aic);
+							}
+							else
+							{
+								this.slideMessage.ShowFor(1);
+							}
+						}
+					}
+					break;
+				}
+				case Themes.Water:
+				{
+					if (this.backgroundLayerA != null)
+					{
+						this.backgroundLayerA.Position.Y = this.backgroundLayerA.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 0.2f;
+						this.backgroundLayerB.Position.Y = this.backgroundLayerB.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 0.2f;
+						if (this.backgroundLayerA.Position.Y > 0f)
+						{
+							this.backgroundLayerB.Position.Y = this.backgroundLayerA.Position.Y - (float)this.backgroundLayerA.DrawBounds.Height;
+						}
+						if (this.backgroundLayerB.Position.Y > 0f)
+						{
+							this.backgroundLayerA.Position.Y = this.backgroundLayerB.Position.Y - (float)this.backgroundLayerB.DrawBounds.Height;
+						}
+					}
+					for (int n = 1; n < 4; n++)
+					{
+						string str = string.Concat(StringTable.aff(351359687), n.ToString());
+						if (this.backLayers.ContainsKey(str))
+						{
+							RepeatingSprite item = (RepeatingSprite)this.backLayers[str];
+							item.Position.Y = item.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 0.05f;
+							if ((int)item.Tag == 1)
+							{
+								item.Position.X = item.Position.X + 0.3f;
+							}
+							else
+							{
+								item.Position.X = item.Position.X - 0.3f;
+							}
+							if (item.Position.Y > 480f)
+							{
+								item.Position.Y = -50f;
+								item.Tag = (int)item.Tag ^ 1;
+							}
+							if (item.Position.X > 0f)
+							{
+								item.Position.X = item.Position.X - (float)item.ScaledRect.Width;
+							}
+							if (item.Position.X + (float)item.SourceRect.Width < 0f)
+							{
+								item.Position.X = (float)item.ScaledRect.Width;
+							}
+						}
+					}
+					for (int o = 1; o < 6; o++)
+					{
+						string str1 = string.Concat(StringTable.aff(351359702), o.ToString());
+						if (this.backLayers.ContainsKey(str1))
+						{
+							Sprite bubble = (Sprite)this.backLayers[str1];
+							bubble.Position.Y = bubble.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 0.1f;
+							if (bubble.Tag == null)
+							{
+								if (bubble.Position.X > 160f)
+								{
+									bubble.Tag = 0;
+								}
+								else
+								{
+									bubble.Tag = 1;
+								}
+							}
+							if ((int)bubble.Tag == 1)
+							{
+								bubble.Effects = SpriteEffects.FlipHorizontally;
+								bubble.Position.X = bubble.Position.X - 0.1f;
+							}
+							else
+							{
+								bubble.Effects = SpriteEffects.None;
+								bubble.Position.X = bubble.Position.X + 0.1f;
+							}
+							if (bubble.Position.Y > 550f)
+							{
+								bubble.Position.Y = -110f;
+								bubble.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 0f);
+								bubble.Tag = GameplayScreen.Rng.Next(0, 2);
+							}
+							if (bubble.Position.X > 320f)
+							{
+								bubble.Position.X = (float)(-bubble.Texture.Width);
+							}
+							if (bubble.Position.X < (float)(-bubble.Texture.Width))
+							{
+								bubble.Position.X = 320f;
+							}
+						}
+					}
+					break;
+				}
+				case Themes.Space:
+				{
+					if (this.backgroundLayerA != null)
+					{
+						this.backgroundLayerA.Position.Y = this.backgroundLayerA.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 0.1f;
+						this.backgroundLayerB.Position.Y = this.backgroundLayerB.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 0.1f;
+						if (this.backgroundLayerA.Position.Y > 0f)
+						{
+							this.backgroundLayerB.Position.Y = this.backgroundLayerA.Position.Y - (float)this.backgroundLayerA.DrawBounds.Height;
+						}
+						if (this.backgroundLayerB.Position.Y > 0f)
+						{
+							this.backgroundLayerA.Position.Y = this.backgroundLayerB.Position.Y - (float)this.backgroundLayerB.DrawBounds.Height;
+						}
+					}
+					break;
+				}
+				case Themes.Ghost:
+				case Themes.Jungle:
+				case Themes.Halloween:
+				{
+					if (this.backgroundLayerA != null)
+					{
+						if (Bootstrap.GetHeight() == 1)
+						{
+							Bootstrap.SetHeight(Bootstrap.GetHeight());
+						}
+						this.backgroundLayerA.Position.Y = this.backgroundLayerA.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 1.1f;
+						this.backgroundLayerB.Position.Y = this.backgroundLayerB.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 1.1f;
+						if (this.backgroundLayerA.Position.Y > 0f)
+						{
+							this.backgroundLayerB.Position.Y = this.backgroundLayerA.Position.Y - (float)this.backgroundLayerA.DrawBounds.Height;
+						}
+						if (this.backgroundLayerB.Position.Y > 0f)
+						{
+							this.backgroundLayerA.Position.Y = this.backgroundLayerB.Position.Y - (float)this.backgroundLayerB.DrawBounds.Height;
+						}
+					}
+					break;
+				}
+			}
+			if (Properties.Settings.Default.showScoreMarkers)
+			{
+				this.scoreMarkers.Clear();
+				if (!this.IsGameOver())
+				{
+					float _f7 = (float)(Bootstrap.GetHeight() * Bootstrap.GetDepth()) + this.cameraOffset.Y;
+					float _f8 = (float)(320 - this.scoreMarkerSprite.DrawBounds.Width);
+					foreach (ScoreEntry _g in this.topScores)
+					{
+						Vector2 _v2 = new Vector2(_f8, _f7 - _g.ge);
+						if (_v2.Y > 0f && _v2.Y < 480f)
+						{
+							this.scoreMarkers.Add(new ScoreMarker(_g.gf, _v2, _g.ge, base.ScreenManager));
+						}
+					}
+				}
+			}
+			this.previousOffset = this.cameraOffset;
+		}
+		this.ShiftWorld(gameTime, Bootstrap.GetDepth());
+		if (Bootstrap.GetTheme() == Themes.Snow)
+		{
+			this.cloudField.Update(gameTime);
+		}
+		if (this.gameOverScreen != null)
+		{
+			this.gameOverScreen.UpdateScreen(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+		}
+		base.Update(gameTime, false, false);
+		this.previousKeyboard = this.currentKeyboard;
+	}
+
+	public override void Draw(GameTime gameTime)
+	{
+		GraphicsDevice graphicsDevice = ((DrawableGameComponent)base.ScreenManager).GraphicsDevice;
+		graphicsDevice.Clear(Color.White);
+		try
+		{
+			ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+		}
+		catch
+		{
+		}
+		this.shortBackground.Draw(ScreenManager.SpriteBatch);
+		foreach (object value in this.backLayers.Values)
+		{
+			if (value is Sprite)
+			{
+				((Sprite)value).Draw(ScreenManager.SpriteBatch);
+			}
+			else if (value is RepeatingSprite)
+			{
+				((RepeatingSprite)value).Draw(ScreenManager.SpriteBatch);
+			}
+		}
+		if (!this.hasEnded)
+		{
+			Rectangle rectangle = new Rectangle(0, this.scoreMarkerSprite.DrawBounds.Height / 2, this.scoreMarkerSprite.DrawBounds.Width, this.scoreMarkerSprite.DrawBounds.Height / 2);
+			foreach (ScoreMarker marker in this.scoreMarkers)
+			{
+				this.scoreMarkerSprite.DrawRegion(ScreenManager.SpriteBatch, marker.dk, rectangle);
+				ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.Arial, marker.di, marker.dh, Color.Black, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0f);
+			}
+			for (int j = 0; j < 300; j++)
+			{
+				if (this.Platforms[j] != null && this.Platforms[j].IsActive && this.Platforms[j].IsUpdating)
+				{
+					this.Platforms[j].DrawAt(ScreenManager.SpriteBatch, ScreenManager.ContentManager, new Vector2((float)this.Platforms[j].Bounds.X, (float)this.Platforms[j].Bounds.Y));
+				}
+			}
+			for (int k = 0; k < 70; k++)
+			{
+				if (this.Monsters[k] != null && this.Monsters[k].IsAlive && this.Monsters[k].IsActive())
+				{
+					this.Monsters[k].Draw(ScreenManager.SpriteBatch, new Vector2((float)this.Monsters[k].Bounds.X, (float)this.Monsters[k].Bounds.Y));
+				}
+			}
+			for (int l = 0; l < 60; l++)
+			{
+				if (this.Springs[l] != null && this.Springs[l].IsActive && this.Springs[l].Moves)
+				{
+					this.Springs[l].Draw(ScreenManager.SpriteBatch, new Vector2((float)this.Springs[l].Bounds.X, (float)this.Springs[l].Bounds.Y));
+				}
+			}
+			for (int m = 0; m < this.Cannons.Length; m++)
+			{
+				if (this.Cannons[m] != null)
+				{
+					this.Cannons[m].awj(ScreenManager.SpriteBatch);
+				}
+			}
+		}
+		Vector2 _v2 = this.Avatar.PhysicsBody().Position;
+		_v2 = this.Avatar.PhysicsBody().Position + this.cameraOffset;
+		if (!this.hasEnded)
+		{
+			this.Avatar.DrawAt(ScreenManager.SpriteBatch, gameTime, _v2);
+		}
+		foreach (object value1 in this.frontLayers.Values)
+		{
+			if (value1 is Sprite)
+			{
+				((Sprite)value1).Draw(ScreenManager.SpriteBatch);
+			}
+			else if (value1 is RepeatingSprite)
+			{
+				((RepeatingSprite)value1).Draw(ScreenManager.SpriteBatch);
+			}
+		}
+		this.slideMessage.Draw(ScreenManager.SpriteBatch, ScreenManager.ContentManager);
+		if (Bootstrap.GetTheme() == Themes.Halloween || Bootstrap.GetTheme() == Themes.Ghost)
+		{
+			if (!this.Avatar.IsBoosted())
+			{
+				this.moonSprite.DrawAt(ScreenManager.SpriteBatch, _v2 - new Vector2((float)this.moonSprite.ScaledRect.Width * this.moonSprite.GetScale(), (float)this.moonSprite.ScaledRect.Height * this.moonSprite.GetScale()) / 2f);
+			}
+			else
+			{
+				this.moonSprite.DrawAt(ScreenManager.SpriteBatch, Vector2.Lerp(this.moonSprite.LastPosition, ScreenManager.ScreenCenter - new Vector2((float)this.moonSprite.ScaledRect.Width * this.moonSprite.GetScale(), (float)this.moonSprite.ScaledRect.Height * this.moonSprite.GetScale()) / 2f, (float)Math.Ceiling((double)GameplayScreen.Instance.elapsedTime) - GameplayScreen.Instance.elapsedTime));
+			}
+		}
+		if (!this.hasEnded)
+		{
+			this.Scenery.Draw(ScreenManager.SpriteBatch);
+			this.CloudLayer.Draw(ScreenManager.SpriteBatch);
+			this.BatSwarm.Draw(ScreenManager.SpriteBatch);
+			this.BirdFlock.Draw(ScreenManager.SpriteBatch);
+			this.EnemyManager.Draw(ScreenManager.SpriteBatch);
+		}
+		this.bubbles.DrawProjectiles(ScreenManager.SpriteBatch, gameTime);
+		if (Bootstrap.GetTheme() == Themes.Snow)
+		{
+			this.cloudField.Draw(ScreenManager.SpriteBatch, gameTime);
+		}
+		this.astroOverlay.Draw(ScreenManager.SpriteBatch);
+		Color white = Color.Black;
+		if (Bootstrap.GetTheme() == Themes.Default || Bootstrap.GetTheme() == Themes.Bunny || Bootstrap.GetTheme() == Themes.Creeps || Bootstrap.GetTheme() == Themes.WorldCup)
+		{
+			white = Color.White;
+		}
+		else if (Bootstrap.GetTheme() == Themes.Water)
+		{
+			white = new Color(230, 239, 250);
+		}
+		ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.scoreFont, this.currentHeight.ToString(StringTable.aff(351359721)), new Vector2(16f, -9f), white);
+		this.pauseButton.Draw(ScreenManager.SpriteBatch);
+		if (this.isPaused)
+		{
+			this.pauseMenu.Draw(ScreenManager.SpriteBatch);
+			this.resumeButton.Draw(ScreenManager.SpriteBatch);
+			this.restartButton.Draw(ScreenManager.SpriteBatch);
+		}
+		if (this.grassForeground.Texture != null)
+		{
+			this.grassForeground.Draw(ScreenManager.SpriteBatch);
+		}
+		ScreenManager.SpriteBatch.End();
+		if (base.TransitionAlpha <= 255)
+		{
+			ScreenManager.FadeBackBufferToBlack(255 - base.TransitionAlpha);
+		}
+		if (this.gameOverScreen != null)
+		{
+			this.gameOverScreen.DrawScreen(gameTime);
+		}
+		base.Draw(gameTime, this.cameraOffset);
+	}
+
+	public bool IsKeyPressed(Keys _k)
+	{
+		return this.IsKeyEdge(_k, false);
+	}
+
+	public bool IsKeyEdge(Keys _k, bool _b)
+	{
+		if (!_b)
+		{
+			if (this.currentKeyboard.IsKeyUp(_k) && (this.previousKeyboard.IsKeyDown(_k)))
+			{
+				return true;
+			}
+		}
+		else if (this.currentKeyboard.IsKeyDown(_k) && (this.previousKeyboard.IsKeyUp(_k)))
+		{
+			return true;
+		}
+		return false;
+	}
+
+	private void ReadMouse()
+	{
+		this.previousMouse = this.currentMouse;
+		this.currentMouse = Mouse.GetState();
+		this.mousePosition.X = (float)this.currentMouse.X;
+		this.mousePosition.Y = (float)this.currentMouse.Y;
+	}
+
+	private void EndGame()
+	{
+		if (!this.IsGameOver())
+		{
+			this.SetGameOver(true);
+			this.infoShown = false;
+			if (this.spawnThread != null)
+			{
+				this.spawnThread.Abort();
+			}
+			Properties.Settings.Default.LastScore = -Convert.ToInt32(Bootstrap.GetScale()) + Bootstrap.GetHeight() * Bootstrap.GetDepth();
+			Properties.Settings.Default.TimesPlayed += 1L;
+			Properties.Settings.Default.LastPlayTime = this.PlayTime;
+			if (Properties.Settings.Default.LongestPlayTime < this.PlayTime)
+			{
+				Properties.Settings.Default.LongestPlayTime = this.PlayTime;
+			}
+			Properties.Settings.Default.PlayTime = Properties.Settings.Default.PlayTime.Add(this.PlayTime);
+			Bootstrap.SaveSettings();
+			this.gameOverScreen = new MainMenuScreen2(this.suspiciousJump);
+			this.gameOverScreen.LoadContent();
+		}
+	}
+
+	private void ShiftWorld(GameTime gameTime, int distance)
+	{
+		if (-this.Avatar.PhysicsBody().Position.Y > (float)distance)
+		{
+			this.isShifting = true;
+			do
+			{
+			}
+			while (this.isSpawning);
+			Bootstrap.SetHeight(Bootstrap.GetHeight() + 1);
+			Vector2 vector2 = new Vector2(0f, (float)distance);
+			for (int i = 0; i < this.Platforms.Length - 1; i++)
+			{
+				if (this.Platforms[i] != null && !this.Platforms[i].IsRemoved)
+				{
+					this.Platforms[i].Body.Position = this.Platforms[i].Body.Position + vector2;
+					Platform platform = this.Platforms[i];
+					platform.OriginPosition = platform.OriginPosition + vector2;
+					this.Platforms[i].DrawBounds.Y = this.Platforms[i].DrawBounds.Y + (int)vector2.Y;
+					this.Platforms[i].Bounds.Y = this.Platforms[i].Bounds.Y + (int)vector2.Y;
+				}
+			}
+			for (int j = 0; j < this.Cannons.Length - 1; j++)
+			{
+				if (this.Cannons[j] != null)
+				{
+					this.Cannons[j].avt().Position = this.Cannons[j].avt().Position + vector2;
+				}
+			}
+			for (int k = 0; k < this.Monsters.Length - 1; k++)
+			{
+				if (this.Monsters[k] != null)
+				{
+					this.Monsters[k].Body.Position = this.Monsters[k].Body.Position + vector2;
+					Platform3 monster = this.Monsters[k];
+					monster.Anchor = monster.Anchor + vector2;
+					this.Monsters[k].Bounds.Y = this.Monsters[k].Bounds.Y + (int)vector2.Y;
+				}
+			}
+			for (int l = 0; l < this.Springs.Length - 1; l++)
+			{
+				if (this.Springs[l] != null)
+				{
+					this.Springs[l].Body.Position = this.Springs[l].Body.Position + vector2;
+					this.Springs[l].HomePosition = this.Springs[l].HomePosition + vector2;
+					this.Springs[l].Bounds.Y = this.Springs[l].Bounds.Y + (int)vector2.Y;
+				}
+			}
+			this.EnemyManager.StartY += distance;
+			this.spawnHeight = this.spawnHeight + (float)distance;
+			this.Avatar.PhysicsBody().Position = this.Avatar.PhysicsBody().Position + new Vector2(0f, (float)distance);
+			this.playerBody.Position = this.playerBody.Position + vector2;
+			this.cameraOffset = this.cameraOffset - vector2;
+			this.previousOffset = this.previousOffset - vector2;
+			this.cameraTarget = this.cameraTarget + vector2;
+			this.CameraView.Move(vector2);
+			this.isShifting = false;
+		}
+	}
+
+	private void TogglePause()
+	{
+		if (!this.IsGameOver())
+		{
+			if (!this.hasEnded)
+			{
+				this.isPaused = !this.isPaused;
+			}
+		}
+	}
+
+	public static Vector2 AngleToVector(float _a)
+	{
+		return new Vector2((float)Math.Cos((double)_a), (float)Math.Sin((double)_a));
+	}
+
+	public static float AngleBetween(Vector2 _l1, Vector2 _l2)
+	{
+		Vector3 vector3 = new Vector3(_l1.X, _l1.Y, 0f);
+		Vector3 vector31 = new Vector3(_l2.X, _l2.Y, 0f);
+		vector3.Normalize();
+		vector31.Normalize();
+		return (float)Math.Acos((double)Vector3.Dot(vector3, vector31));
+	}
+
+	public static int CrossSign(Vector2 _l1, Vector2 _l2)
+	{
+		if (_l1.Y * _l2.X - _l2.Y * _l1.X <= 0f)
+		{
+			return -1;
+		}
+		return 1;
+	}
+
+	public static string ResolveAssetPath(string _s)
+	{
+		string str;
+		if (GameplayScreen.resolvedPathCache.ContainsKey(string.Concat(Bootstrap.ThemeTexturePath, _s)))
+		{
+			return GameplayScreen.resolvedPathCache[string.Concat(Bootstrap.ThemeTexturePath, _s)];
+		}
+		if (File.Exists(string.Concat(Bootstrap.AppDataPath, Bootstrap.ThemeTexturePath, _s, StringTable.aff(351359713))))
+		{
+			GameplayScreen.resolvedPathCache.Add(string.Concat(Bootstrap.ThemeTexturePath, _s), string.Concat(Bootstrap.ThemeTexturePath, _s));
+			return string.Concat(Bootstrap.ThemeTexturePath, _s);
+		}
+		try
+		{
+			ZipHelper.ExtractEntry(StringTable.aff(351359734), string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359625)), StringTable.aff(351359641), string.Concat(Bootstrap.ThemeTexturePath.Replace(StringTable.aff(351359651), string.Empty), _s, StringTable.aff(351359713)));
+			str = string.Concat(Bootstrap.ThemeTexturePath, _s);
+		}
+		catch (Exception)
+		{
+			GameplayScreen.resolvedPathCache.Add(string.Concat(Bootstrap.ThemeTexturePath, _s), string.Concat(StringTable.aff(351359668), _s));
+			str = string.Concat(StringTable.aff(351359668), _s);
+		}
+		return str;
+	}
+
+	public static string ThemeVariantName(string _s)
+	{
+		switch (Bootstrap.GetTheme())
+		{
+			case Themes.Halloween:
+			{
+				if (_s == StringTable.aff(351359581))
+				{
+					return string.Concat(_s, GameplayScreen.Rng.Next(0, 4));
+				}
+				if (_s == StringTable.aff(351359599))
+				{
+					return string.Concat(_s, GameplayScreen.Rng.Next(0, 3));
+				}
+				return _s;
+			}
+			case Themes.Jungle:
+			case Themes.Space:
+			case Themes.Bunny:
+			{
+				if (_s == StringTable.aff(351359599))
+				{
+					return string.Concat(_s, GameplayScreen.Rng.Next(0, 3));
+				}
+				return _s;
+			}
+			case Themes.Water:
+			{
+				if (_s == StringTable.aff(351359588))
+				{
+					return string.Concat(_s, GameplayScreen.Rng.Next(0, 2));
+				}
+				if (_s == StringTable.aff(351359606))
+				{
+					return string.Concat(_s, GameplayScreen.Rng.Next(0, 2));
+				}
+				if (_s == StringTable.aff(351359599))
+				{
+					return string.Concat(_s, GameplayScreen.Rng.Next(0, 3));
+				}
+				if (_s == StringTable.aff(351359581))
+				{
+					return string.Concat(_s, GameplayScreen.Rng.Next(0, 4));
+				}
+				return _s;
+			}
+			default:
+			{
+				return _s;
+			}
+		}
+	}
+}

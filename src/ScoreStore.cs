@@ -316,9 +316,9 @@ internal sealed class ScoreStore
                     sw = new StreamWriter(DataFilePath);
                     for (int i = 0; i < retList.Count; i++)
                     {
-                        if (retList[i].name.Length >= 1)
-                            sw.WriteLine(retList[i].name + StringTable.aff(351355983) + retList[i].score + StringTable.aff(351355983) +
-                                retList[i].time + StringTable.aff(351355983) +
+                        if (retList[i].Name.Length >= 1)
+                            sw.WriteLine(retList[i].Name + StringTable.aff(351355983) + retList[i].Score + StringTable.aff(351355983) +
+                                retList[i].Place + StringTable.aff(351355983) +
                                 retList[i].checksum);
                     }
                 }
@@ -430,8 +430,8 @@ internal sealed class ScoreStore
         List<ScoreEntry> retList = list;
         retList.Sort(delegate(ScoreEntry s1, ScoreEntry s2)
         {
-            if (s1.score < s2.score) return 1;
-            else if (s1.score > s2.score) return -1;
+            if (s1.Score < s2.Score) return 1;
+            else if (s1.Score > s2.Score) return -1;
             else return 0;
         });
         return list;

@@ -414,9 +414,9 @@ public sealed class Platform2
     {
         if (it.CollisionGroup == 2 || it.CollisionGroup == 1)
         {
-            if ((!GameplayScreen.Instance.Avatar.nx() || this.Variant == StringTable.aff(351359768) || this.Variant.Contains(StringTable.aff(351363319))) && this.IsEnabled())
+            if ((!GameplayScreen.Instance.Avatar.IsBoosted() || this.Variant == StringTable.aff(351359768) || this.Variant.Contains(StringTable.aff(351363319))) && this.IsEnabled())
             {
-                if (!GameplayScreen.Instance.Avatar.pd())
+                if (!GameplayScreen.Instance.Avatar.IsBlocked())
                 {
                     return this.HandleContact(Me, it, collisionList);
                 }
@@ -428,7 +428,7 @@ public sealed class Platform2
         }
         else if (it.CollisionGroup == 7)
         {
-            if (GameplayScreen.Instance.EnemyManager.afh && this.Variant != StringTable.aff(351359768) && GameplayScreen.Instance.EnemyManager.agb())
+            if (GameplayScreen.Instance.EnemyManager.IsActive && this.Variant != StringTable.aff(351359768) && GameplayScreen.Instance.EnemyManager.Bounce())
             {
                 this.Bounce();
             }
@@ -437,7 +437,7 @@ public sealed class Platform2
         {
             if (this.Variant == StringTable.aff(351359581) || this.Variant == StringTable.aff(351359581))
             {
-                GameplayScreen.Instance.Avatar.pj();
+                GameplayScreen.Instance.Avatar.LastGameTime();
                 if ((float)GameplayScreen.Instance.elapsedTime - this.LastShotTime > 0.5f)
                 {
                     this.LastShotTime = (float)GameplayScreen.Instance.elapsedTime;
@@ -491,7 +491,7 @@ public sealed class Platform2
         string text = this.Variant;
         if (text == StringTable.aff(351359758) || text == StringTable.aff(351359747))
         {
-            if (it.CollisionGroup == 2 && !GameplayScreen.Instance.Avatar.nx() || it.CollisionGroup == 3 && GameplayScreen.Instance.EnemyManager.afh)
+            if (it.CollisionGroup == 2 && !GameplayScreen.Instance.Avatar.IsBoosted() || it.CollisionGroup == 3 && GameplayScreen.Instance.EnemyManager.IsActive)
             {
                 if (this.TryBounce(Me, it, new Vector2(0f, -1700f)))
                 {
@@ -500,85 +500,85 @@ public sealed class Platform2
                     this.Remove();
                 }
             }
-            else if (GameplayScreen.Instance.Avatar.pe())
+            else if (GameplayScreen.Instance.Avatar.IsActive())
             {
-                if (GameplayScreen.Instance.Avatar.nd >= 1f)
+                if (GameplayScreen.Instance.Avatar.Scale >= 1f)
                 {
                     this.LastBounceTime = (float)GameplayScreen.Instance.elapsedTime;
                 }
-                if (!GameplayScreen.Instance.Avatar.nx())
+                if (!GameplayScreen.Instance.Avatar.IsBoosted())
                 {
                     AudioManager.PlaySound(this.content, StringTable.aff(351363137));
                 }
-                if (GameplayScreen.Instance.Avatar.nd < 0.3f)
+                if (GameplayScreen.Instance.Avatar.Scale < 0.3f)
                 {
-                    if (GameplayScreen.Instance.Avatar.nd == 0f)
+                    if (GameplayScreen.Instance.Avatar.Scale == 0f)
                     {
                         Settings.Default.TimesUFO += 1L;
-                        GameplayScreen.Instance.Avatar.nz().ApplyImpulse(new Vector2(0f, 5000f));
-                        GameplayScreen.Instance.Avatar.nz().Position += new Vector2(0f, 200f);
+                        GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0f, 5000f));
+                        GameplayScreen.Instance.Avatar.PhysicsBody().Position += new Vector2(0f, 200f);
                     }
-                    GameplayScreen.Instance.Avatar.nd = 0f;
+                    GameplayScreen.Instance.Avatar.Scale = 0f;
                 }
                 else
                 {
                     float elapsedGameTime = (float)this.gameTime.ElapsedGameTime.TotalSeconds * 2f;
-                    GameplayScreen.Instance.Avatar.ny(true);
-                    GameplayScreen.Instance.Avatar.nd = Vector2.Lerp(new Vector2(GameplayScreen.Instance.Avatar.nd), new Vector2(0.25f), elapsedGameTime * 1.5f).X;
-                    GameplayScreen.Instance.Avatar.nz().LinearVelocity = this.Body.Position - Vector2.Lerp(GameplayScreen.Instance.Avatar.nz().Position, this.Body.Position - new Vector2(0f, 45f), elapsedGameTime);
-                    GameplayScreen.Instance.Avatar.nz().Position = Vector2.Lerp(GameplayScreen.Instance.Avatar.nz().Position, this.Body.Position - new Vector2(0f, 45f), elapsedGameTime);
+                    GameplayScreen.Instance.Avatar.SetBoosted(true);
+                    GameplayScreen.Instance.Avatar.Scale = Vector2.Lerp(new Vector2(GameplayScreen.Instance.Avatar.Scale), new Vector2(0.25f), elapsedGameTime * 1.5f).X;
+                    GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity = this.Body.Position - Vector2.Lerp(GameplayScreen.Instance.Avatar.PhysicsBody().Position, this.Body.Position - new Vector2(0f, 45f), elapsedGameTime);
+                    GameplayScreen.Instance.Avatar.PhysicsBody().Position = Vector2.Lerp(GameplayScreen.Instance.Avatar.PhysicsBody().Position, this.Body.Position - new Vector2(0f, 45f), elapsedGameTime);
                 }
             }
         }
         else if (text == StringTable.aff(351359768))
         {
-            if (GameplayScreen.Instance.Avatar.pe())
+            if (GameplayScreen.Instance.Avatar.IsActive())
             {
-                if (GameplayScreen.Instance.Avatar.nd < 0.3f)
+                if (GameplayScreen.Instance.Avatar.Scale < 0.3f)
                 {
-                    if (GameplayScreen.Instance.Avatar.nd == 0f)
+                    if (GameplayScreen.Instance.Avatar.Scale == 0f)
                     {
                         Settings.Default.TimesHole += 1L;
-                        GameplayScreen.Instance.Avatar.nz().ApplyImpulse(new Vector2(0f, 5000f));
-                        GameplayScreen.Instance.Avatar.nz().Position += new Vector2(0f, 200f);
+                        GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0f, 5000f));
+                        GameplayScreen.Instance.Avatar.PhysicsBody().Position += new Vector2(0f, 200f);
                     }
-                    GameplayScreen.Instance.Avatar.nd = 0f;
+                    GameplayScreen.Instance.Avatar.Scale = 0f;
                 }
                 else
                 {
-                    if (!GameplayScreen.Instance.Avatar.nx())
+                    if (!GameplayScreen.Instance.Avatar.IsBoosted())
                     {
                         AudioManager.PlaySound(this.content, StringTable.aff(351363155));
                     }
-                    GameplayScreen.Instance.Avatar.ny(true);
-                    GameplayScreen.Instance.Avatar.nd -= 0.015f;
-                    FarseerGames.FarseerPhysics.Dynamics.Body avatarBody = GameplayScreen.Instance.Avatar.nz();
+                    GameplayScreen.Instance.Avatar.SetBoosted(true);
+                    GameplayScreen.Instance.Avatar.Scale -= 0.015f;
+                    FarseerGames.FarseerPhysics.Dynamics.Body avatarBody = GameplayScreen.Instance.Avatar.PhysicsBody();
                     Vector2 position = this.Body.Position;
-                    Vector2 position2 = GameplayScreen.Instance.Avatar.nz().Position;
+                    Vector2 position2 = GameplayScreen.Instance.Avatar.PhysicsBody().Position;
                     Vector2 position3 = this.Body.Position;
                     TimeSpan elapsedGameTime = this.gameTime.ElapsedGameTime;
                     avatarBody.LinearVelocity = position - Vector2.Lerp(position2, position3, (float)elapsedGameTime.TotalSeconds * 4f);
-                    GameplayScreen.Instance.Avatar.nz().Rotation += 0.1f;
-                    GameplayScreen.Instance.Avatar.nz().Position = Vector2.Lerp(GameplayScreen.Instance.Avatar.nz().Position, this.Body.Position, (float)this.gameTime.ElapsedGameTime.TotalSeconds * 4f);
+                    GameplayScreen.Instance.Avatar.PhysicsBody().Rotation += 0.1f;
+                    GameplayScreen.Instance.Avatar.PhysicsBody().Position = Vector2.Lerp(GameplayScreen.Instance.Avatar.PhysicsBody().Position, this.Body.Position, (float)this.gameTime.ElapsedGameTime.TotalSeconds * 4f);
                 }
             }
         }
         else if (it.Body.LinearVelocity.Y < 0f)
         {
-            if (!GameplayScreen.Instance.Avatar.pe())
+            if (!GameplayScreen.Instance.Avatar.IsActive())
             {
                 return false;
             }
-            if (!GameplayScreen.Instance.Avatar.nx())
+            if (!GameplayScreen.Instance.Avatar.IsBoosted())
             {
                 AudioManager.PlaySound(this.content, StringTable.aff(351363171));
                 Settings.Default.TimesKilled += 1L;
-                GameplayScreen.Instance.Avatar.ny(true);
-                GameplayScreen.Instance.Avatar.nz().LinearVelocity = new Vector2(GameplayScreen.Instance.Avatar.nz().LinearVelocity.X, 0f);
+                GameplayScreen.Instance.Avatar.SetBoosted(true);
+                GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity = new Vector2(GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X, 0f);
                 this.Body.ApplyImpulse(new Vector2(0f, -10f));
             }
         }
-        else if (this.TryBounce(GameplayScreen.Instance.Avatar.oj(), it, new Vector2(0f, -1100f)))
+        else if (this.TryBounce(GameplayScreen.Instance.Avatar.CircleGeom(), it, new Vector2(0f, -1100f)))
         {
             AudioManager.PlaySound(this.content, StringTable.aff(351363184));
             Settings.Default.MonstersJumped += 1L;
@@ -588,15 +588,15 @@ public sealed class Platform2
     }
     public bool TryBounce(FarseerGames.FarseerPhysics.Collisions.Geom Me, FarseerGames.FarseerPhysics.Collisions.Geom it, Vector2 Speed)
     {
-        if (!GameplayScreen.Instance.Avatar.nx() && this.IsEnabled() && it.CollisionGroup == 2 && it.Body.LinearVelocity.Y >= 0f)
+        if (!GameplayScreen.Instance.Avatar.IsBoosted() && this.IsEnabled() && it.CollisionGroup == 2 && it.Body.LinearVelocity.Y >= 0f)
         {
-            GameplayScreen.Instance.Avatar.pj();
-            if ((float)GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.pf() > 0.5f)
+            GameplayScreen.Instance.Avatar.LastGameTime();
+            if ((float)GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.IdleTime() > 0.5f)
             {
                 this.LastBounceTime = (float)GameplayScreen.Instance.elapsedTime;
                 this.BounceCount++;
                 this.HasBounced = true;
-                GameplayScreen.Instance.Avatar.pg((float)GameplayScreen.Instance.elapsedTime);
+                GameplayScreen.Instance.Avatar.SetIdleTime((float)GameplayScreen.Instance.elapsedTime);
                 this.ApplyJump(it, Speed);
                 GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
                 GameplayScreen.Instance.initialHeight++;

@@ -229,7 +229,11 @@ public sealed class MainForm : Form
         this.FormClosing += delegate(object sender, FormClosingEventArgs e)
         {
             Bootstrap.SaveSettings();
-            Application.Exit();
+            // Not again while Application.Exit closes the forms: Mono would call this handler without end.
+            if (e.CloseReason != CloseReason.ApplicationExitCall)
+            {
+                Application.Exit();
+            }
         };
         this.MouseMove += this.MainForm_MouseMove;
         this.contextMenu.ResumeLayout(false);

@@ -241,6 +241,10 @@ internal static class Bootstrap
         else
             userProfile = new ScoreStore().GetTopEntry();
 
+        // No score saved yet: an empty profile (kept unset so that the first saved score is found)
+        if (userProfile == null)
+            return new ScoreEntry(string.Empty, 0, string.Empty);
+
         return userProfile;
     }
     public static void SetUserProfile(ScoreEntry value)
@@ -322,6 +326,16 @@ internal static class Bootstrap
             UpgradeSettings();
             Settings.Default.CurrentVersion = Encoder.GetVersion();
 
+            if (string.IsNullOrEmpty(Settings.Default.RegisteredEmail))
+            {
+                using (RegistrationForm registration = new RegistrationForm())
+                    registration.ShowDialog();
+
+                // The form ends the program when it is closed without an e-mail address.
+                if (string.IsNullOrEmpty(Settings.Default.RegisteredEmail))
+                    return;
+            }
+
             if (Settings.Default.iPhoneShow)
             {
                 Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351367253));
@@ -329,25 +343,27 @@ internal static class Bootstrap
                 ShowGameForm();
 
                 Application.DoEvents();
-                if (GameForm == null || GameForm.GetGameView() == null || !GameForm.GetGameView().IsHandleCreated)
+                // The game view is hidden until the intro, so its handle is made here
+                if (GameForm == null || GameForm.GetGameView() == null || GameForm.GetGameView().Handle == IntPtr.Zero)
                 {
                     // Fall back to the plain window when the framed form could not be created
                     Settings.Default.iPhoneShow = false;
-                    return;
                 }
+                else
+                {
+                    IntPtr hwnd = GameForm.GetGameView().Handle;
 
-                IntPtr hwnd = GameForm.GetGameView().Handle;
+                    if (Environment.OSVersion.Version.Major < 6)    // Windows XP and older
+                        GameForm.GetGameView().Location = new Point(37, 121);
+                    else                                            // Windows Vista and newer
+                        GameForm.GetGameView().Location = new Point(71, 144);
 
-                if (Environment.OSVersion.Version.Major < 6)    // Windows XP and older
-                    GameForm.GetGameView().Location = new Point(37, 121);
-                else                                            // Windows Vista and newer
-                    GameForm.GetGameView().Location = new Point(71, 144);
-
-                WaitForExtraFileSaving();                       
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351367291));
-                
-                GameHost = new MainGame(hwnd);
-                MainForm = GameForm;
+                    WaitForExtraFileSaving();                       
+                    Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351367291));
+                    
+                    GameHost = new MainGame(hwnd);
+                    MainForm = GameForm;
+                }
             }
 
             if (!Settings.Default.iPhoneShow)

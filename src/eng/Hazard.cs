@@ -26,6 +26,19 @@ public sealed class Hazard
 
 	ContentManager content;
 
+	public Hazard( ContentManager _content )
+	{
+		content = _content;
+		LoadAssets();
+		frameLocation = new Rectangle[ 8 ];
+		int width = texture.Width / frameLocation.Length;
+		for ( int i = 0; i < frameLocation.Length; i++ ) {
+			frameLocation[ i ] = new Rectangle( i * width, 0, width, texture.Height );
+		}
+		lastFrame = 4;
+		maxFrame = 7;
+	}
+
 	public void Spawn()
 	{
 		GameplayScreen.Instance.Avatar.IsControllable = false;
@@ -33,7 +46,7 @@ public sealed class Hazard
 		if ( PhysicsBody != null ) {
 			PhysicsBody.Dispose();
 		}
-		Animation.Reset();
+		Animation.abq();
 		startTime = GameplayScreen.Instance.elapsedTime;
 		startY = GameplayScreen.Instance.playerBody.Position.Y;
 		PhysicsBody = BodyFactory.Instance.CreateRectangleBody( 2, 20, 1f );
@@ -68,7 +81,7 @@ public sealed class Hazard
 			if ( isSpawned == false ) {
 				return;
 			}
-			PhysicsBody.Position = GameplayScreen.Instance.Avatar.GetBody().Position;
+			PhysicsBody.Position = GameplayScreen.Instance.Avatar.PhysicsBody().Position;
 			PhysicsBody.LinearVelocity = Vector2.Zero;
 			if ( GameplayScreen.Instance.elapsedTime - startTime < 0.5f ) {
 				frameIndex = (int)( ( GameplayScreen.Instance.elapsedTime - startTime ) * 100 - 10 );
@@ -99,12 +112,12 @@ public sealed class Hazard
 		}
 		if ( isActive && !GameplayScreen.Instance.isPaused ) {
 			if ( GameplayScreen.Instance.elapsedTime - startTime < 5f ) {
-				GameplayScreen.Instance.Avatar.GetBody().LinearVelocity = new Vector2( GameplayScreen.Instance.Avatar.GetBody().LinearVelocity.X,
+				GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity = new Vector2( GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X,
 					-( 350f * ( ( GameplayScreen.Instance.elapsedTime - startTime ) * ( 5f - ( GameplayScreen.Instance.elapsedTime - startTime ) ) ) ) );
 				return;
 			}
 			isActive = false;
-			Body body = GameplayScreen.Instance.Avatar.GetBody();
+			Body body = GameplayScreen.Instance.Avatar.PhysicsBody();
 			Vector2 velocity = body.LinearVelocity * .75f;
 			body.LinearVelocity = velocity;
 		}

@@ -40,6 +40,11 @@ public sealed class Platform3
     public float CarrierOffset;
     private bool collidable;
 
+    public Platform3(int index, ContentManager pContent, string _Type, Vector2 pos)
+    {
+        Initialize(index, pContent, _Type, pos);
+    }
+
     /// <summary>
     /// Is this platform still active?
     /// </summary>
@@ -107,14 +112,14 @@ public sealed class Platform3
                                     if (monster == null)
                                     {
                                         monster = GameplayScreen.Instance.Platforms[index];
-                                        CarrierOffset = monster.OriginPosition.X - Anchor.X;
+                                        CarrierOffset = Anchor.X - monster.Body.Position.X;
                                     }
                                     else
                                     {
                                         if (monster.OriginPosition.Y < pair.Geom.Body.Position.Y)
                                         {
                                             monster = GameplayScreen.Instance.Platforms[index];
-                                            CarrierOffset = monster.OriginPosition.X - Anchor.X;
+                                            CarrierOffset = Anchor.X - monster.Body.Position.X;
                                         }
                                     }
                                 }
@@ -143,14 +148,14 @@ public sealed class Platform3
                                     if (monster == null)
                                     {
                                         monster = GameplayScreen.Instance.Platforms[index];
-                                        CarrierOffset = monster.OriginPosition.X - Anchor.X;
+                                        CarrierOffset = Anchor.X - monster.Body.Position.X;
                                     }
                                     else
                                     {
                                         if (monster.OriginPosition.Y < pair.Geom.Body.Position.Y)
                                         {
                                             monster = GameplayScreen.Instance.Platforms[index];
-                                            CarrierOffset = monster.OriginPosition.X - Anchor.X;
+                                            CarrierOffset = Anchor.X - monster.Body.Position.X;
                                         }
                                     }
                                 }
@@ -391,7 +396,7 @@ public sealed class Platform3
         {
             if (geom2.CollisionGroup == 1 || geom2.CollisionGroup == 2)
             {
-                if (!GameplayScreen.Instance.Avatar.nx() && IsCollidable() && !GameplayScreen.Instance.Avatar.pd())
+                if (!GameplayScreen.Instance.Avatar.IsBoosted() && IsCollidable() && !GameplayScreen.Instance.Avatar.IsBlocked())
                 {
                     return BouncePlayer(geom, geom2, contactList);
                 }
@@ -417,31 +422,31 @@ public sealed class Platform3
                 Doodle_Jump_PC.Properties.Settings.Default.shieldsUsed++;
                 UseCount++;
                 PowerUsed = true;
-                GameplayScreen.Instance.Scenery.rh = true;
-                GameplayScreen.Instance.Scenery.rp();
+                GameplayScreen.Instance.Scenery.IsRunning = true;
+                GameplayScreen.Instance.Scenery.Start();
                 Deactivate();
                 break;
             case "Blue":
-                if (GameplayScreen.Instance.Avatar.nz().LinearVelocity.Y > 0)
+                if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y > 0)
                 {
                     if (geom2.CollisionGroup != 2)
                         return false;
                     Doodle_Jump_PC.Properties.Settings.Default.SpringBootsUsed++;
                     UseCount++;
                     PowerUsed = true;
-                    GameplayScreen.Instance.EnemyManager.afh = true;
-                    GameplayScreen.Instance.EnemyManager.afy();
+                    GameplayScreen.Instance.EnemyManager.IsActive = true;
+                    GameplayScreen.Instance.EnemyManager.Spawn();
                     Deactivate();
                 }
                 break;
             case "Green":
-                if (GameplayScreen.Instance.Avatar.ne == true)
+                if (GameplayScreen.Instance.Avatar.IsRotated == true)
                     break;
                 Doodle_Jump_PC.Properties.Settings.Default.HatUsed++;
                 UseCount++;
                 PowerUsed = true;
-                GameplayScreen.Instance.BirdFlock.azw = true;
-                GameplayScreen.Instance.BirdFlock.ban();
+                GameplayScreen.Instance.BirdFlock.IsBouncing = true;
+                GameplayScreen.Instance.BirdFlock.Spawn();
                 Deactivate();
                 break;
             case "Red":
@@ -452,36 +457,36 @@ public sealed class Platform3
                 }
                 break;
             case "White":
-                if (GameplayScreen.Instance.Avatar.ne == true)
+                if (GameplayScreen.Instance.Avatar.IsRotated == true)
                     break;
                 Doodle_Jump_PC.Properties.Settings.Default.JetpackUsed++;
                 UseCount++;
                 PowerUsed = true;
-                GameplayScreen.Instance.BatSwarm.agn = true;
-                GameplayScreen.Instance.BatSwarm.ahd();
+                GameplayScreen.Instance.BatSwarm.IsDiving = true;
+                GameplayScreen.Instance.BatSwarm.Spawn();
                 Deactivate();
                 break;
             case "Wood":
-                GameplayScreen.Instance.EnemyManager.afl = -1000f;
+                GameplayScreen.Instance.EnemyManager.StartY = -1000f;
                 Doodle_Jump_PC.Properties.Settings.Default.RocketUsed++;
                 UseCount++;
                 PowerUsed = true;
-                GameplayScreen.Instance.CloudLayer.jo = true;
-                GameplayScreen.Instance.CloudLayer.kc();
+                GameplayScreen.Instance.CloudLayer.isActive = true;
+                GameplayScreen.Instance.CloudLayer.Spawn();
                 Deactivate();
                 break;
             case "Yellow":
                 if (TryBounce(geom, geom2, contactList, new Vector2(0, -1900)))
                 {
-                    if (GameplayScreen.Instance.Avatar.nz().LinearVelocity.X > 0)
+                    if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X > 0)
                     {
-                        GameplayScreen.Instance.Avatar.my = (float)Math.PI * 2.0f;
-                        GameplayScreen.Instance.Avatar.nz().Rotation = 0;
+                        GameplayScreen.Instance.Avatar.StartRotation = (float)Math.PI * 2.0f;
+                        GameplayScreen.Instance.Avatar.PhysicsBody().Rotation = 0;
                     }
                     else
                     {
-                        GameplayScreen.Instance.Avatar.my = 0;
-                        GameplayScreen.Instance.Avatar.nz().Rotation = (float)Math.PI * 2.0f - .1f;
+                        GameplayScreen.Instance.Avatar.StartRotation = 0;
+                        GameplayScreen.Instance.Avatar.PhysicsBody().Rotation = (float)Math.PI * 2.0f - .1f;
                     }
 
                     AudioManager.PlaySound(content, "TrampolineUsed");
@@ -502,20 +507,20 @@ public sealed class Platform3
     /// <returns></returns>
     public bool TryBounce(Geom geom, Geom geom2, ContactList contactList, Vector2 Velocity)
     {
-        if (!GameplayScreen.Instance.Avatar.nx() && IsCollidable())
+        if (!GameplayScreen.Instance.Avatar.IsBoosted() && IsCollidable())
             if (geom2.CollisionGroup == 2)
             {
                 ///Bounce only when the player is falling.
                 if (geom2.Body.LinearVelocity.Y >= 0)
                 {
-                    GameplayScreen.Instance.Avatar.pj();
-                    if (GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.pf() > .5f)
+                    GameplayScreen.Instance.Avatar.LastGameTime();
+                    if (GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.IdleTime() > .5f)
                     {
                         LastJumpTime = GameplayScreen.Instance.elapsedTime;
                         UseCount++;
                         PowerUsed = true;
                         TextureIndex = 1;
-                        GameplayScreen.Instance.Avatar.pg((float)GameplayScreen.Instance.elapsedTime);
+                        GameplayScreen.Instance.Avatar.SetIdleTime((float)GameplayScreen.Instance.elapsedTime);
                         geom2.Body.ClearForce();
                         geom2.Body.ApplyImpulse(new Vector2(0, Velocity.Y - geom2.Body.Mass * geom2.Body.LinearVelocity.Y));
 

@@ -42,141 +42,96 @@ public sealed class KeyBindingScreen : GameScreen
 		var d = ScreenManager.SpriteFonts.textFont;
 
 		shootLeftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
-		shootLeftBox.Position = new Vector2( 50, 20 );
+		shootLeftBox.setPosition( new Vector2( 50, 20 ) );
 
-		shootLeftBox.Color = Color.Black;
-		shootLeftBox.Scale = new Vector2( 0.65f );
-		shootLeftBox.Type = Alignment.Left;
-		shootLeftBox.ScaleChange = new Vector2( 1.0f );
-		shootLeftBox.ScaleMax = 8f;
-		shootLeftBox.Permanent = false;
-		shootLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		shootLeftBox.setTextColor( Color.Black );
+		shootLeftBox.setScale( new Vector2( 0.65f ) );
+		shootLeftBox.setAlignment( Alignments.TextAlignment.Left );
+		shootLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootLeftBox.SetPlaceholderText( string.Empty );
-		shootLeftBox.FadeTimer2 = 999;
-		shootLeftBox.FontSize = 24;
 
 		shootLeftBox.Initialize();
 
 		shootTopLeftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
-		shootTopLeftBox.Position = new Vector2( 50, 80 );
+		shootTopLeftBox.setPosition( new Vector2( 50, 80 ) );
 
-		shootTopLeftBox.Color = Color.Black;
-		shootTopLeftBox.ScaleChange = new Vector2( 1.0f );
-		shootTopLeftBox.Scale = new Vector2( 0.65f );
-		shootTopLeftBox.ScaleMax = 8f;
-		shootTopLeftBox.Type = Alignment.Left;
-		shootTopLeftBox.Permanent = false;
-		shootTopLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
+		shootTopLeftBox.setTextColor( Color.Black );
+		shootTopLeftBox.setScale( new Vector2( 0.65f ) );
+		shootTopLeftBox.setAlignment( Alignments.TextAlignment.Left );
+		shootTopLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootTopLeftBox.SetPlaceholderText( string.Empty );
-		shootTopLeftBox.FadeTimer2 = 280;
-		shootTopLeftBox.FontSize = 24;
 
 		shootTopLeftBox.Initialize();
 
 		shootUpBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
-		shootUpBox.Position = new Vector2( 50, 140 );
+		shootUpBox.setPosition( new Vector2( 50, 140 ) );
 
-		shootUpBox.Color = Color.Black;
-		shootUpBox.ScaleChange = new Vector2( 1.0f );
-		shootUpBox.Scale = new Vector2( 0.65f );
-		shootUpBox.ScaleMax = 8f;
-		shootUpBox.Type = Alignment.Left;
-		shootUpBox.Permanent = false;
-		shootUpBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootUp ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-		shootUpBox.FadeTimer2 = 280;
-		shootUpBox.FontSize = 24;
+		shootUpBox.setTextColor( Color.Black );
+		shootUpBox.setScale( new Vector2( 0.65f ) );
+		shootUpBox.setAlignment( Alignments.TextAlignment.Left );
+		shootUpBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootUp ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootUpBox.SetPlaceholderText( string.Empty );
 
 		shootUpBox.Initialize();
 
 		shootTopRightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
-		shootTopRightBox.Position = new Vector2( 50, 200 );
+		shootTopRightBox.setPosition( new Vector2( 50, 200 ) );
 
-		shootTopRightBox.Color = Color.Black;
-		shootTopRightBox.ScaleChange = new Vector2( 1.0f );
-		shootTopRightBox.Scale = new Vector2( 0.65f );
-		shootTopRightBox.ScaleMax = 8f;
-		shootTopRightBox.Type = Alignment.Left;
-		shootTopRightBox.Permanent = false;
-		shootTopRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-		shootTopRightBox.FadeTimer2 = 280;
-		shootTopRightBox.FontSize = 24;
+		shootTopRightBox.setTextColor( Color.Black );
+		shootTopRightBox.setScale( new Vector2( 0.65f ) );
+		shootTopRightBox.setAlignment( Alignments.TextAlignment.Left );
+		shootTopRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootTopRightBox.SetPlaceholderText( string.Empty );
 
 		shootTopRightBox.Initialize();
 
 		shootRightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
-		shootRightBox.Position = new Vector2( 50, 260 );
+		shootRightBox.setPosition( new Vector2( 50, 260 ) );
 
-		shootRightBox.Color = Color.Black;
-		shootRightBox.ScaleChange = new Vector2( 1.0f );
-		shootRightBox.Scale = new Vector2( 0.65f );
-		shootRightBox.ScaleMax = 8f;
-		shootRightBox.Type = Alignment.Left;
-		shootRightBox.Permanent = false;
-		shootRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-		shootRightBox.FadeTimer2 = 280;
-		shootRightBox.FontSize = 24;
+		shootRightBox.setTextColor( Color.Black );
+		shootRightBox.setScale( new Vector2( 0.65f ) );
+		shootRightBox.setAlignment( Alignments.TextAlignment.Left );
+		shootRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootRightBox.SetPlaceholderText( string.Empty );
 
 		shootRightBox.Initialize();
 
 		rightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
-		rightBox.Position = new Vector2( 166, 368 );
+		rightBox.setPosition( new Vector2( 166, 368 ) );
 
-		rightBox.Color = Color.Black;
-		rightBox.ScaleChange = new Vector2( 1.0f );
-		rightBox.Scale = new Vector2( 0.65f );
-		rightBox.ScaleMax = 8f;
-		rightBox.Permanent = false;
-		rightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-		rightBox.FadeTimer2 = 280;
-		rightBox.FontSize = 24;
+		rightBox.setTextColor( Color.Black );
+		rightBox.setScale( new Vector2( 0.65f ) );
+		rightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		rightBox.SetPlaceholderText( string.Empty );
 
 		rightBox.Initialize();
 
 		leftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
-		leftBox.Position = new Vector2( 43, 368 );
+		leftBox.setPosition( new Vector2( 43, 368 ) );
 
-		leftBox.Color = Color.Black;
-		leftBox.ScaleChange = new Vector2( 1.0f );
-		leftBox.Scale = new Vector2( 0.65f );
-		leftBox.ScaleMax = 8f;
-		leftBox.Permanent = false;
-		leftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-		leftBox.FadeTimer2 = 280;
-		leftBox.FontSize = 24;
+		leftBox.setTextColor( Color.Black );
+		leftBox.setScale( new Vector2( 0.65f ) );
+		leftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		leftBox.SetPlaceholderText( string.Empty );
 
 		leftBox.Initialize();
 
 		fastLeftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
-		fastLeftBox.Position = new Vector2( 187, 231 );
+		fastLeftBox.setPosition( new Vector2( 187, 231 ) );
 
-		fastLeftBox.Color = Color.Black;
-		fastLeftBox.ScaleChange = new Vector2( 1.0f );
-		fastLeftBox.Scale = new Vector2( 0.65f );
-		fastLeftBox.ScaleMax = 8f;
-		fastLeftBox.Permanent = false;
-		fastLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-		fastLeftBox.FadeTimer2 = 280;
-		fastLeftBox.FontSize = 24;
+		fastLeftBox.setTextColor( Color.Black );
+		fastLeftBox.setScale( new Vector2( 0.65f ) );
+		fastLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		fastLeftBox.SetPlaceholderText( string.Empty );
 
 		fastLeftBox.Initialize();
 
 		fastRightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
-		fastRightBox.Position = new Vector2( 187, 111 );
+		fastRightBox.setPosition( new Vector2( 187, 111 ) );
 
-		fastRightBox.Color = Color.Black;
-		fastRightBox.ScaleChange = new Vector2( 1.0f );
-		fastRightBox.Scale = new Vector2( 0.65f );
-		fastRightBox.ScaleMax = 8f;
-		fastRightBox.Permanent = false;
-		fastRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-		fastRightBox.FadeTimer2 = 280;
-		fastRightBox.FontSize = 24;
+		fastRightBox.setTextColor( Color.Black );
+		fastRightBox.setScale( new Vector2( 0.65f ) );
+		fastRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		fastRightBox.SetPlaceholderText( string.Empty );
 
 		fastRightBox.Initialize();
@@ -363,16 +318,6 @@ public sealed class KeyBindingScreen : GameScreen
 				{
 					Doodle_Jump_PC.Properties.Settings.Default.keyRight = t[ 0 ];
 				}
-
-				shootLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-				shootRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-				shootTopLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-				shootTopRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-				shootUpBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootUp ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-				leftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-				fastLeftBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-				fastRightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
-				rightBox.Name = ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty );
 			}
 		}
 
@@ -385,6 +330,17 @@ public sealed class KeyBindingScreen : GameScreen
 		shootTopLeftBox.Update( a );
 		shootTopRightBox.Update( a );
 		shootUpBox.Update( a );
+
+		// the labels always show the bindings, whatever the focused box took as typed text
+		shootLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootTopLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootTopRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootUpBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootUp ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		leftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		fastLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		fastRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		rightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 
 		UpdateMousePosition();
 
@@ -399,31 +355,31 @@ public sealed class KeyBindingScreen : GameScreen
 
 		background.Draw( ScreenManager.SpriteBatch );
 
-		shootLeftBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootLeftBox.setSpriteBatch( ScreenManager.SpriteBatch );
 		shootLeftBox.Draw( a );
 
-		shootTopLeftBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootTopLeftBox.setSpriteBatch( ScreenManager.SpriteBatch );
 		shootTopLeftBox.Draw( a );
 
-		shootUpBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootUpBox.setSpriteBatch( ScreenManager.SpriteBatch );
 		shootUpBox.Draw( a );
 
-		shootTopRightBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootTopRightBox.setSpriteBatch( ScreenManager.SpriteBatch );
 		shootTopRightBox.Draw( a );
 
-		shootRightBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		shootRightBox.setSpriteBatch( ScreenManager.SpriteBatch );
 		shootRightBox.Draw( a );
 
-		leftBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		leftBox.setSpriteBatch( ScreenManager.SpriteBatch );
 		leftBox.Draw( a );
 
-		fastLeftBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		fastLeftBox.setSpriteBatch( ScreenManager.SpriteBatch );
 		fastLeftBox.Draw( a );
 
-		fastRightBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		fastRightBox.setSpriteBatch( ScreenManager.SpriteBatch );
 		fastRightBox.Draw( a );
 
-		rightBox.SetSpriteBatch( ScreenManager.SpriteBatch );
+		rightBox.setSpriteBatch( ScreenManager.SpriteBatch );
 		rightBox.Draw( a );
 
 		Color d = Color.White;

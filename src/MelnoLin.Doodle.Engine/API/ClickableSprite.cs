@@ -137,7 +137,7 @@ public sealed class ClickableSprite {
         } else if (pressedTexture != null && mouseState.LeftButton == ButtonState.Pressed) {
             spriteBatch.Draw(pressedTexture, Position, new Rectangle?(new Rectangle(0, 0, pressedTexture.Width, pressedTexture.Height)), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
         } else if (normalTexture != null) {
-            spriteBatch.Draw(normalTexture, Position, new Rectangle?(new Rectangle(0, 0, normalTexture.Width, normalTexture.Height)), Color.White, 0f, Vector2.Zero, GetScale(), effects, 0f);
+            spriteBatch.Draw(normalTexture, Position, new Rectangle?(new Rectangle(0, 0, normalTexture.Width, normalTexture.Height)), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
         }
         if (Bootstrap.Physics != null && GameScreen.DebugViewEnabled || GameScreen.PhysicsSimulator != null && GameScreen.DebugViewEnabled) {
             LineBrush brush = new LineBrush(1, Color.Red);

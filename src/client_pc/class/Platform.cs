@@ -208,7 +208,7 @@ public sealed class Platform
                 }
             case "rise.png":
                 {
-                    DrawBounds.Y += 100;
+                    DrawBounds.Y -= 100;
                     Body.Position = Body.Position - new Vector2(0f, 100f);
                     counter = 1;
                     break;
@@ -444,19 +444,19 @@ public sealed class Platform
                         {
                             stage = 4;
                             stageStart = DateTime.Now;
+
+                            if (GameplayScreen.Rng.Next(10) > 5)
+                            {
+                                AudioManager.PlaySound(content, StringTable.aff(351365028));
+                            }
+                            else
+                            {
+                                AudioManager.PlaySound(content, StringTable.aff(351365045));
+                            }
                         }
                     }
                     else if (stage == 4)
                     {
-                        if (GameplayScreen.Rng.Next(10) > 5)
-                        {
-                            AudioManager.PlaySound(content, StringTable.aff(351365028));
-                        }
-                        else
-                        {
-                            AudioManager.PlaySound(content, StringTable.aff(351365045));
-                        }
-
                         TimeSpan falling = DateTime.Now - stageStart;
                         if (falling.TotalMilliseconds > 100d)
                         {
@@ -531,18 +531,18 @@ public sealed class Platform
         {
             return true;
         }
-        if (d.CollisionGroup != 2 || GameplayScreen.Instance.Avatar.nx() || d.Body.LinearVelocity.Y < 0f) //忽略道具、主角状态、已经上升时
+        if (d.CollisionGroup != 2 || GameplayScreen.Instance.Avatar.IsBoosted() || d.Body.LinearVelocity.Y < 0f) //忽略道具、主角状态、已经上升时
         {
             return false;
         }
 
-        GameplayScreen.Instance.Avatar.pj();
-        if ((GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.pf()) <= 0.5f)
+        GameplayScreen.Instance.Avatar.LastGameTime();
+        if ((GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.IdleTime()) <= 0.5f)
         {
             return false;
         }
 
-        if (GameplayScreen.Instance.EnemyManager.afh == true)
+        if (GameplayScreen.Instance.EnemyManager.IsActive == true)
         {
             return false;
         }
@@ -556,7 +556,7 @@ public sealed class Platform
             return false;
         }
 
-        GameplayScreen.Instance.Avatar.pg(GameplayScreen.Instance.elapsedTime);
+        GameplayScreen.Instance.Avatar.SetIdleTime(GameplayScreen.Instance.elapsedTime);
         d.Body.ClearForce();
 
         if (Impulse.Y == 0)

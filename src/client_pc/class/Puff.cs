@@ -16,6 +16,23 @@ public sealed class Puff
     ContentManager content;
 
 
+    // 新建道具包。
+    public Puff(ContentManager a)
+    {
+
+        content = a;
+        LoadTexture(a);
+
+        frameRects = new Rectangle[3];
+        int w = texture.Width / frameRects.Length;
+        for (int i = 0; i < frameRects.Length; i++)
+        {
+            frameRects[i] = new Rectangle(i * w, 0, w, texture.Height);
+        }
+
+    } // Puff(ContentManager a) //新建道具包。
+
+
     // 开始收集道具！
     public void Start()
     {
@@ -81,14 +98,14 @@ public sealed class Puff
             return;
         }
 
-        if (GameplayScreen.Instance.Avatar.nz().LinearVelocity.X > 0f)
+        if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X > 0f)
         {
-            Position = GameplayScreen.Instance.Avatar.nc + new Vector2(3f, 6f);
+            Position = GameplayScreen.Instance.Avatar.DrawPosition + new Vector2(3f, 6f);
             a.Draw(texture, Position, frameRects[Frame], Color.White, 0f, new Vector2(Convert.ToSingle(frameRects[0].Center.X), Convert.ToSingle(frameRects[0].Center.Y)), 1f, SpriteEffects.None, 0f);
         }
         else
         {
-            Position = GameplayScreen.Instance.Avatar.nc + new Vector2(-3f, 6f);
+            Position = GameplayScreen.Instance.Avatar.DrawPosition + new Vector2(-3f, 6f);
             a.Draw(texture, Position, frameRects[Frame], Color.White, 0f, new Vector2(Convert.ToSingle(frameRects[0].Center.X), Convert.ToSingle(frameRects[0].Center.Y)), 1f, SpriteEffects.None, 0f);
         }
 

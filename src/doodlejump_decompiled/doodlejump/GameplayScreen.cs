@@ -256,13 +256,13 @@ public sealed class GameplayScreen : GameScreen
 		this.topScores = this.scoreStore.GetTopEntries(100, false);
 		foreach (ScoreEntry entry in this.topScores)
 		{
-			if (usedBuckets.Contains(entry.ge / 10 / 10))
+			if (usedBuckets.Contains(entry.Score / 10 / 10))
 			{
 				list.Add(entry);
 			}
 			else
 			{
-				usedBuckets.Add(entry.ge / 10 / 10);
+				usedBuckets.Add(entry.Score / 10 / 10);
 			}
 		}
 		this.scoreStore.SortEntries(list);
@@ -547,6 +547,7 @@ public sealed class GameplayScreen : GameScreen
 		}
 		if (this.currentLevel == null)
 		{
+			this.isSpawning = false;
 			return;
 		}
 		if (Bootstrap.GetTheme() == Themes.WorldCup && !this.currentLevel.Generated)
@@ -974,7 +975,7 @@ public sealed class GameplayScreen : GameScreen
 						}
 						else if (this.Platforms[k].DrawBounds.Top + this.cameraOffset.Y < 0f)
 						{
-							if (!this.Platforms[k].IsUpdating)
+							if (this.Platforms[k].IsUpdating)
 							{
 								this.Platforms[k].IsUpdating = false;
 							}
@@ -1011,7 +1012,7 @@ public sealed class GameplayScreen : GameScreen
 						}
 						else if (this.Monsters[l].Bounds.Bottom < 0)
 						{
-							if (!this.Monsters[l].IsActive())
+							if (this.Monsters[l].IsActive())
 							{
 								this.Monsters[l].SetActive(false);
 							}
@@ -1193,7 +1194,7 @@ public sealed class GameplayScreen : GameScreen
 							if (bubble.Position.Y > 550f)
 							{
 								bubble.Position.Y = -110f;
-								bubble.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 0f);
+								bubble.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), -110f);
 								bubble.Tag = GameplayScreen.Rng.Next(0, 2);
 							}
 							if (bubble.Position.X > 320f)
@@ -1258,10 +1259,10 @@ public sealed class GameplayScreen : GameScreen
 					float _f8 = (float)(320 - this.scoreMarkerSprite.DrawBounds.Width);
 					foreach (ScoreEntry _g in this.topScores)
 					{
-						Vector2 _v2 = new Vector2(_f8, _f7 - _g.ge);
+						Vector2 _v2 = new Vector2(_f8, _f7 - _g.Score);
 						if (_v2.Y > 0f && _v2.Y < 480f)
 						{
-							this.scoreMarkers.Add(new ScoreMarker(_g.gf, _v2, _g.ge, base.ScreenManager));
+							this.scoreMarkers.Add(new ScoreMarker(_g.Name, _v2, _g.Score, base.ScreenManager));
 						}
 					}
 				}
@@ -1481,7 +1482,7 @@ public sealed class GameplayScreen : GameScreen
 			while (this.isSpawning);
 			Bootstrap.SetHeight(Bootstrap.GetHeight() + 1);
 			Vector2 vector2 = new Vector2(0f, (float)distance);
-			for (int i = 0; i < this.Platforms.Length - 1; i++)
+			for (int i = 0; i < this.Platforms.Length; i++)
 			{
 				if (this.Platforms[i] != null && !this.Platforms[i].IsRemoved)
 				{
@@ -1492,14 +1493,14 @@ public sealed class GameplayScreen : GameScreen
 					this.Platforms[i].Bounds.Y = this.Platforms[i].Bounds.Y + (int)vector2.Y;
 				}
 			}
-			for (int j = 0; j < this.Cannons.Length - 1; j++)
+			for (int j = 0; j < this.Cannons.Length; j++)
 			{
 				if (this.Cannons[j] != null)
 				{
 					this.Cannons[j].avt().Position = this.Cannons[j].avt().Position + vector2;
 				}
 			}
-			for (int k = 0; k < this.Monsters.Length - 1; k++)
+			for (int k = 0; k < this.Monsters.Length; k++)
 			{
 				if (this.Monsters[k] != null)
 				{
@@ -1509,7 +1510,7 @@ public sealed class GameplayScreen : GameScreen
 					this.Monsters[k].Bounds.Y = this.Monsters[k].Bounds.Y + (int)vector2.Y;
 				}
 			}
-			for (int l = 0; l < this.Springs.Length - 1; l++)
+			for (int l = 0; l < this.Springs.Length; l++)
 			{
 				if (this.Springs[l] != null)
 				{

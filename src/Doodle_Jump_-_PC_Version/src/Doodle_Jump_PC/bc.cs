@@ -48,15 +48,15 @@ public sealed class PlayerSprite
     public void Spawn()
     {
         if (PhysicsBody != null) PhysicsBody.Dispose();
-        Animation.Restart();
+        Animation.abq();
         StartTime = GameplayScreen.Instance.elapsedTime;
         StartY = GameplayScreen.Instance.playerBody.Position.Y;
         
         PhysicsBody = BodyFactory.Instance.CreateRectangleBody(32f, 32f, 1f);
         Bootstrap.Physics.Add(PhysicsBody);                
-        GameplayScreen.Instance.Avatar.GetBody().ClearForce();
-        GameplayScreen.Instance.Avatar.GetBody().ClearTorque();
-        GameplayScreen.Instance.Avatar.GetBody().ClearImpulse();
+        GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
+        GameplayScreen.Instance.Avatar.PhysicsBody().ClearTorque();
+        GameplayScreen.Instance.Avatar.PhysicsBody().ClearImpulse();
         IsActive = true;          
     }
 
@@ -80,10 +80,10 @@ public sealed class PlayerSprite
     public void Draw(SpriteBatch sb)
     {
         if (PhysicsBody == null) return;
-        if (GameplayScreen.Instance.Avatar.IsHidden()) return;
+        if (GameplayScreen.Instance.Avatar.IsBoosted()) return;
         if (!IsBouncing) { 
       
-        Vector2 drawVector = GameplayScreen.Instance.CameraView.Transform(PhysicsBody.Position) + new Vector2(10f, 15f);
+        Vector2 drawVector = GameplayScreen.Instance.CameraView.ToScreen(PhysicsBody.Position) + new Vector2(10f, 15f);
 
         if (drawVector.Y > 480f || drawVector.Y < 0) {
             if (!PhysicsBody.IsDisposed) Despawn();
@@ -122,13 +122,13 @@ public sealed class PlayerSprite
         else
         {
 
-            PhysicsBody.Position = GameplayScreen.Instance.Avatar.GetBody().Position;
+            PhysicsBody.Position = GameplayScreen.Instance.Avatar.PhysicsBody().Position;
             PhysicsBody.LinearVelocity = new Vector2(0, 0);
 
-            if (GameplayScreen.Instance.Avatar.GetBody().LinearVelocity.X > 0)
+            if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X > 0)
             {
                 IsFacingLeft = false;
-                Vector2 _pos = GameplayScreen.Instance.Avatar.StartPosition - new Vector2(0f, 20f);
+                Vector2 _pos = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0f, 20f);
                 sb.Draw(playerShadow,
                 _pos,
                 aniRect[FrameIndex],
@@ -140,7 +140,7 @@ public sealed class PlayerSprite
                 0);
             } else {
                 IsFacingLeft = true;
-                Vector2 _pos = GameplayScreen.Instance.Avatar.StartPosition - new Vector2(0f, 20f);
+                Vector2 _pos = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0f, 20f);
                 sb.Draw(playerShadow,
                 _pos,
                 aniRect[FrameIndex],
@@ -157,7 +157,7 @@ public sealed class PlayerSprite
     int ani = 0;
     public void Update()
     {
-        if (GameplayScreen.Instance.CloudLayer.IsStopped) IsBouncing = false;
+        if (GameplayScreen.Instance.CloudLayer.isActive) IsBouncing = false;
 
         if (GameplayScreen.Instance.isPaused)
         {
@@ -165,7 +165,7 @@ public sealed class PlayerSprite
         }
         else
         {
-            Animation.Update();
+            Animation.Resume();
         }
 
         if (IsBouncing && !GameplayScreen.Instance.isPaused)
@@ -182,12 +182,12 @@ public sealed class PlayerSprite
 
             if (GameplayScreen.Instance.elapsedTime - StartTime < 3)
             {
-                GameplayScreen.Instance.Avatar.GetBody().LinearVelocity = new Vector2(GameplayScreen.Instance.Avatar.GetBody().LinearVelocity.X, -(440f * ((GameplayScreen.Instance.elapsedTime - StartTime) * 0.7f)));
+                GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity = new Vector2(GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X, -(440f * ((GameplayScreen.Instance.elapsedTime - StartTime) * 0.7f)));
                 return;
             }
 
             IsBouncing = false;
-            GameplayScreen.Instance.Avatar.GetBody().LinearVelocity *= 0.8f;
+            GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity *= 0.8f;
         }
     }
 

@@ -21,6 +21,11 @@ public sealed class Particle
     float velocity = 3.0f;
     float s = 1.0f;
 
+    public Particle(Texture2D _texture, Vector2 _pos)
+        : this(_texture, _pos, 0.3f)
+    {
+    }
+
     public Particle(Texture2D _texture, Vector2 _pos, float _scale)
     {
         velocity = GameplayScreen.Rng.Next(20, 30) / 10.0f;
@@ -42,7 +47,7 @@ public sealed class Particle
         }
         if (Age > Lifetime / 3f * 2f)
         {
-            float alpha = Lifetime / 3f * 2f / (Age / 3f) * 255f;
+            float alpha = Age < Lifetime ? (Lifetime - Age) / (Lifetime / 3f) * 255f : 0f;
             if (alpha < 254) c.A = (byte)alpha;
         }
         Tick++;

@@ -107,7 +107,7 @@ public sealed class SplashScreen : GameScreen
             Doodle_Jump_PC.Properties.Settings.Default.cpuInfo = fromCpu;
 
             try { 
-            var loopback = Dns.GetHostEntry("74.125.232.129");
+            var loopback = Dns.GetHostEntry(Doodle_Jump_PC.Properties.Settings.Default.ConnectionCheckHost);
                 Doodle_Jump_PC.Properties.Settings.Default.NetConnected = true;
             }
             catch { Doodle_Jump_PC.Properties.Settings.Default.NetConnected = false; }

@@ -261,7 +261,16 @@ public sealed class MainMenuScreen : GameScreen
     /// Unloads the screen content.
     /// </summary>
     public override void UnloadContent()
-    {           
+    {
+        // The simulator is shared by all screens: take this menu's bodies out of it,
+        // or they keep bouncing (and playing their sound) behind the next screens.
+        doodleFeetGeomBack.OnCollision -= new CollisionEventHandler(OnCollision);
+        PhysicsSimulator.Remove(doodleFeetGeomFront);
+        PhysicsSimulator.Remove(doodleFeetGeomBack);
+        PhysicsSimulator.Remove(doodleBody);
+        PhysicsSimulator.Remove(platformGeom);
+        PhysicsSimulator.Remove(platformBody);
+        doodle.Remove();
     }
 
     /// <summary>

@@ -44,6 +44,14 @@ public sealed class RegistrationForm : System.Windows.Forms.Form
     private Label emailLabel;
 
     /// <summary>
+    /// Initializes a new instance of the <see cref="RegistrationForm"/> class.
+    /// </summary>
+    public RegistrationForm()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
     /// Handles the Click event of the exitButton control.
     /// </summary>
     /// <param name="sender">The source of the event.</param>
@@ -88,7 +96,8 @@ public sealed class RegistrationForm : System.Windows.Forms.Form
     /// <param name="e">The <see cref="System.Windows.Forms.FormClosingEventArgs"/> instance containing the event data.</param>
     void RegFormPopupFormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
     {
-        if (Doodle_Jump_PC.Properties.Settings.Default.RegisteredEmail == null || Doodle_Jump_PC.Properties.Settings.Default.RegisteredEmail == string.Empty)
+        // Not again while Application.Exit closes the forms: Mono would call this handler without end.
+        if (e.CloseReason != CloseReason.ApplicationExitCall && (Doodle_Jump_PC.Properties.Settings.Default.RegisteredEmail == null || Doodle_Jump_PC.Properties.Settings.Default.RegisteredEmail == string.Empty))
         {
             // Just should exit...if not submitted.
             Application.Exit();

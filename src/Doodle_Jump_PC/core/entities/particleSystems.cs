@@ -41,7 +41,7 @@ public sealed class ProjectileManager
     /// </summary>
     public void SpawnProjectile()
     {
-        Particle dust = new Particle(eggFreeze, GameplayScreen.Instance.Avatar.Position - new Vector2(0, 20));
+        Particle dust = new Particle(eggFreeze, GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0, 20));
         particleList.Add(dust);
     }
 
@@ -54,7 +54,7 @@ public sealed class ProjectileManager
     {
         if (_spawnLocation == Vector2.Zero)
         {
-            _spawnLocation = GameplayScreen.Instance.Avatar.Position - new Vector2(0, 20);
+            _spawnLocation = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0, 20);
         }
 
         Particle dust = new Particle(eggFreeze, _spawnLocation, _render_depth);

@@ -173,7 +173,7 @@ public sealed class TextInputBox : Alignments
                 return;
             }
 
-            if (getMaxCharacters() == 0 || getText().Length <= getMaxCharacters())
+            if (getMaxCharacters() == 0 || getText().Length < getMaxCharacters())
             {
                 if (getWidthRestriction() >= GetTextSize().X * 2f)
                 {
@@ -183,6 +183,10 @@ public sealed class TextInputBox : Alignments
                         //only alphanumeric characters are accepted
                         Regex rgx = new Regex("[^a-zA-Z0-9 -]");
                         setText(getText() + rgx.Replace(users, string.Empty));
+                        if (getMaxCharacters() > 0 && getText().Length > getMaxCharacters())
+                        {
+                            setText(getText().Substring(0, getMaxCharacters()));
+                        }
                     }
                 }
                 else if (getText().Length > 1 && getWidthRestriction() <= GetTextSize().X * 2f - 40f)

@@ -103,57 +103,57 @@ public sealed class OptionsScreen : GameScreen
         logFileZipButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(170, 314), "sprites/outputLogsButton", "sprites/outputLogsButtonHover");
 
         iPhoneCheckButton = new CheckBox();
-        iPhoneCheckButton.loadCheckBox(ScreenManager.ContentManager, new Vector2(55, 134), "sprites/button01b", "sprites/button01d");
-        iPhoneCheckButton.isClicked = Properties.Settings.Default.iPhoneShow;
+        iPhoneCheckButton.LoadContent(ScreenManager.ContentManager, new Vector2(55, 134), "sprites/button01b", "sprites/button01d");
+        iPhoneCheckButton.showFrom = Properties.Settings.Default.iPhoneShow;
 
 
         iPhoneCheckButton2 = new CheckBox();
-        iPhoneCheckButton2.loadCheckBox(ScreenManager.ContentManager, new Vector2(95, 134), "sprites/button01d", "sprites/button01b");
-        iPhoneCheckButton2.isClicked = !Properties.Settings.Default.iPhoneShow;
+        iPhoneCheckButton2.LoadContent(ScreenManager.ContentManager, new Vector2(95, 134), "sprites/button01b", "sprites/button01d");
+        iPhoneCheckButton2.showFrom = !Properties.Settings.Default.iPhoneShow;
 
         submitScoreNot = new CheckBox();
-        submitScoreNot.loadCheckBox(ScreenManager.ContentManager, new Vector2(85, 214), "sprites/button01d", "sprites/button01b");
-        submitScoreNot.isClicked = !Properties.Settings.Default.submitScore;
+        submitScoreNot.LoadContent(ScreenManager.ContentManager, new Vector2(85, 214), "sprites/button01b", "sprites/button01d");
+        submitScoreNot.showFrom = !Properties.Settings.Default.submitScore;
 
         submitScore = new CheckBox();
-        submitScore.loadCheckBox(ScreenManager.ContentManager, new Vector2(125, 214), "sprites/button01b", "sprites/button01d");
-        submitScore.isClicked = Properties.Settings.Default.submitScore;
+        submitScore.LoadContent(ScreenManager.ContentManager, new Vector2(125, 214), "sprites/button01b", "sprites/button01d");
+        submitScore.showFrom = Properties.Settings.Default.submitScore;
 
         useSound = new CheckBox();
-        useSound.loadCheckBox(ScreenManager.ContentManager, new Vector2(125, 264), "sprites/button01b", "sprites/button01d");
-        useSound.isClicked = Properties.Settings.Default.useSound;
+        useSound.LoadContent(ScreenManager.ContentManager, new Vector2(125, 264), "sprites/button01b", "sprites/button01d");
+        useSound.showFrom = Properties.Settings.Default.useSound;
 
         dontUseSound = new CheckBox();
-        dontUseSound.loadCheckBox(ScreenManager.ContentManager, new Vector2(85, 264), "sprites/button01d", "sprites/button01b");
-        dontUseSound.isClicked = !Properties.Settings.Default.useSound;
+        dontUseSound.LoadContent(ScreenManager.ContentManager, new Vector2(85, 264), "sprites/button01b", "sprites/button01d");
+        dontUseSound.showFrom = !Properties.Settings.Default.useSound;
 
         showScoreLine = new CheckBox();
-        showScoreLine.loadCheckBox(ScreenManager.ContentManager, new Vector2(105, 309), "sprites/button01b", "sprites/button01d");
-        showScoreLine.isClicked = Properties.Settings.Default.showScoreMarkers;
+        showScoreLine.LoadContent(ScreenManager.ContentManager, new Vector2(105, 309), "sprites/button01b", "sprites/button01d");
+        showScoreLine.showFrom = Properties.Settings.Default.showScoreMarkers;
 
         dontShowScoreLine = new CheckBox();
-        dontShowScoreLine.loadCheckBox(ScreenManager.ContentManager, new Vector2(65, 309), "sprites/button01d", "sprites/button01b");
-        dontShowScoreLine.isClicked = !Properties.Settings.Default.showScoreMarkers;
+        dontShowScoreLine.LoadContent(ScreenManager.ContentManager, new Vector2(65, 309), "sprites/button01b", "sprites/button01d");
+        dontShowScoreLine.showFrom = !Properties.Settings.Default.showScoreMarkers;
 
         steerWithMouse = new CheckBox();
-        steerWithMouse.loadCheckBox(ScreenManager.ContentManager, new Vector2(125, 354), "sprites/button01b", "sprites/button01d");
-        steerWithMouse.isClicked = Properties.Settings.Default.cursorSteering;
+        steerWithMouse.LoadContent(ScreenManager.ContentManager, new Vector2(125, 354), "sprites/button01b", "sprites/button01d");
+        steerWithMouse.showFrom = Properties.Settings.Default.cursorSteering;
 
         steerWithMouseNot = new CheckBox();
-        steerWithMouseNot.loadCheckBox(ScreenManager.ContentManager, new Vector2(85, 354), "sprites/button01d", "sprites/button01b");
-        steerWithMouseNot.isClicked = !Properties.Settings.Default.cursorSteering;
+        steerWithMouseNot.LoadContent(ScreenManager.ContentManager, new Vector2(85, 354), "sprites/button01b", "sprites/button01d");
+        steerWithMouseNot.showFrom = !Properties.Settings.Default.cursorSteering;
 
         normalscreen = new CheckBox();
-        normalscreen.loadCheckBox(ScreenManager.ContentManager, new Vector2(65, 409), "sprites/button01b", "sprites/button01d");
-        normalscreen.isClicked = Properties.Settings.Default.useCustomMaps == 1;
+        normalscreen.LoadContent(ScreenManager.ContentManager, new Vector2(65, 409), "sprites/button01b", "sprites/button01d");
+        normalscreen.showFrom = Properties.Settings.Default.useCustomMaps == 1;
 
         customscreen = new CheckBox();
-        customscreen.loadCheckBox(ScreenManager.ContentManager, new Vector2(25, 409), "sprites/button01d", "sprites/button01b");
-        customscreen.isClicked = Properties.Settings.Default.useCustomMaps == 0;
+        customscreen.LoadContent(ScreenManager.ContentManager, new Vector2(25, 409), "sprites/button01b", "sprites/button01d");
+        customscreen.showFrom = Properties.Settings.Default.useCustomMaps == 0;
 
         shrinkscreen = new CheckBox();
-        shrinkscreen.loadCheckBox(ScreenManager.ContentManager, new Vector2(105, 409), "sprites/button01d", "sprites/button01b");
-        shrinkscreen.isClicked = Properties.Settings.Default.useCustomMaps == 2;
+        shrinkscreen.LoadContent(ScreenManager.ContentManager, new Vector2(105, 409), "sprites/button01b", "sprites/button01d");
+        shrinkscreen.showFrom = Properties.Settings.Default.useCustomMaps == 2;
 
         base.LoadContent();
 
@@ -201,12 +201,12 @@ public sealed class OptionsScreen : GameScreen
         customscreen.Update();
         shrinkscreen.Update();
 
-        if (shrinkscreen.isMouseOver())
+        if (shrinkscreen.IsClicked())
         {
             MessageBox.Show("Restart game to apply change", "Notice", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            normalscreen.isClicked = false;
-            customscreen.isClicked = false;
-            shrinkscreen.isClicked = true;
+            normalscreen.showFrom = false;
+            customscreen.showFrom = false;
+            shrinkscreen.showFrom = true;
             Properties.Settings.Default.useCustomMaps = 2;
 
             Bootstrap.SaveSettings();
@@ -214,12 +214,12 @@ public sealed class OptionsScreen : GameScreen
 
         }
 
-        if (normalscreen.isMouseOver())
+        if (normalscreen.IsClicked())
         {
             MessageBox.Show("Restart game to apply change", "Notice", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            normalscreen.isClicked = true;
-            customscreen.isClicked = false;
-            shrinkscreen.isClicked = false;
+            normalscreen.showFrom = true;
+            customscreen.showFrom = false;
+            shrinkscreen.showFrom = false;
             Properties.Settings.Default.useCustomMaps = 1;
          
             Bootstrap.SaveSettings();
@@ -227,11 +227,11 @@ public sealed class OptionsScreen : GameScreen
            
         }
 
-        if (customscreen.isMouseOver())
+        if (customscreen.IsClicked())
         {
-            normalscreen.isClicked = false;
-            customscreen.isClicked = true;
-            shrinkscreen.isClicked = false;
+            normalscreen.showFrom = false;
+            customscreen.showFrom = true;
+            shrinkscreen.showFrom = false;
             Properties.Settings.Default.useCustomMaps = 0;
        
             Bootstrap.SaveSettings();
@@ -239,29 +239,29 @@ public sealed class OptionsScreen : GameScreen
             
         }
 
-        if (steerWithMouse.isMouseOver())
+        if (steerWithMouse.IsClicked())
         {
-            steerWithMouse.isClicked = true;
-            steerWithMouseNot.isClicked = false;
+            steerWithMouse.showFrom = true;
+            steerWithMouseNot.showFrom = false;
             Properties.Settings.Default.cursorSteering = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
 
         }
 
-        if (steerWithMouseNot.isMouseOver())
+        if (steerWithMouseNot.IsClicked())
         {
-            steerWithMouse.isClicked = false;
-            steerWithMouseNot.isClicked = true;
+            steerWithMouse.showFrom = false;
+            steerWithMouseNot.showFrom = true;
             Properties.Settings.Default.cursorSteering = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
 
         }
-        if (iPhoneCheckButton.isMouseOver())
+        if (iPhoneCheckButton.IsClicked())
         {
-            iPhoneCheckButton.isClicked = true;
-            iPhoneCheckButton2.isClicked = false;
+            iPhoneCheckButton.showFrom = true;
+            iPhoneCheckButton2.showFrom = false;
             Properties.Settings.Default.iPhoneShow = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -269,10 +269,10 @@ public sealed class OptionsScreen : GameScreen
 
         }
 
-        if (iPhoneCheckButton2.isMouseOver())
+        if (iPhoneCheckButton2.IsClicked())
         {
-            iPhoneCheckButton.isClicked = false;
-            iPhoneCheckButton2.isClicked = true;
+            iPhoneCheckButton.showFrom = false;
+            iPhoneCheckButton2.showFrom = true;
             Properties.Settings.Default.iPhoneShow = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -280,20 +280,20 @@ public sealed class OptionsScreen : GameScreen
 
         }
 
-        if (useSound.isMouseOver())
+        if (useSound.IsClicked())
         {
-            useSound.isClicked = true;
-            dontUseSound.isClicked = false;
+            useSound.showFrom = true;
+            dontUseSound.showFrom = false;
             Properties.Settings.Default.useSound = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
             
         }
 
-        if (dontUseSound.isMouseOver())
+        if (dontUseSound.IsClicked())
         {
-            useSound.isClicked = false;
-            dontUseSound.isClicked = true;
+            useSound.showFrom = false;
+            dontUseSound.showFrom = true;
             Properties.Settings.Default.useSound = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -301,22 +301,22 @@ public sealed class OptionsScreen : GameScreen
         }
 
 
-        if (submitScore.isMouseOver())
+        if (submitScore.IsClicked())
         {
-            submitScore.isClicked = true;
-            submitScoreNot.isClicked = false;
+            submitScore.showFrom = true;
+            submitScoreNot.showFrom = false;
             Properties.Settings.Default.submitScore = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
            
         }
 
-        if (submitScoreNot.isMouseOver())
+        if (submitScoreNot.IsClicked())
         {
             
 
-            submitScoreNot.isClicked = true;
-            submitScore.isClicked = false;
+            submitScoreNot.showFrom = true;
+            submitScore.showFrom = false;
             Properties.Settings.Default.submitScore = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -325,23 +325,23 @@ public sealed class OptionsScreen : GameScreen
         }
 
      
-        if (showScoreLine.isMouseOver())
+        if (showScoreLine.IsClicked())
         {
 
           
-            showScoreLine.isClicked = true;
-            dontShowScoreLine.isClicked = false;
+            showScoreLine.showFrom = true;
+            dontShowScoreLine.showFrom = false;
             Properties.Settings.Default.showScoreMarkers = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
           
         }
         
-        if (dontShowScoreLine.isMouseOver())
+        if (dontShowScoreLine.IsClicked())
         {
 
-            showScoreLine.isClicked = false;
-            dontShowScoreLine.isClicked = true;
+            showScoreLine.showFrom = false;
+            dontShowScoreLine.showFrom = true;
             Properties.Settings.Default.showScoreMarkers = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -461,28 +461,28 @@ public sealed class OptionsScreen : GameScreen
         ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.textFont, 
             "Player Name", new Vector2(45, 158), Color.Black, 0, Vector2.Zero, 0.7f, SpriteEffects.None, 0); 
 
-        useSound.DrawThisButton(ScreenManager.SpriteBatch);
-        dontUseSound.DrawThisButton(ScreenManager.SpriteBatch);
+        useSound.Draw(ScreenManager.SpriteBatch);
+        dontUseSound.Draw(ScreenManager.SpriteBatch);
 
-        showScoreLine.DrawThisButton(ScreenManager.SpriteBatch);
-        dontShowScoreLine.DrawThisButton(ScreenManager.SpriteBatch);
+        showScoreLine.Draw(ScreenManager.SpriteBatch);
+        dontShowScoreLine.Draw(ScreenManager.SpriteBatch);
 
-        steerWithMouse.DrawThisButton(ScreenManager.SpriteBatch);
-        steerWithMouseNot.DrawThisButton(ScreenManager.SpriteBatch);
+        steerWithMouse.Draw(ScreenManager.SpriteBatch);
+        steerWithMouseNot.Draw(ScreenManager.SpriteBatch);
 
-        iPhoneCheckButton.DrawThisButton(ScreenManager.SpriteBatch);
-        iPhoneCheckButton2.DrawThisButton(ScreenManager.SpriteBatch);
+        iPhoneCheckButton.Draw(ScreenManager.SpriteBatch);
+        iPhoneCheckButton2.Draw(ScreenManager.SpriteBatch);
 
         logFileZipButton.Draw(ScreenManager.SpriteBatch);
         BackMenuButton.Draw(ScreenManager.SpriteBatch);
         returnMenuButton.Draw(ScreenManager.SpriteBatch);
 
-        submitScore.DrawThisButton(ScreenManager.SpriteBatch);
-        submitScoreNot.DrawThisButton(ScreenManager.SpriteBatch);
+        submitScore.Draw(ScreenManager.SpriteBatch);
+        submitScoreNot.Draw(ScreenManager.SpriteBatch);
 
-        normalscreen.DrawThisButton(ScreenManager.SpriteBatch);
-        shrinkscreen.DrawThisButton(ScreenManager.SpriteBatch);
-        customscreen.DrawThisButton(ScreenManager.SpriteBatch);
+        normalscreen.Draw(ScreenManager.SpriteBatch);
+        shrinkscreen.Draw(ScreenManager.SpriteBatch);
+        customscreen.Draw(ScreenManager.SpriteBatch);
 
 
         playerNameBox.setSpriteBatch(ScreenManager.SpriteBatch);

@@ -49,6 +49,8 @@ public sealed class Doodler
     Color drawColor = Color.White;
     public float LaunchHeight = -100;
     public float Scale = 1;
+    public bool IsControllable = true;
+    public float SpeedScale = 1;
     #endregion
 
     #region Constructor
@@ -304,12 +306,12 @@ public sealed class Doodler
 
     public bool IsBlocked()
     {
-        return GameplayScreen.Instance.BatSwarm.agn || GameplayScreen.Instance.BirdFlock.azw || GameplayScreen.Instance.CloudLayer.jo;
+        return GameplayScreen.Instance.BatSwarm.IsDiving || GameplayScreen.Instance.BirdFlock.IsBouncing || GameplayScreen.Instance.CloudLayer.isActive;
     }
 
     public bool IsActive()
     {
-        return !GameplayScreen.Instance.BatSwarm.agn && !GameplayScreen.Instance.BirdFlock.azw && !GameplayScreen.Instance.CloudLayer.jo && !GameplayScreen.Instance.Scenery.rh;
+        return !GameplayScreen.Instance.BatSwarm.IsDiving && !GameplayScreen.Instance.BirdFlock.IsBouncing && !GameplayScreen.Instance.CloudLayer.isActive && !GameplayScreen.Instance.Scenery.IsRunning;
     }
     #endregion
 
@@ -326,16 +328,16 @@ public sealed class Doodler
             else
                 courseOfTheBody.LinearVelocity.Y = 600;
         }
+
+        if (courseOfTheBody.LinearVelocity.X > 700)
+        {
+            courseOfTheBody.LinearVelocity.X = 700;
+        }
         else
-            if (courseOfTheBody.LinearVelocity.X > 700)
+            if (courseOfTheBody.LinearVelocity.X < -700)
             {
-                courseOfTheBody.LinearVelocity.X = 700;
+                courseOfTheBody.LinearVelocity.X = -700;
             }
-            else
-                if (courseOfTheBody.LinearVelocity.X < -700)
-                {
-                    courseOfTheBody.LinearVelocity.X = -700;
-                }
 
         if (courseOfTheBody.Position.X < -(UpTexture().Width / 4))
         {

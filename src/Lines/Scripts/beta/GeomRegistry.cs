@@ -50,6 +50,17 @@ public sealed class ChasingEnemy {
 	int loopStartFrame;
 	int loopEndFrame;
 	ContentManager content;
+	public ChasingEnemy(ContentManager a) {
+		this.content = a;
+		this.LoadContent();
+		this.frames = new Microsoft.Xna.Framework.Rectangle[10];
+		int w = this.texture.Width / this.frames.Length;
+		for (int i = 0; i < this.frames.Length; i++) {
+			this.frames[i] = new Microsoft.Xna.Framework.Rectangle(i * w, 0, w, this.texture.Height);
+		}
+		this.loopStartFrame = 3;
+		this.loopEndFrame = 8;
+	}
 	public void Spawn() {
 		if (this.Body != null) {
 			this.Body.Dispose();
@@ -73,7 +84,7 @@ public sealed class ChasingEnemy {
 	public void Draw(SpriteBatch a) {
 		if (this.Body != null) {
 			if (!this.IsDiving) {
-				Vector2 d = GameplayScreen.Instance.CameraView.xb(this.Body.Position) + new Vector2(10, 15);
+				Vector2 d = GameplayScreen.Instance.CameraView.ToScreen(this.Body.Position) + new Vector2(10, 15);
 				if (d.Y < 0 || d.Y > 480) {
 					if (!this.Body.IsDisposed) {
 						this.Despawn();
@@ -92,7 +103,7 @@ public sealed class ChasingEnemy {
 				}
 			}
 			else {
-				this.Body.Position = GameplayScreen.Instance.Avatar.nz().Position;
+				this.Body.Position = GameplayScreen.Instance.Avatar.PhysicsBody().Position;
 				this.Body.LinearVelocity = Vector2.Zero;
 				if (GameplayScreen.Instance.elapsedTime - this.StartTime < 0.3f) {
 					this.AnimFrame = (int)((GameplayScreen.Instance.elapsedTime - this.StartTime) * 100 - 10);
@@ -106,14 +117,14 @@ public sealed class ChasingEnemy {
 				if (this.AnimFrame > this.loopEndFrame) {
 					this.AnimFrame = this.loopStartFrame;
 				}
-				if (GameplayScreen.Instance.Avatar.nz().LinearVelocity.X > 0) {
+				if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X > 0) {
 					this.FacingLeft = false;
-					Vector2 position = GameplayScreen.Instance.Avatar.nc - new Vector2(GameplayScreen.Instance.Avatar.of() + 7, 15);
+					Vector2 position = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(GameplayScreen.Instance.Avatar.OriginX() + 7, 15);
 					a.Draw(this.texture, position, this.frames[this.AnimFrame], Microsoft.Xna.Framework.Graphics.Color.White, 0, Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 0);
 				}
 				else {
 					this.FacingLeft = true;
-					Vector2 position = GameplayScreen.Instance.Avatar.nc - new Vector2(-5, 15);
+					Vector2 position = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(-5, 15);
 					a.Draw(this.texture, position, this.frames[this.AnimFrame], Microsoft.Xna.Framework.Graphics.Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
 				}
 			}
@@ -121,18 +132,18 @@ public sealed class ChasingEnemy {
 	}
 	public void Update() {
 		if (GameplayScreen.Instance.isPaused) {
-			this.Animator.abr();
+			this.Animator.Pause();
 		}
 		else {
-			this.Animator.abs();
+			this.Animator.Resume();
 		}
 		if (this.IsDiving && !GameplayScreen.Instance.isPaused) {
 			if (GameplayScreen.Instance.elapsedTime - this.StartTime < 3) {
-				GameplayScreen.Instance.Avatar.nz().LinearVelocity = new Vector2(GameplayScreen.Instance.Avatar.nz().LinearVelocity.X, -(750 * ((GameplayScreen.Instance.elapsedTime - this.StartTime) * (3 - (GameplayScreen.Instance.elapsedTime - this.StartTime)))));
+				GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity = new Vector2(GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X, -(750 * ((GameplayScreen.Instance.elapsedTime - this.StartTime) * (3 - (GameplayScreen.Instance.elapsedTime - this.StartTime)))));
 			}
 			else {
 				this.IsDiving = false;
-				Body a = GameplayScreen.Instance.Avatar.nz();
+				Body a = GameplayScreen.Instance.Avatar.PhysicsBody();
 				Vector2 d = a.LinearVelocity * 0.8f;
 				a.LinearVelocity = d;
 			}

@@ -23,6 +23,16 @@ public sealed class BouncePlatform {
 	public float ImpactTime;
 	public float LastBounceTime;
 	ContentManager content;
+	public BouncePlatform(ContentManager a) {
+		this.content = a;
+		this.LoadContent(a);
+		this.frames = new Rectangle[5];
+		int w = this.texture.Width / this.frames.Length;
+		for (int i = 0; i < this.frames.Length; i++) {
+			this.frames[i] = new Rectangle(i * w, 0, w, this.texture.Height);
+		}
+		this.DespawnDistance = 1500;
+	}
 	public void Spawn() {
 		if (this.Body != null) {
 			this.Body.Dispose();
@@ -47,20 +57,20 @@ public sealed class BouncePlatform {
 		Bootstrap.Physics.Add(this.Body);
 		Bootstrap.Physics.Add(this.TopGeom);
 		Bootstrap.Physics.Add(this.BottomGeom);
-		Bootstrap.Physics.Remove(GameplayScreen.Instance.Avatar.ol());
+		Bootstrap.Physics.Remove(GameplayScreen.Instance.Avatar.FootGeom());
 		this.TopGeom.OnCollision += new CollisionEventHandler(GameplayScreen.Instance.EnemyManager.HandleStomp);
 		this.BottomGeom.OnCollision += new CollisionEventHandler(GameplayScreen.Instance.EnemyManager.TrackContact);
 		this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
-		GameplayScreen.Instance.Avatar.pg(GameplayScreen.Instance.elapsedTime);
-		GameplayScreen.Instance.Avatar.nz().ClearForce();
-		GameplayScreen.Instance.Avatar.nz().ApplyImpulse(new Vector2(0, -1500 - GameplayScreen.Instance.Avatar.nz().Mass * GameplayScreen.Instance.Avatar.nz().LinearVelocity.Y));
+		GameplayScreen.Instance.Avatar.SetIdleTime(GameplayScreen.Instance.elapsedTime);
+		GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
+		GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1500 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
 		GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
 		GameplayScreen.Instance.initialHeight++;
 		AudioManager.PlaySound(this.content, StringTable.aff(351357190));
 		this.IsSpawned = true;
 	}
 	public bool TrackContact(Geom a, Geom d, ContactList e) {
-		if ((d.CollisionGroup == 5 || d.CollisionGroup == 4) && !GameplayScreen.Instance.Avatar.nx() && this.IsActive && GameplayScreen.Instance.Avatar.nz().LinearVelocity.Y >= 0 && GameplayScreen.Instance.elapsedTime - this.LastBounceTime > 0.1f) {
+		if ((d.CollisionGroup == 5 || d.CollisionGroup == 4) && !GameplayScreen.Instance.Avatar.IsBoosted() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0 && GameplayScreen.Instance.elapsedTime - this.LastBounceTime > 0.1f) {
 			if (d.CollisionGroup == 5 && GameplayScreen.Instance.Platforms[Convert.ToInt32(d.Tag)].Kind == StringTable.aff(351357204)) {
 				GameplayScreen.Instance.Platforms[Convert.ToInt32(d.Tag)].HitCount++;
 			}
@@ -74,16 +84,16 @@ public sealed class BouncePlatform {
 	}
 	public bool HandleStomp(Geom a, Geom d, ContactList e) {
 		if (d.CollisionGroup == 5) {
-			if (!GameplayScreen.Instance.Avatar.nx() && this.IsActive && GameplayScreen.Instance.Avatar.nz().LinearVelocity.Y >= 0) {
-				GameplayScreen.Instance.Avatar.pj();
+			if (!GameplayScreen.Instance.Avatar.IsBoosted() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0) {
+				GameplayScreen.Instance.Avatar.LastGameTime();
 				if (this.PendingBounce) {
 					this.PendingBounce = false;
 					int i = Convert.ToInt32(d.Tag);
 					if (GameplayScreen.Instance.Platforms[i].CanCollide && GameplayScreen.Instance.Platforms[i].IsEnabled() && GameplayScreen.Instance.Platforms[i].IsActive && GameplayScreen.Instance.Platforms[i].Kind != StringTable.aff(351357204)) {
 						this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
-						GameplayScreen.Instance.Avatar.pg((float)GameplayScreen.Instance.elapsedTime);
-						GameplayScreen.Instance.Avatar.nz().ClearForce();
-						GameplayScreen.Instance.Avatar.nz().ApplyImpulse(new Vector2(0, -1500 - GameplayScreen.Instance.Avatar.nz().Mass * GameplayScreen.Instance.Avatar.nz().LinearVelocity.Y));
+						GameplayScreen.Instance.Avatar.SetIdleTime((float)GameplayScreen.Instance.elapsedTime);
+						GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
+						GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1500 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
 						GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
 						GameplayScreen.Instance.initialHeight++;
 						AudioManager.PlaySound(this.content, StringTable.aff(351357190));
@@ -98,13 +108,13 @@ public sealed class BouncePlatform {
 		return false;
 	}
 	public bool Bounce() {
-		if (!GameplayScreen.Instance.Avatar.nx() && this.IsActive && GameplayScreen.Instance.Avatar.nz().LinearVelocity.Y >= 0) {
-			GameplayScreen.Instance.Avatar.pj();
+		if (!GameplayScreen.Instance.Avatar.IsBoosted() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0) {
+			GameplayScreen.Instance.Avatar.LastGameTime();
 			this.PendingBounce = false;
 			this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
-			GameplayScreen.Instance.Avatar.pg((float)GameplayScreen.Instance.elapsedTime);
-			GameplayScreen.Instance.Avatar.nz().ClearForce();
-			GameplayScreen.Instance.Avatar.nz().ApplyImpulse(new Vector2(0, -1000 - GameplayScreen.Instance.Avatar.nz().Mass * GameplayScreen.Instance.Avatar.nz().LinearVelocity.Y));
+			GameplayScreen.Instance.Avatar.SetIdleTime((float)GameplayScreen.Instance.elapsedTime);
+			GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
+			GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1000 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
 			GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
 			GameplayScreen.Instance.initialHeight++;
 			AudioManager.PlaySound(this.content, StringTable.aff(351357190));
@@ -121,9 +131,9 @@ public sealed class BouncePlatform {
 		this.texture = Bootstrap.LoadContent<Texture2D>(a, GameplayScreen.ResolveAssetPath(StringTable.aff(351357190)));
 	}
 	public void Draw(SpriteBatch a) {
-		if (this.Body != null && !GameplayScreen.Instance.Avatar.nx()) {
+		if (this.Body != null && !GameplayScreen.Instance.Avatar.IsBoosted()) {
 			if (!this.IsActive) {
-				Vector2 d = GameplayScreen.Instance.CameraView.xb(this.Body.Position) + new Vector2(2, 32);
+				Vector2 d = GameplayScreen.Instance.CameraView.ToScreen(this.Body.Position) + new Vector2(2, 32);
 				if (d.Y > 480 || d.Y < 0) {
 					if (!this.Body.IsDisposed) {
 						this.Despawn();
@@ -132,11 +142,11 @@ public sealed class BouncePlatform {
 				}
 				if (this.IsSpawned) {
 					if (this.FacingLeft) {
-						a.Draw(this.texture, d, this.frames[4], Color.White, this.Body.Rotation, new Vector2(this.frames[4].Center.X, this.frames[4].Center.Y), 1, SpriteEffects.None, 0);
+						a.Draw(this.texture, d, this.frames[4], Color.White, this.Body.Rotation, new Vector2(this.frames[4].Width / 2, this.frames[4].Height / 2), 1, SpriteEffects.None, 0);
 						this.Body.ApplyTorque(190);
 					}
 					else {
-						a.Draw(this.texture, d, this.frames[4], Color.White, this.Body.Rotation, new Vector2(this.frames[4].Center.X, this.frames[4].Center.Y), 1, SpriteEffects.FlipHorizontally, 0);
+						a.Draw(this.texture, d, this.frames[4], Color.White, this.Body.Rotation, new Vector2(this.frames[4].Width / 2, this.frames[4].Height / 2), 1, SpriteEffects.FlipHorizontally, 0);
 						this.Body.ApplyTorque(-190);
 					}
 				}
@@ -154,20 +164,20 @@ public sealed class BouncePlatform {
 				}
 				if (Math.Abs(GameplayScreen.Instance.playerBody.Position.Y - StartY) > this.DespawnDistance) {
 					this.IsActive = false;
-					Bootstrap.Physics.Add(GameplayScreen.Instance.Avatar.ol());
+					Bootstrap.Physics.Add(GameplayScreen.Instance.Avatar.FootGeom());
 				}
 				this.Body.LinearVelocity = new Vector2(0, 0);
 				Vector2 position;
-				if (GameplayScreen.Instance.Avatar.nz().LinearVelocity.X > 0) {
-					this.Body.Position = GameplayScreen.Instance.Avatar.nz().Position + new Vector2(2, 32);
+				if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X > 0) {
+					this.Body.Position = GameplayScreen.Instance.Avatar.PhysicsBody().Position + new Vector2(2, 32);
 					this.FacingLeft = false;
-					position = GameplayScreen.Instance.Avatar.nc + new Vector2(2, 32);
+					position = GameplayScreen.Instance.Avatar.DrawPosition + new Vector2(2, 32);
 					a.Draw(this.texture, position, this.frames[this.FrameIndex], Color.White, 0, new Vector2(this.frames[0].Center.X, this.frames[0].Center.Y), 1, SpriteEffects.FlipHorizontally, 0);
 				}
 				else {
-					this.Body.Position = GameplayScreen.Instance.Avatar.nz().Position + new Vector2(-2, 32);
+					this.Body.Position = GameplayScreen.Instance.Avatar.PhysicsBody().Position + new Vector2(-2, 32);
 					this.FacingLeft = true;
-					position = GameplayScreen.Instance.Avatar.nc + new Vector2(-2, 32);
+					position = GameplayScreen.Instance.Avatar.DrawPosition + new Vector2(-2, 32);
 					a.Draw(this.texture, position, this.frames[this.FrameIndex], Color.White, 0, new Vector2(this.frames[0].Center.X, this.frames[0].Center.Y), 1, SpriteEffects.None, 0);
 				}
 			}

@@ -99,7 +99,7 @@ public sealed class StatsScreen : GameScreen
 		if ( Doodle_Jump_PC.Properties.Settings.Default.TimesPlayed > 0 ) {
 			statsList.AddStat( "TIMESPLAYED: ", Doodle_Jump_PC.Properties.Settings.Default.TimesPlayed.ToString(), 15,
 			 7f, ScreenManager.SpriteFonts.Arial, ScreenManager.SpriteFonts.Arial );
-			statsList.AddStat( "HIGH SCORE: ", topEntry.Score.ToString(), 15, 7f,
+			statsList.AddStat( "HIGH SCORE: ", ( topEntry != null ? topEntry.Score : 0 ).ToString(), 15, 7f,
 			 ScreenManager.SpriteFonts.Arial, ScreenManager.SpriteFonts.Arial );
 			statsList.AddStat( "LAST SCORE: ", Doodle_Jump_PC.Properties.Settings.Default.LastScore.ToString(), 15,
 			 7f, ScreenManager.SpriteFonts.Arial, ScreenManager.SpriteFonts.Arial );
@@ -138,17 +138,17 @@ public sealed class StatsScreen : GameScreen
 			 ScreenManager.SpriteFonts.Arial, ScreenManager.SpriteFonts.Arial );
 
 			statsList.AddHeading( "", 15, ScreenManager.SpriteFonts.Arial );
-			statsList.AddStat( "TOTAL JUMPS: ", Doodle_Jump_PC.Properties.Settings.Default.TotalJumps.ToString( "D" ), 15,
+			statsList.AddStat( "TOTAL JUMPS: ", Doodle_Jump_PC.Properties.Settings.Default.TotalJumps.ToString( "F0" ), 15,
 			 7f,
 			 ScreenManager.SpriteFonts.Arial, ScreenManager.SpriteFonts.Arial );
-			statsList.AddStat( "MAX JUMP: ", Doodle_Jump_PC.Properties.Settings.Default.MaxJumps.ToString( "D" ), 15, 7f,
+			statsList.AddStat( "MAX JUMP: ", Doodle_Jump_PC.Properties.Settings.Default.MaxJumps.ToString( "F0" ), 15, 7f,
 			 ScreenManager.SpriteFonts.Arial, ScreenManager.SpriteFonts.Arial );
-			statsList.AddStat( "LAST JUMP: ", Doodle_Jump_PC.Properties.Settings.Default.LastJumps.ToString( "D" ), 15,
+			statsList.AddStat( "LAST JUMP: ", Doodle_Jump_PC.Properties.Settings.Default.LastJumps.ToString( "F0" ), 15,
 			 7f,
 			 ScreenManager.SpriteFonts.Arial, ScreenManager.SpriteFonts.Arial );
 			statsList.AddStat( "AVERAGE JUMP: ",
 			 ( Doodle_Jump_PC.Properties.Settings.Default.TotalJumps /
-			  Doodle_Jump_PC.Properties.Settings.Default.TimesPlayed ).ToString( "D" ), 15, 7f,
+			  Doodle_Jump_PC.Properties.Settings.Default.TimesPlayed ).ToString( "F0" ), 15, 7f,
 			 ScreenManager.SpriteFonts.Arial, ScreenManager.SpriteFonts.Arial );
 			statsList.AddHeading( "", 15, ScreenManager.SpriteFonts.Arial );
 
@@ -184,7 +184,7 @@ public sealed class StatsScreen : GameScreen
 		} else {
 			statsList.AddHeading( "NO STATS LOGGED", 15, ScreenManager.SpriteFonts.Arial );
 			for ( int i = 0; i < 5; i++ ) {
-				personalList.AddHeading( "", 15, ScreenManager.SpriteFonts.Arial );
+				statsList.AddHeading( "", 15, ScreenManager.SpriteFonts.Arial );
 			}
 		}
 
@@ -382,9 +382,7 @@ public sealed class StatsScreen : GameScreen
 				scrollTimer = activeList.CountRows() - 6;
 			}
 		} else {
-			if ( scrollTimer > activeList.CountRows() ) {
-				scrollTimer = activeList.CountRows();
-			}
+			scrollTimer = 0;
 		}
 
 		UpdateMousePosition();
@@ -417,8 +415,7 @@ public sealed class StatsScreen : GameScreen
 			allTimeButton.Draw( ScreenManager.SpriteBatch );
 		}
 
-		if ( todayThread.ThreadState == ThreadState.Background || monthThread.ThreadState == ThreadState.Background ||
-		 allTimeThread.ThreadState == ThreadState.Background ) {
+		if ( todayThread.IsAlive || monthThread.IsAlive || allTimeThread.IsAlive ) {
 			ScreenManager.SpriteBatch.Draw( Bootstrap.LoadContent<Texture2D>( ScreenManager.ContentManager, "Sprites/bottombar" ), new Rectangle(
 				0, 220, 320, 240 ), Color.LightGray );
 			ScreenManager.SpriteBatch.DrawString( ScreenManager.SpriteFonts.textFont, "LOADING", new Vector2( 128, 174 ),

@@ -28,6 +28,7 @@ public sealed class MainMenuScreen2
     private TextInputBox nameInput;//player name
     private int score;//This score
     private ScoreStore scoreStore;//high scores
+    private ScoreEntry bestEntry;//best local score shown on the panel, null when there is none
     public float scrollOffset = 0;
 
     public MainMenuScreen2(bool a)
@@ -104,18 +105,18 @@ public sealed class MainMenuScreen2
         Texture2D texture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.Decode(351356875));
         SpriteFont font = Bootstrap.LoadContent<SpriteFont>(ScreenManager.ContentManager, StringTable.Decode(351356887));
         nameInput = new TextInputBox(Bootstrap.Screens.Game, texture, font);
-        nameInput.SetPosition(new Vector2(139f, 224f));
-        nameInput.SetColor(Color.Black);
-        nameInput.SetRotation(0);
-        nameInput.SetLayerDepth(0);
-        nameInput.SetScale(new Vector2(0.75f));
-        nameInput.SetAlignment(Alignments.TextAlignment.HAutoVCenter);
-        nameInput.SetMultiline(false);
-        nameInput.SetTextOffset(new Vector2(5 * nameInput.GetScale().X, 42 * -nameInput.GetScale().Y));
+        nameInput.setPosition(new Vector2(139f, 224f));
+        nameInput.setTextColor(Color.Black);
+        nameInput.setRotation(0);
+        nameInput.setLayerDepth(0);
+        nameInput.setScale(new Vector2(0.75f));
+        nameInput.setAlignment(Alignments.TextAlignment.HAutoVCenter);
+        nameInput.setMultiLine(false);
+        nameInput.SetTextOffset(new Vector2(5 * nameInput.getScale().X, 42 * -nameInput.getScale().Y));
         nameInput.SetPlaceholderText(StringTable.Decode(351356922));
-        nameInput.SetText(scoreStore.GetPlayerName());
-        nameInput.SetWidth(280);
-        nameInput.SetMaxLength(24);
+        nameInput.setText(scoreStore.GetPlayerName());
+        nameInput.setWidthRestriction(280);
+        nameInput.setMaxCharacters(24);
         nameInput.Initialize();
 
         backgroundTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.Decode(351356914));
@@ -130,7 +131,8 @@ public sealed class MainMenuScreen2
 
         resultBanner = new Sprite();
         resultBanner.Position = new Vector2(45f, 54f);
-        if (Bootstrap.GetUserProfile().Score < score)
+        bestEntry = Bootstrap.GetUserProfile();
+        if (bestEntry == null || bestEntry.Score < score)
             resultBanner.Load(ScreenManager.ContentManager, StringTable.Decode(351365849));
         else
             resultBanner.Load(ScreenManager.ContentManager, StringTable.Decode(351365858));
@@ -161,9 +163,9 @@ public sealed class MainMenuScreen2
             if (!nameInput.IsFocused())
                 nameInput.HandleClick(new Point(mouseState.X, mouseState.Y));
         }//if
-        if (nameInput.GetText() != Bootstrap.GetToken())
+        if (nameInput.getText() != Bootstrap.GetToken())
         {
-            Bootstrap.SetToken(nameInput.GetText());
+            Bootstrap.SetToken(nameInput.getText());
             scoreStore.SetPlayerName(Bootstrap.GetToken());
         }//if
         KeyboardState state = Keyboard.GetState();
@@ -172,7 +174,7 @@ public sealed class MainMenuScreen2
             if (nameInput.IsFocused())
             {
                 nameInput.ReleaseInput();
-                nameInput.SetText(scoreStore.GetPlayerName());
+                nameInput.setText(scoreStore.GetPlayerName());
             }//if
         }//if
         nameInput.Update(a);
@@ -188,7 +190,7 @@ public sealed class MainMenuScreen2
         twitterButton.UpdateState();
         if (nameFieldButton.ConsumeClick())
         {
-            nameInput.HandleClick(new Point(Convert.ToInt32(nameInput.GetPosition().X), Convert.ToInt32(nameInput.GetPosition().Y)));
+            nameInput.HandleClick(new Point(Convert.ToInt32(nameInput.getPosition().X), Convert.ToInt32(nameInput.getPosition().Y)));
         }//if
 
         if (playAgainButton.ConsumeClick() || (state.IsKeyDown(Keys.Enter) && !nameInput.IsFocused()))
@@ -251,10 +253,10 @@ public sealed class MainMenuScreen2
         GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365242), new Vector2(73, 128), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
         GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, score.ToString(StringTable.Decode(351359721)), new Vector2(185, 123), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
         GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365127), new Vector2(63, 162), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
-        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, Bootstrap.GetUserProfile().Score.ToString(StringTable.Decode(351359721)), new Vector2(171, 158), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
-        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365140) + Bootstrap.GetUserProfile().PlayerName, new Vector2(20, 195), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, (bestEntry != null ? bestEntry.Score : 0).ToString(StringTable.Decode(351359721)), new Vector2(171, 158), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365140) + (bestEntry != null ? bestEntry.Name : string.Empty), new Vector2(20, 195), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
         GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365183), new Vector2(34, 224), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
-        nameInput.DrawBackground(GameplayScreen.Instance.ScreenManager.SpriteBatch);
+        nameInput.setSpriteBatch(GameplayScreen.Instance.ScreenManager.SpriteBatch);
         nameInput.Draw(a);
 
         if (submitMessage != "")

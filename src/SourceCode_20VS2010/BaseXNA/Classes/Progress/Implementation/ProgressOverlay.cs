@@ -42,7 +42,7 @@ public sealed class RowLabel {
         TextOffset = x;
         LeftFont = left;
         RightText = rightText;
-        TextOffset = y;
+        RightMargin = y;
         RightFont = right;
     }
 

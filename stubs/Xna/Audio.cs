@@ -1,0 +1,99 @@
+// Stand-in for XNA Framework 3.1 (XACT audio): the engine and banks only check that their file exists; cues keep their play state and make no sound.
+using System;
+using System.IO;
+
+namespace Microsoft.Xna.Framework.Audio
+{
+	public class NoAudioHardwareException : Exception
+	{
+		public NoAudioHardwareException() { }
+		public NoAudioHardwareException(string message) : base(message) { }
+	}
+
+	public enum AudioStopOptions { AsAuthored, Immediate }
+
+	static class AudioFile
+	{
+		internal static void Check(string path)
+		{
+			if (path == null) throw new ArgumentNullException("path");
+			if (!File.Exists(path)) throw new FileNotFoundException("Audio file not found.", path);
+		}
+	}
+
+	public class AudioEngine : IDisposable
+	{
+		public AudioEngine(string settingsFile) { AudioFile.Check(settingsFile); }
+		public void Update() { }
+		public bool IsDisposed { get; private set; }
+		public void Dispose() { IsDisposed = true; }
+	}
+
+	public class WaveBank : IDisposable
+	{
+		public WaveBank(AudioEngine audioEngine, string nonStreamingWaveBankFilename)
+		{
+			if (audioEngine == null) throw new ArgumentNullException("audioEngine");
+			AudioFile.Check(nonStreamingWaveBankFilename);
+		}
+		public bool IsDisposed { get; private set; }
+		public void Dispose() { IsDisposed = true; }
+	}
+
+	public class SoundBank : IDisposable
+	{
+		public SoundBank(AudioEngine audioEngine, string filename)
+		{
+			if (audioEngine == null) throw new ArgumentNullException("audioEngine");
+			AudioFile.Check(filename);
+		}
+		public Cue GetCue(string name)
+		{
+			if (name == null) throw new ArgumentNullException("name");
+			return new Cue(name);
+		}
+		public void PlayCue(string name) { GetCue(name).Play(); }
+		public bool IsDisposed { get; private set; }
+		public void Dispose() { IsDisposed = true; }
+	}
+
+	/// <summary>A silent cue: Play/Pause/Resume/Stop only move its state.</summary>
+	public sealed class Cue : IDisposable
+	{
+		enum State { Prepared, Playing, Paused, Stopped }
+		State state;
+
+		internal Cue(string name) { Name = name; }
+
+		public string Name { get; private set; }
+		public bool IsPrepared { get { return state == State.Prepared; } }
+		public bool IsPlaying { get { return state == State.Playing || state == State.Paused; } }
+		public bool IsPaused { get { return state == State.Paused; } }
+		public bool IsStopped { get { return state == State.Stopped; } }
+		public bool IsDisposed { get; private set; }
+
+		public void Play() { state = State.Playing; }
+		public void Pause() { if (state == State.Playing) state = State.Paused; }
+		public void Resume() { if (state == State.Paused) state = State.Playing; }
+		public void Stop(AudioStopOptions options) { state = State.Stopped; }
+		public void Dispose() { state = State.Stopped; IsDisposed = true; }
+	}
+}
+
+namespace Microsoft.Xna.Framework.Media
+{
+	/// <summary>The game imports this namespace but plays no music through it.</summary>
+	public static class MediaPlayer
+	{
+		public static bool IsMuted { get; set; }
+	}
+}
+
+namespace Microsoft.Xna.Framework.GamerServices
+{
+	/// <summary>The game imports this namespace but calls nothing in it; no guide is ever shown.</summary>
+	public static class Guide
+	{
+		public static bool IsVisible { get { return false; } }
+	}
+}

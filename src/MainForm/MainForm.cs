@@ -183,7 +183,8 @@ public sealed class MainForm : Form
             Help.ShowHelp(null, StringTable.Get(351366290) + Encoder.GetHelpQuery());
         };
         base.AutoScaleDimensions = new SizeF(6f, 13f);
-        base.AutoScaleMode = AutoScaleMode.Font;
+        // The skin is laid out in pixels (the game view is the 320 x 480 back buffer): no scaling by the font
+        base.AutoScaleMode = AutoScaleMode.None;
         base.ClientSize = new Size(426, 626);
         base.ContextMenuStrip = this.contextMenu;
         base.Controls.Add(this.exitHintLabel);

@@ -48,6 +48,7 @@ public sealed class MainGame : Game
             SetMouseWindowHandle(hostHandle);
             SetBackBufferSize(320, 480);
             GameForm.Hide();
+            GameForm.StartPosition = FormStartPosition.Manual;  // stays off screen when the game loop shows it
             GameForm.Left = -1000;
             GameForm.Visible = false;
         } else {

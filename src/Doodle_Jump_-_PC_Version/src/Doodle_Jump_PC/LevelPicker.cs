@@ -116,7 +116,7 @@ public sealed class LevelPicker
         for (int i = 1; i <= 6; i++)
         {
             TextureItem item = new TextureItem();
-            item.asset_name = "normal.png";
+            item.asset_name = i == 2 ? "normal_break.png" : "normal.png"; // the doodle starts on the first one
             item.Position = new Vector2(rng.Next(30, 260), -80f * i);
             platforms.Items.Add(item);
         }

@@ -88,7 +88,8 @@ static class GameHarness
     public static void Click(int x, int y, int button = 1)
     {
         System.Drawing.Point p = OnGameThread(() => Control.FromHandle(Microsoft.Xna.Framework.Input.Mouse.WindowHandle).PointToScreen(new System.Drawing.Point(x, y)));
-        Xdotool("mousemove", "--sync", p.X.ToString(), p.Y.ToString());
+        Xdotool("mousemove", p.X.ToString(), p.Y.ToString());   // no --sync: it waits 15 s when the pointer is already there
+        Thread.Sleep(30);
         Xdotool("mousedown", button.ToString());
         Thread.Sleep(120);
         Xdotool("mouseup", button.ToString());

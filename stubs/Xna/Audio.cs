@@ -50,7 +50,7 @@ namespace Microsoft.Xna.Framework.Audio
 		public Cue GetCue(string name)
 		{
 			if (name == null) throw new ArgumentNullException("name");
-			return new Cue(name);
+			return new Cue();
 		}
 		public void PlayCue(string name) { GetCue(name).Play(); }
 		public bool IsDisposed { get; private set; }
@@ -63,20 +63,13 @@ namespace Microsoft.Xna.Framework.Audio
 		enum State { Prepared, Playing, Paused, Stopped }
 		State state;
 
-		internal Cue(string name) { Name = name; }
-
-		public string Name { get; private set; }
-		public bool IsPrepared { get { return state == State.Prepared; } }
-		public bool IsPlaying { get { return state == State.Playing || state == State.Paused; } }
 		public bool IsPaused { get { return state == State.Paused; } }
 		public bool IsStopped { get { return state == State.Stopped; } }
-		public bool IsDisposed { get; private set; }
-
 		public void Play() { state = State.Playing; }
 		public void Pause() { if (state == State.Playing) state = State.Paused; }
 		public void Resume() { if (state == State.Paused) state = State.Playing; }
 		public void Stop(AudioStopOptions options) { state = State.Stopped; }
-		public void Dispose() { state = State.Stopped; IsDisposed = true; }
+		public void Dispose() { state = State.Stopped; }
 	}
 }
 

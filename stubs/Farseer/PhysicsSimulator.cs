@@ -17,8 +17,6 @@ namespace FarseerGames.FarseerPhysics
 		private readonly List<Body> bodyList = new List<Body>();
 		private readonly List<KeyValuePair<object, bool>> pending = new List<KeyValuePair<object, bool>>();
 
-		public PhysicsSimulator() : this(Vector2.Zero) { }
-
 		public PhysicsSimulator(Vector2 gravity) { Gravity = gravity; }
 
 		public void Add(Body body) { Queue(body, true); }

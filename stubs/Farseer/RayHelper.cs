@@ -8,7 +8,6 @@ namespace FarseerGames.FarseerPhysics.Collisions
 	public struct GeomPointPair
 	{
 		public Geom Geom;
-		public List<Vector2> Points;
 	}
 
 	public static class RayHelper
@@ -32,7 +31,7 @@ namespace FarseerGames.FarseerPhysics.Collisions
 					Vector2 hit;
 					for (int i = 0; i < edges.Count; i++)
 						if (Vertices.SegmentsCross(point1, point2, edges[i], edges[(i + 1) % edges.Count], out hit)) points.Add(hit);
-					if (points.Count > 0) result.Add(new GeomPointPair { Geom = geom, Points = points });
+					if (points.Count > 0) result.Add(new GeomPointPair { Geom = geom });
 				}
 			}
 			return result;

@@ -6,8 +6,6 @@ namespace Microsoft.Xna.Framework.Audio
 {
 	public class NoAudioHardwareException : Exception
 	{
-		public NoAudioHardwareException() { }
-		public NoAudioHardwareException(string message) : base(message) { }
 	}
 
 	public enum AudioStopOptions { AsAuthored, Immediate }
@@ -25,8 +23,7 @@ namespace Microsoft.Xna.Framework.Audio
 	{
 		public AudioEngine(string settingsFile) { AudioFile.Check(settingsFile); }
 		public void Update() { }
-		public bool IsDisposed { get; private set; }
-		public void Dispose() { IsDisposed = true; }
+		public void Dispose() { }
 	}
 
 	public class WaveBank : IDisposable
@@ -36,8 +33,7 @@ namespace Microsoft.Xna.Framework.Audio
 			if (audioEngine == null) throw new ArgumentNullException("audioEngine");
 			AudioFile.Check(nonStreamingWaveBankFilename);
 		}
-		public bool IsDisposed { get; private set; }
-		public void Dispose() { IsDisposed = true; }
+		public void Dispose() { }
 	}
 
 	public class SoundBank : IDisposable
@@ -53,8 +49,7 @@ namespace Microsoft.Xna.Framework.Audio
 			return new Cue();
 		}
 		public void PlayCue(string name) { GetCue(name).Play(); }
-		public bool IsDisposed { get; private set; }
-		public void Dispose() { IsDisposed = true; }
+		public void Dispose() { }
 	}
 
 	/// <summary>A silent cue: Play/Pause/Resume/Stop only move its state.</summary>
@@ -78,7 +73,6 @@ namespace Microsoft.Xna.Framework.Media
 	/// <summary>The game imports this namespace but plays no music through it.</summary>
 	public static class MediaPlayer
 	{
-		public static bool IsMuted { get; set; }
 	}
 }
 
@@ -87,6 +81,5 @@ namespace Microsoft.Xna.Framework.GamerServices
 	/// <summary>The game imports this namespace but calls nothing in it; no guide is ever shown.</summary>
 	public static class Guide
 	{
-		public static bool IsVisible { get { return false; } }
 	}
 }

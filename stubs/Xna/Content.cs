@@ -8,7 +8,6 @@ namespace Microsoft.Xna.Framework.Content
 {
 	public class ContentLoadException : Exception
 	{
-		public ContentLoadException() { }
 		public ContentLoadException(string message) : base(message) { }
 		public ContentLoadException(string message, Exception innerException) : base(message, innerException) { }
 	}
@@ -24,11 +23,8 @@ namespace Microsoft.Xna.Framework.Content
 		public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
 		{
 			if (serviceProvider == null) throw new ArgumentNullException("serviceProvider");
-			ServiceProvider = serviceProvider;
 			RootDirectory = rootDirectory;
 		}
-
-		public IServiceProvider ServiceProvider { get; private set; }
 
 		public string RootDirectory
 		{

@@ -28,8 +28,6 @@ namespace Microsoft.Xna.Framework
 	{
 		readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
 
-		public void AddService(Type type, object provider) { services.Add(type, provider); }
-		public void RemoveService(Type type) { services.Remove(type); }
 		public object GetService(Type type)
 		{
 			object provider;
@@ -189,7 +187,6 @@ namespace Microsoft.Xna.Framework
 			}
 			device.PresentationParameters.BackBufferWidth = PreferredBackBufferWidth;
 			device.PresentationParameters.BackBufferHeight = PreferredBackBufferHeight;
-			device.PresentationParameters.IsFullScreen = IsFullScreen;
 			game.Window.SetClientSize(PreferredBackBufferWidth, PreferredBackBufferHeight);
 		}
 
@@ -199,7 +196,6 @@ namespace Microsoft.Xna.Framework
 			GraphicsDeviceInformation info = new GraphicsDeviceInformation();
 			info.PresentationParameters.BackBufferWidth = PreferredBackBufferWidth;
 			info.PresentationParameters.BackBufferHeight = PreferredBackBufferHeight;
-			info.PresentationParameters.IsFullScreen = IsFullScreen;
 			info.PresentationParameters.DeviceWindowHandle = game.Window.Handle;
 			EventHandler<PreparingDeviceSettingsEventArgs> handler = PreparingDeviceSettings;
 			if (handler != null) handler(this, new PreparingDeviceSettingsEventArgs(info));

@@ -6,8 +6,6 @@ namespace Microsoft.Xna.Framework
 {
 	public class NoSuitableGraphicsDeviceException : ApplicationException
 	{
-		public NoSuitableGraphicsDeviceException() { }
-		public NoSuitableGraphicsDeviceException(string message) : base(message) { }
 	}
 }
 
@@ -54,21 +52,15 @@ namespace Microsoft.Xna.Framework.Graphics
 
 	public class OutOfVideoMemoryException : Exception
 	{
-		public OutOfVideoMemoryException() { }
-		public OutOfVideoMemoryException(string message) : base(message) { }
 	}
 
 	public class DeviceLostException : Exception
 	{
-		public DeviceLostException() { }
-		public DeviceLostException(string message) : base(message) { }
 	}
 
 	[Serializable]
 	public struct Viewport
 	{
-		public int X;
-		public int Y;
 		public int Width;
 		public int Height;
 	}
@@ -79,7 +71,6 @@ namespace Microsoft.Xna.Framework.Graphics
 		public int BackBufferHeight;
 		public SurfaceFormat BackBufferFormat = SurfaceFormat.Color;
 		public IntPtr DeviceWindowHandle;
-		public bool IsFullScreen;
 	}
 
 	public class GraphicsDeviceInformation
@@ -103,13 +94,11 @@ namespace Microsoft.Xna.Framework.Graphics
 		{
 			get { return new Viewport { Width = PresentationParameters.BackBufferWidth, Height = PresentationParameters.BackBufferHeight }; }
 		}
-		public bool IsDisposed { get; private set; }
 
 		public void Clear(Color color) { }
-		public void Present() { }
 		public void Present(IntPtr overrideWindowHandle) { }
 		public void ResolveBackBuffer(ResolveTexture2D resolveTarget) { }
-		public void Dispose() { IsDisposed = true; }
+		public void Dispose() { }
 	}
 
 	public class Texture2D : IDisposable
@@ -119,13 +108,12 @@ namespace Microsoft.Xna.Framework.Graphics
 		public Texture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, TextureUsage usage, SurfaceFormat format)
 			: this(width, height)
 		{
-			GraphicsDevice = graphicsDevice; LevelCount = numberLevels; TextureUsage = usage; Format = format;
+			LevelCount = numberLevels; TextureUsage = usage; Format = format;
 		}
 
 		public int Width { get; private set; }
 		public int Height { get; private set; }
 		public string Name { get; set; }
-		public GraphicsDevice GraphicsDevice { get; private set; }
 		public int LevelCount { get; private set; }
 		public TextureUsage TextureUsage { get; private set; }
 		public SurfaceFormat Format { get; private set; }

@@ -144,7 +144,6 @@ namespace Microsoft.Xna.Framework.Input
 		const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_SYSKEYDOWN = 0x104, WM_SYSKEYUP = 0x105, WM_MOUSEWHEEL = 0x20A;
 		static readonly object sync = new object();
 		static bool installed;
-		static readonly Keys[] none = new Keys[0];
 		static readonly bool[] down = new bool[256];
 		static int wheel;
 
@@ -219,7 +218,6 @@ namespace Microsoft.Xna.Framework.Input
 	/// <summary>The state of a pad that is not connected.</summary>
 	public struct GamePadState
 	{
-		public bool IsConnected { get { return false; } }
 		public GamePadThumbSticks ThumbSticks { get { return new GamePadThumbSticks(); } }
 		public GamePadTriggers Triggers { get { return new GamePadTriggers(); } }
 		public bool IsButtonDown(Buttons button) { return false; }

@@ -8,14 +8,11 @@ public sealed class ScoreMarker
 
 	public string di;
 
-	public int dj;
-
 	public Vector2 dk;
 
 	public ScoreMarker(string name, Vector2 position, int score, ScreenManager screenManager)
 	{
 		this.dk = position;
-		this.dj = score;
 		this.di = name ?? string.Empty;
 		Vector2 size = screenManager.SpriteFonts.Arial.MeasureString(this.di) * 0.4f;
 		while (this.di.Length > 1 && size.X > position.X - 4f)

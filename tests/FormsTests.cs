@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Doodle_Jump_PC.Properties;
 using Xunit;
@@ -49,18 +48,18 @@ public class FormsTests
             Form plain = Control.FromHandle(Bootstrap.GameHost.WindowHandle) as Form;
             ClickAt(menu.AboutButton.HitBounds);
             OptionsScreen options = GameHarness.WaitForScreen<OptionsScreen>();
-            ClickAt(((CheckBox)Field(options, "iPhoneCheckButton2")).Source);
+            ClickAt(((CheckBox)GameHarness.Field(options, "iPhoneCheckButton2")).Source);
             GameHarness.WaitFor(() => frame.IsDisposed && Bootstrap.MainForm == plain && plain.Visible, "the plain window");
             Assert.True(Bootstrap.Backdrop == null || Bootstrap.Backdrop.IsDisposed);   // no backdrop in the XP layout
             Assert.False(Settings.Default.iPhoneShow);
             Assert.Equal(plain.Handle, Microsoft.Xna.Framework.Input.Mouse.WindowHandle);
 
-            ClickAt(((CheckBox)Field(options, "iPhoneCheckButton")).Source);
+            ClickAt(((CheckBox)GameHarness.Field(options, "iPhoneCheckButton")).Source);
             GameHarness.WaitFor(() => Bootstrap.GameForm != frame && Bootstrap.MainForm == Bootstrap.GameForm && Bootstrap.GameForm.Visible && !plain.Visible, "the framed window");
             Assert.True(Settings.Default.iPhoneShow);
             Assert.True(Bootstrap.Backdrop == null || Bootstrap.Backdrop.Visible);
             Assert.Equal(Bootstrap.GameForm.GetGameViewHandle(), Microsoft.Xna.Framework.Input.Mouse.WindowHandle);
-            ClickAt(((ClickableSprite)Field(options, "BackMenuButton")).HitBounds);
+            ClickAt(((ClickableSprite)GameHarness.Field(options, "BackMenuButton")).HitBounds);
             GameHarness.WaitForScreen<MainMenuScreen>();
         });
     }
@@ -75,7 +74,7 @@ public class FormsTests
             Logger.GetInstance().WriteLine("last step before the crash");
             GameHarness.OnGameThread(() => { Bootstrap.GameHost.Components.Add(new Crash(Bootstrap.GameHost)); return 0; });
             Form dialog = WaitForForm(f => f is MessageDialog, "the crash report");
-            report = (string)dialog.Invoke((Func<string>)(() => ((TextBox)Field(dialog, "detailsBox")).Text));
+            report = (string)dialog.Invoke((Func<string>)(() => ((TextBox)GameHarness.Field(dialog, "detailsBox")).Text));
             dialog.Invoke((Action)dialog.Close);
         }));
         Assert.IsType<InvalidOperationException>(escaped);
@@ -113,7 +112,7 @@ public class FormsTests
             System.Drawing.Point at = GameHarness.OnGameThread(() => menu.PointToScreen(new System.Drawing.Point(reset.Bounds.X + 20, reset.Bounds.Y + reset.Bounds.Height / 2)));
             ClickScreen(at.X, at.Y, 1);
             Form ask = WaitForForm(f => f.GetType().Name == "MessageBoxForm", "the question");
-            Assert.Equal("Reset all settings to their defaults?", Field(ask, "msgbox_text"));
+            Assert.Equal("Reset all settings to their defaults?", GameHarness.Field(ask, "msgbox_text"));
             Answer(ask, DialogResult.Yes);
             GameHarness.WaitFor(() => Settings.Default.useSound, "the defaults");
             Assert.True(Settings.Default.submitScore);
@@ -153,19 +152,18 @@ public class FormsTests
     {
         foreach (string args in new[] { "mousemove " + x + " " + y, "mousedown " + button, "mouseup " + button })
         {
-            using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
-                p.WaitForExit();
+            GameHarness.Xdotool(args);
             System.Threading.Thread.Sleep(120);
         }
     }
 
     static string Submit(RegistrationForm form, string email)
     {
-        form.Invoke((Action)(() => ((TextBox)Field(form, "emailTextBox")).Text = email));
-        form.BeginInvoke((Action)(() => ((Button)Field(form, "okButton")).PerformClick()));
+        form.Invoke((Action)(() => ((TextBox)GameHarness.Field(form, "emailTextBox")).Text = email));
+        form.BeginInvoke((Action)(() => ((Button)GameHarness.Field(form, "okButton")).PerformClick()));
         Form box = WaitForForm(f => f.GetType().Name == "MessageBoxForm", "the message box", form);
         if (box == null) return null;
-        string text = (string)Field(box, "msgbox_text");
+        string text = (string)GameHarness.Field(box, "msgbox_text");
         Answer(box, DialogResult.OK);
         return text;
     }
@@ -175,11 +173,6 @@ public class FormsTests
     {
         box.BeginInvoke((Action)(() => box.DialogResult = answer));
         GameHarness.WaitFor(() => box.IsDisposed || !box.Visible, "the message box to close");
-    }
-
-    static object Field(object owner, string name)
-    {
-        return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 
     /// <summary>Waits for an open form that matches (or for the watched form to close: null).</summary>

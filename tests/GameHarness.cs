@@ -88,32 +88,37 @@ static class GameHarness
     public static void Click(int x, int y, int button = 1)
     {
         System.Drawing.Point p = OnGameThread(() => Control.FromHandle(Microsoft.Xna.Framework.Input.Mouse.WindowHandle).PointToScreen(new System.Drawing.Point(x, y)));
-        Xdotool("mousemove", p.X.ToString(), p.Y.ToString());   // no --sync: it waits 15 s when the pointer is already there
+        Xdotool("mousemove " + p.X + " " + p.Y);   // no --sync: it waits 15 s when the pointer is already there
         Thread.Sleep(30);
-        Xdotool("mousedown", button.ToString());
+        Xdotool("mousedown " + button);
         Thread.Sleep(120);
-        Xdotool("mouseup", button.ToString());
+        Xdotool("mouseup " + button);
         Thread.Sleep(120);
     }
 
     /// <summary>Holds an X key (xdotool name, e.g. "Left", "Escape", "a") for the given time.</summary>
     public static void Key(string key, int holdMs = 120)
     {
-        Xdotool("keydown", key);
+        Xdotool("keydown " + key);
         Thread.Sleep(holdMs);
-        Xdotool("keyup", key);
+        Xdotool("keyup " + key);
         Thread.Sleep(60);
     }
 
     public static void Type(string text)
     {
-        Xdotool("type", "--delay", "60", text);
+        Xdotool("type --delay 60 '" + text + "'");
     }
 
-    static void Xdotool(params string[] args)
+    public static void Xdotool(string args)
     {
-        using (Process p = Process.Start(new ProcessStartInfo("xdotool", string.Join(" ", args.Select(a => "'" + a + "'"))) { UseShellExecute = false }))
+        using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
             p.WaitForExit();
+    }
+
+    public static object Field(object owner, string name)
+    {
+        return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 }
 

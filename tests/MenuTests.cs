@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Doodle_Jump_PC.Properties;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
@@ -67,7 +66,7 @@ public class MenuTests
             }
             Assert.Equal("True False True False True False False True True False False", Game(() => string.Join(" ",
                 "submitScoreNot submitScore dontUseSound useSound dontShowScoreLine showScoreLine steerWithMouseNot steerWithMouse customscreen normalscreen shrinkscreen"
-                .Split(' ').Select(box => ((CheckBox)Field(options, box)).showFrom))));
+                .Split(' ').Select(box => ((CheckBox)GameHarness.Field(options, box)).showFrom))));
 
             GameHarness.Click(230, 332); // move the score file aside (170,314)
             GameHarness.WaitFor(() => File.Exists(aside) && !File.Exists(ScoreStore.DataFilePath), "the file moved aside");
@@ -92,7 +91,7 @@ public class MenuTests
             GameHarness.Click(210, 378); // Options
             GameHarness.WaitForScreen<OptionsScreen>();
             GameHarness.Click(230, 443); // key bindings (170,425)
-            TextInputBox box = (TextInputBox)Field(GameHarness.WaitForScreen<KeyBindingScreen>(), "shootUpBox");
+            TextInputBox box = (TextInputBox)GameHarness.Field(GameHarness.WaitForScreen<KeyBindingScreen>(), "shootUpBox");
             Assert.Equal("8", Game(() => box.getText()));
             GameHarness.Key("x"); // no box focused yet
             GameHarness.Click(100, 155); // the shoot-up box (50,140), 104x31
@@ -128,8 +127,8 @@ public class MenuTests
             GameHarness.WaitForScreen<MainMenuScreen>();
             GameHarness.Click(243, 318); // Stats (193,300)
             StatsScreen stats = GameHarness.WaitForScreen<StatsScreen>();
-            Assert.Equal("NO HIGHSCORE ITEMS", ((TextPanel)Field(stats, "personalList")).Labels[0].LeftText);
-            Assert.Equal("NO STATS LOGGED", ((TextPanel)Field(stats, "statsList")).Labels[0].LeftText);
+            Assert.Equal("NO HIGHSCORE ITEMS", ((TextPanel)GameHarness.Field(stats, "personalList")).Labels[0].LeftText);
+            Assert.Equal("NO STATS LOGGED", ((TextPanel)GameHarness.Field(stats, "statsList")).Labels[0].LeftText);
             GameHarness.Click(229, 433); // back, drawn as "play" (179,415)
             GameHarness.WaitForScreen<MainMenuScreen>();
 
@@ -145,17 +144,17 @@ public class MenuTests
             stats = GameHarness.WaitForScreen<StatsScreen>();
             string date = " " + DateTime.Now.ToString("d", System.Globalization.CultureInfo.InvariantCulture);
             Assert.Equal(new[] { "3000 1.Bob" + date, "1200 2.Cy" + date, "500 3.Ann" + date },
-                ((TextPanel)Field(stats, "personalList")).Rows.Select(r => r.rightLabel + " " + r.leftLabel + " " + r.rightSubLabel));
+                ((TextPanel)GameHarness.Field(stats, "personalList")).Rows.Select(r => r.rightLabel + " " + r.leftLabel + " " + r.rightSubLabel));
             Assert.Equal("4 3000 4700 1175 1h 2m 3s 45s 7 1000 601 250", string.Join(" ",
                 new[] { "TIMESPLAYED", "HIGH SCORE", "TOTALSCORE", "AVERAGE SCORE", "TOTAL PLAYTIME", "BIGGEST PLAYTIME", "MONSTERS SHOT", "TOTAL JUMPS", "MAX JUMP", "AVERAGE JUMP" }
                 .Select(label => Stat(stats, label + ": "))));
 
             GameHarness.Click(159, 337); // the statistics tab (129,325)
-            TextPanel list = (TextPanel)Field(stats, "statsList");
-            WaitFor(() => Field(stats, "activeList") == list);
+            TextPanel list = (TextPanel)GameHarness.Field(stats, "statsList");
+            WaitFor(() => GameHarness.Field(stats, "activeList") == list);
             float last = list.CountRows() - 6; // six rows are in view
-            Hold(32, 227, () => (float)Field(stats, "scrollTimer") >= last); // the down arrow (20,215)
-            Hold(32, 183, () => (float)Field(stats, "scrollTimer") < last); // the up arrow (20,171)
+            Hold(32, 227, () => (float)GameHarness.Field(stats, "scrollTimer") >= last); // the down arrow (20,215)
+            Hold(32, 183, () => (float)GameHarness.Field(stats, "scrollTimer") < last); // the up arrow (20,171)
         });
     }
 
@@ -167,7 +166,7 @@ public class MenuTests
 
     static string Stat(StatsScreen stats, string label)
     {
-        return Game(() => ((TextPanel)Field(stats, "statsList")).Labels.Single(l => l.LeftText == label).RightText);
+        return Game(() => ((TextPanel)GameHarness.Field(stats, "statsList")).Labels.Single(l => l.LeftText == label).RightText);
     }
 
     // The notice blocks the game until OK; with no window manager here, the game window then needs the focus handed back.
@@ -184,20 +183,9 @@ public class MenuTests
     static void Hold(int x, int y, Func<bool> until)
     {
         System.Drawing.Point p = Game(() => Control.FromHandle(Microsoft.Xna.Framework.Input.Mouse.WindowHandle).PointToScreen(new System.Drawing.Point(x, y)));
-        Xdotool("mousemove --sync " + p.X + " " + p.Y);
-        Xdotool("mousedown 1");
+        GameHarness.Xdotool("mousemove --sync " + p.X + " " + p.Y);
+        GameHarness.Xdotool("mousedown 1");
         try { WaitFor(until); }
-        finally { Xdotool("mouseup 1"); }
-    }
-
-    static void Xdotool(string args)
-    {
-        using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
-            p.WaitForExit();
-    }
-
-    static object Field(object owner, string name)
-    {
-        return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        finally { GameHarness.Xdotool("mouseup 1"); }
     }
 }

@@ -190,8 +190,7 @@ public class RulesTests
             return q.X + " " + q.Y;
         };
         string args = "mousemove --sync " + screen(from) + " mousedown 1 sleep 0.12 mousemove --sync " + screen(to) + " sleep 0.12 mouseup 1 sleep 0.12";
-        using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
-            p.WaitForExit();
+        GameHarness.Xdotool(args);
     }
 
     static void WaitFrames(int count)

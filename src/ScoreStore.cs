@@ -45,7 +45,7 @@ internal sealed class ScoreStore
             System.Net.WebRequest webRequest = System.Net.WebRequest.Create(strUrl);
             stream = new System.IO.StreamReader(webRequest.GetResponse().GetResponseStream());
 
-            while ((intQuantityAdded < (intNumElementsWantReturned + 1)) && ((strLine = stream.ReadLine()) != null))
+            while (((intNumElementsWantReturned == 0) || (intQuantityAdded < intNumElementsWantReturned)) && ((strLine = stream.ReadLine()) != null))
             {
                 if (strLine.Contains(StringTable.aff(351355983)))
                 {
@@ -99,6 +99,8 @@ internal sealed class ScoreStore
                 if (line.Contains(StringTable.aff(351355983)))
                 {
                     parts = line.Split('|');
+                    if (parts.Length < 4)
+                        continue;
                     string zScore = ComputeChecksum(parts[0] + parts[1] + parts[2]);
                     if (parts[3] == zScore)
                     {
@@ -381,6 +383,8 @@ internal sealed class ScoreStore
                 while ((line = s.ReadLine()) != null)
                 {
                     parts = line.Split('|');
+                    if (parts.Length < 4)
+                        continue;
                     string zScore = ComputeChecksum(parts[0] + parts[1] + parts[2]);
 
                     if (parts[3] == zScore && parts[0] == name)
@@ -466,7 +470,7 @@ internal sealed class ScoreStore
 
     public static string ToBase64(string setTo)
     {
-        System.Text.ASCIIEncoding aencoder = new System.Text.ASCIIEncoding();
+        System.Text.UTF8Encoding aencoder = new System.Text.UTF8Encoding();
         byte[] encbuff = aencoder.GetBytes(setTo);
         string base64 = Convert.ToBase64String(encbuff);
         return base64;

@@ -72,18 +72,18 @@ public class OnlineTests : IClassFixture<ScoreServerProcess>
         Settings.Default.cpuInfo = "2|Unix|tester|";
         ScoreStore store = new ScoreStore();
 
-        Assert.Equal("Score 12345 saved for Tester.", store.SubmitOnline(12345, "Tester", false));
+        Assert.Equal("Score 12345 saved for Zoë.", store.SubmitOnline(12345, "Zoë", false));   // sent as UTF-8, as checked
         Assert.Equal("", store.SubmitOnline(9999, "Tester", false));
         string date = ScoreStore.ToBase64(now.ToShortDateString());
         string forged = MessageDialog.bbx(StringTable.Get(351356003), "?name=" + ScoreStore.ToBase64("Tester") + "&score="
             + ScoreStore.ToBase64("99999") + "&date=" + date + "&check=0123456789ABCDE&version=&cpu=");
         Assert.StartsWith("Error", forged);
 
-        Assert.Equal(new[] { "Tester 12345" }, Rows(store.FetchOnline(100, ScoreStore.Period.TODAY)));
+        Assert.Equal(new[] { "Zoë 12345" }, Rows(store.FetchOnline(100, ScoreStore.Period.TODAY)));
         bool yesterdayThisMonth = now.AddDays(-1).Month == now.Month;
-        Assert.Equal(yesterdayThisMonth ? new[] { "Yesterday 40000", "Tester 12345" } : new[] { "Tester 12345" },
+        Assert.Equal(yesterdayThisMonth ? new[] { "Yesterday 40000", "Zoë 12345" } : new[] { "Zoë 12345" },
             Rows(store.FetchOnline(100, ScoreStore.Period.MONTH)));
-        Assert.Equal(new[] { "LastYear 90000", "LastMonth 50000", "Yesterday 40000", "Tester 12345" },
+        Assert.Equal(new[] { "LastYear 90000", "LastMonth 50000", "Yesterday 40000", "Zoë 12345" },
             Rows(store.FetchOnline(100, ScoreStore.Period.ALL)));
         Assert.Equal(new[] { "LastYear 90000" }, Rows(store.FetchOnline(1, ScoreStore.Period.ALL)));
     }

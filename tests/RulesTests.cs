@@ -1,5 +1,5 @@
 // The rules the game's new classes carry and the jobs rest on: string table, next level chunk, widget clicks,
-// name typing, score file checksum.
+// name typing, score file checksum, archives.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -131,6 +131,7 @@ public class RulesTests
             Line("Ann", "500", "3/1/2010"),
             Line("Ann", "900", "3/1/2010").Replace("|900|", "|9000|"),      // score raised
             "no score here",
+            "Dan|300|3/1/2010",                                              // fields missing: skipped, the rest kept
         });
         File.WriteAllLines(side, new[]
         {
@@ -148,6 +149,22 @@ public class RulesTests
             Assert.Equal(new[] { Line("Bob", "700", "3/2/2010"), Line("Ann", "500", "3/1/2010") }, File.ReadAllLines(main));
         }
         finally { ScoreStore.DataFilePath = saved; }
+    }
+
+    [Fact]
+    public void AZippedFolderExtractsWithReportToTheSameFilesAndNoSourceFileStaysOpen()
+    {
+        string folder = Folder("zip"), output = Folder("unzipped");
+        string big = new string('d', 10000) + Guid.NewGuid();
+        Directory.CreateDirectory(Path.Combine(folder, "sub"));
+        File.WriteAllText(Path.Combine(folder, "a.txt"), "a");
+        File.WriteAllText(Path.Combine(folder, "sub", "big.txt"), big);
+        ZipHelper.ZipFolder(folder, "all.zip", null);
+        File.WriteAllText(Path.Combine(folder, "a.txt"), "b");   // the zipped file is free again
+        ZipHelper.ExtractWithReport(Path.Combine(folder, "all.zip"), output, null, false);
+        string name = Path.GetFileName(folder);
+        Assert.Equal("a", File.ReadAllText(Path.Combine(output, name, "a.txt")));
+        Assert.Equal(big, File.ReadAllText(Path.Combine(output, name, "sub", "big.txt")));
     }
 
     // name|score|date|checksum: the first 15 hex digits (upper case) of MD5(name + score + date + salt), as the server checks it

@@ -100,6 +100,7 @@ public sealed class MainForm : Form
                 Process process = new Process();
                 process.StartInfo.FileName = Bootstrap.GetInstallPath();
                 process.Start();
+                process.Dispose();
             }
             catch
             {

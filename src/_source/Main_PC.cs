@@ -482,6 +482,9 @@ internal static class Bootstrap
 
             foreach (ManagementObject mObject in objCol)
                 ram += Convert.ToDouble(mObject.GetPropertyValue(StringTable.DecryptForBits(351370402)));
+            objCol.Dispose();
+            searcher.Dispose();
+            regInfo.Close();
 
             details = (details +
                 Environment.NewLine + StringTable.DecryptForBits(351370419) +
@@ -687,8 +690,9 @@ internal static class Bootstrap
                 Settings.Default.Save();
                 saveAfterDelay = false;
             }
-            catch
+            catch (Exception e)
             {
+                Logger.awr().aws("Settings could not be saved: " + e.Message);
             }
         }
         finally

@@ -39,6 +39,7 @@ public static class ZipHelper
                 byte[] buffer = new byte[fs.Length];
                 fs.Read(buffer, 0, buffer.Length);
                 zipoutputstream.Write(buffer, 0, buffer.Length);
+                fs.Close();
             }
         }
 
@@ -165,7 +166,8 @@ public static class ZipHelper
 
         ZipEntry zipEntry;
 
-        m.gy("File info: Length " + zipInputStream.Length + ", CompressedSize ", 0, (int)(zipInputStream.Length / 1000L), (int)(zipInputStream.Position / 1000L));
+        long archiveLength = new FileInfo(ZipPath).Length;
+        m.gy("File info: Length " + archiveLength + ", CompressedSize ", 0, (int)(archiveLength / 1000L), (int)(zipInputStream.Position / 1000L));
 
         string failedFiles = String.Empty;
         int numFilesExtracted = 0;
@@ -228,7 +230,13 @@ public static class ZipHelper
                         }
 
                         streamWriter.Write(data, 0, size);
+                        startDateTime = DateTime.Now;
                     }
+                    if (size > 0)
+                    {
+                        throw new IOException(zipEntry.Name);
+                    }
+                    streamWriter.Flush();
                 }
                 catch
                 {

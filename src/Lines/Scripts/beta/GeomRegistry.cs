@@ -186,6 +186,7 @@ public sealed class LoadingForm : Form {
 			System.Drawing.Drawing2D.LinearGradientMode.Vertical
 		);
 		d.Graphics.FillRectangle(brush, rectangle);
+		brush.Dispose();
 		Rectangle rect = new Rectangle(
 			browser.Left,
 			browser.Top,
@@ -205,13 +206,16 @@ public sealed class LoadingForm : Form {
 		Pen pen = new Pen(Color.FromArgb(80, 152, 237), 3);
 		g2.DrawPath(pen, path);
 		g2.Dispose();
+		pen.Dispose();
+		gmt.Dispose();
 
-		d.Graphics.Transform = new System.Drawing.Drawing2D.Matrix(1, 0, 0, 1, 0, 0);
+		d.Graphics.ResetTransform();
 		d.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 		d.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 		d.Graphics.DrawImage(immagineIntermedia, this.ClientRectangle, 0, 0, immagineIntermedia.Width, immagineIntermedia.Height, GraphicsUnit.Pixel);
 
 		path.Dispose();
+		immagineIntermedia.Dispose();
 	}
 	void OnBrowserNavigating(object a, WebBrowserNavigatingEventArgs d) {
 		this.progressBar.Visible = true;

@@ -74,6 +74,12 @@ public class PlayTests
             GameHarness.WaitFor(() => Read(() => g.IsGameOver()), "the game over");
             GameHarness.WaitFor(() => File.Exists(ScoreStore.DataFilePath) && new FileInfo(ScoreStore.DataFilePath).Length > 0, "the score line");
             line = File.ReadAllLines(ScoreStore.DataFilePath).Single();
+            GameHarness.Click(200, 238);   // the name box (146,228; 169 x 21)
+            GameHarness.Type("X");
+            GameHarness.Key("Return");     // confirms the name only
+            Thread.Sleep(300);
+            Assert.Same(g, Read(() => GameplayScreen.Instance));
+            Assert.Equal("TesterX", Read(() => Settings.Default.Name));
             GameHarness.Click(229, 359);   // the game-over panel's menu button
             GameHarness.WaitForScreen<MainMenuScreen>();
         });

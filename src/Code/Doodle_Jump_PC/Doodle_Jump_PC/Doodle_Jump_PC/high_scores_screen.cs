@@ -13,6 +13,7 @@ public sealed class MainMenuScreen2
     private Texture2D backgroundTexture;
     private Vector2 mousePosition;
     private MouseState mouseState;
+    private KeyboardState previousKeyboardState;
     private ClickableSprite playAgainButton;
     private ClickableSprite twitterButton;
     private ClickableSprite facebookButton;
@@ -169,6 +170,8 @@ public sealed class MainMenuScreen2
             scoreStore.SetPlayerName(Bootstrap.GetToken());
         }//if
         KeyboardState state = Keyboard.GetState();
+        bool playAgainKey = state.IsKeyDown(Keys.Enter) && previousKeyboardState.IsKeyUp(Keys.Enter) && !nameInput.IsFocused();
+        previousKeyboardState = state;
         if (nameInput.IsFocused() && state.IsKeyDown(Keys.Enter))
         {
             if (nameInput.IsFocused())
@@ -193,7 +196,7 @@ public sealed class MainMenuScreen2
             nameInput.HandleClick(new Point(Convert.ToInt32(nameInput.getPosition().X), Convert.ToInt32(nameInput.getPosition().Y)));
         }//if
 
-        if (playAgainButton.ConsumeClick() || (state.IsKeyDown(Keys.Enter) && !nameInput.IsFocused()))
+        if (playAgainButton.ConsumeClick() || playAgainKey)
         {
             GameplayScreen.Instance.ScreenManager.RemoveAllScreens();
             GameplayScreen.Instance.ScreenManager.AddScreen(new GameplayScreen());

@@ -89,6 +89,10 @@ public class RulesTests
             Drag(new System.Drawing.Point(116, 116), new System.Drawing.Point(20, 300));   // pressed inside, released outside
             WaitFrames(10);
             Assert.Equal("1 1", probe.Counts());
+            GameHarness.Xdotool("mousedown 1");    // held outside
+            WaitFrames(5);
+            Assert.False(probe.PressedShown());
+            GameHarness.Xdotool("mouseup 1");
         });
     }
 
@@ -212,20 +216,29 @@ public class RulesTests
     {
         readonly CheckBox box = new CheckBox();
         readonly ClickableSprite sprite = new ClickableSprite();
+        readonly ClickableSprite pressable = new ClickableSprite();   // hover and pressed textures, no normal one
         int boxClicks, spriteClicks;
 
         public string Counts() { return GameHarness.OnGameThread(() => boxClicks + " " + spriteClicks); }
+
+        // the pointer being outside, only the pressed texture could be drawn: with no sprite batch, drawing it throws
+        public bool PressedShown()
+        {
+            return GameHarness.OnGameThread(() => { try { pressable.Draw(null); return false; } catch (NullReferenceException) { return true; } });
+        }
 
         public override void LoadContent()
         {
             box.LoadContent(ScreenManager.ContentManager, new Vector2(100, 100), "sprites/button01b", "sprites/button01d");
             sprite.LoadNormalTexture(ScreenManager.ContentManager, new Vector2(100, 100), "sprites/button01b");
+            pressable.ApplyTextures(ScreenManager.ContentManager, new Vector2(100, 100), new Vector2(32, 32), null, "sprites/button01b", "sprites/button01d");
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             box.Update();
             sprite.UpdateState();
+            pressable.UpdateState();
             if (box.IsClicked()) boxClicks++;
             if (sprite.ConsumeClick()) spriteClicks++;
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);

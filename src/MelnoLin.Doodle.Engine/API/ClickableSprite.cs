@@ -23,6 +23,7 @@ public sealed class ClickableSprite {
     public Color Tint = Color.White;
     private float scale = 1f;
     public bool IsEnabled = true;
+    LineBrush debugBrush;
     public ClickableSprite() {
     }
     public float GetScale() {
@@ -34,6 +35,7 @@ public sealed class ClickableSprite {
     public bool ConsumeClick() {
         bool result = clickRaised | clickPending;
         clickRaised = false;
+        clickPending = false;
         return result;
     }
     public void SetClickPending(bool value) {
@@ -128,20 +130,23 @@ public sealed class ClickableSprite {
     public void DrawWithEffects(SpriteBatch spriteBatch, SpriteEffects effects) {
         Color color;
         if (IsEnabled) {
-            color = Color.White;
+            color = Tint;
         } else {
-            color = new Color(255, 255, 255, 100);
+            color = new Color(Tint.R, Tint.G, Tint.B, 100);
         }
-        if (hoverTexture != null && IsHovered) {
+        if (hoverTexture != null && IsHovered && !(pressedTexture != null && IsPressed)) {
             spriteBatch.Draw(hoverTexture, Position, new Rectangle?(new Rectangle(0, 0, hoverTexture.Width, hoverTexture.Height)), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
-        } else if (pressedTexture != null && mouseState.LeftButton == ButtonState.Pressed) {
+        } else if (pressedTexture != null && IsPressed) {
             spriteBatch.Draw(pressedTexture, Position, new Rectangle?(new Rectangle(0, 0, pressedTexture.Width, pressedTexture.Height)), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
         } else if (normalTexture != null) {
             spriteBatch.Draw(normalTexture, Position, new Rectangle?(new Rectangle(0, 0, normalTexture.Width, normalTexture.Height)), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
         }
         if (Bootstrap.Physics != null && GameScreen.DebugViewEnabled || GameScreen.PhysicsSimulator != null && GameScreen.DebugViewEnabled) {
-            LineBrush brush = new LineBrush(1, Color.Red);
-            brush.Load(spriteBatch.GraphicsDevice);
+            if (debugBrush == null) {
+                debugBrush = new LineBrush(1, Color.Red);
+                debugBrush.Load(spriteBatch.GraphicsDevice);
+            }
+            LineBrush brush = debugBrush;
             brush.Draw(spriteBatch, new Vector2((float)HitBounds.Left, (float)HitBounds.Top), new Vector2((float)HitBounds.Right, (float)HitBounds.Top));
             brush.Draw(spriteBatch, new Vector2((float)HitBounds.Left, (float)HitBounds.Top), new Vector2((float)HitBounds.Left, (float)HitBounds.Bottom));
             brush.Draw(spriteBatch, new Vector2((float)HitBounds.Right, (float)HitBounds.Top), new Vector2((float)HitBounds.Right, (float)HitBounds.Bottom));

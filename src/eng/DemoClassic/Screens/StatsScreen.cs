@@ -258,13 +258,15 @@ public sealed class StatsScreen : GameScreen
 	{
 		List<ScoreEntry> topItems100 = scoreStore.FetchOnline( 100, scope );
 
-		list.RowOffset = 1;
-		for ( int i = 0; i < topItems100.Count; i++ ) {
-			list.AddRow( topItems100[ i ].Score.ToString(), topItems100[ i ].Name, topItems100[ i ].Place, ScreenManager.SpriteFonts.Arial );
-		}
-		if ( list.CountRows() < 6 ) {
-			for ( int j = list.CountRows(); j < 6; j++ ) {
-				list.AddHeading( "", 15, ScreenManager.SpriteFonts.Arial );
+		lock ( list ) {
+			list.RowOffset = 1;
+			for ( int i = 0; i < topItems100.Count; i++ ) {
+				list.AddRow( topItems100[ i ].Score.ToString(), topItems100[ i ].Name, topItems100[ i ].Place, ScreenManager.SpriteFonts.Arial );
+			}
+			if ( list.CountRows() < 6 ) {
+				for ( int j = list.CountRows(); j < 6; j++ ) {
+					list.AddHeading( "", 15, ScreenManager.SpriteFonts.Arial );
+				}
 			}
 		}
 	}
@@ -377,12 +379,14 @@ public sealed class StatsScreen : GameScreen
 			scrollTimer = 0;
 		}
 
-		if ( activeList.CountRows() >= 6 ) {
-			if ( scrollTimer > activeList.CountRows() - 6 ) {
-				scrollTimer = activeList.CountRows() - 6;
+		lock ( activeList ) {
+			if ( activeList.CountRows() >= 6 ) {
+				if ( scrollTimer > activeList.CountRows() - 6 ) {
+					scrollTimer = activeList.CountRows() - 6;
+				}
+			} else {
+				scrollTimer = 0;
 			}
-		} else {
-			scrollTimer = 0;
 		}
 
 		UpdateMousePosition();
@@ -407,7 +411,9 @@ public sealed class StatsScreen : GameScreen
 
 		Vector2 temp = Camera.ToScreen( new Vector2( 50, 108 ) );
 
-		activeList.Draw( ScreenManager.SpriteBatch, temp );
+		lock ( activeList ) {
+			activeList.Draw( ScreenManager.SpriteBatch, temp );
+		}
 
 		if ( showTopBar ) {
 			todayButton.Draw( ScreenManager.SpriteBatch );

@@ -29,7 +29,7 @@ public sealed class RepeatingSprite {
     float UpdateScale(float value) {
         scale = value;
         Vector2 size = Vector2.Zero;
-        if (size == Vector2.Zero) {
+        if (Texture != null) {
             size = new Vector2((float)scale * (float)Texture.Width, (float)scale * (float)Texture.Height);
         }
         ScaledRect = new Rectangle(0, 0, (int)size.X, (int)size.Y);

@@ -177,7 +177,7 @@ public sealed class MainMenuScreen : GameScreen
         doodleBody.Position = new Vector2(60, 480);
         doodleBody.IsStatic = false;
         doodleFeetGeomFront = GeomFactory.Instance.CreateCircleGeom(doodleBody, 14.5f, 15, new Vector2(0,0), 0);
-        doodleFeetGeomBack = GeomFactory.Instance.CreateRectangleGeom(doodleBody, 24, 4, new Vector2(0, doodleTexture.Width / 2), 0);
+        doodleFeetGeomBack = GeomFactory.Instance.CreateRectangleGeom(doodleBody, 24, 4, new Vector2(0, doodleTexture.Height / 2), 0);
 
         doodleFeetGeomFront.FrictionCoefficient = 0;
         doodleFeetGeomBack.FrictionCoefficient = 0;

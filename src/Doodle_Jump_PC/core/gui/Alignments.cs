@@ -134,6 +134,7 @@ public abstract class Alignments : DrawableGameComponent
     public void setTextColor(Color textColor)
     {
         this.textColor = textColor;
+        boundsBrush = null;
     }
 
     public float getRotation()
@@ -165,6 +166,7 @@ public abstract class Alignments : DrawableGameComponent
     public void setDrawBounces(float drawBounds)
     {
         this.drawBounds = drawBounds;
+        boundsBrush = null;
     }
 
     public TextAlignment getAlignment()

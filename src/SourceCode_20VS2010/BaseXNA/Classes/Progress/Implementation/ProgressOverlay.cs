@@ -27,7 +27,7 @@ public sealed class RowLabel {
 
     public void SetRightText(string text, float x, SpriteFont font, bool addPoints) {
         RightText = text;
-        TextOffset = x;
+        RightMargin = x;
         RightFont = font;
     }
 

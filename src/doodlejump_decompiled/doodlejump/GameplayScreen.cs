@@ -491,7 +491,10 @@ public sealed class GameplayScreen : GameScreen
 							}
 							else
 							{
-								this.SpawnNextChunk();
+								lock (this.Platforms)
+								{
+									this.SpawnNextChunk();
+								}
 								Thread.Sleep(10);
 							}
 						}
@@ -709,6 +712,10 @@ public sealed class GameplayScreen : GameScreen
 			}
 			if (this.restartButton.ConsumeClick())
 			{
+				if (this.spawnThread != null)
+				{
+					this.spawnThread.Abort();
+				}
 				base.ScreenManager.RemoveScreen(this);
 				base.ScreenManager.AddScreen(new MainMenuScreen());
 			}
@@ -1476,58 +1483,57 @@ public sealed class GameplayScreen : GameScreen
 		if (-this.Avatar.PhysicsBody().Position.Y > (float)distance)
 		{
 			this.isShifting = true;
-			do
+			lock (this.Platforms)
 			{
-			}
-			while (this.isSpawning);
-			Bootstrap.SetHeight(Bootstrap.GetHeight() + 1);
-			Vector2 vector2 = new Vector2(0f, (float)distance);
-			for (int i = 0; i < this.Platforms.Length; i++)
-			{
-				if (this.Platforms[i] != null && !this.Platforms[i].IsRemoved)
+				Bootstrap.SetHeight(Bootstrap.GetHeight() + 1);
+				Vector2 vector2 = new Vector2(0f, (float)distance);
+				for (int i = 0; i < this.Platforms.Length; i++)
 				{
-					this.Platforms[i].Body.Position = this.Platforms[i].Body.Position + vector2;
-					Platform platform = this.Platforms[i];
-					platform.OriginPosition = platform.OriginPosition + vector2;
-					this.Platforms[i].DrawBounds.Y = this.Platforms[i].DrawBounds.Y + (int)vector2.Y;
-					this.Platforms[i].Bounds.Y = this.Platforms[i].Bounds.Y + (int)vector2.Y;
+					if (this.Platforms[i] != null && !this.Platforms[i].IsRemoved)
+					{
+						this.Platforms[i].Body.Position = this.Platforms[i].Body.Position + vector2;
+						Platform platform = this.Platforms[i];
+						platform.OriginPosition = platform.OriginPosition + vector2;
+						this.Platforms[i].DrawBounds.Y = this.Platforms[i].DrawBounds.Y + (int)vector2.Y;
+						this.Platforms[i].Bounds.Y = this.Platforms[i].Bounds.Y + (int)vector2.Y;
+					}
 				}
-			}
-			for (int j = 0; j < this.Cannons.Length; j++)
-			{
-				if (this.Cannons[j] != null)
+				for (int j = 0; j < this.Cannons.Length; j++)
 				{
-					this.Cannons[j].avt().Position = this.Cannons[j].avt().Position + vector2;
+					if (this.Cannons[j] != null)
+					{
+						this.Cannons[j].avt().Position = this.Cannons[j].avt().Position + vector2;
+					}
 				}
-			}
-			for (int k = 0; k < this.Monsters.Length; k++)
-			{
-				if (this.Monsters[k] != null)
+				for (int k = 0; k < this.Monsters.Length; k++)
 				{
-					this.Monsters[k].Body.Position = this.Monsters[k].Body.Position + vector2;
-					Platform3 monster = this.Monsters[k];
-					monster.Anchor = monster.Anchor + vector2;
-					this.Monsters[k].Bounds.Y = this.Monsters[k].Bounds.Y + (int)vector2.Y;
+					if (this.Monsters[k] != null)
+					{
+						this.Monsters[k].Body.Position = this.Monsters[k].Body.Position + vector2;
+						Platform3 monster = this.Monsters[k];
+						monster.Anchor = monster.Anchor + vector2;
+						this.Monsters[k].Bounds.Y = this.Monsters[k].Bounds.Y + (int)vector2.Y;
+					}
 				}
-			}
-			for (int l = 0; l < this.Springs.Length; l++)
-			{
-				if (this.Springs[l] != null)
+				for (int l = 0; l < this.Springs.Length; l++)
 				{
-					this.Springs[l].Body.Position = this.Springs[l].Body.Position + vector2;
-					this.Springs[l].HomePosition = this.Springs[l].HomePosition + vector2;
-					this.Springs[l].Bounds.Y = this.Springs[l].Bounds.Y + (int)vector2.Y;
+					if (this.Springs[l] != null)
+					{
+						this.Springs[l].Body.Position = this.Springs[l].Body.Position + vector2;
+						this.Springs[l].HomePosition = this.Springs[l].HomePosition + vector2;
+						this.Springs[l].Bounds.Y = this.Springs[l].Bounds.Y + (int)vector2.Y;
+					}
 				}
+				this.EnemyManager.StartY += distance;
+				this.spawnHeight = this.spawnHeight + (float)distance;
+				this.Avatar.PhysicsBody().Position = this.Avatar.PhysicsBody().Position + new Vector2(0f, (float)distance);
+				this.playerBody.Position = this.playerBody.Position + vector2;
+				this.cameraOffset = this.cameraOffset - vector2;
+				this.previousOffset = this.previousOffset - vector2;
+				this.cameraTarget = this.cameraTarget + vector2;
+				this.CameraView.Move(vector2);
+				this.isShifting = false;
 			}
-			this.EnemyManager.StartY += distance;
-			this.spawnHeight = this.spawnHeight + (float)distance;
-			this.Avatar.PhysicsBody().Position = this.Avatar.PhysicsBody().Position + new Vector2(0f, (float)distance);
-			this.playerBody.Position = this.playerBody.Position + vector2;
-			this.cameraOffset = this.cameraOffset - vector2;
-			this.previousOffset = this.previousOffset - vector2;
-			this.cameraTarget = this.cameraTarget + vector2;
-			this.CameraView.Move(vector2);
-			this.isShifting = false;
 		}
 	}
 

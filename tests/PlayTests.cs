@@ -58,6 +58,7 @@ public class PlayTests
             WaitForBounceAndTop(g);
             Assert.True(Read(() => g.currentHeight) > before + 50);
             GameHarness.WaitFor(() => Read(() => g.Platforms.Any(p => p != null && !p.IsRemoved && p.Body.Position.Y < -2000)), "the spawn thread's chunks");
+            Read(() => { foreach (Platform p in g.Platforms.Where(p => p != null && p.IsActive)) p.Draw(Bootstrap.Screens.SpriteBatch, ScreenManager.ContentManager); return 0; });
         });
     }
 

@@ -494,7 +494,7 @@ public sealed class Platform
     public void Draw(SpriteBatch spriteBatch, ContentManager content)
     {
 
-        DrawAt(spriteBatch, content, new Vector2(Convert.ToUInt32(Body.Position.X - HalfWidth), Convert.ToUInt32(Body.Position.Y - HalfHeight)));
+        DrawAt(spriteBatch, content, Body.Position);
 
     } // void Draw(SpriteBatch spriteBatch, ContentManager content)//根据当前Body的位置共享对应的图形。
 

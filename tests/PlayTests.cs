@@ -131,6 +131,15 @@ public class PlayTests
             GameHarness.Click(160, 40);   // straight above the doodle
             GameHarness.WaitFor(() => Read(() => monster.IsRemoved), "the monster to be shot");
             Assert.Equal(shot + 1, Settings.Default.MonstersShot);
+            Read(() =>   // the shot monster reused in place, as a pool would
+            {
+                monster.Reset(59, ScreenManager.ContentManager, "monster", start.Body.Position - new Vector2(0, 300));
+                monster.Geom.OnCollision += monster.OnCollision;
+                return 0;
+            });
+            GameHarness.Click(160, 40);
+            GameHarness.WaitFor(() => Read(() => monster.IsRemoved), "the reused monster to be shot");
+            Assert.Equal(shot + 2, Settings.Default.MonstersShot);
             Assert.False(Read(() => g.IsGameOver()));
         });
     }
@@ -143,11 +152,14 @@ public class PlayTests
             long springs = Settings.Default.SpringsHit;
             WaitForBounceAndTop(g);
             float platformJump = Read(() => g.currentHeight + start.Body.Position.Y);
-            Read(() =>
+            Platform3 spring = Read(() => g.Monsters[69] = new Platform3(69, ScreenManager.ContentManager, "Red", start.Body.Position - new Vector2(0, 12)));
+            GameHarness.WaitFor(() => Read(() => spring.IsActive()), "the spring on the screen");
+            Read(() =>   // taken away and put back in place, as a pool would reuse it
             {
-                Platform3 spring = new Platform3(69, ScreenManager.ContentManager, "Red", start.Body.Position - new Vector2(0, 12));
+                spring.Deactivate();
+                spring.Initialize(69, ScreenManager.ContentManager, "Red", start.Body.Position - new Vector2(0, 12));
                 spring.Geom.OnCollision += spring.OnCollision;
-                return g.Monsters[69] = spring;
+                return 0;
             });
             WaitForBounceAndTop(g);
             float springJump = Read(() => g.currentHeight + start.Body.Position.Y);

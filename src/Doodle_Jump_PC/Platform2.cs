@@ -170,6 +170,8 @@ public sealed class Platform2
         {
             this.Geom.Dispose();
         }
+        this.Body = null;
+        this.Geom = null;
         this.HitsRemaining = 1;
         this.Id = Id;
         this.IsRemoved = false;
@@ -177,6 +179,7 @@ public sealed class Platform2
         this.BounceCount = 0;
         this.FrameIndex = 0;
         this.IsActive = true;
+        this.Moves = false;
         this.SetEnabled(true);
         this.Variant = Type;
         this.Textures = new Texture2D[5];

@@ -201,10 +201,14 @@ public sealed class Platform3
             Body.Dispose();
         if (Geom != null)
             Geom.Dispose();
+        Body = null;
+        Geom = null;
 
         Kind = index;
         IsRemoved = false;
         monster = null;
+        monsterNotUsable = false;
+        SetActive(false);
         PowerUsed = false;
         UseCount = 0;
         TextureIndex = 0;

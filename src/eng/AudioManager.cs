@@ -24,7 +24,7 @@ public sealed class AudioManager
 			if ( !Doodle_Jump_PC.Properties.Settings.Default.useSound ) {
 				return;
 			}
-			if ( Engine != null ) {
+			if ( Sounds != null ) {
 				Sounds.PlayCue( sound );
 			}
 		} catch {

@@ -576,7 +576,7 @@ public sealed class GameplayScreen : GameScreen
 			{
 				_f2 = _f2 - 100f;
 			}
-			if (item.Position.Y + _f1 < _f)
+			if (_f2 + _f1 < _f)
 			{
 				_f = _f2 + _f1;
 			}
@@ -743,7 +743,7 @@ public sealed class GameplayScreen : GameScreen
 			this.waterTimer = this.waterTimer - (float)gameTime.ElapsedGameTime.TotalSeconds;
 			if (this.waterTimer < 0.8f)
 			{
-				if (this.waterTimer > 0.59)
+				if (this.waterTimer > 0.59 && this.waterTimer + (float)gameTime.ElapsedGameTime.TotalSeconds >= 0.8f)
 				{
 					if (GameplayScreen.Rng.Next(0, 2) == 0)
 					{

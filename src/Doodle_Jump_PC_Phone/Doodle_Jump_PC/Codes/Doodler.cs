@@ -325,7 +325,7 @@ public sealed class Doodler
         {
             if (!IsBoosted())
                 courseOfTheBody.LinearVelocity.Y = 520;
-            else
+            else if (courseOfTheBody.LinearVelocity.Y > 600)
                 courseOfTheBody.LinearVelocity.Y = 600;
         }
 

@@ -31,8 +31,6 @@ public sealed class GameplayScreen : GameScreen
 
 	private bool isShifting = false;
 
-	private bool isSpawning = false;
-
 	private CharacterAnimation itemNearbyLoop;
 
 	private CharacterAnimation coinNearbyLoop;
@@ -543,14 +541,12 @@ public sealed class GameplayScreen : GameScreen
 
 	private void SpawnChunk(bool reloadLevel)
 	{
-		this.isSpawning = true;
 		if (reloadLevel || this.currentLevel == null)
 		{
 			this.LoadNextLevel();
 		}
 		if (this.currentLevel == null)
 		{
-			this.isSpawning = false;
 			return;
 		}
 		if (Bootstrap.GetTheme() == Themes.WorldCup && !this.currentLevel.Generated)
@@ -642,7 +638,6 @@ public sealed class GameplayScreen : GameScreen
 				}
 			}
 		}
-		this.isSpawning = false;
 	}
 
 	public override void UnloadContent()

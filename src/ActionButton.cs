@@ -54,15 +54,15 @@ public class ActionButton : Button
         set { this.FlatAppearance.MouseDownBackColor = value; }
     }
 
-    public void __n7c75e1da868bac778aad96a6(Color value) { this.BorderColor = value; }
+    public void SetBorderColor(Color value) { this.BorderColor = value; }
 
-    public void __n7fb6cc90c2c094773c076c84(Color value) { this.GlowColor = value; }
+    public void SetGlowColor(Color value) { this.GlowColor = value; }
 
-    public void __n4a72dd0307835eac77c26710(Color value) { this.HoverColor = value; }
+    public void SetHoverColor(Color value) { this.HoverColor = value; }
 
-    public void __nd78d170420bb961ad42b6fb3(Color value) { this.InnerColor = value; }
+    public void SetInnerColor(Color value) { this.InnerColor = value; }
 
-    public void __n1b46958b0dd0b55981875e0d(Color value) { this.PressedColor = value; }
+    public void SetPressedColor(Color value) { this.PressedColor = value; }
 
     protected override void OnMouseEnter(EventArgs e)
     {

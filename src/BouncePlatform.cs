@@ -52,26 +52,26 @@ public sealed class BouncePlatform {
 		this.BottomGeom = GeomFactory.Instance.CreateRectangleGeom(this.Body, 30, 7, new Vector2(0, 10), 0);
 		this.BottomGeom.FrictionCoefficient = 0;
 		this.BottomGeom.CollisionGroup = 7;
-		this.TopGeom.Tag = StringTable.aff(351357310);
-		this.BottomGeom.Tag = StringTable.aff(351357299);
+		this.TopGeom.Tag = StringTable.Get(351357310);
+		this.BottomGeom.Tag = StringTable.Get(351357299);
 		Bootstrap.Physics.Add(this.Body);
 		Bootstrap.Physics.Add(this.TopGeom);
 		Bootstrap.Physics.Add(this.BottomGeom);
 		Bootstrap.Physics.Remove(GameplayScreen.Instance.Avatar.FootGeom());
-		this.TopGeom.OnCollision += new CollisionEventHandler(GameplayScreen.Instance.EnemyManager.HandleStomp);
-		this.BottomGeom.OnCollision += new CollisionEventHandler(GameplayScreen.Instance.EnemyManager.TrackContact);
+		this.TopGeom.OnCollision += new CollisionEventHandler(GameplayScreen.Instance.SpringShoes.HandleStomp);
+		this.BottomGeom.OnCollision += new CollisionEventHandler(GameplayScreen.Instance.SpringShoes.TrackContact);
 		this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
-		GameplayScreen.Instance.Avatar.SetIdleTime(GameplayScreen.Instance.elapsedTime);
+		GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
 		GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
 		GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1500 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
 		GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
 		GameplayScreen.Instance.initialHeight++;
-		AudioManager.PlaySound(this.content, StringTable.aff(351357190));
+		AudioManager.PlaySound(this.content, StringTable.Get(351357190));
 		this.IsSpawned = true;
 	}
 	public bool TrackContact(Geom a, Geom d, ContactList e) {
-		if ((d.CollisionGroup == 5 || d.CollisionGroup == 4) && !GameplayScreen.Instance.Avatar.IsBoosted() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0 && GameplayScreen.Instance.elapsedTime - this.LastBounceTime > 0.1f) {
-			if (d.CollisionGroup == 5 && GameplayScreen.Instance.Platforms[Convert.ToInt32(d.Tag)].Kind == StringTable.aff(351357204)) {
+		if ((d.CollisionGroup == 5 || d.CollisionGroup == 4) && !GameplayScreen.Instance.Avatar.IsDead() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0 && GameplayScreen.Instance.elapsedTime - this.LastBounceTime > 0.1f) {
+			if (d.CollisionGroup == 5 && GameplayScreen.Instance.Platforms[Convert.ToInt32(d.Tag)].Kind == StringTable.Get(351357204)) {
 				GameplayScreen.Instance.Platforms[Convert.ToInt32(d.Tag)].HitCount++;
 			}
 			else {
@@ -84,19 +84,19 @@ public sealed class BouncePlatform {
 	}
 	public bool HandleStomp(Geom a, Geom d, ContactList e) {
 		if (d.CollisionGroup == 5) {
-			if (!GameplayScreen.Instance.Avatar.IsBoosted() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0) {
+			if (!GameplayScreen.Instance.Avatar.IsDead() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0) {
 				GameplayScreen.Instance.Avatar.LastGameTime();
 				if (this.PendingBounce) {
 					this.PendingBounce = false;
 					int i = Convert.ToInt32(d.Tag);
-					if (GameplayScreen.Instance.Platforms[i].CanCollide && GameplayScreen.Instance.Platforms[i].IsEnabled() && GameplayScreen.Instance.Platforms[i].IsActive && GameplayScreen.Instance.Platforms[i].Kind != StringTable.aff(351357204)) {
+					if (GameplayScreen.Instance.Platforms[i].CanCollide && GameplayScreen.Instance.Platforms[i].IsEnabled() && GameplayScreen.Instance.Platforms[i].IsActive && GameplayScreen.Instance.Platforms[i].Kind != StringTable.Get(351357204)) {
 						this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
-						GameplayScreen.Instance.Avatar.SetIdleTime((float)GameplayScreen.Instance.elapsedTime);
+						GameplayScreen.Instance.Avatar.SetLastJumpTime((float)GameplayScreen.Instance.elapsedTime);
 						GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
 						GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1500 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
 						GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
 						GameplayScreen.Instance.initialHeight++;
-						AudioManager.PlaySound(this.content, StringTable.aff(351357190));
+						AudioManager.PlaySound(this.content, StringTable.Get(351357190));
 					}
 					GameplayScreen.Instance.Platforms[i].HitCount++;
 				}
@@ -108,16 +108,16 @@ public sealed class BouncePlatform {
 		return false;
 	}
 	public bool Bounce() {
-		if (!GameplayScreen.Instance.Avatar.IsBoosted() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0) {
+		if (!GameplayScreen.Instance.Avatar.IsDead() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0) {
 			GameplayScreen.Instance.Avatar.LastGameTime();
 			this.PendingBounce = false;
 			this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
-			GameplayScreen.Instance.Avatar.SetIdleTime((float)GameplayScreen.Instance.elapsedTime);
+			GameplayScreen.Instance.Avatar.SetLastJumpTime((float)GameplayScreen.Instance.elapsedTime);
 			GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
 			GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1000 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
 			GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
 			GameplayScreen.Instance.initialHeight++;
-			AudioManager.PlaySound(this.content, StringTable.aff(351357190));
+			AudioManager.PlaySound(this.content, StringTable.Get(351357190));
 			return true;
 		}
 		return false;
@@ -128,10 +128,10 @@ public sealed class BouncePlatform {
 		Bootstrap.Physics.Remove(this.Body);
 	}
 	public void LoadContent(ContentManager a) {
-		this.texture = Bootstrap.LoadContent<Texture2D>(a, GameplayScreen.ResolveAssetPath(StringTable.aff(351357190)));
+		this.texture = Bootstrap.LoadContent<Texture2D>(a, GameplayScreen.ResolveAssetPath(StringTable.Get(351357190)));
 	}
 	public void Draw(SpriteBatch a) {
-		if (this.Body != null && !GameplayScreen.Instance.Avatar.IsBoosted()) {
+		if (this.Body != null && !GameplayScreen.Instance.Avatar.IsDead()) {
 			if (!this.IsActive) {
 				Vector2 d = GameplayScreen.Instance.CameraView.ToScreen(this.Body.Position) + new Vector2(2, 32);
 				if (d.Y > 480 || d.Y < 0) {

@@ -28,7 +28,7 @@ public sealed class Cannon
         body = BodyFactory.Instance.CreateCircleBody(radius, 0.1f);
         body.Position = position;
         body.IgnoreGravity = true;
-        body.LinearVelocity = awl(angle) * Speed;
+        body.LinearVelocity = GameplayScreen.AngleToVector(angle) * Speed;
 
         geom = GeomFactory.Instance.CreateCircleGeom(body, radius, 8, Vector2.Zero, 0);
         geom.FrictionCoefficient = 0;
@@ -43,12 +43,12 @@ public sealed class Cannon
     #endregion
 
     #region Properties
-    public Body avt()
+    public Body GetBody()
     {
         return body;
     }
 
-    public Geom avz()
+    public Geom GetGeom()
     {
         return geom;
     }
@@ -62,7 +62,7 @@ public sealed class Cannon
     }
 
     // The bullet hit a monster: take it out of the world (the references stay for GameplayScreen.ShiftWorld).
-    public void awg()
+    public void Remove()
     {
         if (body.IsDisposed)
             return;
@@ -74,14 +74,14 @@ public sealed class Cannon
     }
 
     // The slot is about to be reused by a new bullet.
-    public void awh(short index)
+    public void Release(short index)
     {
-        awg();
+        Remove();
     }
     #endregion
 
     #region Update and Draw
-    public void awi(GameTime gameTime)
+    public void Update(GameTime gameTime)
     {
         if (body.IsDisposed)
             return;
@@ -90,11 +90,11 @@ public sealed class Cannon
         if (screen.X < -texture.Width || screen.X > 320 + texture.Width || screen.Y < -texture.Height || screen.Y > 480 + texture.Height
             || GameplayScreen.Instance.elapsedTime - startTime > Lifetime)
         {
-            awg();
+            Remove();
         }
     }
 
-    public void awj(SpriteBatch spriteBatch)
+    public void Draw(SpriteBatch spriteBatch)
     {
         if (body.IsDisposed)
             return;
@@ -109,13 +109,6 @@ public sealed class Cannon
             1,
             SpriteEffects.None,
             0);
-    }
-    #endregion
-
-    #region Math helper
-    public static Vector2 awl(float angle)
-    {
-        return GameplayScreen.AngleToVector(angle);
     }
     #endregion
 }

@@ -17,7 +17,7 @@ public sealed class CharacterAnimation
 	}
 
 	// Once per frame, after AudioManager.UpdateAudio: drop finished cues, and stop everything while the sound is off.
-	public static void abo()
+	public static void UpdateAll()
 	{
 		lock ( playing ) {
 			for ( int i = playing.Count - 1; i >= 0; i-- ) {
@@ -28,13 +28,13 @@ public sealed class CharacterAnimation
 					}
 				} catch {
 				}
-				item.abu();
+				item.Stop();
 			}
 		}
 	}
 
 	// True while the loop is not playing (never started, finished or stopped).
-	public bool abp()
+	public bool IsStopped()
 	{
 		try {
 			return cue == null || cue.IsStopped;
@@ -44,9 +44,9 @@ public sealed class CharacterAnimation
 	}
 
 	// Plays the cue from the start (a stopped XACT cue cannot be replayed, so a fresh one is fetched).
-	public void abq()
+	public void Play()
 	{
-		abu();
+		Stop();
 		try {
 			if ( !Doodle_Jump_PC.Properties.Settings.Default.useSound || AudioManager.Sounds == null ) {
 				return;
@@ -81,7 +81,7 @@ public sealed class CharacterAnimation
 		}
 	}
 
-	public void abu()
+	public void Stop()
 	{
 		if ( cue == null ) {
 			return;

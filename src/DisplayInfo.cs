@@ -61,13 +61,13 @@ internal static class DisplayInfo
     }
 
     /// <summary>Icon of the update dialog (64 x 64).</summary>
-    public static Bitmap adu()
+    public static Bitmap UpdateIcon()
     {
         return updateIcon ?? (updateIcon = Filled(new Size(64, 64), Color.FromArgb(80, 152, 237)));
     }
 
     /// <summary>Small icon of the update dialog's help button (16 x 16).</summary>
-    public static Bitmap aed()
+    public static Bitmap HelpIcon()
     {
         return helpIcon ?? (helpIcon = Filled(new Size(16, 16), Color.FromArgb(80, 152, 237)));
     }

@@ -17,12 +17,12 @@ public sealed class Doodler
 {
     #region Fields
     public int FrameDelay, FrameIndex;
-    public float StartRotation;
+    public float TargetRotation;
     public Vector2 DrawPosition;
 
     public bool IsVisible = true;
     public bool IsRotated;
-    private bool boosted;
+    private bool dead;
 
     private Body courseOfTheBody;
     private float width;
@@ -42,7 +42,7 @@ public sealed class Doodler
     private Texture2D[] flame;
 
     private float bubbleRadius;
-    private float bubbleRadiusLetter;
+    private float lastJumpTime;
     private GameTime bubbleTime;
 
     //ColorDoodler
@@ -56,8 +56,8 @@ public sealed class Doodler
     #region Constructor
     public Doodler(Vector2 position, ContentManager content)
     {
-        SetBoosted(false);
-        SetIdleTime(0);
+        SetDead(false);
+        SetLastJumpTime(0);
         LaunchHeight = -100;
         SetFrameTextures(new Texture2D[3]);
         FrameTextures()[0] = Bootstrap.LoadContent<Texture2D>(content, GameplayScreen.ResolveAssetPath("normalFlame/flame1"));
@@ -75,7 +75,7 @@ public sealed class Doodler
         SetPhysicsBody(BodyFactory.Instance.CreateRectangleBody(Width(), Height(), 2f));
         this.courseOfTheBody.Position = position;
         this.courseOfTheBody.IsStatic = false;
-        this.courseOfTheBody.Rotation = StartRotation;
+        this.courseOfTheBody.Rotation = TargetRotation;
 
         SetCircleGeom(GeomFactory.Instance.CreateCircleGeom(this.courseOfTheBody, 14.5f, 15, Vector2.Zero, 0));
         SetFootGeom(GeomFactory.Instance.CreateRectangleGeom(this.courseOfTheBody, 24, 4, new Vector2(0, OriginY()), 0));
@@ -92,14 +92,14 @@ public sealed class Doodler
     #endregion
 
     #region Properties
-    public bool IsBoosted()
+    public bool IsDead()
     {
-        return boosted;
+        return dead;
     }
 
-    public void SetBoosted(bool value)
+    public void SetDead(bool value)
     {
-        boosted = value;
+        dead = value;
     }
 
     public Body PhysicsBody()
@@ -243,14 +243,14 @@ public sealed class Doodler
     }
 
     #region Bubble Helper
-    public float IdleTime()
+    public float LastJumpTime()
     {
-        return bubbleRadiusLetter;
+        return lastJumpTime;
     }
 
-    public void SetIdleTime(float value)
+    public void SetLastJumpTime(float value)
     {
-        bubbleRadiusLetter = value;
+        lastJumpTime = value;
     }
 
     public float PropellerAngle()
@@ -304,14 +304,14 @@ public sealed class Doodler
         return to + num * lerpV;
     }
 
-    public bool IsBlocked()
+    public bool IsFlying()
     {
-        return GameplayScreen.Instance.BatSwarm.IsDiving || GameplayScreen.Instance.BirdFlock.IsBouncing || GameplayScreen.Instance.CloudLayer.isActive;
+        return GameplayScreen.Instance.Jetpack.IsFlying || GameplayScreen.Instance.PropellerHat.IsFlying || GameplayScreen.Instance.Rocket.isActive;
     }
 
-    public bool IsActive()
+    public bool IsVulnerable()
     {
-        return !GameplayScreen.Instance.BatSwarm.IsDiving && !GameplayScreen.Instance.BirdFlock.IsBouncing && !GameplayScreen.Instance.CloudLayer.isActive && !GameplayScreen.Instance.Scenery.IsRunning;
+        return !GameplayScreen.Instance.Jetpack.IsFlying && !GameplayScreen.Instance.PropellerHat.IsFlying && !GameplayScreen.Instance.Rocket.isActive && !GameplayScreen.Instance.Shield.IsRunning;
     }
     #endregion
 
@@ -319,11 +319,11 @@ public sealed class Doodler
     public void Update(GameTime elapsed)
     {
         float lerp = (float)elapsed.ElapsedGameTime.TotalSeconds * 3f;
-        courseOfTheBody.Rotation = Vector2.Lerp(new Vector2(courseOfTheBody.Rotation, 0), new Vector2(StartRotation, 0), lerp).X;
+        courseOfTheBody.Rotation = Vector2.Lerp(new Vector2(courseOfTheBody.Rotation, 0), new Vector2(TargetRotation, 0), lerp).X;
 
         if (courseOfTheBody.LinearVelocity.Y > 520)
         {
-            if (!IsBoosted())
+            if (!IsDead())
                 courseOfTheBody.LinearVelocity.Y = 520;
             else if (courseOfTheBody.LinearVelocity.Y > 600)
                 courseOfTheBody.LinearVelocity.Y = 600;
@@ -374,7 +374,7 @@ public sealed class Doodler
         #endregion
 
         #region Draw to View
-        if ((float)GameplayScreen.Instance.elapsedTime - LaunchHeight > 0.75f || IsBoosted() || IsRotated || IsBlocked())
+        if ((float)GameplayScreen.Instance.elapsedTime - LaunchHeight > 0.75f || IsDead() || IsRotated || IsFlying())
         {
             #region Draw the Normal and Super Doodler
             #region Facing - Right
@@ -507,7 +507,7 @@ public sealed class Doodler
         #endregion
 
         #region Draw the Jetpack Top of the Doodler
-        if (IsBoosted())
+        if (IsDead())
         {
             if (OogaTexture() != null)
                 SetUpTexture(OogaTexture());
@@ -545,7 +545,7 @@ public sealed class Doodler
     #region Collision
     public bool ShouldIgnoreContact(Geom geom1, Geom geom2, ContactList contactList)
     {
-        if (IsBoosted())
+        if (IsDead())
             return false;
 
         if (geom2.CollisionGroup == 3)
@@ -559,12 +559,12 @@ public sealed class Doodler
 
     public bool OnBoostContact(Geom geom1, Geom geom2, ContactList contactList)
     {
-        if (IsBoosted())
+        if (IsDead())
             return false;
 
         if (geom2.CollisionGroup == 4) // jetpack
         {
-            SetBoosted(true);
+            SetDead(true);
             return true; //continue simulating collision
         }
 
@@ -580,10 +580,10 @@ public sealed class Doodler
     #region AI (bool)
     public void Shoot(float Angle, GameTime elapsed, ContentManager content)
     {
-        if (IsBoosted())
+        if (IsDead())
             return;
 
-        if (IsBlocked())
+        if (IsFlying())
             return;
 
         const double radians = MathHelper.TwoPi;
@@ -603,7 +603,7 @@ public sealed class Doodler
                     AudioManager.PlaySound(content, "shoot");
                     break;
                 default:
-                    AudioManager.PlaySound(content, StringTable.aff(351357047));
+                    AudioManager.PlaySound(content, StringTable.Get(351357047));
                     break;
             }
         } 
@@ -620,7 +620,7 @@ public sealed class Doodler
                     AudioManager.PlaySound(content, "mummy");
                     break;
                 default:
-                    AudioManager.PlaySound(content, StringTable.aff(351356954));
+                    AudioManager.PlaySound(content, StringTable.Get(351356954));
                     break;
             }
             #endregion
@@ -634,10 +634,10 @@ public sealed class Doodler
 
         if (GameplayScreen.Instance.Cannons[(int)GameplayScreen.Instance.spawnCounter] != null)
         {
-            GameplayScreen.Instance.Cannons[(int)GameplayScreen.Instance.spawnCounter].awh(GameplayScreen.Instance.spawnCounter);
+            GameplayScreen.Instance.Cannons[(int)GameplayScreen.Instance.spawnCounter].Release(GameplayScreen.Instance.spawnCounter);
         }
 
-        Vector2 position = courseOfTheBody.Position + Cannon.awl(Angle) * new Vector2(20, 20);
+        Vector2 position = courseOfTheBody.Position + GameplayScreen.AngleToVector(Angle) * new Vector2(20, 20);
         GameplayScreen.Instance.Cannons[(int)GameplayScreen.Instance.spawnCounter] = new Cannon(GameplayScreen.Instance.spawnCounter, position, content, Angle);
         GameplayScreen.Instance.spawnCounter++;
 

@@ -19,11 +19,6 @@ public static class Encoder
         return CurrentVersion.ToString();
     }
 
-    public static string auf()
-    {
-        return GetVersion();
-    }
-
     /// <summary>Query string appended to the support, help and website addresses.</summary>
     public static string GetHelpQuery()
     {
@@ -54,7 +49,7 @@ public static class Encoder
     }
 
     /// <summary>HTTP GET of the address; returns the reply body, "" on any error.</summary>
-    public static string auk(string url)
+    public static string TryDownload(string url)
     {
         try
         {

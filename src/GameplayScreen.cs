@@ -51,31 +51,31 @@ public sealed class GameplayScreen : GameScreen
 
 	public Doodler Avatar;
 
-	public Hazard CloudLayer;
+	public Hazard Rocket;
 
-	public ChasingEnemy BatSwarm;
+	public ChasingEnemy Jetpack;
 
-	public PlayerSprite BirdFlock;
+	public PlayerSprite PropellerHat;
 
-	public Puff Scenery;
+	public Puff Shield;
 
-	public BouncePlatform EnemyManager;
+	public BouncePlatform SpringShoes;
 
 	public Cannon[] Cannons = null;
 
-	public Platform2[] Springs;
+	public Platform2[] Monsters;
 
 	public Platform[] Platforms;
 
-	public Platform3[] Monsters;
+	public Platform3[] Items;
 
 	public short spawnCounter;
 
 	private short platformIndex;
 
-	private short monsterIndex;
+	private short itemIndex;
 
-	private short springIndex;
+	private short monsterIndex;
 
 	private float spawnHeight;
 
@@ -89,13 +89,13 @@ public sealed class GameplayScreen : GameScreen
 
 	public static Random Rng = new Random();
 
-	public static string ContentPathOne = string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359454));
+	public static string EasyLevelsPath = string.Concat(Bootstrap.AppDataPath, StringTable.Get(351359454));
 
-	public static string ContentPathTwo = string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359468));
+	public static string MediumLevelsPath = string.Concat(Bootstrap.AppDataPath, StringTable.Get(351359468));
 
-	public static string ContentPathThree = string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359481));
+	public static string CustomLevelsPath = string.Concat(Bootstrap.AppDataPath, StringTable.Get(351359481));
 
-	public static string ContentPathFour = string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359365));
+	public static string HardLevelsPath = string.Concat(Bootstrap.AppDataPath, StringTable.Get(351359365));
 
 	public static Dictionary<string, string> resolvedPathCache = new Dictionary<string, string>();
 
@@ -175,7 +175,7 @@ public sealed class GameplayScreen : GameScreen
 		GameplayScreen.Instance = this;
 		if (Bootstrap.GetTheme() == Themes.Ooga || Bootstrap.GetTheme() == Themes.Default)
 		{
-			if (Properties.Settings.Default.Name.ToLower() == StringTable.aff(351356974))
+			if (Properties.Settings.Default.Name.ToLower() == StringTable.Get(351356974))
 			{
 				Bootstrap.SetTheme(Themes.Ooga);
 			}
@@ -184,7 +184,7 @@ public sealed class GameplayScreen : GameScreen
 				Bootstrap.SetTheme(Themes.Default);
 			}
 		}
-		Bootstrap.Overlay.mf();
+		Bootstrap.Levels.Reset();
 		base.TransitionOnTime = TimeSpan.FromSeconds(0.75);
 		GameScreen.PhysicsSimulator.Clear();
 		if (this.Avatar != null)
@@ -193,21 +193,21 @@ public sealed class GameplayScreen : GameScreen
 			this.Avatar.CircleGeom().Dispose();
 			this.Avatar.FootGeom().Dispose();
 		}
-		if (this.CloudLayer != null && this.CloudLayer.PhysicsBody != null)
+		if (this.Rocket != null && this.Rocket.PhysicsBody != null)
 		{
-			this.CloudLayer.PhysicsBody.Dispose();
+			this.Rocket.PhysicsBody.Dispose();
 		}
-		if (this.BatSwarm != null && this.BatSwarm.Body != null)
+		if (this.Jetpack != null && this.Jetpack.Body != null)
 		{
-			this.BatSwarm.Body.Dispose();
+			this.Jetpack.Body.Dispose();
 		}
-		if (this.BirdFlock != null && this.BirdFlock.PhysicsBody != null)
+		if (this.PropellerHat != null && this.PropellerHat.PhysicsBody != null)
 		{
-			this.BirdFlock.PhysicsBody.Dispose();
+			this.PropellerHat.PhysicsBody.Dispose();
 		}
-		if (this.EnemyManager != null && this.EnemyManager.Body != null)
+		if (this.SpringShoes != null && this.SpringShoes.Body != null)
 		{
-			this.EnemyManager.Body.Dispose();
+			this.SpringShoes.Body.Dispose();
 		}
 		if (this.Cannons != null)
 		{
@@ -215,13 +215,13 @@ public sealed class GameplayScreen : GameScreen
 			{
 				if (this.Cannons[i] != null)
 				{
-					if (this.Cannons[i].avt() != null)
+					if (this.Cannons[i].GetBody() != null)
 					{
-						this.Cannons[i].avt().Dispose();
+						this.Cannons[i].GetBody().Dispose();
 					}
-					if (this.Cannons[i].avz() != null)
+					if (this.Cannons[i].GetGeom() != null)
 					{
-						this.Cannons[i].avz().Dispose();
+						this.Cannons[i].GetGeom().Dispose();
 					}
 				}
 			}
@@ -240,13 +240,13 @@ public sealed class GameplayScreen : GameScreen
 
 	public override void Initialize()
 	{
-		Bootstrap.SetDepth(30000);
+		Bootstrap.SetShiftDistance(30000);
 		base.Initialize();
 	}
 
 	public override void LoadContent()
 	{
-		Logger.awm = StringTable.aff(351356963);
+		Logger.CurrentStep = StringTable.Get(351356963);
 		Bootstrap.Screens = base.ScreenManager;
 		this.scoreStore = new ScoreStore();
 		List<int> usedBuckets = new List<int>();
@@ -268,56 +268,56 @@ public sealed class GameplayScreen : GameScreen
 		{
 			this.topScores.Remove(duplicate);
 		}
-		Logger.awm = StringTable.aff(351360969);
+		Logger.CurrentStep = StringTable.Get(351360969);
 		this.spawnCounter = 0;
 		this.elapsedTime = 0f;
 		this.currentHeight = 0f;
 		this.pendingHeight = 0f;
 		this.initialHeight = 0f;
-		Bootstrap.SetHeight(0);
+		Bootstrap.SetShiftCount(0);
 		this.previousOffset = new Vector2(0f, 480f);
 		this.cameraTarget = new Vector2(160f, -240f);
-		this.backgroundTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.aff(351356914));
-		Logger.awm = StringTable.aff(351361006);
+		this.backgroundTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.Get(351356914));
+		Logger.CurrentStep = StringTable.Get(351361006);
 		this.astroOverlay = new Sprite();
 		this.slideMessage = new SlideMessage(ScreenManager.ContentManager);
-		Bootstrap.Entries.Clear();
+		Bootstrap.MatchEvents.Clear();
 		this.shortBackground = new Sprite();
 		this.pauseMenu = new Sprite();
 		this.grassForeground = new Sprite();
 		this.moonSprite = new RepeatingSprite(AnimationMode.Scale, new Rectangle(0, 0, 320, 480));
 		this.pauseButton = new ClickableSprite();
-		this.pauseButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(289f, 8f), StringTable.aff(351361011), StringTable.aff(351360926));
+		this.pauseButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(289f, 8f), StringTable.Get(351361011), StringTable.Get(351360926));
 		this.resumeButton = new ClickableSprite();
-		this.resumeButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(159f, 372f), StringTable.aff(351360937), StringTable.aff(351360948));
+		this.resumeButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(159f, 372f), StringTable.Get(351360937), StringTable.Get(351360948));
 		this.restartButton = new ClickableSprite();
-		this.restartButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(35f, 349f), StringTable.aff(351356852), StringTable.aff(351356737));
-		Logger.awm = StringTable.aff(351360860);
+		this.restartButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(35f, 349f), StringTable.Get(351356852), StringTable.Get(351356737));
+		Logger.CurrentStep = StringTable.Get(351360860);
 		this.Platforms = new Platform[300];
 		this.Cannons = new Cannon[10];
-		this.Scenery = new Puff(ScreenManager.ContentManager);
-		this.CloudLayer = new Hazard(ScreenManager.ContentManager);
-		this.BatSwarm = new ChasingEnemy(ScreenManager.ContentManager);
-		this.BirdFlock = new PlayerSprite(ScreenManager.ContentManager);
-		this.EnemyManager = new BouncePlatform(ScreenManager.ContentManager);
-		this.Monsters = new Platform3[70];
-		this.Springs = new Platform2[60];
-		this.itemNearbyLoop = new CharacterAnimation(ScreenManager.ContentManager, StringTable.aff(351360873));
-		this.coinNearbyLoop = new CharacterAnimation(ScreenManager.ContentManager, StringTable.aff(351360884));
-		Logger.awm = StringTable.aff(351360771);
+		this.Shield = new Puff(ScreenManager.ContentManager);
+		this.Rocket = new Hazard(ScreenManager.ContentManager);
+		this.Jetpack = new ChasingEnemy(ScreenManager.ContentManager);
+		this.PropellerHat = new PlayerSprite(ScreenManager.ContentManager);
+		this.SpringShoes = new BouncePlatform(ScreenManager.ContentManager);
+		this.Items = new Platform3[70];
+		this.Monsters = new Platform2[60];
+		this.itemNearbyLoop = new CharacterAnimation(ScreenManager.ContentManager, StringTable.Get(351360873));
+		this.coinNearbyLoop = new CharacterAnimation(ScreenManager.ContentManager, StringTable.Get(351360884));
+		Logger.CurrentStep = StringTable.Get(351360771);
 		this.scoreMarkers = new List<ScoreMarker>();
 		this.scoreMarkerSprite = new Sprite();
-		this.scoreMarkerSprite.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360815)));
-		Logger.awm = StringTable.aff(351360828);
+		this.scoreMarkerSprite.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360815)));
+		Logger.CurrentStep = StringTable.Get(351360828);
 		while (-this.spawnHeight < 500f)
 		{
 			this.SpawnNextChunk();
 		}
-		Logger.awm = StringTable.aff(351360704);
+		Logger.CurrentStep = StringTable.Get(351360704);
 		int r = 0;
 		while (r < this.Platforms.Length)
 		{
-			if (this.Platforms[r] != null && this.Platforms[r].Kind.StartsWith(StringTable.aff(351360737)))
+			if (this.Platforms[r] != null && this.Platforms[r].Kind.StartsWith(StringTable.Get(351360737)))
 			{
 				r++;
 			}
@@ -328,146 +328,146 @@ public sealed class GameplayScreen : GameScreen
 		}
 		r = Math.Max(0, r - 1);
 		Platform startPlatform = this.Platforms[r];
-		Logger.awm = StringTable.aff(351360757);
+		Logger.CurrentStep = StringTable.Get(351360757);
 		Vector2 zero = Vector2.Zero;
 		if (startPlatform != null && startPlatform.Body != null)
 		{
 			zero = new Vector2(startPlatform.Body.Position.X, startPlatform.Body.Position.Y - 30f);
 		}
-		Logger.awm = StringTable.aff(351360658);
+		Logger.CurrentStep = StringTable.Get(351360658);
 		this.Avatar = new Doodler(zero, ScreenManager.ContentManager);
 		this.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0f, -700f));
-		Logger.awm = StringTable.aff(351360590);
+		Logger.CurrentStep = StringTable.Get(351360590);
 		this.cameraTarget = new Vector2(160f, -240f);
 		this.playerBody = BodyFactory.Instance.CreateRectangleBody(320f, 3f, 1f);
 		this.playerBody.Position = this.Avatar.PhysicsBody().Position;
 		this.playerBody.IsStatic = true;
 		this.CameraView = new Camera(((DrawableGameComponent)base.ScreenManager).GraphicsDevice, this.cameraTarget, this.scrollSpeed);
 		this.CameraView.SnapTo(this.cameraTarget);
-		Logger.awm = StringTable.aff(351360594);
-		this.pauseMenu.Load(ScreenManager.ContentManager, StringTable.aff(351360630));
+		Logger.CurrentStep = StringTable.Get(351360594);
+		this.pauseMenu.Load(ScreenManager.ContentManager, StringTable.Get(351360630));
 		this.pauseMenu.Position = new Vector2(0f, 0f);
-		this.shortBackground.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360540)));
-		Logger.awm = string.Concat(StringTable.aff(351360531), Enum.GetName(typeof(Themes), Bootstrap.GetTheme()));
+		this.shortBackground.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360540)));
+		Logger.CurrentStep = string.Concat(StringTable.Get(351360531), Enum.GetName(typeof(Themes), Bootstrap.GetTheme()));
 		switch (Bootstrap.GetTheme())
 		{
 			case Themes.Space:
 			{
 				this.backgroundLayerA = new Sprite();
-				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360457)));
+				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360457)));
 				this.backgroundLayerA.Position = new Vector2(0f, (float)GameplayScreen.Rng.Next(0, this.backgroundLayerA.DrawBounds.Height));
 				this.backgroundLayerB = new Sprite();
-				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360457)));
+				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360457)));
 				this.backgroundLayerB.Position = new Vector2(0f, 0f);
-				this.backLayers.Add(StringTable.aff(351360468), this.backgroundLayerA);
-				this.backLayers.Add(StringTable.aff(351360511), this.backgroundLayerB);
+				this.backLayers.Add(StringTable.Get(351360468), this.backgroundLayerA);
+				this.backLayers.Add(StringTable.Get(351360511), this.backgroundLayerB);
 				break;
 			}
 			case Themes.Water:
 			{
 				RepeatingSprite waterTop = new RepeatingSprite(AnimationMode.None, new Rectangle(0, 0, 320, 480));
-				waterTop.LoadTexture(ScreenManager.ContentManager, StringTable.aff(351360394));
+				waterTop.LoadTexture(ScreenManager.ContentManager, StringTable.Get(351360394));
 				waterTop.SourceRect = new Rectangle(0, 0, waterTop.Texture.Width, 66);
 				waterTop.Tag = 0;
 				waterTop.Position = new Vector2(0f, -50f);
-				this.backLayers.Add(StringTable.aff(351360427), waterTop);
+				this.backLayers.Add(StringTable.Get(351360427), waterTop);
 				RepeatingSprite waterMiddle = new RepeatingSprite(AnimationMode.None, new Rectangle(0, 0, 320, 480));
-				waterMiddle.LoadTexture(ScreenManager.ContentManager, StringTable.aff(351360394));
+				waterMiddle.LoadTexture(ScreenManager.ContentManager, StringTable.Get(351360394));
 				waterMiddle.SourceRect = new Rectangle(0, 69, waterMiddle.Texture.Width, 52);
 				waterMiddle.Tag = 1;
 				waterMiddle.Position = new Vector2(0f, 125f);
-				this.backLayers.Add(StringTable.aff(351360441), waterMiddle);
+				this.backLayers.Add(StringTable.Get(351360441), waterMiddle);
 				RepeatingSprite waterBottom = new RepeatingSprite(AnimationMode.None, new Rectangle(0, 0, 320, 480));
-				waterBottom.LoadTexture(ScreenManager.ContentManager, StringTable.aff(351360394));
+				waterBottom.LoadTexture(ScreenManager.ContentManager, StringTable.Get(351360394));
 				waterBottom.SourceRect = new Rectangle(0, 123, waterBottom.Texture.Width, 74);
 				waterBottom.Tag = 0;
 				waterBottom.Position = new Vector2(0f, 300f);
-				this.backLayers.Add(StringTable.aff(351360327), waterBottom);
+				this.backLayers.Add(StringTable.Get(351360327), waterBottom);
 				Sprite wave = new Sprite();
-				wave.Load(ScreenManager.ContentManager, StringTable.aff(351360341));
+				wave.Load(ScreenManager.ContentManager, StringTable.Get(351360341));
 				wave.Position = new Vector2(0f, 35f);
-				this.backLayers.Add(StringTable.aff(351360374), wave);
+				this.backLayers.Add(StringTable.Get(351360374), wave);
 				Sprite bubble0 = new Sprite();
 				Sprite bubble1 = new Sprite();
 				Sprite bubble2 = new Sprite();
 				Sprite bubble3 = new Sprite();
 				Sprite bubble4 = new Sprite();
-				bubble0.Load(ScreenManager.ContentManager, StringTable.aff(351360261));
-				bubble1.Load(ScreenManager.ContentManager, StringTable.aff(351360303));
-				bubble2.Load(ScreenManager.ContentManager, StringTable.aff(351360313));
-				bubble3.Load(ScreenManager.ContentManager, StringTable.aff(351360195));
-				bubble4.Load(ScreenManager.ContentManager, StringTable.aff(351360237));
+				bubble0.Load(ScreenManager.ContentManager, StringTable.Get(351360261));
+				bubble1.Load(ScreenManager.ContentManager, StringTable.Get(351360303));
+				bubble2.Load(ScreenManager.ContentManager, StringTable.Get(351360313));
+				bubble3.Load(ScreenManager.ContentManager, StringTable.Get(351360195));
+				bubble4.Load(ScreenManager.ContentManager, StringTable.Get(351360237));
 				bubble0.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 0f);
 				bubble1.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 150f);
 				bubble2.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 240f);
 				bubble3.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 450f);
 				bubble4.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 550f);
-				this.backLayers.Add(StringTable.aff(351360247), bubble0);
-				this.backLayers.Add(StringTable.aff(351360137), bubble1);
-				this.backLayers.Add(StringTable.aff(351360155), bubble2);
-				this.backLayers.Add(StringTable.aff(351360173), bubble3);
-				this.backLayers.Add(StringTable.aff(351360191), bubble4);
+				this.backLayers.Add(StringTable.Get(351360247), bubble0);
+				this.backLayers.Add(StringTable.Get(351360137), bubble1);
+				this.backLayers.Add(StringTable.Get(351360155), bubble2);
+				this.backLayers.Add(StringTable.Get(351360173), bubble3);
+				this.backLayers.Add(StringTable.Get(351360191), bubble4);
 				this.backgroundLayerA = new Sprite();
-				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360177)));
+				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360177)));
 				this.backgroundLayerA.Position = new Vector2(0f, (float)GameplayScreen.Rng.Next(0, this.backgroundLayerA.DrawBounds.Height));
 				this.backgroundLayerB = new Sprite();
-				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360177)));
+				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360177)));
 				this.backgroundLayerB.Position = new Vector2(0f, 0f);
-				this.backLayers.Add(StringTable.aff(351360468), this.backgroundLayerA);
-				this.backLayers.Add(StringTable.aff(351360511), this.backgroundLayerB);
+				this.backLayers.Add(StringTable.Get(351360468), this.backgroundLayerA);
+				this.backLayers.Add(StringTable.Get(351360511), this.backgroundLayerB);
 				break;
 			}
 			case Themes.Jungle:
 			{
 				this.backgroundLayerA = new Sprite();
-				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360066)));
+				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360066)));
 				this.backgroundLayerA.Position = Vector2.Zero;
 				this.backgroundLayerB = new Sprite();
-				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360066)));
+				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360066)));
 				this.backgroundLayerB.Position = Vector2.Zero;
-				this.frontLayers.Add(StringTable.aff(351360468), this.backgroundLayerA);
-				this.frontLayers.Add(StringTable.aff(351360511), this.backgroundLayerB);
-				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.aff(351360108)));
+				this.frontLayers.Add(StringTable.Get(351360468), this.backgroundLayerA);
+				this.frontLayers.Add(StringTable.Get(351360511), this.backgroundLayerB);
+				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.Get(351360108)));
 				break;
 			}
 			case Themes.Halloween:
 			{
 				this.backgroundLayerA = new Sprite();
-				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360120)));
+				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360120)));
 				this.backgroundLayerA.Position = Vector2.Zero;
 				this.backgroundLayerB = new Sprite();
-				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360120)));
+				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360120)));
 				this.backgroundLayerB.Position = Vector2.Zero;
-				this.frontLayers.Add(StringTable.aff(351360468), this.backgroundLayerA);
-				this.frontLayers.Add(StringTable.aff(351360511), this.backgroundLayerB);
-				this.moonSprite.LoadTexture(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360003)));
-				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.aff(351360108)));
+				this.frontLayers.Add(StringTable.Get(351360468), this.backgroundLayerA);
+				this.frontLayers.Add(StringTable.Get(351360511), this.backgroundLayerB);
+				this.moonSprite.LoadTexture(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360003)));
+				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.Get(351360108)));
 				break;
 			}
 			case Themes.Ghost:
 			{
-				this.moonSprite.LoadTexture(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360003)));
-				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.aff(351360108)));
+				this.moonSprite.LoadTexture(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360003)));
+				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.Get(351360108)));
 				break;
 			}
 			case Themes.Snow:
 			{
-				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.aff(351360108)));
+				this.grassForeground.Load(ScreenManager.ContentManager, string.Concat(Bootstrap.ThemeTexturePath, StringTable.Get(351360108)));
 				break;
 			}
 		}
-		Logger.awm = StringTable.aff(351360020);
+		Logger.CurrentStep = StringTable.Get(351360020);
 		this.grassForeground.Position = new Vector2(0f, (float)(480 - this.grassForeground.DrawBounds.Height));
-		this.astroOverlay.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.aff(351360060)));
+		this.astroOverlay.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360060)));
 		this.astroOverlay.Position = new Vector2(0f, 0f);
 		this.cloudField = new CloudField();
 		this.cloudField.Initialize(ScreenManager.ContentManager);
 		this.bubbles = new ProjectileManager(ScreenManager.ContentManager);
-		Logger.awm = StringTable.aff(351359948);
+		Logger.CurrentStep = StringTable.Get(351359948);
 		this.alertThread = new Thread(() => {
 			string str = ScoreStore.ToBase64(Properties.Settings.Default.cpuInfo);
-			string str1 = Encoder.auk(string.Concat(StringTable.aff(351359496), str));
-			System.Windows.Forms.MessageBox.Show(string.Concat(StringTable.aff(351359436), Environment.NewLine, str1));
+			string str1 = Encoder.TryDownload(string.Concat(StringTable.Get(351359496), str));
+			System.Windows.Forms.MessageBox.Show(string.Concat(StringTable.Get(351359436), Environment.NewLine, str1));
 			this.infoShown = true;
 		});
 		Bootstrap.SetInvariantCulture(this.alertThread);
@@ -524,14 +524,14 @@ public sealed class GameplayScreen : GameScreen
 		this.spawnThread.Priority = ThreadPriority.Lowest;
 		this.spawnThread.IsBackground = true;
 		this.spawnThread.Start();
-		Logger.awm = StringTable.aff(351359983);
+		Logger.CurrentStep = StringTable.Get(351359983);
 		base.LoadContent();
-		Logger.awr().aws(StringTable.aff(351359986));
+		Logger.GetInstance().WriteLine(StringTable.Get(351359986));
 	}
 
 	private void LoadNextLevel()
 	{
-		this.currentLevel = Bootstrap.Overlay.mh();
+		this.currentLevel = Bootstrap.Levels.NextLevel();
 	}
 
 	private void SpawnNextChunk()
@@ -551,12 +551,12 @@ public sealed class GameplayScreen : GameScreen
 		}
 		if (Bootstrap.GetTheme() == Themes.WorldCup && !this.currentLevel.Generated)
 		{
-			Bootstrap.Note = Bootstrap.Labels[GameplayScreen.Rng.Next(0, Bootstrap.Labels.Length)];
+			Bootstrap.Country = Bootstrap.Countries[GameplayScreen.Rng.Next(0, Bootstrap.Countries.Length)];
 			MatchEvent matchEvent = new MatchEvent();
-			matchEvent.aic = Bootstrap.Note;
-			matchEvent.aid = (int)this.spawnHeight;
-			matchEvent.aie = int.MinValue;
-			Bootstrap.Entries.Add(matchEvent);
+			matchEvent.Country = Bootstrap.Country;
+			matchEvent.Bottom = (int)this.spawnHeight;
+			matchEvent.Top = int.MinValue;
+			Bootstrap.MatchEvents.Add(matchEvent);
 		}
 		this.spawnHeight = this.spawnHeight - 10f;
 		float _f = this.spawnHeight;
@@ -565,10 +565,10 @@ public sealed class GameplayScreen : GameScreen
 		{
 			_f1 = -1f;
 		}
-		foreach (TextureItem item in this.currentLevel.getLayerByName(StringTable.aff(351359901)).Items)
+		foreach (TextureItem item in this.currentLevel.getLayerByName(StringTable.Get(351359901)).Items)
 		{
 			float _f2 = item.Position.Y;
-			if (item.asset_name.StartsWith(StringTable.aff(351359917)))
+			if (item.asset_name.StartsWith(StringTable.Get(351359917)))
 			{
 				_f2 = _f2 - 100f;
 			}
@@ -595,46 +595,46 @@ public sealed class GameplayScreen : GameScreen
 		this.spawnHeight = _f;
 		if (Bootstrap.GetTheme() == Themes.WorldCup && !this.currentLevel.Generated)
 		{
-			Bootstrap.Entries[Bootstrap.Entries.Count - 1].aie = (int)this.spawnHeight;
+			Bootstrap.MatchEvents[Bootstrap.MatchEvents.Count - 1].Top = (int)this.spawnHeight;
 		}
 		if (_f1 == 0f)
 		{
 			_f1 = -1f;
 		}
-		if (this.currentLevel.getLayerByName(StringTable.aff(351359904)) != null)
+		if (this.currentLevel.getLayerByName(StringTable.Get(351359904)) != null)
 		{
-			foreach (TextureItem textureItem in this.currentLevel.getLayerByName(StringTable.aff(351359904)).Items)
+			foreach (TextureItem textureItem in this.currentLevel.getLayerByName(StringTable.Get(351359904)).Items)
 			{
-				if (this.Monsters[this.monsterIndex] != null && !this.Monsters[this.monsterIndex].IsRemoved)
+				if (this.Items[this.itemIndex] != null && !this.Items[this.itemIndex].IsRemoved)
 				{
-					this.Monsters[this.monsterIndex].Deactivate();
+					this.Items[this.itemIndex].Deactivate();
 				}
-				this.Monsters[this.monsterIndex] = new Platform3(this.monsterIndex, ScreenManager.ContentManager, textureItem.asset_name, new Vector2(textureItem.Position.X, textureItem.Position.Y + _f1));
-				this.Monsters[this.monsterIndex].Geom.OnCollision += new CollisionEventHandler(this.Monsters[this.monsterIndex].OnCollision);
-				this.monsterIndex++;
-				if (this.monsterIndex > 69)
+				this.Items[this.itemIndex] = new Platform3(this.itemIndex, ScreenManager.ContentManager, textureItem.asset_name, new Vector2(textureItem.Position.X, textureItem.Position.Y + _f1));
+				this.Items[this.itemIndex].Geom.OnCollision += new CollisionEventHandler(this.Items[this.itemIndex].OnCollision);
+				this.itemIndex++;
+				if (this.itemIndex > 69)
 				{
-					this.monsterIndex = 0;
+					this.itemIndex = 0;
 				}
 			}
 		}
-		if (this.currentLevel.getLayerByName(StringTable.aff(351359924)) != null)
+		if (this.currentLevel.getLayerByName(StringTable.Get(351359924)) != null)
 		{
-			foreach (TextureItem textureItem1 in this.currentLevel.getLayerByName(StringTable.aff(351359924)).Items)
+			foreach (TextureItem textureItem1 in this.currentLevel.getLayerByName(StringTable.Get(351359924)).Items)
 			{
-				if (this.Springs[this.springIndex] != null && !this.Springs[this.springIndex].IsRemoved)
+				if (this.Monsters[this.monsterIndex] != null && !this.Monsters[this.monsterIndex].IsRemoved)
 				{
-					this.Springs[this.springIndex].Remove();
+					this.Monsters[this.monsterIndex].Remove();
 				}
-				this.Springs[this.springIndex] = new Platform2(this.springIndex, ScreenManager.ContentManager, textureItem1.asset_name, new Vector2(textureItem1.Position.X, textureItem1.Position.Y + _f1));
-				if (this.Springs[this.springIndex].Geom != null)
+				this.Monsters[this.monsterIndex] = new Platform2(this.monsterIndex, ScreenManager.ContentManager, textureItem1.asset_name, new Vector2(textureItem1.Position.X, textureItem1.Position.Y + _f1));
+				if (this.Monsters[this.monsterIndex].Geom != null)
 				{
-					this.Springs[this.springIndex].Geom.OnCollision += new CollisionEventHandler(this.Springs[this.springIndex].OnCollision);
+					this.Monsters[this.monsterIndex].Geom.OnCollision += new CollisionEventHandler(this.Monsters[this.monsterIndex].OnCollision);
 				}
-				this.springIndex++;
-				if (this.springIndex > 59)
+				this.monsterIndex++;
+				if (this.monsterIndex > 59)
 				{
-					this.springIndex = 0;
+					this.monsterIndex = 0;
 				}
 			}
 		}
@@ -658,7 +658,7 @@ public sealed class GameplayScreen : GameScreen
 		if (!this.hasEnded && !this.IsGameOver())
 		{
 			this.previousHeight = this.currentHeight;
-			this.currentHeight = -this.playerBody.Position.Y + (float)Bootstrap.GetHeight() * (float)Bootstrap.GetDepth();
+			this.currentHeight = -this.playerBody.Position.Y + (float)Bootstrap.GetShiftCount() * (float)Bootstrap.GetShiftDistance();
 		}
 		if (!this.isPaused)
 		{
@@ -689,9 +689,9 @@ public sealed class GameplayScreen : GameScreen
 				this.TogglePause();
 			}
 		}
-		this.BirdFlock.Update();
-		this.BatSwarm.Update();
-		this.CloudLayer.UpdatePhysics();
+		this.PropellerHat.Update();
+		this.Jetpack.Update();
+		this.Rocket.UpdatePhysics();
 		this.currentKeyboard = Keyboard.GetState();
 		if (this.isPaused)
 		{
@@ -730,7 +730,7 @@ public sealed class GameplayScreen : GameScreen
 		{
 			this.cameraTarget = new Vector2(this.cameraTarget.X, this.playerBody.Position.Y);
 		}
-		Bootstrap.SetScale(this.cameraTarget.Y);
+		Bootstrap.SetCameraY(this.cameraTarget.Y);
 		this.CameraView.FollowTarget(gameTime, this.cameraTarget, this.scrollSpeed);
 		this.Avatar.Update(gameTime);
 		if (Bootstrap.GetTheme() == Themes.Water)
@@ -742,18 +742,18 @@ public sealed class GameplayScreen : GameScreen
 				{
 					if (GameplayScreen.Rng.Next(0, 2) == 0)
 					{
-						AudioManager.PlaySound(ScreenManager.ContentManager, StringTable.aff(351359813));
+						AudioManager.PlaySound(ScreenManager.ContentManager, StringTable.Get(351359813));
 					}
 					else
 					{
-						AudioManager.PlaySound(ScreenManager.ContentManager, StringTable.aff(351359829));
+						AudioManager.PlaySound(ScreenManager.ContentManager, StringTable.Get(351359829));
 					}
 				}
 				if (this.waterTimer < 0f)
 				{
 					this.waterTimer = 3f;
 				}
-				if (!this.Avatar.IsBoosted() && !this.Avatar.IsBlocked() && GameplayScreen.Rng.Next(0, 2) == 0)
+				if (!this.Avatar.IsDead() && !this.Avatar.IsFlying() && GameplayScreen.Rng.Next(0, 2) == 0)
 				{
 					this.bubbles.SpawnProjectile();
 				}
@@ -762,7 +762,7 @@ public sealed class GameplayScreen : GameScreen
 		}
 		if (!this.hasEnded)
 		{
-			if (!this.Avatar.IsBoosted())
+			if (!this.Avatar.IsDead())
 			{
 				if (!Properties.Settings.Default.cursorSteering)
 				{
@@ -867,7 +867,7 @@ public sealed class GameplayScreen : GameScreen
 					}
 				}
 			}
-			if (Bootstrap.GetToken() != StringTable.aff(351359845))
+			if (Bootstrap.GetPlayerName() != StringTable.Get(351359845))
 			{
 				if (!this.IsKeyEdge(Properties.Settings.Default.keyShootLeft, true))
 				{
@@ -926,11 +926,11 @@ public sealed class GameplayScreen : GameScreen
 			{
 				this.scrollSpeed = 10f;
 			}
-			else if (this.Avatar.IsBlocked())
+			else if (this.Avatar.IsFlying())
 			{
 				this.scrollSpeed = 99f;
 			}
-			else if (this.EnemyManager.IsActive)
+			else if (this.SpringShoes.IsActive)
 			{
 				this.scrollSpeed = 10f;
 			}
@@ -940,8 +940,8 @@ public sealed class GameplayScreen : GameScreen
 			}
 			if (this.Avatar.DrawPosition.Y > 480f && !this.IsGameOver())
 			{
-				GameplayScreen.Instance.Avatar.SetBoosted(true);
-				AudioManager.PlaySound(ScreenManager.ContentManager, StringTable.aff(351359864));
+				GameplayScreen.Instance.Avatar.SetDead(true);
+				AudioManager.PlaySound(ScreenManager.ContentManager, StringTable.Get(351359864));
 				Properties.Settings.Default.TimesFallen += 1L;
 				this.EndGame();
 			}
@@ -949,7 +949,7 @@ public sealed class GameplayScreen : GameScreen
 			{
 				if (this.Cannons[j] != null)
 				{
-					this.Cannons[j].awi(gameTime);
+					this.Cannons[j].Update(gameTime);
 				}
 			}
 			this.slideMessage.Update(gameTime, ScreenManager.ContentManager);
@@ -992,38 +992,38 @@ public sealed class GameplayScreen : GameScreen
 			}
 			for (int l = 0; l < 70; l++)
 			{
-				if (this.Monsters[l] != null && this.Monsters[l].Body != null)
+				if (this.Items[l] != null && this.Items[l].Body != null)
 				{
-					this.Monsters[l].Update(gameTime, ScreenManager.ContentManager);
-					if (this.Monsters[l].IsAlive)
+					this.Items[l].Update(gameTime, ScreenManager.ContentManager);
+					if (this.Items[l].IsAlive)
 					{
-						Vector2 screenPosition = this.Monsters[l].Body.Position + this.cameraOffset;
-						this.Monsters[l].Bounds.X = (int)screenPosition.X;
-						this.Monsters[l].Bounds.Y = (int)screenPosition.Y;
-						if (this.Monsters[l].Bounds.Top < 480 && this.Monsters[l].Bounds.Bottom > 0)
+						Vector2 screenPosition = this.Items[l].Body.Position + this.cameraOffset;
+						this.Items[l].Bounds.X = (int)screenPosition.X;
+						this.Items[l].Bounds.Y = (int)screenPosition.Y;
+						if (this.Items[l].Bounds.Top < 480 && this.Items[l].Bounds.Bottom > 0)
 						{
-							if (!this.Monsters[l].IsActive())
+							if (!this.Items[l].IsActive())
 							{
-								this.Monsters[l].RestoreGeom();
+								this.Items[l].RestoreGeom();
 							}
-							if (!this.Monsters[l].IsActive())
+							if (!this.Items[l].IsActive())
 							{
-								this.Monsters[l].SetActive(true);
+								this.Items[l].SetActive(true);
 							}
-							this.Monsters[l].Body.Enabled = true;
+							this.Items[l].Body.Enabled = true;
 						}
-						else if (this.Monsters[l].Bounds.Bottom < 0)
+						else if (this.Items[l].Bounds.Bottom < 0)
 						{
-							if (this.Monsters[l].IsActive())
+							if (this.Items[l].IsActive())
 							{
-								this.Monsters[l].SetActive(false);
+								this.Items[l].SetActive(false);
 							}
-							this.Monsters[l].Body.Enabled = false;
+							this.Items[l].Body.Enabled = false;
 						}
-						else if (this.Monsters[l].Bounds.Top - this.Monsters[l].Bounds.Height > 480)
+						else if (this.Items[l].Bounds.Top - this.Items[l].Bounds.Height > 480)
 						{
-							this.Monsters[l].Deactivate();
-							this.Monsters[l] = null;
+							this.Items[l].Deactivate();
+							this.Items[l] = null;
 						}
 					}
 				}
@@ -1032,85 +1032,85 @@ public sealed class GameplayScreen : GameScreen
 			bool itemNearby = false;
 			for (int m = 0; m < 60; m++)
 			{
-				if (this.Springs[m] != null && this.Springs[m].Body != null)
+				if (this.Monsters[m] != null && this.Monsters[m].Body != null)
 				{
-					this.Springs[m].Update(gameTime);
-					if (this.Springs[m].IsActive)
+					this.Monsters[m].Update(gameTime);
+					if (this.Monsters[m].IsActive)
 					{
-						Vector2 screenPosition = this.Springs[m].Body.Position + this.cameraOffset;
-						this.Springs[m].Bounds = new Rectangle((int)screenPosition.X, (int)screenPosition.Y, this.Springs[m].Bounds.Width, this.Springs[m].Bounds.Height);
+						Vector2 screenPosition = this.Monsters[m].Body.Position + this.cameraOffset;
+						this.Monsters[m].Bounds = new Rectangle((int)screenPosition.X, (int)screenPosition.Y, this.Monsters[m].Bounds.Width, this.Monsters[m].Bounds.Height);
 						if (screenPosition.Y > -240f)
 						{
-							if (this.Springs[m].Variant == StringTable.aff(351359758) || this.Springs[m].Variant == StringTable.aff(351359747))
+							if (this.Monsters[m].Variant == StringTable.Get(351359758) || this.Monsters[m].Variant == StringTable.Get(351359747))
 							{
 								coinNearby = true;
 							}
-							else if (this.Springs[m].Variant != StringTable.aff(351359768))
+							else if (this.Monsters[m].Variant != StringTable.Get(351359768))
 							{
 								itemNearby = true;
 							}
 						}
-						if (this.Springs[m].Bounds.Top < 480 && this.Springs[m].Bounds.Bottom > 0)
+						if (this.Monsters[m].Bounds.Top < 480 && this.Monsters[m].Bounds.Bottom > 0)
 						{
-							if (!this.Springs[m].Moves)
+							if (!this.Monsters[m].Moves)
 							{
-								this.Springs[m].AddToWorld();
+								this.Monsters[m].AddToWorld();
 							}
-							this.Springs[m].Moves = true;
-							this.Springs[m].Body.Enabled = true;
+							this.Monsters[m].Moves = true;
+							this.Monsters[m].Body.Enabled = true;
 						}
-						else if (this.Springs[m].Bounds.Bottom < 0)
+						else if (this.Monsters[m].Bounds.Bottom < 0)
 						{
-							this.Springs[m].Moves = false;
-							this.Springs[m].Body.Enabled = false;
+							this.Monsters[m].Moves = false;
+							this.Monsters[m].Body.Enabled = false;
 						}
-						else if (this.Springs[m].Bounds.Top - this.Springs[m].Bounds.Height > 480)
+						else if (this.Monsters[m].Bounds.Top - this.Monsters[m].Bounds.Height > 480)
 						{
-							this.Springs[m].Remove();
-							this.Springs[m] = null;
+							this.Monsters[m].Remove();
+							this.Monsters[m] = null;
 						}
 					}
 				}
 			}
 			if (itemNearby)
 			{
-				if (this.itemNearbyLoop.abp())
+				if (this.itemNearbyLoop.IsStopped())
 				{
-					this.itemNearbyLoop.abq();
+					this.itemNearbyLoop.Play();
 				}
 			}
 			else
 			{
-				this.itemNearbyLoop.abu();
+				this.itemNearbyLoop.Stop();
 			}
 			if (coinNearby)
 			{
-				if (this.coinNearbyLoop.abp())
+				if (this.coinNearbyLoop.IsStopped())
 				{
-					this.coinNearbyLoop.abq();
+					this.coinNearbyLoop.Play();
 				}
 			}
 			else
 			{
-				this.coinNearbyLoop.abu();
+				this.coinNearbyLoop.Stop();
 			}
 			switch (Bootstrap.GetTheme())
 			{
 				case Themes.WorldCup:
 				{
-					if (Bootstrap.Entries.Count != 0)
+					if (Bootstrap.MatchEvents.Count != 0)
 					{
-						float num = Bootstrap.GetScale();
-						if (num < (float)Bootstrap.Entries[0].aie)
+						float num = Bootstrap.GetCameraY();
+						if (num < (float)Bootstrap.MatchEvents[0].Top)
 						{
-							Bootstrap.Entries.RemoveAt(0);
+							Bootstrap.MatchEvents.RemoveAt(0);
 						}
-						else if (num > (float)Bootstrap.Entries[0].aie && num - 120f < (float)Bootstrap.Entries[0].aid)
+						else if (num > (float)Bootstrap.MatchEvents[0].Top && num - 120f < (float)Bootstrap.MatchEvents[0].Bottom)
 						{
-							if (this.slideMessage.Message != Bootstrap.Entries[0].aic)
+							if (this.slideMessage.Message != Bootstrap.MatchEvents[0].Country)
 							{
-								Texture2D texture2D = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, string.Concat(StringTable.aff(351359789), Bootstrap.Entries[0].aic));
-								this.slideMessage.Show(texture2D, Bootstrap.Entries[0].aic);
+								Texture2D texture2D = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, string.Concat(StringTable.Get(351359789), Bootstrap.MatchEvents[0].Country));
+								this.slideMessage.Show(texture2D, Bootstrap.MatchEvents[0].Country);
 							}
 							else
 							{
@@ -1137,7 +1137,7 @@ public sealed class GameplayScreen : GameScreen
 					}
 					for (int n = 1; n < 4; n++)
 					{
-						string str = string.Concat(StringTable.aff(351359687), n.ToString());
+						string str = string.Concat(StringTable.Get(351359687), n.ToString());
 						if (this.backLayers.ContainsKey(str))
 						{
 							RepeatingSprite item = (RepeatingSprite)this.backLayers[str];
@@ -1167,7 +1167,7 @@ public sealed class GameplayScreen : GameScreen
 					}
 					for (int o = 1; o < 6; o++)
 					{
-						string str1 = string.Concat(StringTable.aff(351359702), o.ToString());
+						string str1 = string.Concat(StringTable.Get(351359702), o.ToString());
 						if (this.backLayers.ContainsKey(str1))
 						{
 							Sprite bubble = (Sprite)this.backLayers[str1];
@@ -1234,9 +1234,9 @@ public sealed class GameplayScreen : GameScreen
 				{
 					if (this.backgroundLayerA != null)
 					{
-						if (Bootstrap.GetHeight() == 1)
+						if (Bootstrap.GetShiftCount() == 1)
 						{
-							Bootstrap.SetHeight(Bootstrap.GetHeight());
+							Bootstrap.SetShiftCount(Bootstrap.GetShiftCount());
 						}
 						this.backgroundLayerA.Position.Y = this.backgroundLayerA.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 1.1f;
 						this.backgroundLayerB.Position.Y = this.backgroundLayerB.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 1.1f;
@@ -1257,7 +1257,7 @@ public sealed class GameplayScreen : GameScreen
 				this.scoreMarkers.Clear();
 				if (!this.IsGameOver())
 				{
-					float _f7 = (float)(Bootstrap.GetHeight() * Bootstrap.GetDepth()) + this.cameraOffset.Y;
+					float _f7 = (float)(Bootstrap.GetShiftCount() * Bootstrap.GetShiftDistance()) + this.cameraOffset.Y;
 					float _f8 = (float)(320 - this.scoreMarkerSprite.DrawBounds.Width);
 					foreach (ScoreEntry _g in this.topScores)
 					{
@@ -1271,7 +1271,7 @@ public sealed class GameplayScreen : GameScreen
 			}
 			this.previousOffset = this.cameraOffset;
 		}
-		this.ShiftWorld(gameTime, Bootstrap.GetDepth());
+		this.ShiftWorld(gameTime, Bootstrap.GetShiftDistance());
 		if (Bootstrap.GetTheme() == Themes.Snow)
 		{
 			this.cloudField.Update(gameTime);
@@ -1312,8 +1312,8 @@ public sealed class GameplayScreen : GameScreen
 			Rectangle rectangle = new Rectangle(0, this.scoreMarkerSprite.DrawBounds.Height / 2, this.scoreMarkerSprite.DrawBounds.Width, this.scoreMarkerSprite.DrawBounds.Height / 2);
 			foreach (ScoreMarker marker in this.scoreMarkers)
 			{
-				this.scoreMarkerSprite.DrawRegion(ScreenManager.SpriteBatch, marker.dk, rectangle);
-				ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.Arial, marker.di, marker.dh, Color.Black, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0f);
+				this.scoreMarkerSprite.DrawRegion(ScreenManager.SpriteBatch, marker.Position, rectangle);
+				ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.Arial, marker.Name, marker.TextPosition, Color.Black, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0f);
 			}
 			for (int j = 0; j < 300; j++)
 			{
@@ -1324,23 +1324,23 @@ public sealed class GameplayScreen : GameScreen
 			}
 			for (int k = 0; k < 70; k++)
 			{
-				if (this.Monsters[k] != null && this.Monsters[k].IsAlive && this.Monsters[k].IsActive())
+				if (this.Items[k] != null && this.Items[k].IsAlive && this.Items[k].IsActive())
 				{
-					this.Monsters[k].Draw(ScreenManager.SpriteBatch, new Vector2((float)this.Monsters[k].Bounds.X, (float)this.Monsters[k].Bounds.Y));
+					this.Items[k].Draw(ScreenManager.SpriteBatch, new Vector2((float)this.Items[k].Bounds.X, (float)this.Items[k].Bounds.Y));
 				}
 			}
 			for (int l = 0; l < 60; l++)
 			{
-				if (this.Springs[l] != null && this.Springs[l].IsActive && this.Springs[l].Moves)
+				if (this.Monsters[l] != null && this.Monsters[l].IsActive && this.Monsters[l].Moves)
 				{
-					this.Springs[l].Draw(ScreenManager.SpriteBatch, new Vector2((float)this.Springs[l].Bounds.X, (float)this.Springs[l].Bounds.Y));
+					this.Monsters[l].Draw(ScreenManager.SpriteBatch, new Vector2((float)this.Monsters[l].Bounds.X, (float)this.Monsters[l].Bounds.Y));
 				}
 			}
 			for (int m = 0; m < this.Cannons.Length; m++)
 			{
 				if (this.Cannons[m] != null)
 				{
-					this.Cannons[m].awj(ScreenManager.SpriteBatch);
+					this.Cannons[m].Draw(ScreenManager.SpriteBatch);
 				}
 			}
 		}
@@ -1364,7 +1364,7 @@ public sealed class GameplayScreen : GameScreen
 		this.slideMessage.Draw(ScreenManager.SpriteBatch, ScreenManager.ContentManager);
 		if (Bootstrap.GetTheme() == Themes.Halloween || Bootstrap.GetTheme() == Themes.Ghost)
 		{
-			if (!this.Avatar.IsBoosted())
+			if (!this.Avatar.IsDead())
 			{
 				this.moonSprite.DrawAt(ScreenManager.SpriteBatch, _v2 - new Vector2((float)this.moonSprite.ScaledRect.Width * this.moonSprite.GetScale(), (float)this.moonSprite.ScaledRect.Height * this.moonSprite.GetScale()) / 2f);
 			}
@@ -1375,11 +1375,11 @@ public sealed class GameplayScreen : GameScreen
 		}
 		if (!this.hasEnded)
 		{
-			this.Scenery.Draw(ScreenManager.SpriteBatch);
-			this.CloudLayer.Draw(ScreenManager.SpriteBatch);
-			this.BatSwarm.Draw(ScreenManager.SpriteBatch);
-			this.BirdFlock.Draw(ScreenManager.SpriteBatch);
-			this.EnemyManager.Draw(ScreenManager.SpriteBatch);
+			this.Shield.Draw(ScreenManager.SpriteBatch);
+			this.Rocket.Draw(ScreenManager.SpriteBatch);
+			this.Jetpack.Draw(ScreenManager.SpriteBatch);
+			this.PropellerHat.Draw(ScreenManager.SpriteBatch);
+			this.SpringShoes.Draw(ScreenManager.SpriteBatch);
 		}
 		this.bubbles.DrawProjectiles(ScreenManager.SpriteBatch, gameTime);
 		if (Bootstrap.GetTheme() == Themes.Snow)
@@ -1396,7 +1396,7 @@ public sealed class GameplayScreen : GameScreen
 		{
 			white = new Color(230, 239, 250);
 		}
-		ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.scoreFont, this.currentHeight.ToString(StringTable.aff(351359721)), new Vector2(16f, -9f), white);
+		ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.scoreFont, this.currentHeight.ToString(StringTable.Get(351359721)), new Vector2(16f, -9f), white);
 		this.pauseButton.Draw(ScreenManager.SpriteBatch);
 		if (this.isPaused)
 		{
@@ -1459,7 +1459,7 @@ public sealed class GameplayScreen : GameScreen
 			{
 				this.spawnThread.Abort();
 			}
-			Properties.Settings.Default.LastScore = -Convert.ToInt32(Bootstrap.GetScale()) + Bootstrap.GetHeight() * Bootstrap.GetDepth();
+			Properties.Settings.Default.LastScore = -Convert.ToInt32(Bootstrap.GetCameraY()) + Bootstrap.GetShiftCount() * Bootstrap.GetShiftDistance();
 			Properties.Settings.Default.TimesPlayed += 1L;
 			Properties.Settings.Default.LastPlayTime = this.PlayTime;
 			if (Properties.Settings.Default.LongestPlayTime < this.PlayTime)
@@ -1480,7 +1480,7 @@ public sealed class GameplayScreen : GameScreen
 			this.isShifting = true;
 			lock (this.Platforms)
 			{
-				Bootstrap.SetHeight(Bootstrap.GetHeight() + 1);
+				Bootstrap.SetShiftCount(Bootstrap.GetShiftCount() + 1);
 				Vector2 vector2 = new Vector2(0f, (float)distance);
 				for (int i = 0; i < this.Platforms.Length; i++)
 				{
@@ -1497,29 +1497,29 @@ public sealed class GameplayScreen : GameScreen
 				{
 					if (this.Cannons[j] != null)
 					{
-						this.Cannons[j].avt().Position = this.Cannons[j].avt().Position + vector2;
+						this.Cannons[j].GetBody().Position = this.Cannons[j].GetBody().Position + vector2;
 					}
 				}
-				for (int k = 0; k < this.Monsters.Length; k++)
+				for (int k = 0; k < this.Items.Length; k++)
 				{
-					if (this.Monsters[k] != null)
+					if (this.Items[k] != null)
 					{
-						this.Monsters[k].Body.Position = this.Monsters[k].Body.Position + vector2;
-						Platform3 monster = this.Monsters[k];
+						this.Items[k].Body.Position = this.Items[k].Body.Position + vector2;
+						Platform3 monster = this.Items[k];
 						monster.Anchor = monster.Anchor + vector2;
-						this.Monsters[k].Bounds.Y = this.Monsters[k].Bounds.Y + (int)vector2.Y;
+						this.Items[k].Bounds.Y = this.Items[k].Bounds.Y + (int)vector2.Y;
 					}
 				}
-				for (int l = 0; l < this.Springs.Length; l++)
+				for (int l = 0; l < this.Monsters.Length; l++)
 				{
-					if (this.Springs[l] != null)
+					if (this.Monsters[l] != null)
 					{
-						this.Springs[l].Body.Position = this.Springs[l].Body.Position + vector2;
-						this.Springs[l].HomePosition = this.Springs[l].HomePosition + vector2;
-						this.Springs[l].Bounds.Y = this.Springs[l].Bounds.Y + (int)vector2.Y;
+						this.Monsters[l].Body.Position = this.Monsters[l].Body.Position + vector2;
+						this.Monsters[l].HomePosition = this.Monsters[l].HomePosition + vector2;
+						this.Monsters[l].Bounds.Y = this.Monsters[l].Bounds.Y + (int)vector2.Y;
 					}
 				}
-				this.EnemyManager.StartY += distance;
+				this.SpringShoes.StartY += distance;
 				this.spawnHeight = this.spawnHeight + (float)distance;
 				this.Avatar.PhysicsBody().Position = this.Avatar.PhysicsBody().Position + new Vector2(0f, (float)distance);
 				this.playerBody.Position = this.playerBody.Position + vector2;
@@ -1573,20 +1573,20 @@ public sealed class GameplayScreen : GameScreen
 		{
 			return GameplayScreen.resolvedPathCache[string.Concat(Bootstrap.ThemeTexturePath, _s)];
 		}
-		if (File.Exists(string.Concat(Bootstrap.AppDataPath, Bootstrap.ThemeTexturePath, _s, StringTable.aff(351359713))))
+		if (File.Exists(string.Concat(Bootstrap.AppDataPath, Bootstrap.ThemeTexturePath, _s, StringTable.Get(351359713))))
 		{
 			GameplayScreen.resolvedPathCache.Add(string.Concat(Bootstrap.ThemeTexturePath, _s), string.Concat(Bootstrap.ThemeTexturePath, _s));
 			return string.Concat(Bootstrap.ThemeTexturePath, _s);
 		}
 		try
 		{
-			ZipHelper.ExtractEntry(StringTable.aff(351359734), string.Concat(Bootstrap.AppDataPath, StringTable.aff(351359625)), StringTable.aff(351359641), string.Concat(Bootstrap.ThemeTexturePath.Replace(StringTable.aff(351359651), string.Empty), _s, StringTable.aff(351359713)));
+			ZipHelper.ExtractEntry(StringTable.Get(351359734), string.Concat(Bootstrap.AppDataPath, StringTable.Get(351359625)), StringTable.Get(351359641), string.Concat(Bootstrap.ThemeTexturePath.Replace(StringTable.Get(351359651), string.Empty), _s, StringTable.Get(351359713)));
 			str = string.Concat(Bootstrap.ThemeTexturePath, _s);
 		}
 		catch (Exception)
 		{
-			GameplayScreen.resolvedPathCache.Add(string.Concat(Bootstrap.ThemeTexturePath, _s), string.Concat(StringTable.aff(351359668), _s));
-			str = string.Concat(StringTable.aff(351359668), _s);
+			GameplayScreen.resolvedPathCache.Add(string.Concat(Bootstrap.ThemeTexturePath, _s), string.Concat(StringTable.Get(351359668), _s));
+			str = string.Concat(StringTable.Get(351359668), _s);
 		}
 		return str;
 	}
@@ -1597,11 +1597,11 @@ public sealed class GameplayScreen : GameScreen
 		{
 			case Themes.Halloween:
 			{
-				if (_s == StringTable.aff(351359581))
+				if (_s == StringTable.Get(351359581))
 				{
 					return string.Concat(_s, GameplayScreen.Rng.Next(0, 4));
 				}
-				if (_s == StringTable.aff(351359599))
+				if (_s == StringTable.Get(351359599))
 				{
 					return string.Concat(_s, GameplayScreen.Rng.Next(0, 3));
 				}
@@ -1611,7 +1611,7 @@ public sealed class GameplayScreen : GameScreen
 			case Themes.Space:
 			case Themes.Bunny:
 			{
-				if (_s == StringTable.aff(351359599))
+				if (_s == StringTable.Get(351359599))
 				{
 					return string.Concat(_s, GameplayScreen.Rng.Next(0, 3));
 				}
@@ -1619,19 +1619,19 @@ public sealed class GameplayScreen : GameScreen
 			}
 			case Themes.Water:
 			{
-				if (_s == StringTable.aff(351359588))
+				if (_s == StringTable.Get(351359588))
 				{
 					return string.Concat(_s, GameplayScreen.Rng.Next(0, 2));
 				}
-				if (_s == StringTable.aff(351359606))
+				if (_s == StringTable.Get(351359606))
 				{
 					return string.Concat(_s, GameplayScreen.Rng.Next(0, 2));
 				}
-				if (_s == StringTable.aff(351359599))
+				if (_s == StringTable.Get(351359599))
 				{
 					return string.Concat(_s, GameplayScreen.Rng.Next(0, 3));
 				}
-				if (_s == StringTable.aff(351359581))
+				if (_s == StringTable.Get(351359581))
 				{
 					return string.Concat(_s, GameplayScreen.Rng.Next(0, 4));
 				}

@@ -34,7 +34,7 @@ internal sealed class GeomRegistry {
 	}
 }
 public sealed class ChasingEnemy {
-	public bool IsDiving,
+	public bool IsFlying,
 	IsSpawned,
 	FacingLeft;
 	public int StepCount;
@@ -65,7 +65,7 @@ public sealed class ChasingEnemy {
 		if (this.Body != null) {
 			this.Body.Dispose();
 		}
-		this.Animator.abq();
+		this.Animator.Play();
 		this.StartTime = GameplayScreen.Instance.elapsedTime;
 		this.StartY = GameplayScreen.Instance.playerBody.Position.Y;
 		this.Body = FarseerGames.FarseerPhysics.Factories.BodyFactory.Instance.CreateRectangleBody(2, 20, 1);
@@ -78,12 +78,12 @@ public sealed class ChasingEnemy {
 		Bootstrap.Physics.Remove(this.Body);
 	}
 	public void LoadContent() {
-		this.Animator = new CharacterAnimation(this.content, StringTable.aff(351357262));
-		this.texture = Bootstrap.LoadContent<Texture2D>(this.content, GameplayScreen.ResolveAssetPath(StringTable.aff(351357262)));
+		this.Animator = new CharacterAnimation(this.content, StringTable.Get(351357262));
+		this.texture = Bootstrap.LoadContent<Texture2D>(this.content, GameplayScreen.ResolveAssetPath(StringTable.Get(351357262)));
 	}
 	public void Draw(SpriteBatch a) {
 		if (this.Body != null) {
-			if (!this.IsDiving) {
+			if (!this.IsFlying) {
 				Vector2 d = GameplayScreen.Instance.CameraView.ToScreen(this.Body.Position) + new Vector2(10, 15);
 				if (d.Y < 0 || d.Y > 480) {
 					if (!this.Body.IsDisposed) {
@@ -137,12 +137,12 @@ public sealed class ChasingEnemy {
 		else {
 			this.Animator.Resume();
 		}
-		if (this.IsDiving && !GameplayScreen.Instance.isPaused) {
+		if (this.IsFlying && !GameplayScreen.Instance.isPaused) {
 			if (GameplayScreen.Instance.elapsedTime - this.StartTime < 3) {
 				GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity = new Vector2(GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X, -(750 * ((GameplayScreen.Instance.elapsedTime - this.StartTime) * (3 - (GameplayScreen.Instance.elapsedTime - this.StartTime)))));
 			}
 			else {
-				this.IsDiving = false;
+				this.IsFlying = false;
 				Body a = GameplayScreen.Instance.Avatar.PhysicsBody();
 				Vector2 d = a.LinearVelocity * 0.8f;
 				a.LinearVelocity = d;
@@ -165,8 +165,8 @@ public sealed class LoadingForm : Form {
 	public LoadingForm(string url) {
 		this.InitializeComponent();
 		this.url = url;
-		this.version = Encoder.auf();
-		this.messageLabel.Text = this.messageLabel.Text.Replace(StringTable.aff(351357864), url).Replace(StringTable.aff(351357880), this.version);
+		this.version = Encoder.GetVersion();
+		this.messageLabel.Text = this.messageLabel.Text.Replace(StringTable.Get(351357864), url).Replace(StringTable.Get(351357880), this.version);
 	}
 	protected override CreateParams CreateParams {
 		get {
@@ -222,7 +222,7 @@ public sealed class LoadingForm : Form {
 	}
 	void OnCloseClick(object a, EventArgs d) {
 		if (Bootstrap.ShouldExit) {
-			MessageBox.Show(StringTable.aff(351357750));
+			MessageBox.Show(StringTable.Get(351357750));
 		}
 		else {
 			this.Close();
@@ -249,41 +249,41 @@ public sealed class LoadingForm : Form {
 		//
 		this.titleLabel.AutoSize = true;
 		this.titleLabel.BackColor = Color.Transparent;
-		this.titleLabel.Font = new Font(StringTable.aff(351357896), 9.75F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+		this.titleLabel.Font = new Font(StringTable.Get(351357896), 9.75F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
 		this.titleLabel.Location = new Point(82, 12);
-		this.titleLabel.Name = StringTable.aff(351358578);
+		this.titleLabel.Name = StringTable.Get(351358578);
 		this.titleLabel.Size = new Size(296, 17);
 		this.titleLabel.TabIndex = 1;
-		this.titleLabel.Text = StringTable.aff(351357654);
+		this.titleLabel.Text = StringTable.Get(351357654);
 		//
 		// label2
 		//
 		this.messageLabel.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right));
 		this.messageLabel.BackColor = Color.Transparent;
-		this.messageLabel.Font = new Font(StringTable.aff(351357896), 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+		this.messageLabel.Font = new Font(StringTable.Get(351357896), 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
 		this.messageLabel.Location = new Point(82, 43);
-		this.messageLabel.Name = StringTable.aff(351357570);
+		this.messageLabel.Name = StringTable.Get(351357570);
 		this.messageLabel.Size = new Size(390, 33);
 		this.messageLabel.TabIndex = 2;
-		this.messageLabel.Text = StringTable.aff(351357613);
+		this.messageLabel.Text = StringTable.Get(351357613);
 		//
 		// label3
 		//
 		this.captionLabel.AutoSize = true;
 		this.captionLabel.BackColor = Color.Transparent;
-		this.captionLabel.Font = new Font(StringTable.aff(351357896), 9F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+		this.captionLabel.Font = new Font(StringTable.Get(351357896), 9F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
 		this.captionLabel.Location = new Point(82, 87);
-		this.captionLabel.Name = StringTable.aff(351358483);
+		this.captionLabel.Name = StringTable.Get(351358483);
 		this.captionLabel.Size = new Size(89, 15);
 		this.captionLabel.TabIndex = 3;
-		this.captionLabel.Text = StringTable.aff(351357471);
+		this.captionLabel.Text = StringTable.Get(351357471);
 		//
 		// pictureBox1
 		//
 		this.pictureBox.BackColor = Color.Transparent;
-		this.pictureBox.Image = DisplayInfo.adu();
+		this.pictureBox.Image = DisplayInfo.UpdateIcon();
 		this.pictureBox.Location = new Point(12, 12);
-		this.pictureBox.Name = StringTable.aff(351358227);
+		this.pictureBox.Name = StringTable.Get(351358227);
 		this.pictureBox.Size = new Size(64, 64);
 		this.pictureBox.TabIndex = 0;
 		this.pictureBox.TabStop = false;
@@ -293,7 +293,7 @@ public sealed class LoadingForm : Form {
 		this.progressBar.Anchor = AnchorStyles.None;
 		this.progressBar.Location = new Point(192, 179);
 		this.progressBar.MarqueeAnimationSpeed = 10;
-		this.progressBar.Name = StringTable.aff(351357482);
+		this.progressBar.Name = StringTable.Get(351357482);
 		this.progressBar.Size = new Size(150, 20);
 		this.progressBar.Style = ProgressBarStyle.Marquee;
 		this.progressBar.TabIndex = 11;
@@ -302,38 +302,38 @@ public sealed class LoadingForm : Form {
 		// button4
 		//
 		this.helpButton.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
-		this.helpButton.__n7c75e1da868bac778aad96a6(Color.Green);
-		this.helpButton.Font = new Font(StringTable.aff(351357896), 9F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-		this.helpButton.__n7fb6cc90c2c094773c076c84(Color.Black);
-		this.helpButton.__n4a72dd0307835eac77c26710(Color.Green);
-		this.helpButton.Image = DisplayInfo.aed();
+		this.helpButton.SetBorderColor(Color.Green);
+		this.helpButton.Font = new Font(StringTable.Get(351357896), 9F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+		this.helpButton.SetGlowColor(Color.Black);
+		this.helpButton.SetHoverColor(Color.Green);
+		this.helpButton.Image = DisplayInfo.HelpIcon();
 		this.helpButton.ImageAlign = ContentAlignment.MiddleRight;
-		this.helpButton.__nd78d170420bb961ad42b6fb3(Color.Transparent);
+		this.helpButton.SetInnerColor(Color.Transparent);
 		this.helpButton.Location = new Point(303, 233);
 		this.helpButton.Margin = new Padding(10);
-		this.helpButton.Name = StringTable.aff(351357495);
-		this.helpButton.__n1b46958b0dd0b55981875e0d(Color.Green);
+		this.helpButton.Name = StringTable.Get(351357495);
+		this.helpButton.SetPressedColor(Color.Green);
 		this.helpButton.Size = new Size(182, 37);
 		this.helpButton.TabIndex = 9;
-		this.helpButton.Text = StringTable.aff(351357380);
+		this.helpButton.Text = StringTable.Get(351357380);
 		this.helpButton.TextImageRelation = TextImageRelation.ImageBeforeText;
 		this.helpButton.Click += delegate(object a, EventArgs d) {
-			Help.ShowHelp(null, StringTable.aff(351357697) + Encoder.auf());
+			Help.ShowHelp(null, StringTable.Get(351357697) + Encoder.GetVersion());
 		};
 		//
 		// button3
 		//
 		this.closeButton.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
-		this.closeButton.__n7c75e1da868bac778aad96a6(Color.FromArgb(192, 0, 0));
-		this.closeButton.Font = new Font(StringTable.aff(351357896), 9F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-		this.closeButton.__n4a72dd0307835eac77c26710(Color.FromArgb(192, 0, 0));
-		this.closeButton.__nd78d170420bb961ad42b6fb3(Color.Transparent);
+		this.closeButton.SetBorderColor(Color.FromArgb(192, 0, 0));
+		this.closeButton.Font = new Font(StringTable.Get(351357896), 9F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+		this.closeButton.SetHoverColor(Color.FromArgb(192, 0, 0));
+		this.closeButton.SetInnerColor(Color.Transparent);
 		this.closeButton.Location = new Point(160, 233);
-		this.closeButton.Name = StringTable.aff(351357417);
-		this.closeButton.__n1b46958b0dd0b55981875e0d(Color.FromArgb(192, 0, 0));
+		this.closeButton.Name = StringTable.Get(351357417);
+		this.closeButton.SetPressedColor(Color.FromArgb(192, 0, 0));
 		this.closeButton.Size = new Size(130, 37);
 		this.closeButton.TabIndex = 8;
-		this.closeButton.Text = StringTable.aff(351357433);
+		this.closeButton.Text = StringTable.Get(351357433);
 		this.closeButton.Click += this.OnCloseClick;
 		//
 		// webBrowser1
@@ -343,7 +343,7 @@ public sealed class LoadingForm : Form {
 		this.browser.Location = new Point(87, 112);
 		this.browser.Margin = new Padding(10);
 		this.browser.MinimumSize = new Size(20, 20);
-		this.browser.Name = StringTable.aff(351357315);
+		this.browser.Name = StringTable.Get(351357315);
 		this.browser.ScriptErrorsSuppressed = true;
 		this.browser.Size = new Size(400, 101);
 		this.browser.TabIndex = 7;
@@ -367,15 +367,15 @@ public sealed class LoadingForm : Form {
 		this.Controls.Add(this.titleLabel);
 		this.Controls.Add(this.pictureBox);
 		this.DoubleBuffered = true;
-		this.Font = new Font(StringTable.aff(351357896), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+		this.Font = new Font(StringTable.Get(351357896), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
 		this.MinimumSize = new Size(490, 300);
-		this.Name = StringTable.aff(351357329);
+		this.Name = StringTable.Get(351357329);
 		this.SizeGripStyle = SizeGripStyle.Show;
-		this.Text = StringTable.aff(351357344);
+		this.Text = StringTable.Get(351357344);
 		this.TopMost = true;
 		this.Load += delegate(object a, EventArgs d) {
 			Icon = Icon.ExtractAssociatedIcon(Bootstrap.GetExecutablePath());
-			this.browser.Navigate(StringTable.aff(351357761));
+			this.browser.Navigate(StringTable.Get(351357761));
 			this.progressBar.Left = (this.browser.Right + this.browser.Left) / 2 - this.progressBar.Width / 2;
 		};
 		this.Paint += this.OnFormPaint;

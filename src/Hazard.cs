@@ -46,7 +46,7 @@ public sealed class Hazard
 		if ( PhysicsBody != null ) {
 			PhysicsBody.Dispose();
 		}
-		Animation.abq();
+		Animation.Play();
 		startTime = GameplayScreen.Instance.elapsedTime;
 		startY = GameplayScreen.Instance.playerBody.Position.Y;
 		PhysicsBody = BodyFactory.Instance.CreateRectangleBody( 2, 20, 1f );

@@ -152,7 +152,7 @@ public sealed class KeyBindingScreen : GameScreen
 		backButton.LoadHoverTexturePath( ScreenManager.ContentManager, new Vector2( 76, 429 ), StringTable.Get ( 351361854 ), StringTable.Get ( 351361736 ) );
 
 		base.LoadContent();
-		Logger.GetInstance().Write( StringTable.Get ( 351364354 ) );
+		Logger.GetInstance().WriteLine( StringTable.Get ( 351364354 ) );
 	}
 
 	public override void UnloadContent()

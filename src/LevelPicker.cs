@@ -7,39 +7,39 @@ using Microsoft.Xna.Framework.Content;
 
 using Doodle_Jump_PC.Properties;
 
-// Bootstrap.Overlay: holds the level chunks read at start and hands them out one by one as a game climbs.
+// Bootstrap.Levels: holds the level chunks read at start and hands them out one by one as a game climbs.
 public sealed class LevelPicker
 {
-    private readonly List<Level> easy = new List<Level>();    // ContentPathOne: the first chunks of a game
-    private readonly List<Level> medium = new List<Level>();  // ContentPathTwo
-    private readonly List<Level> hard = new List<Level>();    // ContentPathFour
-    private readonly List<Level> custom = new List<Level>();  // ContentPathThree: the player's own chunks
+    private readonly List<Level> easy = new List<Level>();    // EasyLevelsPath: the first chunks of a game
+    private readonly List<Level> medium = new List<Level>();  // MediumLevelsPath
+    private readonly List<Level> hard = new List<Level>();    // HardLevelsPath
+    private readonly List<Level> custom = new List<Level>();  // CustomLevelsPath: the player's own chunks
     private readonly object sync = new object();
     private readonly Random rng = new Random();
     private int served;
     private Level last;
 
     // useCustomMaps: 0 = the game's chunks, 1 = the game's and the player's, 2 = the player's only.
-    public void LoadLevels(string one, string two, string three, string four, ContentManager content)
+    public void LoadLevels(string easyPath, string mediumPath, string customPath, string hardPath, ContentManager content)
     {
         lock (sync)
         {
             int mode = Settings.Default.useCustomMaps;
             if (mode != 2)
             {
-                LoadFolder(one, easy);
-                LoadFolder(two, medium);
-                LoadFolder(four, hard);
+                LoadFolder(easyPath, easy);
+                LoadFolder(mediumPath, medium);
+                LoadFolder(hardPath, hard);
             }
             if (mode != 0)
             {
-                LoadFolder(three, custom);
+                LoadFolder(customPath, custom);
             }
         }
     }
 
     // a new game starts from its first chunk again
-    public void mf()
+    public void Reset()
     {
         lock (sync)
         {
@@ -49,7 +49,7 @@ public sealed class LevelPicker
     }
 
     // the next chunk: an easy one first, then harder ones as the game goes on
-    public Level mh()
+    public Level NextLevel()
     {
         lock (sync)
         {
@@ -112,7 +112,7 @@ public sealed class LevelPicker
     private Level Generate()
     {
         Layer platforms = new Layer();
-        platforms.Name = StringTable.aff(351359901);
+        platforms.Name = StringTable.Get(351359901);
         for (int i = 1; i <= 6; i++)
         {
             TextureItem item = new TextureItem();

@@ -19,11 +19,6 @@ public sealed class Logger
         return instance;
     }
 
-    public static Logger awr()
-    {
-        return GetInstance();
-    }
-
     /// <summary>The step the program is at; each new step is logged.</summary>
     public static string CurrentStep
     {
@@ -33,12 +28,6 @@ public sealed class Logger
             currentStep = value ?? string.Empty;
             instance.WriteLine(currentStep);
         }
-    }
-
-    public static string awm
-    {
-        get { return CurrentStep; }
-        set { CurrentStep = value; }
     }
 
     /// <summary>The last lines written, oldest first, for the crash report.</summary>
@@ -79,20 +68,5 @@ public sealed class Logger
             {
             }
         }
-    }
-
-    public void Log(string text)
-    {
-        WriteLine(text);
-    }
-
-    public void Write(string text)
-    {
-        WriteLine(text);
-    }
-
-    public void aws(string text)
-    {
-        WriteLine(text);
     }
 }

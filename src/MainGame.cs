@@ -22,7 +22,7 @@ public sealed class MainGame : Game
     /// </summary>
     public MainGame(IntPtr hostHandle) : base()
     {
-        base.Window.Title = StringTable.aff(351364673);
+        base.Window.Title = StringTable.Get(351364673);
         SetGraphicsManager(new GraphicsDeviceManager(this));
         GetGraphicsManager().SynchronizeWithVerticalRetrace = false;
         base.TargetElapsedTime = new TimeSpan(0, 0, 0, 0, 10);
@@ -77,7 +77,7 @@ public sealed class MainGame : Game
         Mouse.WindowHandle = handle;
     }
     protected override bool ShowMissingRequirementMessage(Exception exception) {
-        if (System.Windows.Forms.MessageBox.Show(exception.Message + Environment.NewLine + StringTable.aff(351364729), StringTable.aff(351364634), System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.No) {
+        if (System.Windows.Forms.MessageBox.Show(exception.Message + Environment.NewLine + StringTable.Get(351364729), StringTable.Get(351364634), System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.No) {
             Bootstrap.ShowException(exception);
         }
         return true;
@@ -149,7 +149,7 @@ public sealed class MainGame : Game
     {
         if (GameplayScreen.Instance == null || !GameplayScreen.Instance.isPaused) {
             AudioManager.UpdateAudio();
-            CharacterAnimation.abo();
+            CharacterAnimation.UpdateAll();
         }
         base.Update(gameTime);
     }
@@ -161,7 +161,7 @@ public sealed class MainGame : Game
     }
     public string TakeScreenshot()
     {
-        return SaveScreenshot(StringTable.aff(351364650));
+        return SaveScreenshot(StringTable.Get(351364650));
     }
     public string SaveScreenshot(string fileName)
     {
@@ -172,27 +172,27 @@ public sealed class MainGame : Game
         try {
             using (Texture2D texture2D = new Texture2D(GetScreenManager().GraphicsDevice, width, height, resolveTarget.LevelCount, resolveTarget.TextureUsage, resolveTarget.Format)) {
                 GetScreenManager().GraphicsDevice.ResolveBackBuffer(resolveTarget);
-                if (fileName == StringTable.aff(351364650)) {
-                    path = GetUniqueFilePath(Bootstrap.AppDataPath, fileName, StringTable.aff(351364665));
+                if (fileName == StringTable.Get(351364650)) {
+                    path = GetUniqueFilePath(Bootstrap.AppDataPath, fileName, StringTable.Get(351364665));
                 } else {
-                    if (!Bootstrap.AppDataPath.EndsWith(StringTable.aff(351356011))) {
-                        Bootstrap.AppDataPath += StringTable.aff(351356011);
+                    if (!Bootstrap.AppDataPath.EndsWith(StringTable.Get(351356011))) {
+                        Bootstrap.AppDataPath += StringTable.Get(351356011);
                     }
-                    path = Bootstrap.AppDataPath + fileName + StringTable.aff(351364665);
+                    path = Bootstrap.AppDataPath + fileName + StringTable.Get(351364665);
                 }
                 resolveTarget.Save(path, ImageFileFormat.Jpg);
             }
             return path;
         } catch (System.Security.SecurityException securityException) {
-            return securityException.Message + StringTable.aff(351364558);
+            return securityException.Message + StringTable.Get(351364558);
         } catch (Exception ex) {
             return ex.Message;
         }
     }
     public static string GetUniqueFilePath(string directory, string name, string extension)
     {
-        if (!directory.EndsWith(StringTable.aff(351356011))) {
-            directory += StringTable.aff(351356011);
+        if (!directory.EndsWith(StringTable.Get(351356011))) {
+            directory += StringTable.Get(351356011);
         }
         string path = directory + name + extension;
         int index = 0;

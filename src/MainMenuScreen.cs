@@ -300,7 +300,7 @@ public sealed class MainMenuScreen : GameScreen
         {
             if (!Bootstrap.AllowStart)
             {
-                Logger.GetInstance().Log("Backbutton");
+                Logger.GetInstance().WriteLine("Backbutton");
 
                 if (!Doodle_Jump_PC.Properties.Settings.Default.LatestVersion)
                     System.Windows.Forms.MessageBox.Show("The latest version of the game is not installed. Please install the latest version for all fixes and features.", "Example Games Studio");
@@ -310,7 +310,7 @@ public sealed class MainMenuScreen : GameScreen
             else
             {
                 // Start the game
-                Logger.GetInstance().Log("Start button");
+                Logger.GetInstance().WriteLine("Start button");
                 StartButton.Reset();
                 ScreenManager.AddScreen(new GameplayScreen());
                 ScreenManager.RemoveScreen(this);
@@ -318,13 +318,13 @@ public sealed class MainMenuScreen : GameScreen
         }
         else if (SettingsButton.ConsumeClick())
         {
-            Logger.GetInstance().Log("Close button");
+            Logger.GetInstance().WriteLine("Close button");
             ScreenManager.AddScreen(new StatsScreen());
             ScreenManager.RemoveScreen(this);
         }
         else if (AboutButton.ConsumeClick())
         {
-            Logger.GetInstance().Log("Rate button");
+            Logger.GetInstance().WriteLine("Rate button");
             ScreenManager.AddScreen(new OptionsScreen());
             ScreenManager.RemoveScreen(this);
         }
@@ -348,7 +348,7 @@ public sealed class MainMenuScreen : GameScreen
         }   
         else if (HelpButton.ConsumeClick())
         {
-            Logger.GetInstance().Log("About button");
+            Logger.GetInstance().WriteLine("About button");
             HelpButton.SetClickPending(false);
             Help.ShowHelp(null, @"instructions.htm");
         }

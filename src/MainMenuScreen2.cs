@@ -34,23 +34,23 @@ public sealed class MainMenuScreen2
 
     public MainMenuScreen2(bool a)
     {
-        Logger.CurrentStep = StringTable.Decode(351366179);
+        Logger.CurrentStep = StringTable.Get(351366179);
         Instance = this;
-        Logger.CurrentStep = StringTable.Decode(351366089);
+        Logger.CurrentStep = StringTable.Get(351366089);
         Doodle_Jump_PC.Properties.Settings.Default.TotalJumps += GameplayScreen.Instance.initialHeight;
         Doodle_Jump_PC.Properties.Settings.Default.LastJumps = GameplayScreen.Instance.initialHeight;
         if (GameplayScreen.Instance.initialHeight > Doodle_Jump_PC.Properties.Settings.Default.MaxJumps)
         {
             Doodle_Jump_PC.Properties.Settings.Default.MaxJumps = GameplayScreen.Instance.initialHeight;
         }//if
-        score = -Convert.ToInt32(Bootstrap.GetScale()) + Bootstrap.GetHeight() * Bootstrap.GetDepth();
-        Logger.GetInstance().Log(StringTable.Decode(351355838) + Bootstrap.GetToken() + StringTable.Decode(351366125) + score);
-        Logger.CurrentStep = StringTable.Decode(351366031);
+        score = -Convert.ToInt32(Bootstrap.GetCameraY()) + Bootstrap.GetShiftCount() * Bootstrap.GetShiftDistance();
+        Logger.GetInstance().WriteLine(StringTable.Get(351355838) + Bootstrap.GetPlayerName() + StringTable.Get(351366125) + score);
+        Logger.CurrentStep = StringTable.Get(351366031);
         scoreStore = new ScoreStore();
         Bootstrap.SetUserProfile(scoreStore.GetTopEntry());
-        Bootstrap.SetToken(scoreStore.GetPlayerName());
+        Bootstrap.SetPlayerName(scoreStore.GetPlayerName());
         Doodle_Jump_PC.Properties.Settings.Default.TotalScore += score;
-        Logger.CurrentStep = StringTable.Decode(351366033);
+        Logger.CurrentStep = StringTable.Get(351366033);
         if (!a)
         {
             uploadThread = new Thread(UploadScore);
@@ -61,7 +61,7 @@ public sealed class MainMenuScreen2
         }
         else
         {
-            Logger.GetInstance().Log(StringTable.Decode(351366071));
+            Logger.GetInstance().WriteLine(StringTable.Get(351366071));
         }//else
         Bootstrap.SetProgress(Bootstrap.GetProgress() + 1);
     }
@@ -72,19 +72,19 @@ public sealed class MainMenuScreen2
     {
         try
         {
-            Logger.GetInstance().Log(StringTable.Decode(351365953));
-            scoreStore.SaveScore(score, Bootstrap.GetToken());
+            Logger.GetInstance().WriteLine(StringTable.Get(351365953));
+            scoreStore.SaveScore(score, Bootstrap.GetPlayerName());
             if (Doodle_Jump_PC.Properties.Settings.Default.NetConnected && Doodle_Jump_PC.Properties.Settings.Default.submitScore && Bootstrap.CommandArgs.Length == 0 && score >= 10000)
             {
-                Logger.GetInstance().Log(StringTable.Decode(351365995));
-                string e = scoreStore.SubmitOnline(score, Bootstrap.GetToken(), false);
-                if (e.Contains(StringTable.Decode(351355885)))
+                Logger.GetInstance().WriteLine(StringTable.Get(351365995));
+                string e = scoreStore.SubmitOnline(score, Bootstrap.GetPlayerName(), false);
+                if (e.Contains(StringTable.Get(351355885)))
                     submitMessageColor = Color.Red;
                 else
                     submitMessageColor = Color.DarkGreen;
                 submitMessage = e;
             }//if
-            Logger.GetInstance().Log(StringTable.Decode(351365902));
+            Logger.GetInstance().WriteLine(StringTable.Get(351365902));
         }
         catch (System.Threading.ThreadAbortException) { }
         catch (System.Threading.ThreadInterruptedException) { }
@@ -100,11 +100,11 @@ public sealed class MainMenuScreen2
         {
             scoreStore = new ScoreStore();
             Bootstrap.SetUserProfile(scoreStore.GetTopEntry());
-            Bootstrap.SetToken(scoreStore.GetPlayerName());
+            Bootstrap.SetPlayerName(scoreStore.GetPlayerName());
         }//if
 
-        Texture2D texture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.Decode(351356875));
-        SpriteFont font = Bootstrap.LoadContent<SpriteFont>(ScreenManager.ContentManager, StringTable.Decode(351356887));
+        Texture2D texture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.Get(351356875));
+        SpriteFont font = Bootstrap.LoadContent<SpriteFont>(ScreenManager.ContentManager, StringTable.Get(351356887));
         nameInput = new TextInputBox(Bootstrap.Screens.Game, texture, font);
         nameInput.setPosition(new Vector2(139f, 224f));
         nameInput.setTextColor(Color.Black);
@@ -114,44 +114,44 @@ public sealed class MainMenuScreen2
         nameInput.setAlignment(Alignments.TextAlignment.HAutoVCenter);
         nameInput.setMultiLine(false);
         nameInput.SetTextOffset(new Vector2(5 * nameInput.getScale().X, 42 * -nameInput.getScale().Y));
-        nameInput.SetPlaceholderText(StringTable.Decode(351356922));
+        nameInput.SetPlaceholderText(StringTable.Get(351356922));
         nameInput.setText(scoreStore.GetPlayerName());
         nameInput.setWidthRestriction(280);
         nameInput.setMaxCharacters(24);
         nameInput.Initialize();
 
-        backgroundTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.Decode(351356914));
+        backgroundTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, StringTable.Get(351356914));
 
         scoreBackground = new Sprite();
-        scoreBackground.Load(ScreenManager.ContentManager, StringTable.Decode(351365932));
+        scoreBackground.Load(ScreenManager.ContentManager, StringTable.Get(351365932));
         scoreBackground.Position = new Vector2(184f, 248f);
 
         themeBackground = new Sprite();
-        themeBackground.Load(ScreenManager.ContentManager, StringTable.Decode(351365936));
+        themeBackground.Load(ScreenManager.ContentManager, StringTable.Get(351365936));
         themeBackground.Position = new Vector2(0f, 427f);
 
         resultBanner = new Sprite();
         resultBanner.Position = new Vector2(45f, 54f);
         bestEntry = Bootstrap.GetUserProfile();
         if (bestEntry == null || bestEntry.Score < score)
-            resultBanner.Load(ScreenManager.ContentManager, StringTable.Decode(351365849));
+            resultBanner.Load(ScreenManager.ContentManager, StringTable.Get(351365849));
         else
-            resultBanner.Load(ScreenManager.ContentManager, StringTable.Decode(351365858));
+            resultBanner.Load(ScreenManager.ContentManager, StringTable.Get(351365858));
 
         playAgainButton = new ClickableSprite();
-        playAgainButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(105, 272), StringTable.Decode(351365771), StringTable.Decode(351365778));
+        playAgainButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(105, 272), StringTable.Get(351365771), StringTable.Get(351365778));
 
         twitterButton = new ClickableSprite();
-        twitterButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(14, 324), StringTable.Decode(351365814), StringTable.Decode(351365720));
+        twitterButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(14, 324), StringTable.Get(351365814), StringTable.Get(351365720));
 
         facebookButton = new ClickableSprite();
-        facebookButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(44, 382), StringTable.Decode(351365751), StringTable.Decode(351365658));
+        facebookButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(44, 382), StringTable.Get(351365751), StringTable.Get(351365658));
 
         menuButton = new ClickableSprite();
-        menuButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(179, 341), StringTable.Decode(351356852), StringTable.Decode(351356737));
+        menuButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(179, 341), StringTable.Get(351356852), StringTable.Get(351356737));
         nameFieldButton = new ClickableSprite();
         nameFieldButton.LoadSizedTexture(ScreenManager.ContentManager, new Vector2(146, 228), new Vector2(169, 21));
-        Logger.GetInstance().Log(StringTable.Decode(351365690));
+        Logger.GetInstance().WriteLine(StringTable.Get(351365690));
     }//LoadContent
 
     public void UpdateScreen(GameTime a, bool d, bool e)
@@ -164,10 +164,10 @@ public sealed class MainMenuScreen2
             if (!nameInput.IsFocused())
                 nameInput.HandleClick(new Point(mouseState.X, mouseState.Y));
         }//if
-        if (nameInput.getText() != Bootstrap.GetToken())
+        if (nameInput.getText() != Bootstrap.GetPlayerName())
         {
-            Bootstrap.SetToken(nameInput.getText());
-            scoreStore.SetPlayerName(Bootstrap.GetToken());
+            Bootstrap.SetPlayerName(nameInput.getText());
+            scoreStore.SetPlayerName(Bootstrap.GetPlayerName());
         }//if
         KeyboardState state = Keyboard.GetState();
         bool playAgainKey = state.IsKeyDown(Keys.Enter) && previousKeyboardState.IsKeyUp(Keys.Enter) && !nameInput.IsFocused();
@@ -210,21 +210,21 @@ public sealed class MainMenuScreen2
 
         if (facebookButton.ConsumeClick())//facebook
         {
-            string newText = score.ToString(StringTable.Decode(351365598));
-            string shareText = StringTable.Decode(351365612) + newText + StringTable.Decode(351365623);
+            string newText = score.ToString(StringTable.Get(351365598));
+            string shareText = StringTable.Get(351365612) + newText + StringTable.Get(351365623);
             shareText = Uri.EscapeDataString(shareText);
-            System.Windows.Forms.Help.ShowHelp(null, StringTable.Decode(351365493) + shareText);
+            System.Windows.Forms.Help.ShowHelp(null, StringTable.Get(351365493) + shareText);
             facebookButton.SetClickPending(false);
             facebookButton.IsEnabled = false;
         }//if
 
         if (twitterButton.ConsumeClick())//twitter
         {
-            string twitter_a = Uri.EscapeDataString(StringTable.Decode(351365423));
-            string newText = score.ToString(StringTable.Decode(351365598));
-            string twitter_b = StringTable.Decode(351365612) + newText + StringTable.Decode(351365318);
+            string twitter_a = Uri.EscapeDataString(StringTable.Get(351365423));
+            string newText = score.ToString(StringTable.Get(351365598));
+            string twitter_b = StringTable.Get(351365612) + newText + StringTable.Get(351365318);
             twitter_b = Uri.EscapeDataString(twitter_b);
-            System.Windows.Forms.Help.ShowHelp(null, StringTable.Decode(351365190) + twitter_a + StringTable.Decode(351356089) + twitter_b);
+            System.Windows.Forms.Help.ShowHelp(null, StringTable.Get(351365190) + twitter_a + StringTable.Get(351356089) + twitter_b);
             twitterButton.SetClickPending(false);
             twitterButton.IsEnabled = false;
         }//if
@@ -253,12 +253,12 @@ public sealed class MainMenuScreen2
         twitterButton.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
         facebookButton.Draw(GameplayScreen.Instance.ScreenManager.SpriteBatch);
 
-        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365242), new Vector2(73, 128), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
-        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, score.ToString(StringTable.Decode(351359721)), new Vector2(185, 123), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
-        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365127), new Vector2(63, 162), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
-        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, (bestEntry != null ? bestEntry.Score : 0).ToString(StringTable.Decode(351359721)), new Vector2(171, 158), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
-        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365140) + (bestEntry != null ? bestEntry.Name : string.Empty), new Vector2(20, 195), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
-        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Decode(351365183), new Vector2(34, 224), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Get(351365242), new Vector2(73, 128), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, score.ToString(StringTable.Get(351359721)), new Vector2(185, 123), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Get(351365127), new Vector2(63, 162), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.scoreFont, (bestEntry != null ? bestEntry.Score : 0).ToString(StringTable.Get(351359721)), new Vector2(171, 158), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Get(351365140) + (bestEntry != null ? bestEntry.Name : string.Empty), new Vector2(20, 195), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
+        GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Get(351365183), new Vector2(34, 224), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
         nameInput.setSpriteBatch(GameplayScreen.Instance.ScreenManager.SpriteBatch);
         nameInput.Draw(a);
 

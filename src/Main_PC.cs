@@ -31,13 +31,13 @@ internal static class Bootstrap
     public static MainGame        GameHost;
     public static ScreenManager   Screens;
     public static MainForm        GameForm;
-    public static LevelPicker     Overlay;
+    public static LevelPicker     Levels;
     public static AlphaBG         Backdrop;
 
     public static string[] CommandArgs  = null;
-    public static string   UpdateUrl    = Resources.GetString(StringTable.DecryptForBits(351369260));
-    public static string   AppDataPath  = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + StringTable.DecryptForBits(351369273);
-    public static string   LocalDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + StringTable.DecryptForBits(351369273);
+    public static string   UpdateUrl    = Resources.GetString(StringTable.Get(351369260));
+    public static string   AppDataPath  = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + StringTable.Get(351369273);
+    public static string   LocalDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + StringTable.Get(351369273);
 
     public static bool   AllowStart = true;
     public static bool   ShouldExit = false;
@@ -46,49 +46,49 @@ internal static class Bootstrap
     public static Themes Theme = Themes.Default;
 
     private static ScoreEntry userProfile;
-    private static string token = String.Empty;
+    private static string playerName = String.Empty;
     public static string ThemeTexturePath = String.Empty;
-    public static string Note = String.Empty;
+    public static string Country = String.Empty;
 
     private static Thread   waitThread;
     private static DateTime lastSaveSettings;
     private static bool     saveAfterDelay;
 
-    public static List<MatchEvent> Entries = new List<MatchEvent>();
-    public static string[] Labels = new string[32] 
+    public static List<MatchEvent> MatchEvents = new List<MatchEvent>();
+    public static string[] Countries = new string[32] 
     {
-        StringTable.DecryptForBits(351340482),
-        StringTable.DecryptForBits(351340498),
-        StringTable.DecryptForBits(351340514),
-        StringTable.DecryptForBits(351340533),
-        StringTable.DecryptForBits(351340425),
-        StringTable.DecryptForBits(351340442),
-        StringTable.DecryptForBits(351340460),
-        StringTable.DecryptForBits(351340448),
-        StringTable.DecryptForBits(351340466),
-        StringTable.DecryptForBits(351340356),
-        StringTable.DecryptForBits(351340375),
-        StringTable.DecryptForBits(351340393),
-        StringTable.DecryptForBits(351340412),
-        StringTable.DecryptForBits(351340301),
-        StringTable.DecryptForBits(351340319),
-        StringTable.DecryptForBits(351340305),
-        StringTable.DecryptForBits(351340324),
-        StringTable.DecryptForBits(351340344),
-        StringTable.DecryptForBits(351340236),
-        StringTable.DecryptForBits(351340255),
-        StringTable.DecryptForBits(351340269),
-        StringTable.DecryptForBits(351340284),
-        StringTable.DecryptForBits(351340174),
-        StringTable.DecryptForBits(351340161),
-        StringTable.DecryptForBits(351340178),
-        StringTable.DecryptForBits(351340197),
-        StringTable.DecryptForBits(351340214),
-        StringTable.DecryptForBits(351340106),
-        StringTable.DecryptForBits(351340125),
-        StringTable.DecryptForBits(351340139),
-        StringTable.DecryptForBits(351340158),
-        StringTable.DecryptForBits(351340144)
+        StringTable.Get(351340482),
+        StringTable.Get(351340498),
+        StringTable.Get(351340514),
+        StringTable.Get(351340533),
+        StringTable.Get(351340425),
+        StringTable.Get(351340442),
+        StringTable.Get(351340460),
+        StringTable.Get(351340448),
+        StringTable.Get(351340466),
+        StringTable.Get(351340356),
+        StringTable.Get(351340375),
+        StringTable.Get(351340393),
+        StringTable.Get(351340412),
+        StringTable.Get(351340301),
+        StringTable.Get(351340319),
+        StringTable.Get(351340305),
+        StringTable.Get(351340324),
+        StringTable.Get(351340344),
+        StringTable.Get(351340236),
+        StringTable.Get(351340255),
+        StringTable.Get(351340269),
+        StringTable.Get(351340284),
+        StringTable.Get(351340174),
+        StringTable.Get(351340161),
+        StringTable.Get(351340178),
+        StringTable.Get(351340197),
+        StringTable.Get(351340214),
+        StringTable.Get(351340106),
+        StringTable.Get(351340125),
+        StringTable.Get(351340139),
+        StringTable.Get(351340158),
+        StringTable.Get(351340144)
     };
     public static BackgroundWorker UpdateWorker;
     public static string LatestVersionUrl = string.Empty;
@@ -155,41 +155,41 @@ internal static class Bootstrap
         switch (GetTheme())
         {
             case Themes.Default:
-                ThemeTexturePath = StringTable.DecryptForBits(351359668);
+                ThemeTexturePath = StringTable.Get(351359668);
                 break;
             case Themes.Snow:
-                ThemeTexturePath = StringTable.DecryptForBits(351367732);
+                ThemeTexturePath = StringTable.Get(351367732);
                 break;
             case Themes.Water:
-                ThemeTexturePath = StringTable.DecryptForBits(351367616);
+                ThemeTexturePath = StringTable.Get(351367616);
                 break;
             case Themes.Halloween:
-                ThemeTexturePath = StringTable.DecryptForBits(351367654);
+                ThemeTexturePath = StringTable.Get(351367654);
                 break;
             case Themes.Bunny:
-                ThemeTexturePath = StringTable.DecryptForBits(351367565);
+                ThemeTexturePath = StringTable.Get(351367565);
                 break;
             case Themes.Creeps:
-                ThemeTexturePath = StringTable.DecryptForBits(351367576);
+                ThemeTexturePath = StringTable.Get(351367576);
                 break;
             case Themes.WorldCup:
-                ThemeTexturePath = StringTable.DecryptForBits(351367586);
+                ThemeTexturePath = StringTable.Get(351367586);
                 break;
             case Themes.Jungle:
-                ThemeTexturePath = StringTable.DecryptForBits(351367498);
+                ThemeTexturePath = StringTable.Get(351367498);
                 break;
             case Themes.Space:
-                ThemeTexturePath = StringTable.DecryptForBits(351367508);
+                ThemeTexturePath = StringTable.Get(351367508);
                 break;
             case Themes.Ghost:
-                ThemeTexturePath = StringTable.DecryptForBits(351367551);
+                ThemeTexturePath = StringTable.Get(351367551);
                 break;
             case Themes.Ooga:
-                ThemeTexturePath = StringTable.DecryptForBits(351367434);
+                ThemeTexturePath = StringTable.Get(351367434);
                 break;
 
             default:
-                ThemeTexturePath = StringTable.DecryptForBits(351359668);
+                ThemeTexturePath = StringTable.Get(351359668);
                 break;
         }
     }
@@ -204,34 +204,34 @@ internal static class Bootstrap
         progress = value;
     }
 
-    private static int height = 0;
-    public static int GetHeight()
+    private static int shiftCount = 0;
+    public static int GetShiftCount()
     {
-        return height;
+        return shiftCount;
     }
-    public static void SetHeight(int value)
+    public static void SetShiftCount(int value)
     {
-        height = value;
-    }
-
-    private static int depth = 0;
-    public static int GetDepth()
-    {
-        return depth;
-    }
-    public static void SetDepth(int value)
-    {
-        depth = value;
+        shiftCount = value;
     }
 
-    private static float scale = 0;
-    public static float GetScale()
+    private static int shiftDistance = 0;
+    public static int GetShiftDistance()
     {
-        return scale;
+        return shiftDistance;
     }
-    public static void SetScale(float value)
+    public static void SetShiftDistance(int value)
     {
-        scale = value;
+        shiftDistance = value;
+    }
+
+    private static float cameraY = 0;
+    public static float GetCameraY()
+    {
+        return cameraY;
+    }
+    public static void SetCameraY(float value)
+    {
+        cameraY = value;
     }
 
     public static ScoreEntry GetUserProfile()
@@ -252,16 +252,16 @@ internal static class Bootstrap
         userProfile = value;
     }
 
-    public static string GetToken()
+    public static string GetPlayerName()
     {
-        if (token == string.Empty)
-            token = new ScoreStore().GetPlayerName();
+        if (playerName == string.Empty)
+            playerName = new ScoreStore().GetPlayerName();
 
-        return token;
+        return playerName;
     }
-    public static void SetToken(string value)
+    public static void SetPlayerName(string value)
     {
-        token = value;
+        playerName = value;
     }
     #endregion
 
@@ -280,10 +280,10 @@ internal static class Bootstrap
 
             GameHost = null;
 
-            if (!Directory.Exists(GameplayScreen.ContentPathThree))
+            if (!Directory.Exists(GameplayScreen.CustomLevelsPath))
             {
-                Directory.CreateDirectory(GameplayScreen.ContentPathThree);
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351367446));
+                Directory.CreateDirectory(GameplayScreen.CustomLevelsPath);
+                Logger.GetInstance().WriteLine(StringTable.Get(351367446));
             }
 
             RegisterInstall();
@@ -291,11 +291,11 @@ internal static class Bootstrap
             try
             {
                 ApplyCultureToCurrentThread();
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351367478));
+                Logger.GetInstance().WriteLine(StringTable.Get(351367478));
             }
             catch
             {
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351367364));
+                Logger.GetInstance().WriteLine(StringTable.Get(351367364));
             }
             Application.EnableVisualStyles();
 
@@ -314,9 +314,9 @@ internal static class Bootstrap
                     {
                         currError = currExceptions[i];
 
-                        MessageBox.Show(StringTable.DecryptForBits(351367400) + Environment.NewLine +
+                        MessageBox.Show(StringTable.Get(351367400) + Environment.NewLine +
                                         currError + Environment.NewLine +
-                                        StringTable.DecryptForBits(351367341));
+                                        StringTable.Get(351367341));
                     }
                 }
                 catch {}
@@ -338,7 +338,7 @@ internal static class Bootstrap
 
             if (Settings.Default.iPhoneShow)
             {
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351367253));
+                Logger.GetInstance().WriteLine(StringTable.Get(351367253));
 
                 ShowGameForm();
 
@@ -359,7 +359,7 @@ internal static class Bootstrap
                         GameForm.GetGameView().Location = new Point(71, 144);
 
                     WaitForExtraFileSaving();                       
-                    Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351367291));
+                    Logger.GetInstance().WriteLine(StringTable.Get(351367291));
                     
                     GameHost = new MainGame(hwnd);
                     MainForm = GameForm;
@@ -378,7 +378,7 @@ internal static class Bootstrap
 
             using (GameHost)
             {
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351367174));
+                Logger.GetInstance().WriteLine(StringTable.Get(351367174));
                 GameHost.Run();
             }
 
@@ -413,55 +413,55 @@ internal static class Bootstrap
         // Check for specific device exception
         if (e is Microsoft.Xna.Framework.NoSuitableGraphicsDeviceException)
         {
-            MessageBox.Show(StringTable.DecryptForBits(351367186) + System.Environment.NewLine
+            MessageBox.Show(StringTable.Get(351367186) + System.Environment.NewLine
                             + e.Message + System.Environment.NewLine +
-                            StringTable.DecryptForBits(351367223));
+                            StringTable.Get(351367223));
 
             return;
         }
         else if (e is OutOfVideoMemoryException)
         {
-            MessageBox.Show(StringTable.DecryptForBits(351371222));
+            MessageBox.Show(StringTable.Get(351371222));
             Application.Exit();
             return;
         }
         else if (e is DeviceLostException)
         {
-            if (MessageBox.Show(StringTable.DecryptForBits(351371077), StringTable.DecryptForBits(351371031), MessageBoxButtons.YesNo) == DialogResult.Yes)
+            if (MessageBox.Show(StringTable.Get(351371077), StringTable.Get(351371031), MessageBoxButtons.YesNo) == DialogResult.Yes)
                 Application.Restart();
             return;
         }
         else if (e is NoAudioHardwareException)
         {
-            MessageBox.Show(StringTable.DecryptForBits(351371040));
+            MessageBox.Show(StringTable.Get(351371040));
             return;
         }
-        else if (e.Source == StringTable.DecryptForBits(351370993) && e.StackTrace.ToLower().Contains(StringTable.DecryptForBits(351370899)) ||
-                 e.Source == StringTable.DecryptForBits(351370912) && e.Message.ToLower().Contains(StringTable.DecryptForBits(351370845)))
+        else if (e.Source == StringTable.Get(351370993) && e.StackTrace.ToLower().Contains(StringTable.Get(351370899)) ||
+                 e.Source == StringTable.Get(351370912) && e.Message.ToLower().Contains(StringTable.Get(351370845)))
         {
-            if (MessageBox.Show(StringTable.DecryptForBits(351370874), StringTable.DecryptForBits(351356299), MessageBoxButtons.YesNo) == DialogResult.Yes)
+            if (MessageBox.Show(StringTable.Get(351370874), StringTable.Get(351356299), MessageBoxButtons.YesNo) == DialogResult.Yes)
                 Application.Restart();
         }
 
-        string details = StringTable.DecryptForBits(351370815) + Application.ProductVersion;
+        string details = StringTable.Get(351370815) + Application.ProductVersion;
 
-        details += (Environment.NewLine + StringTable.DecryptForBits(351370729) +
-                    Environment.NewLine + StringTable.DecryptForBits(351370630) + e.GetType().Name + StringTable.DecryptForBits(351355838) +
-                    Environment.NewLine + StringTable.DecryptForBits(351370643) + e.Source         + StringTable.DecryptForBits(351355838) +
-                    Environment.NewLine + StringTable.DecryptForBits(351370659) + e.Message        + StringTable.DecryptForBits(351355838) +
-                    Environment.NewLine + StringTable.DecryptForBits(351370674) + e.HelpLink       + StringTable.DecryptForBits(351355838) +
-                    Environment.NewLine + StringTable.DecryptForBits(351370591) + e.StackTrace     + StringTable.DecryptForBits(351355838));
+        details += (Environment.NewLine + StringTable.Get(351370729) +
+                    Environment.NewLine + StringTable.Get(351370630) + e.GetType().Name + StringTable.Get(351355838) +
+                    Environment.NewLine + StringTable.Get(351370643) + e.Source         + StringTable.Get(351355838) +
+                    Environment.NewLine + StringTable.Get(351370659) + e.Message        + StringTable.Get(351355838) +
+                    Environment.NewLine + StringTable.Get(351370674) + e.HelpLink       + StringTable.Get(351355838) +
+                    Environment.NewLine + StringTable.Get(351370591) + e.StackTrace     + StringTable.Get(351355838));
 
         int i = 0;
         Exception inner = e.InnerException;
         while (inner != null)
         {
-            details += (Environment.NewLine + Environment.NewLine + StringTable.DecryptForBits(351370602) + i++ + StringTable.DecryptForBits(351370507) +
-                        Environment.NewLine + StringTable.DecryptForBits(351370525) + inner.GetType().Name + StringTable.DecryptForBits(351355838) +
-                        Environment.NewLine + StringTable.DecryptForBits(351370643) + inner.Source         + StringTable.DecryptForBits(351355838) +
-                        Environment.NewLine + StringTable.DecryptForBits(351370659) + inner.Message        + StringTable.DecryptForBits(351355838) +
-                        Environment.NewLine + StringTable.DecryptForBits(351370674) + inner.HelpLink       + StringTable.DecryptForBits(351355838) +
-                        Environment.NewLine + StringTable.DecryptForBits(351370591) + inner.StackTrace     + StringTable.DecryptForBits(351355838));
+            details += (Environment.NewLine + Environment.NewLine + StringTable.Get(351370602) + i++ + StringTable.Get(351370507) +
+                        Environment.NewLine + StringTable.Get(351370525) + inner.GetType().Name + StringTable.Get(351355838) +
+                        Environment.NewLine + StringTable.Get(351370643) + inner.Source         + StringTable.Get(351355838) +
+                        Environment.NewLine + StringTable.Get(351370659) + inner.Message        + StringTable.Get(351355838) +
+                        Environment.NewLine + StringTable.Get(351370674) + inner.HelpLink       + StringTable.Get(351355838) +
+                        Environment.NewLine + StringTable.Get(351370591) + inner.StackTrace     + StringTable.Get(351355838));
 
             inner = inner.InnerException;
         }
@@ -470,33 +470,33 @@ internal static class Bootstrap
         {
             RegistryKey regInfo = Registry.LocalMachine;
 
-            regInfo = regInfo.OpenSubKey(StringTable.DecryptForBits(351370532));
+            regInfo = regInfo.OpenSubKey(StringTable.Get(351370532));
 
-            string cpuDetails = (string)regInfo.GetValue(StringTable.DecryptForBits(351370479)) + StringTable.DecryptForBits(351370485) + System.Environment.ProcessorCount;
+            string cpuDetails = (string)regInfo.GetValue(StringTable.Get(351370479)) + StringTable.Get(351370485) + System.Environment.ProcessorCount;
             OperatingSystem os = System.Environment.OSVersion;
 
             double ram = 0;
-            ObjectQuery winQuery = new ObjectQuery(StringTable.DecryptForBits(351370379));
+            ObjectQuery winQuery = new ObjectQuery(StringTable.Get(351370379));
             ManagementObjectSearcher searcher = new ManagementObjectSearcher(winQuery);
             ManagementObjectCollection objCol = searcher.Get();
 
             foreach (ManagementObject mObject in objCol)
-                ram += Convert.ToDouble(mObject.GetPropertyValue(StringTable.DecryptForBits(351370402)));
+                ram += Convert.ToDouble(mObject.GetPropertyValue(StringTable.Get(351370402)));
             objCol.Dispose();
             searcher.Dispose();
             regInfo.Close();
 
             details = (details +
-                Environment.NewLine + StringTable.DecryptForBits(351370419) +
-                Environment.NewLine + StringTable.DecryptForBits(351370350) + System.Environment.CurrentDirectory +
-                Environment.NewLine + StringTable.DecryptForBits(351370359) + cpuDetails +
-                Environment.NewLine + StringTable.DecryptForBits(351370251) + System.Environment.OSVersion.ToString() +
-                Environment.NewLine + StringTable.DecryptForBits(351370240) + os.Platform +
-                Environment.NewLine + StringTable.DecryptForBits(351370287) + os.ServicePack +
-                Environment.NewLine + StringTable.DecryptForBits(351370298) + ram / 1048576.0 + StringTable.DecryptForBits(351370184)) +
-                System.Environment.NewLine + StringTable.DecryptForBits(351370207) + AppDataPath +
-                System.Environment.NewLine + StringTable.DecryptForBits(351370223) + GetProgress() +
-                System.Environment.NewLine + StringTable.DecryptForBits(351370125) + Logger.FrameworkVersion;
+                Environment.NewLine + StringTable.Get(351370419) +
+                Environment.NewLine + StringTable.Get(351370350) + System.Environment.CurrentDirectory +
+                Environment.NewLine + StringTable.Get(351370359) + cpuDetails +
+                Environment.NewLine + StringTable.Get(351370251) + System.Environment.OSVersion.ToString() +
+                Environment.NewLine + StringTable.Get(351370240) + os.Platform +
+                Environment.NewLine + StringTable.Get(351370287) + os.ServicePack +
+                Environment.NewLine + StringTable.Get(351370298) + ram / 1048576.0 + StringTable.Get(351370184)) +
+                System.Environment.NewLine + StringTable.Get(351370207) + AppDataPath +
+                System.Environment.NewLine + StringTable.Get(351370223) + GetProgress() +
+                System.Environment.NewLine + StringTable.Get(351370125) + Logger.FrameworkVersion;
         }
         catch
         {
@@ -507,8 +507,8 @@ internal static class Bootstrap
         Logger.GetInstance().WriteLine(details);
 
         string bugSubject = details + Environment.NewLine + Environment.NewLine
-                            + StringTable.DecryptForBits(351370139) + Environment.NewLine + bugsMsg;
-        MessageDialog errMsg = new MessageDialog(bugSubject, StringTable.DecryptForBits(351355222));
+                            + StringTable.Get(351370139) + Environment.NewLine + bugsMsg;
+        MessageDialog errMsg = new MessageDialog(bugSubject, StringTable.Get(351355222));
         errMsg.TopMost = true;
         errMsg.ShowDialog(null);
     }
@@ -549,7 +549,7 @@ internal static class Bootstrap
 
             if (vert < 768)
             {
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351370160));
+                Logger.GetInstance().WriteLine(StringTable.Get(351370160));
                 Settings.Default.iPhoneShow = false;
             }
         }
@@ -565,7 +565,7 @@ internal static class Bootstrap
             
             if (Environment.OSVersion.Version.Major >= 6)
             {
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351370084));
+                Logger.GetInstance().WriteLine(StringTable.Get(351370084));
                 GameForm.Width  = DisplayInfo.GetWin7LooseFitSize().Width;
                 GameForm.Height = DisplayInfo.GetWin7LooseFitSize().Height;
                 
@@ -578,7 +578,7 @@ internal static class Bootstrap
             }
             else
             {
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369986));
+                Logger.GetInstance().WriteLine(StringTable.Get(351369986));
                 GameForm.Width  = DisplayInfo.GetLooseFitSize().Width;
                 GameForm.Height = DisplayInfo.GetLooseFitSize().Height;
             }
@@ -589,7 +589,7 @@ internal static class Bootstrap
     }
     public static void SwitchToGameHost(bool flip)
     {
-        Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351370019) + flip.ToString());
+        Logger.GetInstance().WriteLine(StringTable.Get(351370019) + flip.ToString());
         if (!flip)
         {
             if (GameForm == null || GameForm.IsDisposed)
@@ -692,7 +692,7 @@ internal static class Bootstrap
             }
             catch (Exception e)
             {
-                Logger.awr().aws("Settings could not be saved: " + e.Message);
+                Logger.GetInstance().WriteLine("Settings could not be saved: " + e.Message);
             }
         }
         finally
@@ -708,17 +708,17 @@ internal static class Bootstrap
         {
             if (Settings.Default.UpgradeRequired)
             {
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369925));
+                Logger.GetInstance().WriteLine(StringTable.Get(351369925));
                 Settings.Default.Upgrade();
                 SaveSettings();
                 Settings.Default.UpgradeRequired = false;
 
-                Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369964));
+                Logger.GetInstance().WriteLine(StringTable.Get(351369964));
             }
         }
         catch
         {
-            Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369972));
+            Logger.GetInstance().WriteLine(StringTable.Get(351369972));
             Settings.Default.UpgradeRequired = false;
         }
     }
@@ -748,9 +748,9 @@ internal static class Bootstrap
         }
         catch (Exception e)
         {
-            if (count++ <= 30 || e.Message.ToLower().Contains(StringTable.DecryptForBits(351369875)) && count < 100)
+            if (count++ <= 30 || e.Message.ToLower().Contains(StringTable.Get(351369875)) && count < 100)
             {
-                ZipHelper.ExtractEntry(StringTable.DecryptForBits(351359734), AppDataPath + StringTable.DecryptForBits(351359625), StringTable.DecryptForBits(351359641), path.Replace(StringTable.DecryptForBits(351359651), string.Empty) + StringTable.DecryptForBits(351359713));
+                ZipHelper.ExtractEntry(StringTable.Get(351359734), AppDataPath + StringTable.Get(351359625), StringTable.Get(351359641), path.Replace(StringTable.Get(351359651), string.Empty) + StringTable.Get(351359713));
                 return LoadContentWithRetry<T>(content, path, count);
             }
             
@@ -782,15 +782,15 @@ internal static class Bootstrap
         RegistryKey regKey = null;
         try
         {
-            regKey = Registry.CurrentUser.CreateSubKey(StringTable.DecryptForBits(351369916));
-            regKey.SetValue(StringTable.DecryptForBits(351369793), Encoder.GetVersion());
-            regKey.SetValue(StringTable.DecryptForBits(351369838), GetExecutablePath());
+            regKey = Registry.CurrentUser.CreateSubKey(StringTable.Get(351369916));
+            regKey.SetValue(StringTable.Get(351369793), Encoder.GetVersion());
+            regKey.SetValue(StringTable.Get(351369838), GetExecutablePath());
             regKey.Close();
-            Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369854));
+            Logger.GetInstance().WriteLine(StringTable.Get(351369854));
         }
         catch
         {
-            Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369759));
+            Logger.GetInstance().WriteLine(StringTable.Get(351369759));
             try
             { regKey.Close(); }
             catch { }
@@ -802,8 +802,8 @@ internal static class Bootstrap
         RegistryKey regKey = null;
         try
         {
-            regKey = Registry.CurrentUser.CreateSubKey(StringTable.DecryptForBits(351369916));
-            returnVal = (string)regKey.GetValue(StringTable.DecryptForBits(351369784), StringTable.DecryptForBits(351369670));
+            regKey = Registry.CurrentUser.CreateSubKey(StringTable.Get(351369916));
+            returnVal = (string)regKey.GetValue(StringTable.Get(351369784), StringTable.Get(351369670));
             regKey.Close();
         }
         catch
@@ -834,9 +834,9 @@ internal static class Bootstrap
             ShouldExit = false;
 
             xml = Encoder.GetUpdateXml();
-            string version = Encoder.GetXmlElement(xml, StringTable.DecryptForBits(351369722));
-            message        = Encoder.GetXmlElement(xml, StringTable.DecryptForBits(351369629));
-            newversion     = Encoder.GetXmlElement(xml, StringTable.DecryptForBits(351369611));
+            string version = Encoder.GetXmlElement(xml, StringTable.Get(351369722));
+            message        = Encoder.GetXmlElement(xml, StringTable.Get(351369629));
+            newversion     = Encoder.GetXmlElement(xml, StringTable.Get(351369611));
 
             if (Encoder.CurrentVersion < new Version(newversion))
             {
@@ -844,7 +844,7 @@ internal static class Bootstrap
                 
                 LatestVersionUrl = newversion;
 
-                if (version == StringTable.DecryptForBits(351369645))
+                if (version == StringTable.Get(351369645))
                 {
                     AllowStart = false;
                     ShouldExit = true;
@@ -856,13 +856,13 @@ internal static class Bootstrap
             if (message.Length > 3)
             {
                 MessageBoxButtons confirmMessageBoxButton = MessageBoxButtons.OK;
-                string messageBoxHeader = Encoder.GetXmlElement(xml, StringTable.DecryptForBits(351369635));
-                string showMessageBox = Encoder.GetXmlElement(xml, StringTable.DecryptForBits(351369550));
-                if (showMessageBox == StringTable.DecryptForBits(351369559))
+                string messageBoxHeader = Encoder.GetXmlElement(xml, StringTable.Get(351369635));
+                string showMessageBox = Encoder.GetXmlElement(xml, StringTable.Get(351369550));
+                if (showMessageBox == StringTable.Get(351369559))
                     confirmMessageBoxButton = MessageBoxButtons.YesNo;
                 if (MessageBox.Show(message, messageBoxHeader, confirmMessageBoxButton) == DialogResult.Yes)
                 {
-                    string helpFile = Encoder.GetXmlElement(xml, StringTable.DecryptForBits(351369579));
+                    string helpFile = Encoder.GetXmlElement(xml, StringTable.Get(351369579));
                     if (helpFile.Length > 10 && IsWebAddress(helpFile))
                         Help.ShowHelp(null, helpFile);
                 }
@@ -870,7 +870,7 @@ internal static class Bootstrap
         }
         catch (Exception ex)
         {
-            Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369592) + ex.Message);
+            Logger.GetInstance().WriteLine(StringTable.Get(351369592) + ex.Message);
             Settings.Default.NetConnected = false;
         }
     }
@@ -897,13 +897,13 @@ internal static class Bootstrap
     {
         try
         {
-            Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369491));
+            Logger.GetInstance().WriteLine(StringTable.Get(351369491));
 
             SetWorkingDirectory();
 
-            if (Directory.Exists(AppDataPath + StringTable.DecryptForBits(351369530)))
+            if (Directory.Exists(AppDataPath + StringTable.Get(351369530)))
             {
-                string[] fileList = Directory.GetFiles(AppDataPath + StringTable.DecryptForBits(351369530), StringTable.DecryptForBits(351355830), SearchOption.AllDirectories);
+                string[] fileList = Directory.GetFiles(AppDataPath + StringTable.Get(351369530), StringTable.Get(351355830), SearchOption.AllDirectories);
                 foreach (var file in fileList)
                 {
                     try
@@ -913,19 +913,19 @@ internal static class Bootstrap
                     }
                     catch(Exception ex)
                     {
-                        Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369419) + file + StringTable.DecryptForBits(351359145) + ex.Message);
+                        Logger.GetInstance().WriteLine(StringTable.Get(351369419) + file + StringTable.Get(351359145) + ex.Message);
                     }
                 }
             }
 
-            Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369427));
+            Logger.GetInstance().WriteLine(StringTable.Get(351369427));
 
             for (int i = 0; i < 2; i++) // retry once on failure
             {
                 try
                 {
-                    ZipHelper.ExtractArchive(StringTable.DecryptForBits(351369351), AppDataPath + StringTable.DecryptForBits(351369530), StringTable.DecryptForBits(351359641), false);
-                    ZipHelper.ExtractArchive(StringTable.DecryptForBits(351369351), AppDataPath + StringTable.DecryptForBits(351369530), StringTable.DecryptForBits(351359641), false);
+                    ZipHelper.ExtractArchive(StringTable.Get(351369351), AppDataPath + StringTable.Get(351369530), StringTable.Get(351359641), false);
+                    ZipHelper.ExtractArchive(StringTable.Get(351369351), AppDataPath + StringTable.Get(351369530), StringTable.Get(351359641), false);
                     break;
                 }
                 catch (Exception ex)
@@ -934,13 +934,13 @@ internal static class Bootstrap
                     Logger.GetInstance().WriteLine(ex.Message);
                 }
             }
-            Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369370));
+            Logger.GetInstance().WriteLine(StringTable.Get(351369370));
 
             for (int i = 0; i < 2; i++) // retry once on failure
             {
                 try
                 {
-                    ZipHelper.ExtractArchive(StringTable.DecryptForBits(351359734), AppDataPath + StringTable.DecryptForBits(351359625), StringTable.DecryptForBits(351359641), false);
+                    ZipHelper.ExtractArchive(StringTable.Get(351359734), AppDataPath + StringTable.Get(351359625), StringTable.Get(351359641), false);
                     break;
                 }
                 catch (IOException ex)
@@ -949,7 +949,7 @@ internal static class Bootstrap
                     Logger.GetInstance().WriteLine(ex.Message);
                 }
             }
-            Logger.GetInstance().WriteLine(StringTable.DecryptForBits(351369291));
+            Logger.GetInstance().WriteLine(StringTable.Get(351369291));
 
             WaitFlagExtraFile = true; // Set wait flag to be true
         }
@@ -967,15 +967,15 @@ internal static class Bootstrap
         RegistryKey regKey = null;
         try
         {
-            regKey = Registry.ClassesRoot.OpenSubKey(StringTable.DecryptForBits(351369298), false);
+            regKey = Registry.ClassesRoot.OpenSubKey(StringTable.Get(351369298), false);
             target = regKey.GetValue(null).ToString().ToLower().Replace(@"""", string.Empty);
 
-            if (!target.EndsWith(StringTable.DecryptForBits(351369332)))
-                target = target.Substring(0, target.LastIndexOf(StringTable.DecryptForBits(351369226)) + 4);
+            if (!target.EndsWith(StringTable.Get(351369332)))
+                target = target.Substring(0, target.LastIndexOf(StringTable.Get(351369226)) + 4);
         }
         catch
         {
-            target = StringTable.DecryptForBits(351369247);
+            target = StringTable.Get(351369247);
         }
         finally
         {
@@ -984,7 +984,7 @@ internal static class Bootstrap
         }
 
         if (!File.Exists(target))
-            target = StringTable.DecryptForBits(351369247);
+            target = StringTable.Get(351369247);
 
         return target;
     }

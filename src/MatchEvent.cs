@@ -1,9 +1,9 @@
-// World Cup banner event: a country label shown while the camera is inside the level chunk it was drawn for (Bootstrap.Entries).
+// World Cup banner event: a country label shown while the camera is inside the level chunk it was drawn for (Bootstrap.MatchEvents).
 public sealed class MatchEvent
 {
-	public string aic;
+	public string Country;
 
-	public int aid;
+	public int Bottom;
 
-	public int aie;
+	public int Top;
 }

@@ -34,9 +34,9 @@ public sealed class MessageDialog : Form
     }
 
     /// <summary>HTTP GET of url + query; returns the reply body, "" on any error.</summary>
-    public static string bbx(string url, string query)
+    public static string TryDownload(string url, string query)
     {
-        return Encoder.auk(url + query);
+        return Encoder.TryDownload(url + query);
     }
 
     private void InitializeComponent()

@@ -157,7 +157,7 @@ public sealed class OptionsScreen : GameScreen
 
         base.LoadContent();
 
-        Logger.GetInstance().Log("ScreenSwitch");
+        Logger.GetInstance().WriteLine("ScreenSwitch");
     } 
     #endregion
 
@@ -400,10 +400,10 @@ public sealed class OptionsScreen : GameScreen
         }
         
         //save the player name
-        if (playerNameBox.getText() != Bootstrap.GetToken())
+        if (playerNameBox.getText() != Bootstrap.GetPlayerName())
         {
-            Bootstrap.SetToken(playerNameBox.getText());
-            scoreStore.SetPlayerName(Bootstrap.GetToken());            
+            Bootstrap.SetPlayerName(playerNameBox.getText());
+            scoreStore.SetPlayerName(Bootstrap.GetPlayerName());            
         }
 
         //update the GUI

@@ -2,5 +2,5 @@
 public static class Pic
 {
     public const string Welcome = "Images/welcome";   // splash logo, loaded as is
-    public const string Icons2 = "propeller";         // propeller hat frames (2x2 of 32x32), relative to the theme folder
+    public const string Propeller = "propeller";         // propeller hat frames (2x2 of 32x32), relative to the theme folder
 }

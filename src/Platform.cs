@@ -111,7 +111,7 @@ public sealed class Platform
             case "normal_break.png":
                 {
                     int g;
-                    g = (Bootstrap.GetHeight() * 2);
+                    g = (Bootstrap.GetShiftCount() * 2);
                     if (g > 6) g = 6;
                     stage = GameplayScreen.Rng.Next(5, 10) + g;
                     frameNames = "normal_break.png".Split('|');
@@ -119,7 +119,7 @@ public sealed class Platform
                 }
             case "run.png":
                 {
-                    frameNames = StringTable.aff(351361067).Split('|');
+                    frameNames = StringTable.Get(351361067).Split('|');
                     break;
                 }
             case "board.png":
@@ -142,7 +142,7 @@ public sealed class Platform
             case "emenyup.png":
             case "emenydown.png":
                 {
-                    frameNames = StringTable.aff(351365069).Split('|');
+                    frameNames = StringTable.Get(351365069).Split('|');
                     break;
                 }
             default:
@@ -153,13 +153,13 @@ public sealed class Platform
                 }
         }
 
-        Texture = au.abw(Bootstrap.ThemeTexturePath + frameNames[0]);
+        Texture = TextureCache.Get(Bootstrap.ThemeTexturePath + frameNames[0]);
         if (Texture == null || Texture.IsDisposed)
         {
             Texture = Bootstrap.LoadContent<Texture2D>(contentManager, GameplayScreen.ResolveAssetPath(frameNames[0]));
 
-            au.abx(Bootstrap.ThemeTexturePath + frameNames[0]);
-            au.aby(Bootstrap.ThemeTexturePath + frameNames[0], Texture);
+            TextureCache.Remove(Bootstrap.ThemeTexturePath + frameNames[0]);
+            TextureCache.Add(Bootstrap.ThemeTexturePath + frameNames[0], Texture);
         }
 
         Width = Texture.Width;
@@ -299,13 +299,13 @@ public sealed class Platform
                                 frameIndex = (frameNames.Length - 1);
                             }
 
-                            Texture = au.abw(Bootstrap.ThemeTexturePath + frameNames[frameIndex]);
+                            Texture = TextureCache.Get(Bootstrap.ThemeTexturePath + frameNames[frameIndex]);
                             if (Texture == null || Texture.IsDisposed)
                             {
                                 Texture = Bootstrap.LoadContent<Texture2D>(content, GameplayScreen.ResolveAssetPath(frameNames[frameIndex]));
 
-                                au.abx(Bootstrap.ThemeTexturePath + frameNames[frameIndex]);
-                                au.aby(Bootstrap.ThemeTexturePath + frameNames[frameIndex], Texture);
+                                TextureCache.Remove(Bootstrap.ThemeTexturePath + frameNames[frameIndex]);
+                                TextureCache.Add(Bootstrap.ThemeTexturePath + frameNames[frameIndex], Texture);
                             }
                         }
 
@@ -314,7 +314,7 @@ public sealed class Platform
                         {
                             stage = 1;
 
-                            AudioManager.PlaySound(content, StringTable.aff(351365008));
+                            AudioManager.PlaySound(content, StringTable.Get(351365008));
 
                             Body.IsStatic = false;
                             CanCollide = false;
@@ -447,11 +447,11 @@ public sealed class Platform
 
                             if (GameplayScreen.Rng.Next(10) > 5)
                             {
-                                AudioManager.PlaySound(content, StringTable.aff(351365028));
+                                AudioManager.PlaySound(content, StringTable.Get(351365028));
                             }
                             else
                             {
-                                AudioManager.PlaySound(content, StringTable.aff(351365045));
+                                AudioManager.PlaySound(content, StringTable.Get(351365045));
                             }
                         }
                     }
@@ -531,18 +531,18 @@ public sealed class Platform
         {
             return true;
         }
-        if (d.CollisionGroup != 2 || GameplayScreen.Instance.Avatar.IsBoosted() || d.Body.LinearVelocity.Y < 0f) //忽略道具、主角状态、已经上升时
+        if (d.CollisionGroup != 2 || GameplayScreen.Instance.Avatar.IsDead() || d.Body.LinearVelocity.Y < 0f) //忽略道具、主角状态、已经上升时
         {
             return false;
         }
 
         GameplayScreen.Instance.Avatar.LastGameTime();
-        if ((GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.IdleTime()) <= 0.5f)
+        if ((GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.LastJumpTime()) <= 0.5f)
         {
             return false;
         }
 
-        if (GameplayScreen.Instance.EnemyManager.IsActive == true)
+        if (GameplayScreen.Instance.SpringShoes.IsActive == true)
         {
             return false;
         }
@@ -556,7 +556,7 @@ public sealed class Platform
             return false;
         }
 
-        GameplayScreen.Instance.Avatar.SetIdleTime(GameplayScreen.Instance.elapsedTime);
+        GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
         d.Body.ClearForce();
 
         if (Impulse.Y == 0)
@@ -569,7 +569,7 @@ public sealed class Platform
 
         GameplayScreen.Instance.initialHeight++;
 
-        AudioManager.PlaySound(contentManager, StringTable.aff(351361355));
+        AudioManager.PlaySound(contentManager, StringTable.Get(351361355));
 
         return false;
 

@@ -30,7 +30,7 @@ public sealed class Platform2
         {
             this.Variant = string.Empty;
         }
-        else if (this.Variant == StringTable.aff(351359758) || this.Variant == StringTable.aff(351359747))
+        else if (this.Variant == StringTable.Get(351359758) || this.Variant == StringTable.Get(351359747))
         {
             if (this.IsEnabled())
             {
@@ -55,7 +55,7 @@ public sealed class Platform2
                 this.Direction = -1;
             }
         }
-        else if (this.Variant == StringTable.aff(351359588))
+        else if (this.Variant == StringTable.Get(351359588))
         {
             if (this.IsEnabled())
             {
@@ -95,11 +95,11 @@ public sealed class Platform2
                 this.spriteEffects = SpriteEffects.None;
             }
         }
-        else if (this.Variant == StringTable.aff(351359606) || this.Variant == StringTable.aff(351363515) || this.Variant == StringTable.aff(351359599))
+        else if (this.Variant == StringTable.Get(351359606) || this.Variant == StringTable.Get(351363515) || this.Variant == StringTable.Get(351359599))
         {
             flag = true;
         }
-        else if (this.Variant.ToUpper().StartsWith(StringTable.aff(351363406)))
+        else if (this.Variant.ToUpper().StartsWith(StringTable.Get(351363406)))
         {
             if (this.IsEnabled())
             {
@@ -118,7 +118,7 @@ public sealed class Platform2
                 this.Direction = -10;
             }
         }
-        else if (this.Variant.ToUpper().StartsWith(StringTable.aff(351363396)) && this.IsEnabled() && this.Body.IsStatic && this.Moves)
+        else if (this.Variant.ToUpper().StartsWith(StringTable.Get(351363396)) && this.IsEnabled() && this.Body.IsStatic && this.Moves)
         {
             Vector2 v = new Vector2(this.Body.Position.X, this.Body.Position.Y);
             Vector2 v2 = new Vector2(this.Body.Position.X, this.Body.Position.Y + this.SpriteHeight * 2f);
@@ -186,37 +186,37 @@ public sealed class Platform2
         for (;;)
         {
             string key = this.Variant;
-            if (key == StringTable.aff(351363515))
+            if (key == StringTable.Get(351363515))
             {
-                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363515)));
+                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363515)));
                 this.HitWidth = 31f;
                 this.HitHeight = 47f;
                 this.SpriteWidth = (float)this.Textures[0].Width;
                 this.SpriteHeight = (float)this.Textures[0].Height;
             }
-            else if (key == StringTable.aff(351359606))
+            else if (key == StringTable.Get(351359606))
             {
-                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.aff(351359606))));
+                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.Get(351359606))));
                 this.HitWidth = 33f;
                 this.HitHeight = 21f;
                 this.SpriteWidth = (float)this.Textures[0].Width;
                 this.SpriteHeight = (float)this.Textures[0].Height;
             }
-            else if (key == StringTable.aff(351359588))
+            else if (key == StringTable.Get(351359588))
             {
                 this.Direction = GameplayScreen.Rng.Next(2);
                 Position.X = (float)GameplayScreen.Rng.Next(80, 240);
-                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.aff(351359588))));
+                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.Get(351359588))));
                 this.HitWidth = 29f;
                 this.HitHeight = 37f;
                 this.SpriteWidth = (float)this.Textures[0].Width;
                 this.SpriteHeight = (float)this.Textures[0].Height;
             }
-            else if (key == StringTable.aff(351359581))
+            else if (key == StringTable.Get(351359581))
             {
                 if (Bootstrap.GetTheme() == Themes.WorldCup)
                 {
-                    this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(string.Concat(StringTable.aff(351363364), Bootstrap.Note))));
+                    this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(string.Concat(StringTable.Get(351363364), Bootstrap.Country))));
                     this.HitWidth = (float)this.Textures[0].Width * 0.6f;
                     this.HitHeight = (float)this.Textures[0].Height * 0.8f;
                     this.SpriteWidth = (float)this.Textures[0].Width;
@@ -226,7 +226,7 @@ public sealed class Platform2
                 }
                 else
                 {
-                    this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.aff(351359581))));
+                    this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.Get(351359581))));
                     this.HitWidth = 51f;
                     this.HitHeight = 44f;
                     this.SpriteWidth = (float)this.Textures[0].Width;
@@ -244,23 +244,23 @@ public sealed class Platform2
                 this.Geom.Tag = this.Id;
                 Bootstrap.Physics.Add(this.Body);
             }
-            else if (key == StringTable.aff(351363414) || key == StringTable.aff(351363435) || key == StringTable.aff(351363424) || key == StringTable.aff(351363445) || key == StringTable.aff(351363338))
+            else if (key == StringTable.Get(351363414) || key == StringTable.Get(351363435) || key == StringTable.Get(351363424) || key == StringTable.Get(351363445) || key == StringTable.Get(351363338))
             {
-                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363414)));
-                this.Textures[1] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363435)));
-                this.Textures[2] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363424)));
-                this.Textures[3] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363445)));
-                this.Textures[4] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363338)));
+                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363414)));
+                this.Textures[1] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363435)));
+                this.Textures[2] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363424)));
+                this.Textures[3] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363445)));
+                this.Textures[4] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363338)));
                 this.HitWidth = 60f;
                 this.HitHeight = 39f;
                 this.SpriteWidth = (float)this.Textures[0].Width;
                 this.SpriteHeight = (float)this.Textures[0].Height;
             }
-            else if (key == StringTable.aff(351359768))
+            else if (key == StringTable.Get(351359768))
             {
                 this.HitsRemaining = 1000;
                 this.MaxHits = 1000;
-                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351359768)));
+                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351359768)));
                 this.HitWidth = 73f;
                 this.HitHeight = 67f;
                 this.SpriteWidth = 83f;
@@ -276,20 +276,20 @@ public sealed class Platform2
                 this.Geom.Tag = this.Id;
                 this.Geom.IsSensor = true;
             }
-            else if (key == StringTable.aff(351359599))
+            else if (key == StringTable.Get(351359599))
             {
                 this.HitsRemaining = 2;
                 this.MaxHits = 2;
-                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.aff(351359599))));
+                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.Get(351359599))));
                 this.HitWidth = 56f;
                 this.HitHeight = 43f;
                 this.SpriteWidth = 82f;
                 this.SpriteHeight = 53f;
             }
-            else if (key == StringTable.aff(351359758) || key == StringTable.aff(351359747))
+            else if (key == StringTable.Get(351359758) || key == StringTable.Get(351359747))
             {
-                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351359758)));
-                this.Textures[1] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351359747)));
+                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351359758)));
+                this.Textures[1] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351359747)));
                 this.HitWidth = 57f;
                 this.HitHeight = 111f;
                 this.SpriteWidth = 83f;
@@ -305,22 +305,22 @@ public sealed class Platform2
                 this.Geom.Tag = this.Id;
                 this.Geom.IsSensor = true;
             }
-            else if (key == StringTable.aff(351363359))
+            else if (key == StringTable.Get(351363359))
             {
                 this.HitsRemaining = 6;
                 this.MaxHits = 6;
-                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363381)));
-                this.Textures[1] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363273)));
-                this.Textures[2] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363293)));
-                this.Textures[3] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363281)));
+                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363381)));
+                this.Textures[1] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363273)));
+                this.Textures[2] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363293)));
+                this.Textures[3] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363281)));
                 this.HitWidth = 60f;
                 this.HitHeight = 87f;
                 this.SpriteWidth = 37f;
                 this.SpriteHeight = 75f;
             }
-            else if (key == StringTable.aff(351363348))
+            else if (key == StringTable.Get(351363348))
             {
-                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.aff(351363348)));
+                this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363348)));
                 this.HitWidth = 176f;
                 this.HitHeight = 58f;
                 this.SpriteWidth = 176f;
@@ -333,7 +333,7 @@ public sealed class Platform2
             }
             else
             {
-                this.Variant = StringTable.aff(351359606);
+                this.Variant = StringTable.Get(351359606);
                 continue;
             }
             break;
@@ -347,15 +347,15 @@ public sealed class Platform2
             this.Body.IsStatic = true;
             this.Body.RotationalDragCoefficient = 0f;
             Bootstrap.Physics.Add(this.Body);
-            this.Geom = GeomRegistry.FindGeom(StringTable.aff(351363301) + this.HitWidth.ToString() + this.HitHeight.ToString());
+            this.Geom = GeomRegistry.FindGeom(StringTable.Get(351363301) + this.HitWidth.ToString() + this.HitHeight.ToString());
             if (this.Geom == null || this.Geom.IsDisposed)
             {
                 this.Geom = GeomFactory.Instance.CreateRectangleGeom(this.Body, this.HitWidth, this.HitHeight, Vector2.Zero, 0f);
                 this.Geom.FrictionCoefficient = 0f;
                 this.Geom.CollisionGroup = 4;
                 this.Geom.IsSensor = true;
-                GeomRegistry.RemoveGeom(StringTable.aff(351363301) + this.HitWidth.ToString() + this.HitHeight.ToString());
-                GeomRegistry.AddGeom(StringTable.aff(351363301) + this.HitWidth.ToString() + this.HitHeight.ToString(), this.Geom);
+                GeomRegistry.RemoveGeom(StringTable.Get(351363301) + this.HitWidth.ToString() + this.HitHeight.ToString());
+                GeomRegistry.AddGeom(StringTable.Get(351363301) + this.HitWidth.ToString() + this.HitHeight.ToString(), this.Geom);
             }
             else
             {
@@ -369,7 +369,7 @@ public sealed class Platform2
     public void Draw(SpriteBatch spriteBatch, Vector2 Position)
     {
         Color c = Color.White;
-        if (this.Variant == StringTable.aff(351363359) || this.Variant == StringTable.aff(351359599) || this.Variant == StringTable.aff(351359581))
+        if (this.Variant == StringTable.Get(351363359) || this.Variant == StringTable.Get(351359599) || this.Variant == StringTable.Get(351359581))
         {
             c = new Color((byte)255, (byte)0, (byte)0, (byte)(255 / this.MaxHits * (this.MaxHits - this.HitsRemaining)));
         }
@@ -417,13 +417,13 @@ public sealed class Platform2
     {
         if (it.CollisionGroup == 2 || it.CollisionGroup == 1)
         {
-            if ((!GameplayScreen.Instance.Avatar.IsBoosted() || this.Variant == StringTable.aff(351359768) || this.Variant.Contains(StringTable.aff(351363319))) && this.IsEnabled())
+            if ((!GameplayScreen.Instance.Avatar.IsDead() || this.Variant == StringTable.Get(351359768) || this.Variant.Contains(StringTable.Get(351363319))) && this.IsEnabled())
             {
-                if (!GameplayScreen.Instance.Avatar.IsBlocked())
+                if (!GameplayScreen.Instance.Avatar.IsFlying())
                 {
                     return this.HandleContact(Me, it, collisionList);
                 }
-                if (this.Variant != StringTable.aff(351359768))
+                if (this.Variant != StringTable.Get(351359768))
                 {
                     this.Remove();
                 }
@@ -431,14 +431,14 @@ public sealed class Platform2
         }
         else if (it.CollisionGroup == 7)
         {
-            if (GameplayScreen.Instance.EnemyManager.IsActive && this.Variant != StringTable.aff(351359768) && GameplayScreen.Instance.EnemyManager.Bounce())
+            if (GameplayScreen.Instance.SpringShoes.IsActive && this.Variant != StringTable.Get(351359768) && GameplayScreen.Instance.SpringShoes.Bounce())
             {
                 this.Bounce();
             }
         }
         else if (it.CollisionGroup == 5)
         {
-            if (this.Variant == StringTable.aff(351359581) || this.Variant == StringTable.aff(351359581))
+            if (this.Variant == StringTable.Get(351359581) || this.Variant == StringTable.Get(351359581))
             {
                 GameplayScreen.Instance.Avatar.LastGameTime();
                 if ((float)GameplayScreen.Instance.elapsedTime - this.LastShotTime > 0.5f)
@@ -452,32 +452,32 @@ public sealed class Platform2
         {
             this.HitsRemaining--;
             int index = (int)it.Tag;
-            if (GameplayScreen.Instance.Cannons[index] != null && !GameplayScreen.Instance.Cannons[index].avz().IsDisposed)
+            if (GameplayScreen.Instance.Cannons[index] != null && !GameplayScreen.Instance.Cannons[index].GetGeom().IsDisposed)
             {
-                GameplayScreen.Instance.Cannons[index].awg();
+                GameplayScreen.Instance.Cannons[index].Remove();
             }
-            if (this.Variant.Contains(StringTable.aff(351363319)))
+            if (this.Variant.Contains(StringTable.Get(351363319)))
             {
                 Settings.Default.UFOShot += 1L;
-                AudioManager.PlaySound(this.content, StringTable.aff(351363213));
+                AudioManager.PlaySound(this.content, StringTable.Get(351363213));
                 if (this.HitsRemaining <= 0)
                 {
                     this.Remove();
                 }
             }
-            else if (this.Variant != StringTable.aff(351359768))
+            else if (this.Variant != StringTable.Get(351359768))
             {
                 switch (Bootstrap.GetTheme())
                 {
                 case Themes.Bunny:
                 case Themes.Ooga:
-                    AudioManager.PlaySound(this.content, StringTable.aff(351363200));
+                    AudioManager.PlaySound(this.content, StringTable.Get(351363200));
                     break;
                 case Themes.Snow:
-                    AudioManager.PlaySound(this.content, StringTable.aff(351363244));
+                    AudioManager.PlaySound(this.content, StringTable.Get(351363244));
                     break;
                 default:
-                    AudioManager.PlaySound(this.content, StringTable.aff(351363251));
+                    AudioManager.PlaySound(this.content, StringTable.Get(351363251));
                     break;
                 }
                 Settings.Default.MonstersShot += 1L;
@@ -492,26 +492,26 @@ public sealed class Platform2
     private bool HandleContact(FarseerGames.FarseerPhysics.Collisions.Geom Me, FarseerGames.FarseerPhysics.Collisions.Geom it, FarseerGames.FarseerPhysics.Collisions.ContactList collisionList)
     {
         string text = this.Variant;
-        if (text == StringTable.aff(351359758) || text == StringTable.aff(351359747))
+        if (text == StringTable.Get(351359758) || text == StringTable.Get(351359747))
         {
-            if (it.CollisionGroup == 2 && !GameplayScreen.Instance.Avatar.IsBoosted() || it.CollisionGroup == 3 && GameplayScreen.Instance.EnemyManager.IsActive)
+            if (it.CollisionGroup == 2 && !GameplayScreen.Instance.Avatar.IsDead() || it.CollisionGroup == 3 && GameplayScreen.Instance.SpringShoes.IsActive)
             {
                 if (this.TryBounce(Me, it, new Vector2(0f, -1700f)))
                 {
-                    AudioManager.PlaySound(this.content, StringTable.aff(351363213));
+                    AudioManager.PlaySound(this.content, StringTable.Get(351363213));
                     Settings.Default.UFOJumped += 1L;
                     this.Remove();
                 }
             }
-            else if (GameplayScreen.Instance.Avatar.IsActive())
+            else if (GameplayScreen.Instance.Avatar.IsVulnerable())
             {
                 if (GameplayScreen.Instance.Avatar.Scale >= 1f)
                 {
                     this.LastBounceTime = (float)GameplayScreen.Instance.elapsedTime;
                 }
-                if (!GameplayScreen.Instance.Avatar.IsBoosted())
+                if (!GameplayScreen.Instance.Avatar.IsDead())
                 {
-                    AudioManager.PlaySound(this.content, StringTable.aff(351363137));
+                    AudioManager.PlaySound(this.content, StringTable.Get(351363137));
                 }
                 if (GameplayScreen.Instance.Avatar.Scale < 0.3f)
                 {
@@ -526,16 +526,16 @@ public sealed class Platform2
                 else
                 {
                     float elapsedGameTime = (float)this.gameTime.ElapsedGameTime.TotalSeconds * 2f;
-                    GameplayScreen.Instance.Avatar.SetBoosted(true);
+                    GameplayScreen.Instance.Avatar.SetDead(true);
                     GameplayScreen.Instance.Avatar.Scale = Vector2.Lerp(new Vector2(GameplayScreen.Instance.Avatar.Scale), new Vector2(0.25f), elapsedGameTime * 1.5f).X;
                     GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity = this.Body.Position - Vector2.Lerp(GameplayScreen.Instance.Avatar.PhysicsBody().Position, this.Body.Position - new Vector2(0f, 45f), elapsedGameTime);
                     GameplayScreen.Instance.Avatar.PhysicsBody().Position = Vector2.Lerp(GameplayScreen.Instance.Avatar.PhysicsBody().Position, this.Body.Position - new Vector2(0f, 45f), elapsedGameTime);
                 }
             }
         }
-        else if (text == StringTable.aff(351359768))
+        else if (text == StringTable.Get(351359768))
         {
-            if (GameplayScreen.Instance.Avatar.IsActive())
+            if (GameplayScreen.Instance.Avatar.IsVulnerable())
             {
                 if (GameplayScreen.Instance.Avatar.Scale < 0.3f)
                 {
@@ -549,11 +549,11 @@ public sealed class Platform2
                 }
                 else
                 {
-                    if (!GameplayScreen.Instance.Avatar.IsBoosted())
+                    if (!GameplayScreen.Instance.Avatar.IsDead())
                     {
-                        AudioManager.PlaySound(this.content, StringTable.aff(351363155));
+                        AudioManager.PlaySound(this.content, StringTable.Get(351363155));
                     }
-                    GameplayScreen.Instance.Avatar.SetBoosted(true);
+                    GameplayScreen.Instance.Avatar.SetDead(true);
                     GameplayScreen.Instance.Avatar.Scale -= 0.015f;
                     FarseerGames.FarseerPhysics.Dynamics.Body avatarBody = GameplayScreen.Instance.Avatar.PhysicsBody();
                     Vector2 position = this.Body.Position;
@@ -568,22 +568,22 @@ public sealed class Platform2
         }
         else if (it.Body.LinearVelocity.Y < 0f)
         {
-            if (!GameplayScreen.Instance.Avatar.IsActive())
+            if (!GameplayScreen.Instance.Avatar.IsVulnerable())
             {
                 return false;
             }
-            if (!GameplayScreen.Instance.Avatar.IsBoosted())
+            if (!GameplayScreen.Instance.Avatar.IsDead())
             {
-                AudioManager.PlaySound(this.content, StringTable.aff(351363171));
+                AudioManager.PlaySound(this.content, StringTable.Get(351363171));
                 Settings.Default.TimesKilled += 1L;
-                GameplayScreen.Instance.Avatar.SetBoosted(true);
+                GameplayScreen.Instance.Avatar.SetDead(true);
                 GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity = new Vector2(GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X, 0f);
                 this.Body.ApplyImpulse(new Vector2(0f, -10f));
             }
         }
         else if (this.TryBounce(GameplayScreen.Instance.Avatar.CircleGeom(), it, new Vector2(0f, -1100f)))
         {
-            AudioManager.PlaySound(this.content, StringTable.aff(351363184));
+            AudioManager.PlaySound(this.content, StringTable.Get(351363184));
             Settings.Default.MonstersJumped += 1L;
             this.Bounce();
         }
@@ -591,15 +591,15 @@ public sealed class Platform2
     }
     public bool TryBounce(FarseerGames.FarseerPhysics.Collisions.Geom Me, FarseerGames.FarseerPhysics.Collisions.Geom it, Vector2 Speed)
     {
-        if (!GameplayScreen.Instance.Avatar.IsBoosted() && this.IsEnabled() && it.CollisionGroup == 2 && it.Body.LinearVelocity.Y >= 0f)
+        if (!GameplayScreen.Instance.Avatar.IsDead() && this.IsEnabled() && it.CollisionGroup == 2 && it.Body.LinearVelocity.Y >= 0f)
         {
             GameplayScreen.Instance.Avatar.LastGameTime();
-            if ((float)GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.IdleTime() > 0.5f)
+            if ((float)GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.LastJumpTime() > 0.5f)
             {
                 this.LastBounceTime = (float)GameplayScreen.Instance.elapsedTime;
                 this.BounceCount++;
                 this.HasBounced = true;
-                GameplayScreen.Instance.Avatar.SetIdleTime((float)GameplayScreen.Instance.elapsedTime);
+                GameplayScreen.Instance.Avatar.SetLastJumpTime((float)GameplayScreen.Instance.elapsedTime);
                 this.ApplyJump(it, Speed);
                 GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
                 GameplayScreen.Instance.initialHeight++;

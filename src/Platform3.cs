@@ -400,7 +400,7 @@ public sealed class Platform3
         {
             if (geom2.CollisionGroup == 1 || geom2.CollisionGroup == 2)
             {
-                if (!GameplayScreen.Instance.Avatar.IsBoosted() && IsCollidable() && !GameplayScreen.Instance.Avatar.IsBlocked())
+                if (!GameplayScreen.Instance.Avatar.IsDead() && IsCollidable() && !GameplayScreen.Instance.Avatar.IsFlying())
                 {
                     return BouncePlayer(geom, geom2, contactList);
                 }
@@ -426,8 +426,8 @@ public sealed class Platform3
                 Doodle_Jump_PC.Properties.Settings.Default.shieldsUsed++;
                 UseCount++;
                 PowerUsed = true;
-                GameplayScreen.Instance.Scenery.IsRunning = true;
-                GameplayScreen.Instance.Scenery.Start();
+                GameplayScreen.Instance.Shield.IsRunning = true;
+                GameplayScreen.Instance.Shield.Start();
                 Deactivate();
                 break;
             case "Blue":
@@ -438,8 +438,8 @@ public sealed class Platform3
                     Doodle_Jump_PC.Properties.Settings.Default.SpringBootsUsed++;
                     UseCount++;
                     PowerUsed = true;
-                    GameplayScreen.Instance.EnemyManager.IsActive = true;
-                    GameplayScreen.Instance.EnemyManager.Spawn();
+                    GameplayScreen.Instance.SpringShoes.IsActive = true;
+                    GameplayScreen.Instance.SpringShoes.Spawn();
                     Deactivate();
                 }
                 break;
@@ -449,8 +449,8 @@ public sealed class Platform3
                 Doodle_Jump_PC.Properties.Settings.Default.HatUsed++;
                 UseCount++;
                 PowerUsed = true;
-                GameplayScreen.Instance.BirdFlock.IsBouncing = true;
-                GameplayScreen.Instance.BirdFlock.Spawn();
+                GameplayScreen.Instance.PropellerHat.IsFlying = true;
+                GameplayScreen.Instance.PropellerHat.Spawn();
                 Deactivate();
                 break;
             case "Red":
@@ -466,17 +466,17 @@ public sealed class Platform3
                 Doodle_Jump_PC.Properties.Settings.Default.JetpackUsed++;
                 UseCount++;
                 PowerUsed = true;
-                GameplayScreen.Instance.BatSwarm.IsDiving = true;
-                GameplayScreen.Instance.BatSwarm.Spawn();
+                GameplayScreen.Instance.Jetpack.IsFlying = true;
+                GameplayScreen.Instance.Jetpack.Spawn();
                 Deactivate();
                 break;
             case "Wood":
-                GameplayScreen.Instance.EnemyManager.StartY = -1000f;
+                GameplayScreen.Instance.SpringShoes.StartY = -1000f;
                 Doodle_Jump_PC.Properties.Settings.Default.RocketUsed++;
                 UseCount++;
                 PowerUsed = true;
-                GameplayScreen.Instance.CloudLayer.isActive = true;
-                GameplayScreen.Instance.CloudLayer.Spawn();
+                GameplayScreen.Instance.Rocket.isActive = true;
+                GameplayScreen.Instance.Rocket.Spawn();
                 Deactivate();
                 break;
             case "Yellow":
@@ -484,12 +484,12 @@ public sealed class Platform3
                 {
                     if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X > 0)
                     {
-                        GameplayScreen.Instance.Avatar.StartRotation = (float)Math.PI * 2.0f;
+                        GameplayScreen.Instance.Avatar.TargetRotation = (float)Math.PI * 2.0f;
                         GameplayScreen.Instance.Avatar.PhysicsBody().Rotation = 0;
                     }
                     else
                     {
-                        GameplayScreen.Instance.Avatar.StartRotation = 0;
+                        GameplayScreen.Instance.Avatar.TargetRotation = 0;
                         GameplayScreen.Instance.Avatar.PhysicsBody().Rotation = (float)Math.PI * 2.0f - .1f;
                     }
 
@@ -511,20 +511,20 @@ public sealed class Platform3
     /// <returns></returns>
     public bool TryBounce(Geom geom, Geom geom2, ContactList contactList, Vector2 Velocity)
     {
-        if (!GameplayScreen.Instance.Avatar.IsBoosted() && IsCollidable())
+        if (!GameplayScreen.Instance.Avatar.IsDead() && IsCollidable())
             if (geom2.CollisionGroup == 2)
             {
                 ///Bounce only when the player is falling.
                 if (geom2.Body.LinearVelocity.Y >= 0)
                 {
                     GameplayScreen.Instance.Avatar.LastGameTime();
-                    if (GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.IdleTime() > .5f)
+                    if (GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.LastJumpTime() > .5f)
                     {
                         LastJumpTime = GameplayScreen.Instance.elapsedTime;
                         UseCount++;
                         PowerUsed = true;
                         TextureIndex = 1;
-                        GameplayScreen.Instance.Avatar.SetIdleTime((float)GameplayScreen.Instance.elapsedTime);
+                        GameplayScreen.Instance.Avatar.SetLastJumpTime((float)GameplayScreen.Instance.elapsedTime);
                         geom2.Body.ClearForce();
                         geom2.Body.ApplyImpulse(new Vector2(0, Velocity.Y - geom2.Body.Mass * geom2.Body.LinearVelocity.Y));
 

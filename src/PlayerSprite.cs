@@ -12,7 +12,7 @@ public sealed class PlayerSprite
     public int LowerLimit = 1400;
     public int UpperLimit = 1700;
 
-    public bool IsBouncing;
+    public bool IsFlying;
     public bool IsActive;
     public bool IsFacingLeft;
 
@@ -48,7 +48,7 @@ public sealed class PlayerSprite
     public void Spawn()
     {
         if (PhysicsBody != null) PhysicsBody.Dispose();
-        Animation.abq();
+        Animation.Play();
         StartTime = GameplayScreen.Instance.elapsedTime;
         StartY = GameplayScreen.Instance.playerBody.Position.Y;
         
@@ -73,15 +73,15 @@ public sealed class PlayerSprite
     public void LoadContent(ContentManager _content)
     {
         Animation = new CharacterAnimation(content, @"Helpers/Sheet");
-        playerShadow = Bootstrap.LoadContent<Texture2D>(_content, GameplayScreen.ResolveAssetPath(@Pic.Icons2));
+        playerShadow = Bootstrap.LoadContent<Texture2D>(_content, GameplayScreen.ResolveAssetPath(@Pic.Propeller));
         
     }
 
     public void Draw(SpriteBatch sb)
     {
         if (PhysicsBody == null) return;
-        if (GameplayScreen.Instance.Avatar.IsBoosted()) return;
-        if (!IsBouncing) { 
+        if (GameplayScreen.Instance.Avatar.IsDead()) return;
+        if (!IsFlying) { 
       
         Vector2 drawVector = GameplayScreen.Instance.CameraView.ToScreen(PhysicsBody.Position) + new Vector2(10f, 15f);
 
@@ -157,7 +157,7 @@ public sealed class PlayerSprite
     int ani = 0;
     public void Update()
     {
-        if (GameplayScreen.Instance.CloudLayer.isActive) IsBouncing = false;
+        if (GameplayScreen.Instance.Rocket.isActive) IsFlying = false;
 
         if (GameplayScreen.Instance.isPaused)
         {
@@ -168,7 +168,7 @@ public sealed class PlayerSprite
             Animation.Resume();
         }
 
-        if (IsBouncing && !GameplayScreen.Instance.isPaused)
+        if (IsFlying && !GameplayScreen.Instance.isPaused)
         {
             ani++;
             if (ani > 2)
@@ -186,7 +186,7 @@ public sealed class PlayerSprite
                 return;
             }
 
-            IsBouncing = false;
+            IsFlying = false;
             GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity *= 0.8f;
         }
     }

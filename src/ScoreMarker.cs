@@ -4,22 +4,22 @@ using Microsoft.Xna.Framework;
 
 public sealed class ScoreMarker
 {
-	public Vector2 dh;
+	public Vector2 TextPosition;
 
-	public string di;
+	public string Name;
 
-	public Vector2 dk;
+	public Vector2 Position;
 
 	public ScoreMarker(string name, Vector2 position, int score, ScreenManager screenManager)
 	{
-		this.dk = position;
-		this.di = name ?? string.Empty;
-		Vector2 size = screenManager.SpriteFonts.Arial.MeasureString(this.di) * 0.4f;
-		while (this.di.Length > 1 && size.X > position.X - 4f)
+		this.Position = position;
+		this.Name = name ?? string.Empty;
+		Vector2 size = screenManager.SpriteFonts.Arial.MeasureString(this.Name) * 0.4f;
+		while (this.Name.Length > 1 && size.X > position.X - 4f)
 		{
-			this.di = this.di.Substring(0, this.di.Length - 1);
-			size = screenManager.SpriteFonts.Arial.MeasureString(this.di) * 0.4f;
+			this.Name = this.Name.Substring(0, this.Name.Length - 1);
+			size = screenManager.SpriteFonts.Arial.MeasureString(this.Name) * 0.4f;
 		}
-		this.dh = new Vector2(position.X - size.X - 2f, position.Y);
+		this.TextPosition = new Vector2(position.X - size.X - 2f, position.Y);
 	}
 }

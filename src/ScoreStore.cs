@@ -9,7 +9,7 @@ using Doodle_Jump_PC.Properties;
 
 internal sealed class ScoreStore
 {
-    public static string DataFilePath = String.Concat(Bootstrap.AppDataPath, StringTable.aff(351355736));
+    public static string DataFilePath = String.Concat(Bootstrap.AppDataPath, StringTable.Get(351355736));
     public static string LastLogPath = String.Empty;
 
     public ScoreEntry GetTopEntry()
@@ -38,7 +38,7 @@ internal sealed class ScoreStore
         List<ScoreEntry> list = new List<ScoreEntry>();
         int intQuantityAdded = 0;
         String strLine;
-        String strUrl = StringTable.aff(351356156) + intNumElementsWantReturned + StringTable.aff(351356089) + TimeFrame.ToString();
+        String strUrl = StringTable.Get(351356156) + intNumElementsWantReturned + StringTable.Get(351356089) + TimeFrame.ToString();
         System.IO.StreamReader stream = null;
         try
         {
@@ -47,7 +47,7 @@ internal sealed class ScoreStore
 
             while (((intNumElementsWantReturned == 0) || (intQuantityAdded < intNumElementsWantReturned)) && ((strLine = stream.ReadLine()) != null))
             {
-                if (strLine.Contains(StringTable.aff(351355983)))
+                if (strLine.Contains(StringTable.Get(351355983)))
                 {
                     string[] parts = strLine.Split('|');
                     ScoreEntry s = new ScoreEntry(parts[0], Convert.ToInt32(parts[1]), parts[2]);
@@ -96,7 +96,7 @@ internal sealed class ScoreStore
 
             while ((intQuantityAdded < (intNumElementsWantReturned + 1)) && ((line = s.ReadLine()) != null))
             {
-                if (line.Contains(StringTable.aff(351355983)))
+                if (line.Contains(StringTable.Get(351355983)))
                 {
                     parts = line.Split('|');
                     if (parts.Length < 4)
@@ -136,7 +136,7 @@ internal sealed class ScoreStore
             else
             {
                 List<ScoreEntry> retList2 = new List<ScoreEntry>();
-                retList2.Add(new ScoreEntry(StringTable.aff(351355975), 0, String.Empty, String.Empty));
+                retList2.Add(new ScoreEntry(StringTable.Get(351355975), 0, String.Empty, String.Empty));
                 list = retList2;
             }
         }
@@ -174,13 +174,13 @@ internal sealed class ScoreStore
 
                 strUrlChecksum = ComputeChecksum(strName + intScore + strUrlDate);
 
-                String lineToWrite = strName + StringTable.aff(351355983) + intScore + StringTable.aff(351355983) + strUrlDate + StringTable.aff(351355983) + strUrlChecksum;
+                String lineToWrite = strName + StringTable.Get(351355983) + intScore + StringTable.Get(351355983) + strUrlDate + StringTable.Get(351355983) + strUrlChecksum;
                 if (iteration > 4)
                 {
                     do
                     {
                         LastLogPath = Path.GetDirectoryName(DataFilePath)
-                            + StringTable.aff(351356011)
+                            + StringTable.Get(351356011)
                             + Path.GetFileNameWithoutExtension(DataFilePath)
                             + iteration.ToString() + GameplayScreen.Rng.Next(0, 1000)
                             + Path.GetExtension(DataFilePath);
@@ -253,21 +253,21 @@ internal sealed class ScoreStore
                 strChecksum = ComputeChecksum(strName + intScore + strUrlDate);
                 String strUrlChecksum = strChecksum;
 
-                String strUrl = MessageDialog.bbx(StringTable.aff(351356003), StringTable.aff(351355944)
+                String strUrl = MessageDialog.TryDownload(StringTable.Get(351356003), StringTable.Get(351355944)
                     + ToBase64(strName)
-                    + StringTable.aff(351355967) + ToBase64(intScore.ToString())
-                    + StringTable.aff(351355957) + ToBase64(strUrlDate)
-                    + StringTable.aff(351355851) + strUrlChecksum
-                    + StringTable.aff(351355841) + ToBase64(Settings.Default.CurrentVersion)
-                    + StringTable.aff(351355863) + Settings.Default.cpuInfo);
-                if (strUrl.Contains(StringTable.aff(351355885)))
+                    + StringTable.Get(351355967) + ToBase64(intScore.ToString())
+                    + StringTable.Get(351355957) + ToBase64(strUrlDate)
+                    + StringTable.Get(351355851) + strUrlChecksum
+                    + StringTable.Get(351355841) + ToBase64(Settings.Default.CurrentVersion)
+                    + StringTable.Get(351355863) + Settings.Default.cpuInfo);
+                if (strUrl.Contains(StringTable.Get(351355885)))
                 {
-                    strUrl = strUrl.Replace(StringTable.aff(351355877), "");
-                    strUrl = strUrl.Replace(StringTable.aff(351355898), "");
-                    strUrl = strUrl.Replace(StringTable.aff(351355791), "");
+                    strUrl = strUrl.Replace(StringTable.Get(351355877), "");
+                    strUrl = strUrl.Replace(StringTable.Get(351355898), "");
+                    strUrl = strUrl.Replace(StringTable.Get(351355791), "");
 
-                    Logger.awr().aws(StringTable.aff(351355781) + strUrl.Substring(0, Math.Min(50, strUrl.Length))
-                        + StringTable.aff(351355838));
+                    Logger.GetInstance().WriteLine(StringTable.Get(351355781) + strUrl.Substring(0, Math.Min(50, strUrl.Length))
+                        + StringTable.Get(351355838));
 
                     return strUrl;
                 }
@@ -293,7 +293,7 @@ internal sealed class ScoreStore
         {
             List<ScoreEntry> retList = new List<ScoreEntry>();
             string[] fileNames = Directory.GetFiles(Path.GetDirectoryName(DataFilePath),
-                StringTable.aff(351355830) + Path.GetExtension(DataFilePath));
+                StringTable.Get(351355830) + Path.GetExtension(DataFilePath));
             foreach (string file in fileNames)
             {
                 retList.InsertRange(0, ReadEntries(0, false, file));
@@ -319,8 +319,8 @@ internal sealed class ScoreStore
                     for (int i = 0; i < retList.Count; i++)
                     {
                         if (retList[i].Name.Length >= 1)
-                            sw.WriteLine(retList[i].Name + StringTable.aff(351355983) + retList[i].Score + StringTable.aff(351355983) +
-                                retList[i].Place + StringTable.aff(351355983) +
+                            sw.WriteLine(retList[i].Name + StringTable.Get(351355983) + retList[i].Score + StringTable.Get(351355983) +
+                                retList[i].Place + StringTable.Get(351355983) +
                                 retList[i].checksum);
                     }
                 }
@@ -415,7 +415,7 @@ internal sealed class ScoreStore
             else
             {
                 List<ScoreEntry> retList2 = new List<ScoreEntry>();
-                retList2.Add(new ScoreEntry(StringTable.aff(351355975), 0, String.Empty, String.Empty));
+                retList2.Add(new ScoreEntry(StringTable.Get(351355975), 0, String.Empty, String.Empty));
                 list = retList2;
             }
         }
@@ -443,14 +443,14 @@ internal sealed class ScoreStore
 
     private String ComputeChecksum(String input)
     {
-        input += StringTable.aff(351355726);
+        input += StringTable.Get(351355726);
         System.Security.Cryptography.MD5CryptoServiceProvider x = new System.Security.Cryptography.MD5CryptoServiceProvider();
         byte[] bs = System.Text.Encoding.UTF8.GetBytes(input);
         bs = x.ComputeHash(bs);
         StringBuilder s = new StringBuilder();
         foreach (byte b in bs)
         {
-            s.Append(b.ToString(StringTable.aff(351355713)).ToLower());
+            s.Append(b.ToString(StringTable.Get(351355713)).ToLower());
         }
         String password = s.ToString();
         return password.Substring(0, 15).ToUpper();

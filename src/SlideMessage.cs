@@ -14,7 +14,7 @@ public sealed class SlideMessage
     public Vector2 TextPosition = new Vector2(0f, 480f);
     public Vector2 TargetPosition = new Vector2(0f, 480f);
     public SlideMessage(ContentManager content) {
-        backgroundTexture = Bootstrap.LoadContent<Texture2D>(content, StringTable.aff(351366148));
+        backgroundTexture = Bootstrap.LoadContent<Texture2D>(content, StringTable.Get(351366148));
     }
     public void Show(Texture2D icon, string message) {
         Message = message;

@@ -85,8 +85,8 @@ public sealed class SplashScreen : GameScreen
     {
         try
         {
-            Bootstrap.Overlay = new LevelPicker();
-            Bootstrap.Overlay.LoadLevels(GameplayScreen.ContentPathOne, GameplayScreen.ContentPathTwo, GameplayScreen.ContentPathThree, GameplayScreen.ContentPathFour, ScreenManager.ContentManager);
+            Bootstrap.Levels = new LevelPicker();
+            Bootstrap.Levels.LoadLevels(GameplayScreen.EasyLevelsPath, GameplayScreen.MediumLevelsPath, GameplayScreen.CustomLevelsPath, GameplayScreen.HardLevelsPath, ScreenManager.ContentManager);
 
             string fromCpu = string.Empty;
             object[] info = new object[6];

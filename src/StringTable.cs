@@ -16,12 +16,6 @@ public static class StringTable
         return text;
     }
 
-    public static string aff(int id) { return Get(id); }
-
-    public static string Decode(int id) { return Get(id); }
-
-    public static string DecryptForBits(int id) { return Get(id); }
-
     private static Dictionary<int, string> Load()
     {
         Dictionary<int, string> result = new Dictionary<int, string>();

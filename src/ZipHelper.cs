@@ -167,7 +167,7 @@ public static class ZipHelper
         ZipEntry zipEntry;
 
         long archiveLength = new FileInfo(ZipPath).Length;
-        m.gy("File info: Length " + archiveLength + ", CompressedSize ", 0, (int)(archiveLength / 1000L), (int)(zipInputStream.Position / 1000L));
+        ProgressWindow.Show("File info: Length " + archiveLength + ", CompressedSize ", 0, (int)(archiveLength / 1000L), (int)(zipInputStream.Position / 1000L));
 
         string failedFiles = String.Empty;
         int numFilesExtracted = 0;
@@ -175,7 +175,7 @@ public static class ZipHelper
 
         while ((zipEntry = zipInputStream.GetNextEntry()) != null) //遍历压缩文件中的每一个文件，同时每个文件会对应一个zipEntry类。
         {
-            m.ha((int)(zipInputStream.Position / 1000L));
+            ProgressWindow.SetValue((int)(zipInputStream.Position / 1000L));
 
             string zipPath = OutputPath;
 
@@ -264,8 +264,8 @@ public static class ZipHelper
 
         if (failedFiles != String.Empty)
         {
-            Logger.awr().aws(StringTable.aff(351362745) + failedCount + StringTable.aff(351362625) + ZipPath + StringTable.aff(351362670) + OutputPath);
-            Logger.awr().aws("Files failed to extract: " + failedFiles);
+            Logger.GetInstance().WriteLine(StringTable.Get(351362745) + failedCount + StringTable.Get(351362625) + ZipPath + StringTable.Get(351362670) + OutputPath);
+            Logger.GetInstance().WriteLine("Files failed to extract: " + failedFiles);
 
             if (failedCount != numFilesExtracted)
             {
@@ -275,11 +275,11 @@ public static class ZipHelper
                 {
                     failedFiles += "...";
                 }
-                MessageBox.Show("An error occured while extracting some files:" + failedFiles + Environment.NewLine + StringTable.aff(351362597) + Environment.NewLine + "Check Log.txt for more information.", "Extract Fail", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("An error occured while extracting some files:" + failedFiles + Environment.NewLine + StringTable.Get(351362597) + Environment.NewLine + "Check Log.txt for more information.", "Extract Fail", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             else
             {
-                MessageBox.Show("An error occured while extracting files." + Environment.NewLine + OutputPath + Environment.NewLine + StringTable.aff(351362597) + Environment.NewLine + "View Log.txt for details of the extract errors.\r\n\r\nAlso, your player may not work correctly. Reinstalling the flash player may solve the issue if persists.", "Extract Fail", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("An error occured while extracting files." + Environment.NewLine + OutputPath + Environment.NewLine + StringTable.Get(351362597) + Environment.NewLine + "View Log.txt for details of the extract errors.\r\n\r\nAlso, your player may not work correctly. Reinstalling the flash player may solve the issue if persists.", "Extract Fail", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -291,7 +291,7 @@ public static class ZipHelper
             File.Delete(ZipPath);
         }
 
-        m.hc();
+        ProgressWindow.Close();
     }
 
 }

@@ -75,7 +75,7 @@ public class OnlineTests : IClassFixture<ScoreServerProcess>
         Assert.Equal("Score 12345 saved for Zoë.", store.SubmitOnline(12345, "Zoë", false));   // sent as UTF-8, as checked
         Assert.Equal("", store.SubmitOnline(9999, "Tester", false));
         string date = ScoreStore.ToBase64(now.ToShortDateString());
-        string forged = MessageDialog.bbx(StringTable.Get(351356003), "?name=" + ScoreStore.ToBase64("Tester") + "&score="
+        string forged = MessageDialog.TryDownload(StringTable.Get(351356003), "?name=" + ScoreStore.ToBase64("Tester") + "&score="
             + ScoreStore.ToBase64("99999") + "&date=" + date + "&check=0123456789ABCDE&version=&cpu=");
         Assert.StartsWith("Error", forged);
 

@@ -34,8 +34,8 @@ public class PlayTests
             {
                 Platform lowest = g.Platforms.Where(p => p != null).OrderByDescending(p => p.Body.Position.Y).First();
                 foreach (Platform p in g.Platforms) if (p != null && p != lowest) p.Remove();
-                for (int i = 0; i < g.Monsters.Length; i++) if (g.Monsters[i] != null) { g.Monsters[i].Deactivate(); g.Monsters[i] = null; }
-                for (int i = 0; i < g.Springs.Length; i++) if (g.Springs[i] != null) { g.Springs[i].Remove(); g.Springs[i] = null; }
+                for (int i = 0; i < g.Items.Length; i++) if (g.Items[i] != null) { g.Items[i].Deactivate(); g.Items[i] = null; }
+                for (int i = 0; i < g.Monsters.Length; i++) if (g.Monsters[i] != null) { g.Monsters[i].Remove(); g.Monsters[i] = null; }
                 return lowest;
             });
             script(g, start);
@@ -131,7 +131,7 @@ public class PlayTests
             {
                 Platform2 m = new Platform2(59, ScreenManager.ContentManager, "monster", start.Body.Position - new Vector2(0, 300));
                 m.Geom.OnCollision += m.OnCollision;
-                return g.Springs[59] = m;
+                return g.Monsters[59] = m;
             });
             GameHarness.WaitFor(() => Read(() => g.initialHeight) >= 1, "a bounce");
             GameHarness.Click(160, 40);   // straight above the doodle
@@ -158,7 +158,7 @@ public class PlayTests
             long springs = Settings.Default.SpringsHit;
             WaitForBounceAndTop(g);
             float platformJump = Read(() => g.currentHeight + start.Body.Position.Y);
-            Platform3 spring = Read(() => g.Monsters[69] = new Platform3(69, ScreenManager.ContentManager, "Red", start.Body.Position - new Vector2(0, 12)));
+            Platform3 spring = Read(() => g.Items[69] = new Platform3(69, ScreenManager.ContentManager, "Red", start.Body.Position - new Vector2(0, 12)));
             GameHarness.WaitFor(() => Read(() => spring.IsActive()), "the spring on the screen");
             Read(() =>   // taken away and put back in place, as a pool would reuse it
             {

@@ -45,11 +45,11 @@ public class RulesTests
         HashSet<string>[] seen = { new HashSet<string>(), new HashSet<string>(), new HashSet<string>() };
         for (int game = 0; game < 30; game++)
         {
-            picker.mf();
+            picker.Reset();
             string previous = null;
             for (int n = 0; n < 12; n++)
             {
-                string chunk = picker.mh().Layers[0].Items[0].asset_name;
+                string chunk = picker.NextLevel().Layers[0].Items[0].asset_name;
                 Assert.NotEqual(previous, chunk);
                 previous = chunk;
                 seen[n == 0 ? 0 : n < 6 ? 1 : 2].Add(chunk.TrimEnd('0', '1'));
@@ -62,8 +62,8 @@ public class RulesTests
     public void PlayerOnlyModeWithoutPlayerChunksGivesAGeneratedLadderWithinJumpReach()
     {
         LevelPicker picker = Load(2, Folder("nochunks"));
-        picker.mf();
-        Level level = picker.mh();
+        picker.Reset();
+        Level level = picker.NextLevel();
         Assert.True(level.Generated);
         List<float> heights = level.getLayerByName(StringTable.Get(351359901)).Items.Select(i => i.Position.Y).ToList();
         Assert.True(heights.Count > 3);

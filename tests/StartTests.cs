@@ -10,8 +10,8 @@ public class StartTests
         {
             GameHarness.WaitForScreen<MainMenuScreen>();
             Assert.True(File.Exists(Bootstrap.AppDataPath + "fonts/Arial.xnb"));
-            Assert.NotEmpty(Directory.GetFiles(GameplayScreen.ContentPathOne, "*.xml"));
-            Level first = Bootstrap.Overlay.mh();
+            Assert.NotEmpty(Directory.GetFiles(GameplayScreen.EasyLevelsPath, "*.xml"));
+            Level first = Bootstrap.Levels.NextLevel();
             Assert.NotNull(first);
             Assert.False(first.Generated);
         });

@@ -4,15 +4,15 @@ using System.Windows.Forms;
 /// <summary>
 /// The progress window of ZipHelper.ExtractWithReport.
 /// </summary>
-public static class m
+public static class ProgressWindow
 {
     static Form window;
     static ProgressBar bar;
 
     /// <summary>Opens the progress window with its text, range and value.</summary>
-    public static void gy(string text, int min, int max, int value)
+    public static void Show(string text, int min, int max, int value)
     {
-        hc();
+        Close();
         window = new Form();
         window.FormBorderStyle = FormBorderStyle.FixedToolWindow;
         window.StartPosition = FormStartPosition.CenterScreen;
@@ -25,11 +25,11 @@ public static class m
         bar.Maximum = System.Math.Max(min, max);
         window.Controls.Add(bar);
         window.Show();
-        ha(value);
+        SetValue(value);
     }
 
     /// <summary>Moves the progress bar to the value.</summary>
-    public static void ha(int value)
+    public static void SetValue(int value)
     {
         if (bar == null)
             return;
@@ -38,7 +38,7 @@ public static class m
     }
 
     /// <summary>Closes the progress window.</summary>
-    public static void hc()
+    public static void Close()
     {
         if (window != null)
             window.Dispose();

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 using Microsoft.Xna.Framework.Graphics;
 
-public static class au
+public static class TextureCache
 {
     static Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
 
 
     // 取出缓存的贴图，没有则返回 null。
-    public static Texture2D abw(string key)
+    public static Texture2D Get(string key)
     {
         lock (textures)
         {
@@ -20,7 +20,7 @@ public static class au
 
 
     // 移除缓存的贴图。
-    public static void abx(string key)
+    public static void Remove(string key)
     {
         lock (textures)
         {
@@ -30,7 +30,7 @@ public static class au
 
 
     // 加入缓存的贴图。
-    public static void aby(string key, Texture2D texture)
+    public static void Add(string key, Texture2D texture)
     {
         lock (textures)
         {

@@ -158,7 +158,7 @@ public sealed class LoadingForm : Form {
 	private Label titleLabel;
 	private Label messageLabel;
 	private Label captionLabel;
-	private EmbeddedBrowser browser;
+	private WebBrowser browser;
 	private ActionButton closeButton,
 	helpButton;
 	private ProgressBar progressBar;
@@ -241,7 +241,7 @@ public sealed class LoadingForm : Form {
 		this.progressBar = new ProgressBar();
 		this.helpButton = new ActionButton();
 		this.closeButton = new ActionButton();
-		this.browser = new EmbeddedBrowser();
+		this.browser = new WebBrowser();
 		((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
 		this.SuspendLayout();
 		//

@@ -161,7 +161,7 @@ public sealed class GameplayScreen : GameScreen
 
 	public bool mouseRightEdge = false;
 
-	public bool infoShown = false;
+	public bool cheatAlertShown = false;
 
 	private bool isGameOver = false;
 
@@ -250,21 +250,21 @@ public sealed class GameplayScreen : GameScreen
 		Bootstrap.Screens = base.ScreenManager;
 		this.scoreStore = new ScoreStore();
 		List<int> usedBuckets = new List<int>();
-		List<ScoreEntry> list = new List<ScoreEntry>();
+		List<ScoreEntry> duplicates = new List<ScoreEntry>();
 		this.topScores = this.scoreStore.GetTopEntries(100, false);
 		foreach (ScoreEntry entry in this.topScores)
 		{
 			if (usedBuckets.Contains(entry.Score / 10 / 10))
 			{
-				list.Add(entry);
+				duplicates.Add(entry);
 			}
 			else
 			{
 				usedBuckets.Add(entry.Score / 10 / 10);
 			}
 		}
-		this.scoreStore.SortEntries(list);
-		foreach (ScoreEntry duplicate in list)
+		this.scoreStore.SortEntries(duplicates);
+		foreach (ScoreEntry duplicate in duplicates)
 		{
 			this.topScores.Remove(duplicate);
 		}
@@ -314,28 +314,28 @@ public sealed class GameplayScreen : GameScreen
 			this.SpawnNextChunk();
 		}
 		Logger.CurrentStep = StringTable.Get(351360704);
-		int r = 0;
-		while (r < this.Platforms.Length)
+		int startIndex = 0;
+		while (startIndex < this.Platforms.Length)
 		{
-			if (this.Platforms[r] != null && this.Platforms[r].Kind.StartsWith(StringTable.Get(351360737)))
+			if (this.Platforms[startIndex] != null && this.Platforms[startIndex].Kind.StartsWith(StringTable.Get(351360737)))
 			{
-				r++;
+				startIndex++;
 			}
 			else
 			{
 				break;
 			}
 		}
-		r = Math.Max(0, r - 1);
-		Platform startPlatform = this.Platforms[r];
+		startIndex = Math.Max(0, startIndex - 1);
+		Platform startPlatform = this.Platforms[startIndex];
 		Logger.CurrentStep = StringTable.Get(351360757);
-		Vector2 zero = Vector2.Zero;
+		Vector2 startPosition = Vector2.Zero;
 		if (startPlatform != null && startPlatform.Body != null)
 		{
-			zero = new Vector2(startPlatform.Body.Position.X, startPlatform.Body.Position.Y - 30f);
+			startPosition = new Vector2(startPlatform.Body.Position.X, startPlatform.Body.Position.Y - 30f);
 		}
 		Logger.CurrentStep = StringTable.Get(351360658);
-		this.Avatar = new Doodler(zero, ScreenManager.ContentManager);
+		this.Avatar = new Doodler(startPosition, ScreenManager.ContentManager);
 		this.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0f, -700f));
 		Logger.CurrentStep = StringTable.Get(351360590);
 		this.cameraTarget = new Vector2(160f, -240f);
@@ -465,10 +465,10 @@ public sealed class GameplayScreen : GameScreen
 		this.bubbles = new ProjectileManager(ScreenManager.ContentManager);
 		Logger.CurrentStep = StringTable.Get(351359948);
 		this.alertThread = new Thread(() => {
-			string str = ScoreStore.ToBase64(Properties.Settings.Default.cpuInfo);
-			string str1 = Encoder.TryDownload(string.Concat(StringTable.Get(351359496), str));
-			System.Windows.Forms.MessageBox.Show(string.Concat(StringTable.Get(351359436), Environment.NewLine, str1));
-			this.infoShown = true;
+			string encodedCpuInfo = ScoreStore.ToBase64(Properties.Settings.Default.cpuInfo);
+			string reply = Encoder.TryDownload(string.Concat(StringTable.Get(351359496), encodedCpuInfo));
+			System.Windows.Forms.MessageBox.Show(string.Concat(StringTable.Get(351359436), Environment.NewLine, reply));
+			this.cheatAlertShown = true;
 		});
 		Bootstrap.SetInvariantCulture(this.alertThread);
 		this.alertThread.Priority = ThreadPriority.Lowest;
@@ -559,28 +559,28 @@ public sealed class GameplayScreen : GameScreen
 			Bootstrap.MatchEvents.Add(matchEvent);
 		}
 		this.spawnHeight = this.spawnHeight - 10f;
-		float _f = this.spawnHeight;
-		float _f1 = this.spawnHeight;
-		if (_f1 == 0f)
+		float chunkTop = this.spawnHeight;
+		float chunkOffsetY = this.spawnHeight;
+		if (chunkOffsetY == 0f)
 		{
-			_f1 = -1f;
+			chunkOffsetY = -1f;
 		}
 		foreach (TextureItem item in this.currentLevel.getLayerByName(StringTable.Get(351359901)).Items)
 		{
-			float _f2 = item.Position.Y;
+			float platformTop = item.Position.Y;
 			if (item.asset_name.StartsWith(StringTable.Get(351359917)))
 			{
-				_f2 = _f2 - 100f;
+				platformTop = platformTop - 100f;
 			}
-			if (_f2 + _f1 < _f)
+			if (platformTop + chunkOffsetY < chunkTop)
 			{
-				_f = _f2 + _f1;
+				chunkTop = platformTop + chunkOffsetY;
 			}
 			if (this.Platforms[this.platformIndex] != null && !this.Platforms[this.platformIndex].IsRemoved)
 			{
 				this.Platforms[this.platformIndex].Remove();
 			}
-			this.Platforms[this.platformIndex] = new Platform(this.platformIndex, ScreenManager.ContentManager, item.asset_name, new Vector2(item.Position.X, item.Position.Y + _f1));
+			this.Platforms[this.platformIndex] = new Platform(this.platformIndex, ScreenManager.ContentManager, item.asset_name, new Vector2(item.Position.X, item.Position.Y + chunkOffsetY));
 			if (this.Platforms[this.platformIndex].Collider != null)
 			{
 				this.Platforms[this.platformIndex].Collider.OnCollision += new CollisionEventHandler(this.Platforms[this.platformIndex].HandleCollision);
@@ -591,15 +591,15 @@ public sealed class GameplayScreen : GameScreen
 				this.platformIndex = 0;
 			}
 		}
-		_f1 = this.spawnHeight;
-		this.spawnHeight = _f;
+		chunkOffsetY = this.spawnHeight;
+		this.spawnHeight = chunkTop;
 		if (Bootstrap.GetTheme() == Themes.WorldCup && !this.currentLevel.Generated)
 		{
 			Bootstrap.MatchEvents[Bootstrap.MatchEvents.Count - 1].Top = (int)this.spawnHeight;
 		}
-		if (_f1 == 0f)
+		if (chunkOffsetY == 0f)
 		{
-			_f1 = -1f;
+			chunkOffsetY = -1f;
 		}
 		if (this.currentLevel.getLayerByName(StringTable.Get(351359904)) != null)
 		{
@@ -609,7 +609,7 @@ public sealed class GameplayScreen : GameScreen
 				{
 					this.Items[this.itemIndex].Deactivate();
 				}
-				this.Items[this.itemIndex] = new Platform3(this.itemIndex, ScreenManager.ContentManager, textureItem.asset_name, new Vector2(textureItem.Position.X, textureItem.Position.Y + _f1));
+				this.Items[this.itemIndex] = new Platform3(this.itemIndex, ScreenManager.ContentManager, textureItem.asset_name, new Vector2(textureItem.Position.X, textureItem.Position.Y + chunkOffsetY));
 				this.Items[this.itemIndex].Geom.OnCollision += new CollisionEventHandler(this.Items[this.itemIndex].OnCollision);
 				this.itemIndex++;
 				if (this.itemIndex > 69)
@@ -626,7 +626,7 @@ public sealed class GameplayScreen : GameScreen
 				{
 					this.Monsters[this.monsterIndex].Remove();
 				}
-				this.Monsters[this.monsterIndex] = new Platform2(this.monsterIndex, ScreenManager.ContentManager, textureItem1.asset_name, new Vector2(textureItem1.Position.X, textureItem1.Position.Y + _f1));
+				this.Monsters[this.monsterIndex] = new Platform2(this.monsterIndex, ScreenManager.ContentManager, textureItem1.asset_name, new Vector2(textureItem1.Position.X, textureItem1.Position.Y + chunkOffsetY));
 				if (this.Monsters[this.monsterIndex].Geom != null)
 				{
 					this.Monsters[this.monsterIndex].Geom.OnCollision += new CollisionEventHandler(this.Monsters[this.monsterIndex].OnCollision);
@@ -679,7 +679,7 @@ public sealed class GameplayScreen : GameScreen
 					this.hasEnded = true;
 				}
 			}
-			else if (this.infoShown)
+			else if (this.cheatAlertShown)
 			{
 				this.EndGame();
 			}
@@ -817,7 +817,7 @@ public sealed class GameplayScreen : GameScreen
 				}
 				else
 				{
-					float _f6 = 3.5f;
+					float steerSpeed = 3.5f;
 					if (this.mousePosition.X >= 319f && this.Avatar.PhysicsBody().Position.X > 319f)
 					{
 						this.mouseRightEdge = true;
@@ -832,18 +832,18 @@ public sealed class GameplayScreen : GameScreen
 					}
 					if (this.mouseRightEdge)
 					{
-						_f6 = 10f;
+						steerSpeed = 10f;
 						this.mousePosition.X = 420f;
 					}
 					else if (this.mouseLeftEdge)
 					{
-						_f6 = 10f;
+						steerSpeed = 10f;
 						this.mousePosition.X = -20f;
 					}
 					if (Math.Abs(this.Avatar.PhysicsBody().Position.X - this.mousePosition.X) > 3f)
 					{
-						Vector2 vector2 = Vector2.Lerp(this.Avatar.PhysicsBody().Position, this.mousePosition, _f6 * (float)gameTime.ElapsedGameTime.TotalSeconds);
-						this.Avatar.PhysicsBody().Position = new Vector2(vector2.X, this.Avatar.PhysicsBody().Position.Y);
+						Vector2 steeredPosition = Vector2.Lerp(this.Avatar.PhysicsBody().Position, this.mousePosition, steerSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds);
+						this.Avatar.PhysicsBody().Position = new Vector2(steeredPosition.X, this.Avatar.PhysicsBody().Position.Y);
 					}
 					if (this.currentMouse.LeftButton == ButtonState.Pressed && this.previousMouse.LeftButton != ButtonState.Pressed)
 					{
@@ -1100,17 +1100,17 @@ public sealed class GameplayScreen : GameScreen
 				{
 					if (Bootstrap.MatchEvents.Count != 0)
 					{
-						float num = Bootstrap.GetCameraY();
-						if (num < (float)Bootstrap.MatchEvents[0].Top)
+						float cameraY = Bootstrap.GetCameraY();
+						if (cameraY < (float)Bootstrap.MatchEvents[0].Top)
 						{
 							Bootstrap.MatchEvents.RemoveAt(0);
 						}
-						else if (num > (float)Bootstrap.MatchEvents[0].Top && num - 120f < (float)Bootstrap.MatchEvents[0].Bottom)
+						else if (cameraY > (float)Bootstrap.MatchEvents[0].Top && cameraY - 120f < (float)Bootstrap.MatchEvents[0].Bottom)
 						{
 							if (this.slideMessage.Message != Bootstrap.MatchEvents[0].Country)
 							{
-								Texture2D texture2D = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, string.Concat(StringTable.Get(351359789), Bootstrap.MatchEvents[0].Country));
-								this.slideMessage.Show(texture2D, Bootstrap.MatchEvents[0].Country);
+								Texture2D countryIcon = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, string.Concat(StringTable.Get(351359789), Bootstrap.MatchEvents[0].Country));
+								this.slideMessage.Show(countryIcon, Bootstrap.MatchEvents[0].Country);
 							}
 							else
 							{
@@ -1137,10 +1137,10 @@ public sealed class GameplayScreen : GameScreen
 					}
 					for (int n = 1; n < 4; n++)
 					{
-						string str = string.Concat(StringTable.Get(351359687), n.ToString());
-						if (this.backLayers.ContainsKey(str))
+						string layerKey = string.Concat(StringTable.Get(351359687), n.ToString());
+						if (this.backLayers.ContainsKey(layerKey))
 						{
-							RepeatingSprite item = (RepeatingSprite)this.backLayers[str];
+							RepeatingSprite item = (RepeatingSprite)this.backLayers[layerKey];
 							item.Position.Y = item.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 0.05f;
 							if ((int)item.Tag == 1)
 							{
@@ -1167,10 +1167,10 @@ public sealed class GameplayScreen : GameScreen
 					}
 					for (int o = 1; o < 6; o++)
 					{
-						string str1 = string.Concat(StringTable.Get(351359702), o.ToString());
-						if (this.backLayers.ContainsKey(str1))
+						string bubbleKey = string.Concat(StringTable.Get(351359702), o.ToString());
+						if (this.backLayers.ContainsKey(bubbleKey))
 						{
-							Sprite bubble = (Sprite)this.backLayers[str1];
+							Sprite bubble = (Sprite)this.backLayers[bubbleKey];
 							bubble.Position.Y = bubble.Position.Y + (this.cameraOffset.Y - this.previousOffset.Y) * 0.1f;
 							if (bubble.Tag == null)
 							{
@@ -1257,14 +1257,14 @@ public sealed class GameplayScreen : GameScreen
 				this.scoreMarkers.Clear();
 				if (!this.IsGameOver())
 				{
-					float _f7 = (float)(Bootstrap.GetShiftCount() * Bootstrap.GetShiftDistance()) + this.cameraOffset.Y;
-					float _f8 = (float)(320 - this.scoreMarkerSprite.DrawBounds.Width);
-					foreach (ScoreEntry _g in this.topScores)
+					float groundScreenY = (float)(Bootstrap.GetShiftCount() * Bootstrap.GetShiftDistance()) + this.cameraOffset.Y;
+					float markerX = (float)(320 - this.scoreMarkerSprite.DrawBounds.Width);
+					foreach (ScoreEntry entry in this.topScores)
 					{
-						Vector2 _v2 = new Vector2(_f8, _f7 - _g.Score);
-						if (_v2.Y > 0f && _v2.Y < 480f)
+						Vector2 markerPosition = new Vector2(markerX, groundScreenY - entry.Score);
+						if (markerPosition.Y > 0f && markerPosition.Y < 480f)
 						{
-							this.scoreMarkers.Add(new ScoreMarker(_g.Name, _v2, _g.Score, base.ScreenManager));
+							this.scoreMarkers.Add(new ScoreMarker(entry.Name, markerPosition, entry.Score, base.ScreenManager));
 						}
 					}
 				}
@@ -1296,23 +1296,23 @@ public sealed class GameplayScreen : GameScreen
 		{
 		}
 		this.shortBackground.Draw(ScreenManager.SpriteBatch);
-		foreach (object value in this.backLayers.Values)
+		foreach (object layer in this.backLayers.Values)
 		{
-			if (value is Sprite)
+			if (layer is Sprite)
 			{
-				((Sprite)value).Draw(ScreenManager.SpriteBatch);
+				((Sprite)layer).Draw(ScreenManager.SpriteBatch);
 			}
-			else if (value is RepeatingSprite)
+			else if (layer is RepeatingSprite)
 			{
-				((RepeatingSprite)value).Draw(ScreenManager.SpriteBatch);
+				((RepeatingSprite)layer).Draw(ScreenManager.SpriteBatch);
 			}
 		}
 		if (!this.hasEnded)
 		{
-			Rectangle rectangle = new Rectangle(0, this.scoreMarkerSprite.DrawBounds.Height / 2, this.scoreMarkerSprite.DrawBounds.Width, this.scoreMarkerSprite.DrawBounds.Height / 2);
+			Rectangle markerSource = new Rectangle(0, this.scoreMarkerSprite.DrawBounds.Height / 2, this.scoreMarkerSprite.DrawBounds.Width, this.scoreMarkerSprite.DrawBounds.Height / 2);
 			foreach (ScoreMarker marker in this.scoreMarkers)
 			{
-				this.scoreMarkerSprite.DrawRegion(ScreenManager.SpriteBatch, marker.Position, rectangle);
+				this.scoreMarkerSprite.DrawRegion(ScreenManager.SpriteBatch, marker.Position, markerSource);
 				ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.Arial, marker.Name, marker.TextPosition, Color.Black, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0f);
 			}
 			for (int j = 0; j < 300; j++)
@@ -1344,21 +1344,21 @@ public sealed class GameplayScreen : GameScreen
 				}
 			}
 		}
-		Vector2 _v2 = this.Avatar.PhysicsBody().Position;
-		_v2 = this.Avatar.PhysicsBody().Position + this.cameraOffset;
+		Vector2 avatarScreenPosition = this.Avatar.PhysicsBody().Position;
+		avatarScreenPosition = this.Avatar.PhysicsBody().Position + this.cameraOffset;
 		if (!this.hasEnded)
 		{
-			this.Avatar.DrawAt(ScreenManager.SpriteBatch, gameTime, _v2);
+			this.Avatar.DrawAt(ScreenManager.SpriteBatch, gameTime, avatarScreenPosition);
 		}
-		foreach (object value1 in this.frontLayers.Values)
+		foreach (object layer in this.frontLayers.Values)
 		{
-			if (value1 is Sprite)
+			if (layer is Sprite)
 			{
-				((Sprite)value1).Draw(ScreenManager.SpriteBatch);
+				((Sprite)layer).Draw(ScreenManager.SpriteBatch);
 			}
-			else if (value1 is RepeatingSprite)
+			else if (layer is RepeatingSprite)
 			{
-				((RepeatingSprite)value1).Draw(ScreenManager.SpriteBatch);
+				((RepeatingSprite)layer).Draw(ScreenManager.SpriteBatch);
 			}
 		}
 		this.slideMessage.Draw(ScreenManager.SpriteBatch, ScreenManager.ContentManager);
@@ -1366,7 +1366,7 @@ public sealed class GameplayScreen : GameScreen
 		{
 			if (!this.Avatar.IsDead())
 			{
-				this.moonSprite.DrawAt(ScreenManager.SpriteBatch, _v2 - new Vector2((float)this.moonSprite.ScaledRect.Width * this.moonSprite.GetScale(), (float)this.moonSprite.ScaledRect.Height * this.moonSprite.GetScale()) / 2f);
+				this.moonSprite.DrawAt(ScreenManager.SpriteBatch, avatarScreenPosition - new Vector2((float)this.moonSprite.ScaledRect.Width * this.moonSprite.GetScale(), (float)this.moonSprite.ScaledRect.Height * this.moonSprite.GetScale()) / 2f);
 			}
 			else
 			{
@@ -1387,16 +1387,16 @@ public sealed class GameplayScreen : GameScreen
 			this.cloudField.Draw(ScreenManager.SpriteBatch, gameTime);
 		}
 		this.astroOverlay.Draw(ScreenManager.SpriteBatch);
-		Color white = Color.Black;
+		Color scoreColor = Color.Black;
 		if (Bootstrap.GetTheme() == Themes.Default || Bootstrap.GetTheme() == Themes.Bunny || Bootstrap.GetTheme() == Themes.Creeps || Bootstrap.GetTheme() == Themes.WorldCup)
 		{
-			white = Color.White;
+			scoreColor = Color.White;
 		}
 		else if (Bootstrap.GetTheme() == Themes.Water)
 		{
-			white = new Color(230, 239, 250);
+			scoreColor = new Color(230, 239, 250);
 		}
-		ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.scoreFont, this.currentHeight.ToString(StringTable.Get(351359721)), new Vector2(16f, -9f), white);
+		ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.scoreFont, this.currentHeight.ToString(StringTable.Get(351359721)), new Vector2(16f, -9f), scoreColor);
 		this.pauseButton.Draw(ScreenManager.SpriteBatch);
 		if (this.isPaused)
 		{
@@ -1420,21 +1420,21 @@ public sealed class GameplayScreen : GameScreen
 		base.Draw(gameTime, this.cameraOffset);
 	}
 
-	public bool IsKeyPressed(Keys _k)
+	public bool IsKeyPressed(Keys key)
 	{
-		return this.IsKeyEdge(_k, false);
+		return this.IsKeyEdge(key, false);
 	}
 
-	public bool IsKeyEdge(Keys _k, bool _b)
+	public bool IsKeyEdge(Keys key, bool onPress)
 	{
-		if (!_b)
+		if (!onPress)
 		{
-			if (this.currentKeyboard.IsKeyUp(_k) && (this.previousKeyboard.IsKeyDown(_k)))
+			if (this.currentKeyboard.IsKeyUp(key) && (this.previousKeyboard.IsKeyDown(key)))
 			{
 				return true;
 			}
 		}
-		else if (this.currentKeyboard.IsKeyDown(_k) && (this.previousKeyboard.IsKeyUp(_k)))
+		else if (this.currentKeyboard.IsKeyDown(key) && (this.previousKeyboard.IsKeyUp(key)))
 		{
 			return true;
 		}
@@ -1454,7 +1454,7 @@ public sealed class GameplayScreen : GameScreen
 		if (!this.IsGameOver())
 		{
 			this.SetGameOver(true);
-			this.infoShown = false;
+			this.cheatAlertShown = false;
 			if (this.spawnThread != null)
 			{
 				this.spawnThread.Abort();
@@ -1481,52 +1481,52 @@ public sealed class GameplayScreen : GameScreen
 			lock (this.Platforms)
 			{
 				Bootstrap.SetShiftCount(Bootstrap.GetShiftCount() + 1);
-				Vector2 vector2 = new Vector2(0f, (float)distance);
+				Vector2 shift = new Vector2(0f, (float)distance);
 				for (int i = 0; i < this.Platforms.Length; i++)
 				{
 					if (this.Platforms[i] != null && !this.Platforms[i].IsRemoved)
 					{
-						this.Platforms[i].Body.Position = this.Platforms[i].Body.Position + vector2;
+						this.Platforms[i].Body.Position = this.Platforms[i].Body.Position + shift;
 						Platform platform = this.Platforms[i];
-						platform.OriginPosition = platform.OriginPosition + vector2;
-						this.Platforms[i].DrawBounds.Y = this.Platforms[i].DrawBounds.Y + (int)vector2.Y;
-						this.Platforms[i].Bounds.Y = this.Platforms[i].Bounds.Y + (int)vector2.Y;
+						platform.OriginPosition = platform.OriginPosition + shift;
+						this.Platforms[i].DrawBounds.Y = this.Platforms[i].DrawBounds.Y + (int)shift.Y;
+						this.Platforms[i].Bounds.Y = this.Platforms[i].Bounds.Y + (int)shift.Y;
 					}
 				}
 				for (int j = 0; j < this.Cannons.Length; j++)
 				{
 					if (this.Cannons[j] != null)
 					{
-						this.Cannons[j].GetBody().Position = this.Cannons[j].GetBody().Position + vector2;
+						this.Cannons[j].GetBody().Position = this.Cannons[j].GetBody().Position + shift;
 					}
 				}
 				for (int k = 0; k < this.Items.Length; k++)
 				{
 					if (this.Items[k] != null)
 					{
-						this.Items[k].Body.Position = this.Items[k].Body.Position + vector2;
+						this.Items[k].Body.Position = this.Items[k].Body.Position + shift;
 						Platform3 monster = this.Items[k];
-						monster.Anchor = monster.Anchor + vector2;
-						this.Items[k].Bounds.Y = this.Items[k].Bounds.Y + (int)vector2.Y;
+						monster.Anchor = monster.Anchor + shift;
+						this.Items[k].Bounds.Y = this.Items[k].Bounds.Y + (int)shift.Y;
 					}
 				}
 				for (int l = 0; l < this.Monsters.Length; l++)
 				{
 					if (this.Monsters[l] != null)
 					{
-						this.Monsters[l].Body.Position = this.Monsters[l].Body.Position + vector2;
-						this.Monsters[l].HomePosition = this.Monsters[l].HomePosition + vector2;
-						this.Monsters[l].Bounds.Y = this.Monsters[l].Bounds.Y + (int)vector2.Y;
+						this.Monsters[l].Body.Position = this.Monsters[l].Body.Position + shift;
+						this.Monsters[l].HomePosition = this.Monsters[l].HomePosition + shift;
+						this.Monsters[l].Bounds.Y = this.Monsters[l].Bounds.Y + (int)shift.Y;
 					}
 				}
 				this.SpringShoes.StartY += distance;
 				this.spawnHeight = this.spawnHeight + (float)distance;
 				this.Avatar.PhysicsBody().Position = this.Avatar.PhysicsBody().Position + new Vector2(0f, (float)distance);
-				this.playerBody.Position = this.playerBody.Position + vector2;
-				this.cameraOffset = this.cameraOffset - vector2;
-				this.previousOffset = this.previousOffset - vector2;
-				this.cameraTarget = this.cameraTarget + vector2;
-				this.CameraView.Move(vector2);
+				this.playerBody.Position = this.playerBody.Position + shift;
+				this.cameraOffset = this.cameraOffset - shift;
+				this.previousOffset = this.previousOffset - shift;
+				this.cameraTarget = this.cameraTarget + shift;
+				this.CameraView.Move(shift);
 				this.isShifting = false;
 			}
 		}
@@ -1543,103 +1543,103 @@ public sealed class GameplayScreen : GameScreen
 		}
 	}
 
-	public static Vector2 AngleToVector(float _a)
+	public static Vector2 AngleToVector(float angle)
 	{
-		return new Vector2((float)Math.Cos((double)_a), (float)Math.Sin((double)_a));
+		return new Vector2((float)Math.Cos((double)angle), (float)Math.Sin((double)angle));
 	}
 
-	public static float AngleBetween(Vector2 _l1, Vector2 _l2)
+	public static float AngleBetween(Vector2 first, Vector2 second)
 	{
-		Vector3 vector3 = new Vector3(_l1.X, _l1.Y, 0f);
-		Vector3 vector31 = new Vector3(_l2.X, _l2.Y, 0f);
-		vector3.Normalize();
-		vector31.Normalize();
-		return (float)Math.Acos((double)Vector3.Dot(vector3, vector31));
+		Vector3 firstDirection = new Vector3(first.X, first.Y, 0f);
+		Vector3 secondDirection = new Vector3(second.X, second.Y, 0f);
+		firstDirection.Normalize();
+		secondDirection.Normalize();
+		return (float)Math.Acos((double)Vector3.Dot(firstDirection, secondDirection));
 	}
 
-	public static int CrossSign(Vector2 _l1, Vector2 _l2)
+	public static int CrossSign(Vector2 first, Vector2 second)
 	{
-		if (_l1.Y * _l2.X - _l2.Y * _l1.X <= 0f)
+		if (first.Y * second.X - second.Y * first.X <= 0f)
 		{
 			return -1;
 		}
 		return 1;
 	}
 
-	public static string ResolveAssetPath(string _s)
+	public static string ResolveAssetPath(string name)
 	{
-		string str;
-		if (GameplayScreen.resolvedPathCache.ContainsKey(string.Concat(Bootstrap.ThemeTexturePath, _s)))
+		string resolvedPath;
+		if (GameplayScreen.resolvedPathCache.ContainsKey(string.Concat(Bootstrap.ThemeTexturePath, name)))
 		{
-			return GameplayScreen.resolvedPathCache[string.Concat(Bootstrap.ThemeTexturePath, _s)];
+			return GameplayScreen.resolvedPathCache[string.Concat(Bootstrap.ThemeTexturePath, name)];
 		}
-		if (File.Exists(string.Concat(Bootstrap.AppDataPath, Bootstrap.ThemeTexturePath, _s, StringTable.Get(351359713))))
+		if (File.Exists(string.Concat(Bootstrap.AppDataPath, Bootstrap.ThemeTexturePath, name, StringTable.Get(351359713))))
 		{
-			GameplayScreen.resolvedPathCache.Add(string.Concat(Bootstrap.ThemeTexturePath, _s), string.Concat(Bootstrap.ThemeTexturePath, _s));
-			return string.Concat(Bootstrap.ThemeTexturePath, _s);
+			GameplayScreen.resolvedPathCache.Add(string.Concat(Bootstrap.ThemeTexturePath, name), string.Concat(Bootstrap.ThemeTexturePath, name));
+			return string.Concat(Bootstrap.ThemeTexturePath, name);
 		}
 		try
 		{
-			ZipHelper.ExtractEntry(StringTable.Get(351359734), string.Concat(Bootstrap.AppDataPath, StringTable.Get(351359625)), StringTable.Get(351359641), string.Concat(Bootstrap.ThemeTexturePath.Replace(StringTable.Get(351359651), string.Empty), _s, StringTable.Get(351359713)));
-			str = string.Concat(Bootstrap.ThemeTexturePath, _s);
+			ZipHelper.ExtractEntry(StringTable.Get(351359734), string.Concat(Bootstrap.AppDataPath, StringTable.Get(351359625)), StringTable.Get(351359641), string.Concat(Bootstrap.ThemeTexturePath.Replace(StringTable.Get(351359651), string.Empty), name, StringTable.Get(351359713)));
+			resolvedPath = string.Concat(Bootstrap.ThemeTexturePath, name);
 		}
 		catch (Exception)
 		{
-			GameplayScreen.resolvedPathCache.Add(string.Concat(Bootstrap.ThemeTexturePath, _s), string.Concat(StringTable.Get(351359668), _s));
-			str = string.Concat(StringTable.Get(351359668), _s);
+			GameplayScreen.resolvedPathCache.Add(string.Concat(Bootstrap.ThemeTexturePath, name), string.Concat(StringTable.Get(351359668), name));
+			resolvedPath = string.Concat(StringTable.Get(351359668), name);
 		}
-		return str;
+		return resolvedPath;
 	}
 
-	public static string ThemeVariantName(string _s)
+	public static string ThemeVariantName(string name)
 	{
 		switch (Bootstrap.GetTheme())
 		{
 			case Themes.Halloween:
 			{
-				if (_s == StringTable.Get(351359581))
+				if (name == StringTable.Get(351359581))
 				{
-					return string.Concat(_s, GameplayScreen.Rng.Next(0, 4));
+					return string.Concat(name, GameplayScreen.Rng.Next(0, 4));
 				}
-				if (_s == StringTable.Get(351359599))
+				if (name == StringTable.Get(351359599))
 				{
-					return string.Concat(_s, GameplayScreen.Rng.Next(0, 3));
+					return string.Concat(name, GameplayScreen.Rng.Next(0, 3));
 				}
-				return _s;
+				return name;
 			}
 			case Themes.Jungle:
 			case Themes.Space:
 			case Themes.Bunny:
 			{
-				if (_s == StringTable.Get(351359599))
+				if (name == StringTable.Get(351359599))
 				{
-					return string.Concat(_s, GameplayScreen.Rng.Next(0, 3));
+					return string.Concat(name, GameplayScreen.Rng.Next(0, 3));
 				}
-				return _s;
+				return name;
 			}
 			case Themes.Water:
 			{
-				if (_s == StringTable.Get(351359588))
+				if (name == StringTable.Get(351359588))
 				{
-					return string.Concat(_s, GameplayScreen.Rng.Next(0, 2));
+					return string.Concat(name, GameplayScreen.Rng.Next(0, 2));
 				}
-				if (_s == StringTable.Get(351359606))
+				if (name == StringTable.Get(351359606))
 				{
-					return string.Concat(_s, GameplayScreen.Rng.Next(0, 2));
+					return string.Concat(name, GameplayScreen.Rng.Next(0, 2));
 				}
-				if (_s == StringTable.Get(351359599))
+				if (name == StringTable.Get(351359599))
 				{
-					return string.Concat(_s, GameplayScreen.Rng.Next(0, 3));
+					return string.Concat(name, GameplayScreen.Rng.Next(0, 3));
 				}
-				if (_s == StringTable.Get(351359581))
+				if (name == StringTable.Get(351359581))
 				{
-					return string.Concat(_s, GameplayScreen.Rng.Next(0, 4));
+					return string.Concat(name, GameplayScreen.Rng.Next(0, 4));
 				}
-				return _s;
+				return name;
 			}
 			default:
 			{
-				return _s;
+				return name;
 			}
 		}
 	}

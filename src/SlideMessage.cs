@@ -11,7 +11,7 @@ public sealed class SlideMessage
     public string Message = string.Empty;
     Texture2D iconTexture;
     public Vector2 CurrentPosition = new Vector2(0f, 480f);
-    public Vector2 TextPosition = new Vector2(0f, 480f);
+    public Vector2 IconPosition = new Vector2(0f, 480f);
     public Vector2 TargetPosition = new Vector2(0f, 480f);
     public SlideMessage(ContentManager content) {
         backgroundTexture = Bootstrap.LoadContent<Texture2D>(content, StringTable.Get(351366148));
@@ -31,7 +31,7 @@ public sealed class SlideMessage
         if (CurrentPosition != TargetPosition) {
             CurrentPosition = Vector2.Lerp(CurrentPosition, TargetPosition, 0.05f);
             int iconHalfHeight = iconTexture != null ? iconTexture.Height / 2 : 0;
-            TextPosition = new Vector2(CurrentPosition.X + 20f, CurrentPosition.Y + (float)(backgroundTexture.Height / 2 - iconHalfHeight));
+            IconPosition = new Vector2(CurrentPosition.X + 20f, CurrentPosition.Y + (float)(backgroundTexture.Height / 2 - iconHalfHeight));
         }
         if ((DateTime.Now - shownAt).TotalSeconds > DisplaySeconds && TargetPosition.Y != 480f) {
             TargetPosition = new Vector2(0f, 480f);
@@ -40,7 +40,7 @@ public sealed class SlideMessage
     public void Draw(SpriteBatch spriteBatch, ContentManager content) {
         spriteBatch.Draw(backgroundTexture, CurrentPosition, Color.White);
         if (iconTexture != null) {
-            spriteBatch.Draw(iconTexture, TextPosition, Color.White);
+            spriteBatch.Draw(iconTexture, IconPosition, Color.White);
         }
     }
 }

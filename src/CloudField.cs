@@ -27,7 +27,7 @@ public sealed class CloudField
 		this.phases = new float[FlakeCount];
 		for (int i = 0; i < FlakeCount; i++)
 		{
-			this.positions[i] = new Vector2((float)GameplayScreen.Rng.Next(0, 320), (float)GameplayScreen.Rng.Next(0, 480));
+			this.positions[i] = new Vector2(GameplayScreen.Rng.Next(0, 320), GameplayScreen.Rng.Next(0, 480));
 			this.scales[i] = (float)GameplayScreen.Rng.Next(3, 11) / 10f;
 			this.speeds[i] = 20f + 40f * this.scales[i];
 			this.phases[i] = (float)GameplayScreen.Rng.NextDouble() * MathHelper.TwoPi;
@@ -41,12 +41,12 @@ public sealed class CloudField
 		for (int i = 0; i < FlakeCount; i++)
 		{
 			this.phases[i] = this.phases[i] + elapsed;
-			this.positions[i].X = this.positions[i].X + (float)Math.Sin((double)this.phases[i]) * 0.3f;
+			this.positions[i].X = this.positions[i].X + (float)Math.Sin(this.phases[i]) * 0.3f;
 			this.positions[i].Y = this.positions[i].Y + this.speeds[i] * elapsed + scroll * this.scales[i];
 			float height = (float)this.texture.Height * this.scales[i];
 			if (this.positions[i].Y > 480f)
 			{
-				this.positions[i] = new Vector2((float)GameplayScreen.Rng.Next(0, 320), this.positions[i].Y - 480f - height);
+				this.positions[i] = new Vector2(GameplayScreen.Rng.Next(0, 320), this.positions[i].Y - 480f - height);
 			}
 			else if (this.positions[i].Y < -height)
 			{

@@ -342,7 +342,7 @@ public sealed class GameplayScreen : GameScreen
 		this.playerBody = BodyFactory.Instance.CreateRectangleBody(320f, 3f, 1f);
 		this.playerBody.Position = this.Avatar.PhysicsBody().Position;
 		this.playerBody.IsStatic = true;
-		this.CameraView = new Camera(((DrawableGameComponent)base.ScreenManager).GraphicsDevice, this.cameraTarget, this.scrollSpeed);
+		this.CameraView = new Camera(base.ScreenManager.GraphicsDevice, this.cameraTarget, this.scrollSpeed);
 		this.CameraView.SnapTo(this.cameraTarget);
 		Logger.CurrentStep = StringTable.Get(351360594);
 		this.pauseMenu.Load(ScreenManager.ContentManager, StringTable.Get(351360630));
@@ -355,7 +355,7 @@ public sealed class GameplayScreen : GameScreen
 			{
 				this.backgroundLayerA = new Sprite();
 				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360457)));
-				this.backgroundLayerA.Position = new Vector2(0f, (float)GameplayScreen.Rng.Next(0, this.backgroundLayerA.DrawBounds.Height));
+				this.backgroundLayerA.Position = new Vector2(0f, GameplayScreen.Rng.Next(0, this.backgroundLayerA.DrawBounds.Height));
 				this.backgroundLayerB = new Sprite();
 				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360457)));
 				this.backgroundLayerB.Position = new Vector2(0f, 0f);
@@ -397,11 +397,11 @@ public sealed class GameplayScreen : GameScreen
 				bubble2.Load(ScreenManager.ContentManager, StringTable.Get(351360313));
 				bubble3.Load(ScreenManager.ContentManager, StringTable.Get(351360195));
 				bubble4.Load(ScreenManager.ContentManager, StringTable.Get(351360237));
-				bubble0.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 0f);
-				bubble1.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 150f);
-				bubble2.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 240f);
-				bubble3.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 450f);
-				bubble4.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), 550f);
+				bubble0.Position = new Vector2(GameplayScreen.Rng.Next(50, 270), 0f);
+				bubble1.Position = new Vector2(GameplayScreen.Rng.Next(50, 270), 150f);
+				bubble2.Position = new Vector2(GameplayScreen.Rng.Next(50, 270), 240f);
+				bubble3.Position = new Vector2(GameplayScreen.Rng.Next(50, 270), 450f);
+				bubble4.Position = new Vector2(GameplayScreen.Rng.Next(50, 270), 550f);
 				this.backLayers.Add(StringTable.Get(351360247), bubble0);
 				this.backLayers.Add(StringTable.Get(351360137), bubble1);
 				this.backLayers.Add(StringTable.Get(351360155), bubble2);
@@ -409,7 +409,7 @@ public sealed class GameplayScreen : GameScreen
 				this.backLayers.Add(StringTable.Get(351360191), bubble4);
 				this.backgroundLayerA = new Sprite();
 				this.backgroundLayerA.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360177)));
-				this.backgroundLayerA.Position = new Vector2(0f, (float)GameplayScreen.Rng.Next(0, this.backgroundLayerA.DrawBounds.Height));
+				this.backgroundLayerA.Position = new Vector2(0f, GameplayScreen.Rng.Next(0, this.backgroundLayerA.DrawBounds.Height));
 				this.backgroundLayerB = new Sprite();
 				this.backgroundLayerB.Load(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath(StringTable.Get(351360177)));
 				this.backgroundLayerB.Position = new Vector2(0f, 0f);
@@ -586,7 +586,7 @@ public sealed class GameplayScreen : GameScreen
 				this.Platforms[this.platformIndex].Collider.OnCollision += new CollisionEventHandler(this.Platforms[this.platformIndex].HandleCollision);
 			}
 			this.platformIndex++;
-			if (this.platformIndex > 299)
+			if (this.platformIndex >= this.Platforms.Length)
 			{
 				this.platformIndex = 0;
 			}
@@ -612,7 +612,7 @@ public sealed class GameplayScreen : GameScreen
 				this.Items[this.itemIndex] = new Platform3(this.itemIndex, ScreenManager.ContentManager, textureItem.asset_name, new Vector2(textureItem.Position.X, textureItem.Position.Y + chunkOffsetY));
 				this.Items[this.itemIndex].Geom.OnCollision += new CollisionEventHandler(this.Items[this.itemIndex].OnCollision);
 				this.itemIndex++;
-				if (this.itemIndex > 69)
+				if (this.itemIndex >= this.Items.Length)
 				{
 					this.itemIndex = 0;
 				}
@@ -632,7 +632,7 @@ public sealed class GameplayScreen : GameScreen
 					this.Monsters[this.monsterIndex].Geom.OnCollision += new CollisionEventHandler(this.Monsters[this.monsterIndex].OnCollision);
 				}
 				this.monsterIndex++;
-				if (this.monsterIndex > 59)
+				if (this.monsterIndex >= this.Monsters.Length)
 				{
 					this.monsterIndex = 0;
 				}
@@ -802,7 +802,7 @@ public sealed class GameplayScreen : GameScreen
 					{
 						Vector3 aim = new Vector3(this.mousePosition, 0f) - new Vector3(this.Avatar.DrawPosition, 0f);
 						aim.Normalize();
-						float angle = (float)Math.Atan2((double)aim.Y, (double)aim.X);
+						float angle = (float)Math.Atan2(aim.Y, aim.X);
 						angle = angle < 0f ? MathHelper.ToDegrees(angle + MathHelper.TwoPi) : MathHelper.ToDegrees(angle);
 						if (angle < 230f && angle > 100f)
 						{
@@ -953,7 +953,7 @@ public sealed class GameplayScreen : GameScreen
 				}
 			}
 			this.slideMessage.Update(gameTime, ScreenManager.ContentManager);
-			for (int k = 0; k < 300; k++)
+			for (int k = 0; k < this.Platforms.Length; k++)
 			{
 				if (this.Platforms[k] != null && this.Platforms[k].Body != null)
 				{
@@ -990,7 +990,7 @@ public sealed class GameplayScreen : GameScreen
 					}
 				}
 			}
-			for (int l = 0; l < 70; l++)
+			for (int l = 0; l < this.Items.Length; l++)
 			{
 				if (this.Items[l] != null && this.Items[l].Body != null)
 				{
@@ -1030,7 +1030,7 @@ public sealed class GameplayScreen : GameScreen
 			}
 			bool coinNearby = false;
 			bool itemNearby = false;
-			for (int m = 0; m < 60; m++)
+			for (int m = 0; m < this.Monsters.Length; m++)
 			{
 				if (this.Monsters[m] != null && this.Monsters[m].Body != null)
 				{
@@ -1196,7 +1196,7 @@ public sealed class GameplayScreen : GameScreen
 							if (bubble.Position.Y > 550f)
 							{
 								bubble.Position.Y = -110f;
-								bubble.Position = new Vector2((float)GameplayScreen.Rng.Next(50, 270), -110f);
+								bubble.Position = new Vector2(GameplayScreen.Rng.Next(50, 270), -110f);
 								bubble.Tag = GameplayScreen.Rng.Next(0, 2);
 							}
 							if (bubble.Position.X > 320f)
@@ -1286,7 +1286,7 @@ public sealed class GameplayScreen : GameScreen
 
 	public override void Draw(GameTime gameTime)
 	{
-		GraphicsDevice graphicsDevice = ((DrawableGameComponent)base.ScreenManager).GraphicsDevice;
+		GraphicsDevice graphicsDevice = base.ScreenManager.GraphicsDevice;
 		graphicsDevice.Clear(Color.White);
 		try
 		{
@@ -1315,25 +1315,25 @@ public sealed class GameplayScreen : GameScreen
 				this.scoreMarkerSprite.DrawRegion(ScreenManager.SpriteBatch, marker.Position, markerSource);
 				ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.Arial, marker.Name, marker.TextPosition, Color.Black, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0f);
 			}
-			for (int j = 0; j < 300; j++)
+			for (int j = 0; j < this.Platforms.Length; j++)
 			{
 				if (this.Platforms[j] != null && this.Platforms[j].IsActive && this.Platforms[j].IsUpdating)
 				{
-					this.Platforms[j].DrawAt(ScreenManager.SpriteBatch, ScreenManager.ContentManager, new Vector2((float)this.Platforms[j].Bounds.X, (float)this.Platforms[j].Bounds.Y));
+					this.Platforms[j].DrawAt(ScreenManager.SpriteBatch, ScreenManager.ContentManager, new Vector2(this.Platforms[j].Bounds.X, this.Platforms[j].Bounds.Y));
 				}
 			}
-			for (int k = 0; k < 70; k++)
+			for (int k = 0; k < this.Items.Length; k++)
 			{
 				if (this.Items[k] != null && this.Items[k].IsAlive && this.Items[k].IsActive())
 				{
-					this.Items[k].Draw(ScreenManager.SpriteBatch, new Vector2((float)this.Items[k].Bounds.X, (float)this.Items[k].Bounds.Y));
+					this.Items[k].Draw(ScreenManager.SpriteBatch, new Vector2(this.Items[k].Bounds.X, this.Items[k].Bounds.Y));
 				}
 			}
-			for (int l = 0; l < 60; l++)
+			for (int l = 0; l < this.Monsters.Length; l++)
 			{
 				if (this.Monsters[l] != null && this.Monsters[l].IsActive && this.Monsters[l].Moves)
 				{
-					this.Monsters[l].Draw(ScreenManager.SpriteBatch, new Vector2((float)this.Monsters[l].Bounds.X, (float)this.Monsters[l].Bounds.Y));
+					this.Monsters[l].Draw(ScreenManager.SpriteBatch, new Vector2(this.Monsters[l].Bounds.X, this.Monsters[l].Bounds.Y));
 				}
 			}
 			for (int m = 0; m < this.Cannons.Length; m++)
@@ -1344,8 +1344,7 @@ public sealed class GameplayScreen : GameScreen
 				}
 			}
 		}
-		Vector2 avatarScreenPosition = this.Avatar.PhysicsBody().Position;
-		avatarScreenPosition = this.Avatar.PhysicsBody().Position + this.cameraOffset;
+		Vector2 avatarScreenPosition = this.Avatar.PhysicsBody().Position + this.cameraOffset;
 		if (!this.hasEnded)
 		{
 			this.Avatar.DrawAt(ScreenManager.SpriteBatch, gameTime, avatarScreenPosition);
@@ -1370,7 +1369,7 @@ public sealed class GameplayScreen : GameScreen
 			}
 			else
 			{
-				this.moonSprite.DrawAt(ScreenManager.SpriteBatch, Vector2.Lerp(this.moonSprite.LastPosition, ScreenManager.ScreenCenter - new Vector2((float)this.moonSprite.ScaledRect.Width * this.moonSprite.GetScale(), (float)this.moonSprite.ScaledRect.Height * this.moonSprite.GetScale()) / 2f, (float)Math.Ceiling((double)GameplayScreen.Instance.elapsedTime) - GameplayScreen.Instance.elapsedTime));
+				this.moonSprite.DrawAt(ScreenManager.SpriteBatch, Vector2.Lerp(this.moonSprite.LastPosition, ScreenManager.ScreenCenter - new Vector2((float)this.moonSprite.ScaledRect.Width * this.moonSprite.GetScale(), (float)this.moonSprite.ScaledRect.Height * this.moonSprite.GetScale()) / 2f, (float)Math.Ceiling(GameplayScreen.Instance.elapsedTime) - GameplayScreen.Instance.elapsedTime));
 			}
 		}
 		if (!this.hasEnded)
@@ -1445,8 +1444,8 @@ public sealed class GameplayScreen : GameScreen
 	{
 		this.previousMouse = this.currentMouse;
 		this.currentMouse = Mouse.GetState();
-		this.mousePosition.X = (float)this.currentMouse.X;
-		this.mousePosition.Y = (float)this.currentMouse.Y;
+		this.mousePosition.X = this.currentMouse.X;
+		this.mousePosition.Y = this.currentMouse.Y;
 	}
 
 	private void EndGame()
@@ -1481,14 +1480,13 @@ public sealed class GameplayScreen : GameScreen
 			lock (this.Platforms)
 			{
 				Bootstrap.SetShiftCount(Bootstrap.GetShiftCount() + 1);
-				Vector2 shift = new Vector2(0f, (float)distance);
+				Vector2 shift = new Vector2(0f, distance);
 				for (int i = 0; i < this.Platforms.Length; i++)
 				{
 					if (this.Platforms[i] != null && !this.Platforms[i].IsRemoved)
 					{
 						this.Platforms[i].Body.Position = this.Platforms[i].Body.Position + shift;
-						Platform platform = this.Platforms[i];
-						platform.OriginPosition = platform.OriginPosition + shift;
+						this.Platforms[i].OriginPosition = this.Platforms[i].OriginPosition + shift;
 						this.Platforms[i].DrawBounds.Y = this.Platforms[i].DrawBounds.Y + (int)shift.Y;
 						this.Platforms[i].Bounds.Y = this.Platforms[i].Bounds.Y + (int)shift.Y;
 					}
@@ -1505,8 +1503,7 @@ public sealed class GameplayScreen : GameScreen
 					if (this.Items[k] != null)
 					{
 						this.Items[k].Body.Position = this.Items[k].Body.Position + shift;
-						Platform3 monster = this.Items[k];
-						monster.Anchor = monster.Anchor + shift;
+						this.Items[k].Anchor = this.Items[k].Anchor + shift;
 						this.Items[k].Bounds.Y = this.Items[k].Bounds.Y + (int)shift.Y;
 					}
 				}
@@ -1521,7 +1518,7 @@ public sealed class GameplayScreen : GameScreen
 				}
 				this.SpringShoes.StartY += distance;
 				this.spawnHeight = this.spawnHeight + (float)distance;
-				this.Avatar.PhysicsBody().Position = this.Avatar.PhysicsBody().Position + new Vector2(0f, (float)distance);
+				this.Avatar.PhysicsBody().Position = this.Avatar.PhysicsBody().Position + new Vector2(0f, distance);
 				this.playerBody.Position = this.playerBody.Position + shift;
 				this.cameraOffset = this.cameraOffset - shift;
 				this.previousOffset = this.previousOffset - shift;
@@ -1545,7 +1542,7 @@ public sealed class GameplayScreen : GameScreen
 
 	public static Vector2 AngleToVector(float angle)
 	{
-		return new Vector2((float)Math.Cos((double)angle), (float)Math.Sin((double)angle));
+		return new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
 	}
 
 	public static float AngleBetween(Vector2 first, Vector2 second)
@@ -1554,7 +1551,7 @@ public sealed class GameplayScreen : GameScreen
 		Vector3 secondDirection = new Vector3(second.X, second.Y, 0f);
 		firstDirection.Normalize();
 		secondDirection.Normalize();
-		return (float)Math.Acos((double)Vector3.Dot(firstDirection, secondDirection));
+		return (float)Math.Acos(Vector3.Dot(firstDirection, secondDirection));
 	}
 
 	public static int CrossSign(Vector2 first, Vector2 second)

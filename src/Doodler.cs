@@ -24,14 +24,14 @@ public sealed class Doodler
     public bool IsRotated;
     private bool dead;
 
-    private Body courseOfTheBody;
+    private Body physicsBody;
     private float width;
     private float height;
     private float originX;
     private float originY;
 
-    private Geom feetcollider;
-    private Geom bodycollider;
+    private Geom circleGeom;
+    private Geom footGeom;
 
     private Texture2D normalDoodle;
     private Texture2D normalHatDoodle;
@@ -41,13 +41,13 @@ public sealed class Doodler
     private Texture2D backPack;
     private Texture2D[] flame;
 
-    private float bubbleRadius;
+    private float shootAngle;
     private float lastJumpTime;
-    private GameTime bubbleTime;
+    private GameTime lastGameTime;
 
     //ColorDoodler
     Color drawColor = Color.White;
-    public float LaunchHeight = -100;
+    public float LastShotTime = -100;
     public float Scale = 1;
     public bool IsControllable = true;
     public float SpeedScale = 1;
@@ -58,33 +58,33 @@ public sealed class Doodler
     {
         SetDead(false);
         SetLastJumpTime(0);
-        LaunchHeight = -100;
-        SetFrameTextures(new Texture2D[3]);
-        FrameTextures()[0] = Bootstrap.LoadContent<Texture2D>(content, GameplayScreen.ResolveAssetPath("normalFlame/flame1"));
-        FrameTextures()[1] = Bootstrap.LoadContent<Texture2D>(content, GameplayScreen.ResolveAssetPath("normalFlame/flame2"));
-        FrameTextures()[2] = Bootstrap.LoadContent<Texture2D>(content, GameplayScreen.ResolveAssetPath("normalFlame/flame3"));
+        LastShotTime = -100;
+        SetFlameTextures(new Texture2D[3]);
+        FlameTextures()[0] = Bootstrap.LoadContent<Texture2D>(content, GameplayScreen.ResolveAssetPath("normalFlame/flame1"));
+        FlameTextures()[1] = Bootstrap.LoadContent<Texture2D>(content, GameplayScreen.ResolveAssetPath("normalFlame/flame2"));
+        FlameTextures()[2] = Bootstrap.LoadContent<Texture2D>(content, GameplayScreen.ResolveAssetPath("normalFlame/flame3"));
 
         LoadTextures(content);
 
-        SetWidth(UpTexture().Width);
-        SetHeight(UpTexture().Height);
+        SetWidth(NormalDoodleTexture().Width);
+        SetHeight(NormalDoodleTexture().Height);
 
-        SetOriginX(UpTexture().Width / 2);
-        SetOriginY(UpTexture().Height / 2);
+        SetOriginX(NormalDoodleTexture().Width / 2);
+        SetOriginY(NormalDoodleTexture().Height / 2);
 
         SetPhysicsBody(BodyFactory.Instance.CreateRectangleBody(Width(), Height(), 2f));
-        this.courseOfTheBody.Position = position;
-        this.courseOfTheBody.IsStatic = false;
-        this.courseOfTheBody.Rotation = TargetRotation;
+        this.physicsBody.Position = position;
+        this.physicsBody.IsStatic = false;
+        this.physicsBody.Rotation = TargetRotation;
 
-        SetCircleGeom(GeomFactory.Instance.CreateCircleGeom(this.courseOfTheBody, 14.5f, 15, Vector2.Zero, 0));
-        SetFootGeom(GeomFactory.Instance.CreateRectangleGeom(this.courseOfTheBody, 24, 4, new Vector2(0, OriginY()), 0));
+        SetCircleGeom(GeomFactory.Instance.CreateCircleGeom(this.physicsBody, 14.5f, 15, Vector2.Zero, 0));
+        SetFootGeom(GeomFactory.Instance.CreateRectangleGeom(this.physicsBody, 24, 4, new Vector2(0, OriginY()), 0));
         CircleGeom().FrictionCoefficient = 0;
         FootGeom().FrictionCoefficient = 0;
-        this.courseOfTheBody.RotationalDragCoefficient = 0;
+        this.physicsBody.RotationalDragCoefficient = 0;
         CircleGeom().CollisionGroup = 1;
         FootGeom().CollisionGroup = 2;
-        Bootstrap.Physics.Add(this.courseOfTheBody);
+        Bootstrap.Physics.Add(this.physicsBody);
         Bootstrap.Physics.Add(CircleGeom());
         Bootstrap.Physics.Add(FootGeom());
 
@@ -104,12 +104,12 @@ public sealed class Doodler
 
     public Body PhysicsBody()
     {
-        return this.courseOfTheBody;
+        return this.physicsBody;
     }
 
     public void SetPhysicsBody(Body value)
     {
-        courseOfTheBody = value;
+        physicsBody = value;
     }
 
     public float Width()
@@ -154,95 +154,95 @@ public sealed class Doodler
 
     public Geom CircleGeom()
     {
-        return this.feetcollider;
+        return this.circleGeom;
     }
 
     public void SetCircleGeom(Geom value)
     {
-        this.feetcollider = value;
+        this.circleGeom = value;
     }
 
     public Geom FootGeom()
     {
-        return this.bodycollider;
+        return this.footGeom;
     }
 
     public void SetFootGeom(Geom value)
     {
-        this.bodycollider = value;
+        this.footGeom = value;
     }
 
-    public Texture2D PropellerTexture()
+    public Texture2D JetPackOffTexture()
     {
         return this.jetPackOff;
     }
 
-    public void SetPropellerTexture(Texture2D value)
+    public void SetJetPackOffTexture(Texture2D value)
     {
         jetPackOff = value;
     }
 
-    public Texture2D HitDownTexture()
+    public Texture2D SuperDoodleTexture()
     {
         return this.superDoodle;
     }
 
-    public void SetHitDownTexture(Texture2D value)
+    public void SetSuperDoodleTexture(Texture2D value)
     {
         superDoodle = value;
     }
 
-    public Texture2D HitUpTexture()
+    public Texture2D SuperHatDoodleTexture()
     {
         return this.superHatDoodle;
     }
 
-    public void SetHitUpTexture(Texture2D value)
+    public void SetSuperHatDoodleTexture(Texture2D value)
     {
         superHatDoodle = value;
     }
 
-    public Texture2D UpTexture()
+    public Texture2D NormalDoodleTexture()
     {
         return this.normalDoodle;
     }
 
-    public void SetUpTexture(Texture2D value)
+    public void SetNormalDoodleTexture(Texture2D value)
     {
         normalDoodle = value;
     }
 
-    public Texture2D DownTexture()
+    public Texture2D NormalHatDoodleTexture()
     {
         return this.normalHatDoodle;
     }
 
-    public void SetDownTexture(Texture2D value)
+    public void SetNormalHatDoodleTexture(Texture2D value)
     {
         normalHatDoodle = value;
     }
 
-    public Texture2D OogaTexture()
+    public Texture2D BackPackTexture()
     {
         return this.backPack;
     }
 
-    public void SetOogaTexture(Texture2D value)
+    public void SetBackPackTexture(Texture2D value)
     {
         backPack = value;
     }
 
-    public Texture2D[] FrameTextures()
+    public Texture2D[] FlameTextures()
     {
         return this.flame;
     }
 
-    public void SetFrameTextures(Texture2D[] value)
+    public void SetFlameTextures(Texture2D[] value)
     {
         flame = value;
     }
 
-    #region Bubble Helper
+    #region Jump and Shot Helper
     public float LastJumpTime()
     {
         return lastJumpTime;
@@ -253,24 +253,24 @@ public sealed class Doodler
         lastJumpTime = value;
     }
 
-    public float PropellerAngle()
+    public float ShootAngle()
     {
-        return bubbleRadius;
+        return shootAngle;
     }
 
-    public void SetPropellerAngle(float value)
+    public void SetShootAngle(float value)
     {
-        bubbleRadius = value;
+        shootAngle = value;
     }
 
     public GameTime LastGameTime()
     {
-        return bubbleTime;
+        return lastGameTime;
     }
 
     public void SetLastGameTime(GameTime value)
     {
-        bubbleTime = value;
+        lastGameTime = value;
     }
     #endregion
 
@@ -293,15 +293,15 @@ public sealed class Doodler
     #region Math helper
     public static float LerpAngle(float to, float from, float lerpV)
     {
-        var num = from - to;
+        var difference = from - to;
 
-        if (num > MathHelper.Pi)
-            return MathHelper.WrapAngle(to - (MathHelper.TwoPi - num) * lerpV);
+        if (difference > MathHelper.Pi)
+            return MathHelper.WrapAngle(to - (MathHelper.TwoPi - difference) * lerpV);
 
-        if (num < -MathHelper.Pi)
-            return MathHelper.WrapAngle(to + (MathHelper.TwoPi + num) * lerpV);
+        if (difference < -MathHelper.Pi)
+            return MathHelper.WrapAngle(to + (MathHelper.TwoPi + difference) * lerpV);
 
-        return to + num * lerpV;
+        return to + difference * lerpV;
     }
 
     public bool IsFlying()
@@ -319,36 +319,36 @@ public sealed class Doodler
     public void Update(GameTime elapsed)
     {
         float lerp = (float)elapsed.ElapsedGameTime.TotalSeconds * 3f;
-        courseOfTheBody.Rotation = Vector2.Lerp(new Vector2(courseOfTheBody.Rotation, 0), new Vector2(TargetRotation, 0), lerp).X;
+        physicsBody.Rotation = Vector2.Lerp(new Vector2(physicsBody.Rotation, 0), new Vector2(TargetRotation, 0), lerp).X;
 
-        if (courseOfTheBody.LinearVelocity.Y > 520)
+        if (physicsBody.LinearVelocity.Y > 520)
         {
             if (!IsDead())
-                courseOfTheBody.LinearVelocity.Y = 520;
-            else if (courseOfTheBody.LinearVelocity.Y > 600)
-                courseOfTheBody.LinearVelocity.Y = 600;
+                physicsBody.LinearVelocity.Y = 520;
+            else if (physicsBody.LinearVelocity.Y > 600)
+                physicsBody.LinearVelocity.Y = 600;
         }
 
-        if (courseOfTheBody.LinearVelocity.X > 700)
+        if (physicsBody.LinearVelocity.X > 700)
         {
-            courseOfTheBody.LinearVelocity.X = 700;
+            physicsBody.LinearVelocity.X = 700;
         }
         else
-            if (courseOfTheBody.LinearVelocity.X < -700)
+            if (physicsBody.LinearVelocity.X < -700)
             {
-                courseOfTheBody.LinearVelocity.X = -700;
+                physicsBody.LinearVelocity.X = -700;
             }
 
-        if (courseOfTheBody.Position.X < -(UpTexture().Width / 4))
+        if (physicsBody.Position.X < -(NormalDoodleTexture().Width / 4))
         {
-            courseOfTheBody.Position = new Vector2(319, courseOfTheBody.Position.Y);
+            physicsBody.Position = new Vector2(319, physicsBody.Position.Y);
             GameplayScreen.Instance.mouseLeftEdge = false;
             GameplayScreen.Instance.mouseRightEdge = false;
         }
 
-        if (courseOfTheBody.Position.X > 320 + (UpTexture().Width / 4))
+        if (physicsBody.Position.X > 320 + (NormalDoodleTexture().Width / 4))
         {
-            courseOfTheBody.Position = new Vector2(1, courseOfTheBody.Position.Y);
+            physicsBody.Position = new Vector2(1, physicsBody.Position.Y);
             GameplayScreen.Instance.mouseLeftEdge = false;
             GameplayScreen.Instance.mouseRightEdge = false;
         }
@@ -358,7 +358,7 @@ public sealed class Doodler
     #region Draw
     public void Draw(SpriteBatch spriteBatch, GameTime elapsed)
     {
-        DrawAt(spriteBatch, elapsed, new Vector2((int)(courseOfTheBody.Position.X - OriginX()), (int)(courseOfTheBody.Position.Y - OriginY())));
+        DrawAt(spriteBatch, elapsed, new Vector2((int)(physicsBody.Position.X - OriginX()), (int)(physicsBody.Position.Y - OriginY())));
     }
 
     public void DrawAt(SpriteBatch spriteBatch, GameTime elapsed, Vector2 Position)
@@ -370,25 +370,25 @@ public sealed class Doodler
         DrawPosition = Position;
 
         #region Animation Helper
-        IsRotated = !(courseOfTheBody.Rotation < 0.1) && !(MathHelper.TwoPi - courseOfTheBody.Rotation < 0.1);
+        IsRotated = !(physicsBody.Rotation < 0.1) && !(MathHelper.TwoPi - physicsBody.Rotation < 0.1);
         #endregion
 
         #region Draw to View
-        if ((float)GameplayScreen.Instance.elapsedTime - LaunchHeight > 0.75f || IsDead() || IsRotated || IsFlying())
+        if (GameplayScreen.Instance.elapsedTime - LastShotTime > 0.75f || IsDead() || IsRotated || IsFlying())
         {
             #region Draw the Normal and Super Doodler
             #region Facing - Right
-            if (courseOfTheBody.LinearVelocity.X > 0)
+            if (physicsBody.LinearVelocity.X > 0)
             {
                 #region Falling
-                if (courseOfTheBody.LinearVelocity.Y > -250.0f)
+                if (physicsBody.LinearVelocity.Y > -250.0f)
                 {
                     spriteBatch.Draw(
-                        UpTexture(),
+                        NormalDoodleTexture(),
                         Position,
                         null,
                         drawColor,
-                        courseOfTheBody.Rotation,
+                        physicsBody.Rotation,
                         new Vector2(OriginX(), OriginY()),
                         Scale,
                         SpriteEffects.None,
@@ -400,11 +400,11 @@ public sealed class Doodler
                 else
                 {
                     spriteBatch.Draw(
-                        DownTexture(),
+                        NormalHatDoodleTexture(),
                         Position,
                         null,
                         drawColor,
-                        courseOfTheBody.Rotation,
+                        physicsBody.Rotation,
                         new Vector2(OriginX(), OriginY()),
                         Scale,
                         SpriteEffects.None,
@@ -418,14 +418,14 @@ public sealed class Doodler
             else
             {
                 #region Falling
-                if (courseOfTheBody.LinearVelocity.Y > -250.0f)
+                if (physicsBody.LinearVelocity.Y > -250.0f)
                 {
                     spriteBatch.Draw(
-                        UpTexture(),
+                        NormalDoodleTexture(),
                         Position,
                         null,
                         drawColor,
-                        courseOfTheBody.Rotation,
+                        physicsBody.Rotation,
                         new Vector2(OriginX(), OriginY()),
                         Scale,
                         SpriteEffects.FlipHorizontally,
@@ -437,11 +437,11 @@ public sealed class Doodler
                 else
                 {
                     spriteBatch.Draw(
-                        DownTexture(),
+                        NormalHatDoodleTexture(),
                         Position,
                         null,
                         drawColor,
-                        courseOfTheBody.Rotation,
+                        physicsBody.Rotation,
                         new Vector2(OriginX(), OriginY()),
                         Scale,
                         SpriteEffects.FlipHorizontally,
@@ -456,14 +456,14 @@ public sealed class Doodler
         {
             #region Draw the Normal and Super Doodler while It's New Born Super Doodler
             #region Falling
-            if (courseOfTheBody.LinearVelocity.Y > -250.0f)
+            if (physicsBody.LinearVelocity.Y > -250.0f)
             {
                 spriteBatch.Draw(
-                    HitUpTexture(),
+                    SuperHatDoodleTexture(),
                     Position,
                     null,
                     drawColor,
-                    courseOfTheBody.Rotation,
+                    physicsBody.Rotation,
                     new Vector2(OriginX(), OriginY()),
                     Scale,
                     SpriteEffects.None,
@@ -475,11 +475,11 @@ public sealed class Doodler
             else
             {
                 spriteBatch.Draw(
-                    HitDownTexture(),
+                    SuperDoodleTexture(),
                     Position,
                     null,
                     drawColor,
-                    courseOfTheBody.Rotation,
+                    physicsBody.Rotation,
                     new Vector2(OriginX(), OriginY()),
                     Scale,
                     SpriteEffects.None,
@@ -489,16 +489,16 @@ public sealed class Doodler
 
             #region Ballon Drawer For Super Doodle
             spriteBatch.Draw(
-                PropellerTexture(),
+                JetPackOffTexture(),
                 new Rectangle(
                     (int)Position.X,
                     (int)(Position.Y + 1),
-                    PropellerTexture().Width,
-                    PropellerTexture().Height),
+                    JetPackOffTexture().Width,
+                    JetPackOffTexture().Height),
                 null,
                 drawColor,
-                PropellerAngle(),
-                new Vector2(PropellerTexture().Width / 2, PropellerTexture().Height / 2),
+                ShootAngle(),
+                new Vector2(JetPackOffTexture().Width / 2, JetPackOffTexture().Height / 2),
                 SpriteEffects.None,
                 0);
             #endregion
@@ -509,9 +509,9 @@ public sealed class Doodler
         #region Draw the Jetpack Top of the Doodler
         if (IsDead())
         {
-            if (OogaTexture() != null)
-                SetUpTexture(OogaTexture());
-            if (FrameIndex > FrameTextures().Length)
+            if (BackPackTexture() != null)
+                SetNormalDoodleTexture(BackPackTexture());
+            if (FrameIndex > FlameTextures().Length)
             {
                 FrameIndex = 0;
             }
@@ -522,17 +522,17 @@ public sealed class Doodler
             {
                 FrameDelay = 5;
                 FrameIndex++;
-                if (FrameIndex >= FrameTextures().Length)
+                if (FrameIndex >= FlameTextures().Length)
                 {
                     FrameIndex = 0;
                 }
             }
             spriteBatch.Draw(
-                FrameTextures()[FrameIndex],
+                FlameTextures()[FrameIndex],
                 Position + new Vector2(5, 0),
                 null,
                 Color.White,
-                courseOfTheBody.Rotation,
+                physicsBody.Rotation,
                 new Vector2(OriginX(), OriginY()),
                 Scale,
                 SpriteEffects.None,
@@ -587,7 +587,7 @@ public sealed class Doodler
             return;
 
         const double radians = MathHelper.TwoPi;
-        if (courseOfTheBody.Rotation >= 0.1 && radians - courseOfTheBody.Rotation >= 0.1)
+        if (physicsBody.Rotation >= 0.1 && radians - physicsBody.Rotation >= 0.1)
             return;
 
         #region AI Sounds Available
@@ -628,17 +628,17 @@ public sealed class Doodler
         #endregion
 
         #region Needed calc
-        LaunchHeight = (float)GameplayScreen.Instance.elapsedTime;
-        SetPropellerAngle((float)(-(270f - Angle) * Math.PI / 180));
+        LastShotTime = GameplayScreen.Instance.elapsedTime;
+        SetShootAngle((float)(-(270f - Angle) * Math.PI / 180));
         Angle = (float)(Angle * Math.PI / 180);
 
-        if (GameplayScreen.Instance.Cannons[(int)GameplayScreen.Instance.spawnCounter] != null)
+        if (GameplayScreen.Instance.Cannons[GameplayScreen.Instance.spawnCounter] != null)
         {
-            GameplayScreen.Instance.Cannons[(int)GameplayScreen.Instance.spawnCounter].Release(GameplayScreen.Instance.spawnCounter);
+            GameplayScreen.Instance.Cannons[GameplayScreen.Instance.spawnCounter].Release(GameplayScreen.Instance.spawnCounter);
         }
 
-        Vector2 position = courseOfTheBody.Position + GameplayScreen.AngleToVector(Angle) * new Vector2(20, 20);
-        GameplayScreen.Instance.Cannons[(int)GameplayScreen.Instance.spawnCounter] = new Cannon(GameplayScreen.Instance.spawnCounter, position, content, Angle);
+        Vector2 position = physicsBody.Position + GameplayScreen.AngleToVector(Angle) * new Vector2(20, 20);
+        GameplayScreen.Instance.Cannons[GameplayScreen.Instance.spawnCounter] = new Cannon(GameplayScreen.Instance.spawnCounter, position, content, Angle);
         GameplayScreen.Instance.spawnCounter++;
 
         if (GameplayScreen.Instance.spawnCounter >= GameplayScreen.Instance.Cannons.Length)

@@ -110,10 +110,10 @@ public sealed class Platform
                 }
             case "normal_break.png":
                 {
-                    int g;
-                    g = (Bootstrap.GetShiftCount() * 2);
-                    if (g > 6) g = 6;
-                    stage = GameplayScreen.Rng.Next(5, 10) + g;
+                    int speedBonus;
+                    speedBonus = (Bootstrap.GetShiftCount() * 2);
+                    if (speedBonus > 6) speedBonus = 6;
+                    stage = GameplayScreen.Rng.Next(5, 10) + speedBonus;
                     frameNames = "normal_break.png".Split('|');
                     break;
                 }
@@ -516,27 +516,26 @@ public sealed class Platform
 
 
     // 平台碰撞响应。
-    public bool HandleCollision(Geom a, Geom d, ContactList e)
+    public bool HandleCollision(Geom geom1, Geom geom2, ContactList contactList)
     {
 
         if (CanCollide == false)
         {
             return false;
         }
-        if (d.CollisionGroup == 7) //触碰怪物时
+        if (geom2.CollisionGroup == 7) //触碰怪物时
         {
             return true;
         }
-        if (d.CollisionGroup == 4) //触碰负分盒子时
+        if (geom2.CollisionGroup == 4) //触碰负分盒子时
         {
             return true;
         }
-        if (d.CollisionGroup != 2 || GameplayScreen.Instance.Avatar.IsDead() || d.Body.LinearVelocity.Y < 0f) //忽略道具、主角状态、已经上升时
+        if (geom2.CollisionGroup != 2 || GameplayScreen.Instance.Avatar.IsDead() || geom2.Body.LinearVelocity.Y < 0f) //忽略道具、主角状态、已经上升时
         {
             return false;
         }
 
-        GameplayScreen.Instance.Avatar.LastGameTime();
         if ((GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.LastJumpTime()) <= 0.5f)
         {
             return false;
@@ -547,23 +546,23 @@ public sealed class Platform
             return false;
         }
 
-        Platform op = GameplayScreen.Instance.Platforms[Convert.ToInt32(a.Tag)];
+        Platform platform = GameplayScreen.Instance.Platforms[Convert.ToInt32(geom1.Tag)];
 
-        op.HitCount++;
+        platform.HitCount++;
 
-        if (GameplayScreen.Instance.Platforms[Convert.ToInt32(a.Tag)].IsEnabled() == false)
+        if (GameplayScreen.Instance.Platforms[Convert.ToInt32(geom1.Tag)].IsEnabled() == false)
         {
             return false;
         }
 
         GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
-        d.Body.ClearForce();
+        geom2.Body.ClearForce();
 
         if (Impulse.Y == 0)
         {
             Impulse = new Vector2(Impulse.X, -1050f);
         }
-        d.Body.ApplyImpulse(new Vector2(0f, Impulse.Y - d.Body.Mass * d.Body.LinearVelocity.Y));
+        geom2.Body.ApplyImpulse(new Vector2(0f, Impulse.Y - geom2.Body.Mass * geom2.Body.LinearVelocity.Y));
 
         GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
 
@@ -573,7 +572,7 @@ public sealed class Platform
 
         return false;
 
-    } // bool HandleCollision(Geom a, Geom d, ContactList e)//平台碰撞响应。
+    } // bool HandleCollision(Geom geom1, Geom geom2, ContactList contactList)//平台碰撞响应。
 
     //! ====  方法定义完毕  ====
 

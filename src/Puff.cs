@@ -17,11 +17,11 @@ public sealed class Puff
 
 
     // 新建道具包。
-    public Puff(ContentManager a)
+    public Puff(ContentManager contentManager)
     {
 
-        content = a;
-        LoadTexture(a);
+        content = contentManager;
+        LoadTexture(contentManager);
 
         frameRects = new Rectangle[3];
         int w = texture.Width / frameRects.Length;
@@ -30,7 +30,7 @@ public sealed class Puff
             frameRects[i] = new Rectangle(i * w, 0, w, texture.Height);
         }
 
-    } // Puff(ContentManager a) //新建道具包。
+    } // Puff(ContentManager contentManager) //新建道具包。
 
 
     // 开始收集道具！
@@ -54,24 +54,24 @@ public sealed class Puff
 
 
     // 把主角的道具包的贴图写入动态内存
-    public void LoadTexture(ContentManager a)
+    public void LoadTexture(ContentManager contentManager)
     {
 
-        texture = Bootstrap.LoadContent<Texture2D>(a, GameplayScreen.ResolveAssetPath("Pouch.png"));
+        texture = Bootstrap.LoadContent<Texture2D>(contentManager, GameplayScreen.ResolveAssetPath("Pouch.png"));
 
-    } // void LoadTexture(ContentManager a) //把主角的道具包的贴图写入动态内存
+    } // void LoadTexture(ContentManager contentManager) //把主角的道具包的贴图写入动态内存
 
 
     // 绘制道具包。
-    public void Draw(SpriteBatch a)
+    public void Draw(SpriteBatch spriteBatch)
     {
         if (IsRunning == false)
         {
             return;
         }
 
-        float f = GameplayScreen.Instance.elapsedTime - StartTime;
-        if (f > 10)
+        float elapsed = GameplayScreen.Instance.elapsedTime - StartTime;
+        if (elapsed > 10)
         {
             Stop();
         }
@@ -86,14 +86,14 @@ public sealed class Puff
             Frame = toggle * 2;
         }
 
-        if (10 - f < 1.0)
+        if (10 - elapsed < 1.0)
         {
             if (GameplayScreen.Rng.NextDouble() > 0.3)
             {
                 return;
             }
         }
-        else if (10 - f < 2.0 && GameplayScreen.Rng.NextDouble() > 0.6)
+        else if (10 - elapsed < 2.0 && GameplayScreen.Rng.NextDouble() > 0.6)
         {
             return;
         }
@@ -101,14 +101,14 @@ public sealed class Puff
         if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X > 0f)
         {
             Position = GameplayScreen.Instance.Avatar.DrawPosition + new Vector2(3f, 6f);
-            a.Draw(texture, Position, frameRects[Frame], Color.White, 0f, new Vector2(Convert.ToSingle(frameRects[0].Center.X), Convert.ToSingle(frameRects[0].Center.Y)), 1f, SpriteEffects.None, 0f);
+            spriteBatch.Draw(texture, Position, frameRects[Frame], Color.White, 0f, new Vector2(frameRects[0].Center.X, frameRects[0].Center.Y), 1f, SpriteEffects.None, 0f);
         }
         else
         {
             Position = GameplayScreen.Instance.Avatar.DrawPosition + new Vector2(-3f, 6f);
-            a.Draw(texture, Position, frameRects[Frame], Color.White, 0f, new Vector2(Convert.ToSingle(frameRects[0].Center.X), Convert.ToSingle(frameRects[0].Center.Y)), 1f, SpriteEffects.None, 0f);
+            spriteBatch.Draw(texture, Position, frameRects[Frame], Color.White, 0f, new Vector2(frameRects[0].Center.X, frameRects[0].Center.Y), 1f, SpriteEffects.None, 0f);
         }
 
-    } // void Draw(SpriteBatch a) //绘制道具包。
+    } // void Draw(SpriteBatch spriteBatch) //绘制道具包。
 
 }

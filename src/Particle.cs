@@ -17,23 +17,23 @@ public sealed class Particle
 
     public float Lifetime = 0.3f;
 
-    Color c = Color.White;
+    Color color = Color.White;
     float velocity = 3.0f;
-    float s = 1.0f;
+    float scale = 1.0f;
 
-    public Particle(Texture2D _texture, Vector2 _pos)
-        : this(_texture, _pos, 0.3f)
+    public Particle(Texture2D texture, Vector2 position)
+        : this(texture, position, 0.3f)
     {
     }
 
-    public Particle(Texture2D _texture, Vector2 _pos, float _scale)
+    public Particle(Texture2D texture, Vector2 position, float lifetime)
     {
         velocity = GameplayScreen.Rng.Next(20, 30) / 10.0f;
-        pointTexture = _texture;
-        TargetPosition = _pos;
-        DisplayPosition = _pos;
-        Lifetime = _scale;
-        s = (float)GameplayScreen.Rng.Next(3, 10) / 10.0f;
+        pointTexture = texture;
+        TargetPosition = position;
+        DisplayPosition = position;
+        Lifetime = lifetime;
+        scale = GameplayScreen.Rng.Next(3, 10) / 10.0f;
     }
 
     public void Update(GameTime gameTime)
@@ -48,23 +48,23 @@ public sealed class Particle
         if (Age > Lifetime / 3f * 2f)
         {
             float alpha = Age < Lifetime ? (Lifetime - Age) / (Lifetime / 3f) * 255f : 0f;
-            if (alpha < 254) c.A = (byte)alpha;
+            if (alpha < 254) color.A = (byte)alpha;
         }
         Tick++;
     }
 
-    public void Draw(SpriteBatch sb, GameTime gameTime)
+    public void Draw(SpriteBatch spriteBatch, GameTime gameTime)
     {
         float delta = (float)gameTime.ElapsedGameTime.TotalSeconds;
         Vector2 lerp = Vector2.Lerp(DisplayPosition, TargetPosition, 4.0f * delta);
-        sb.Draw(
+        spriteBatch.Draw(
                 pointTexture,
                 lerp,
                 null,
-                c,
+                color,
                 0,
                 Vector2.Zero,
-                s,
+                scale,
                 SpriteEffects.None,
                 0
             );

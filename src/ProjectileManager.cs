@@ -15,13 +15,13 @@ public sealed class ProjectileManager
     ContentManager content;
 
     //represents the texture of one projectile
-    Texture2D eggFreeze;
+    Texture2D particleTexture;
 
     //represents the list of projectiles
     List<Particle> particleList = new List<Particle>();
 
     //I don't even use it.
-    Random rnd_pos = new Random();
+    Random random = new Random();
 
     //time between each spawn
     TimeSpan spawnTime = TimeSpan.FromSeconds(0.5);
@@ -29,11 +29,11 @@ public sealed class ProjectileManager
     /// <summary>
     /// Constructor
     /// </summary>
-    /// <param name="_content">content manager from the game component that initializes this class</param>
-    public ProjectileManager(ContentManager _content)
+    /// <param name="contentManager">content manager from the game component that initializes this class</param>
+    public ProjectileManager(ContentManager contentManager)
     {
-        content = _content;
-        eggFreeze = Bootstrap.LoadContent<Texture2D>(content, @"sprites/eggFreeze");
+        content = contentManager;
+        particleTexture = Bootstrap.LoadContent<Texture2D>(content, @"sprites/eggFreeze");
     }
 
     /// <summary>
@@ -41,23 +41,23 @@ public sealed class ProjectileManager
     /// </summary>
     public void SpawnProjectile()
     {
-        Particle dust = new Particle(eggFreeze, GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0, 20));
+        Particle dust = new Particle(particleTexture, GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0, 20));
         particleList.Add(dust);
     }
 
     /// <summary>
     /// Spawn a new projectile at a specific location.
     /// </summary>
-    /// <param name="_render_depth">location on z-axis to spawn the projectile</param>
-    /// <param name="_spawnLocation">location to spawn the projectile, zero spawns it above the avatar</param>
-    public void SpawnProjectileAt(float _render_depth, Vector2 _spawnLocation)
+    /// <param name="lifetime">lifetime of the projectile in seconds</param>
+    /// <param name="spawnLocation">location to spawn the projectile, zero spawns it above the avatar</param>
+    public void SpawnProjectileAt(float lifetime, Vector2 spawnLocation)
     {
-        if (_spawnLocation == Vector2.Zero)
+        if (spawnLocation == Vector2.Zero)
         {
-            _spawnLocation = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0, 20);
+            spawnLocation = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0, 20);
         }
 
-        Particle dust = new Particle(eggFreeze, _spawnLocation, _render_depth);
+        Particle dust = new Particle(particleTexture, spawnLocation, lifetime);
         particleList.Add(dust);
     }
 

@@ -24,7 +24,7 @@ public sealed class Platform2
     }
     public void Update(GameTime Time)
     {
-        bool flag = false;
+        bool swaysSideways = false;
         this.gameTime = Time;
         if (this.Variant == null)
         {
@@ -34,13 +34,13 @@ public sealed class Platform2
         {
             if (this.IsEnabled())
             {
-                Vector2 v = this.GetOrbitOffset(this.Phase) + this.HomePosition;
+                Vector2 orbitPosition = this.GetOrbitOffset(this.Phase) + this.HomePosition;
                 this.Phase += 0.002f;
                 if (this.Phase > 0.99f)
                 {
                     this.Phase = 0f;
                 }
-                this.Body.Position = v;
+                this.Body.Position = orbitPosition;
             }
             if (this.Direction++ > 0)
             {
@@ -97,19 +97,19 @@ public sealed class Platform2
         }
         else if (this.Variant == StringTable.Get(351359606) || this.Variant == StringTable.Get(351363515) || this.Variant == StringTable.Get(351359599))
         {
-            flag = true;
+            swaysSideways = true;
         }
         else if (this.Variant.ToUpper().StartsWith(StringTable.Get(351363406)))
         {
             if (this.IsEnabled())
             {
-                Vector2 v = this.GetOrbitOffset(this.Phase) / 4f + this.HomePosition;
+                Vector2 orbitPosition = this.GetOrbitOffset(this.Phase) / 4f + this.HomePosition;
                 this.Phase += 0.01f;
                 if (this.Phase > 0.99f)
                 {
                     this.Phase = 0f;
                 }
-                this.Body.Position = v;
+                this.Body.Position = orbitPosition;
             }
             this.Direction++;
             this.FrameIndex = (int)(Math.Abs(this.Direction) / 2.5);
@@ -120,9 +120,9 @@ public sealed class Platform2
         }
         else if (this.Variant.ToUpper().StartsWith(StringTable.Get(351363396)) && this.IsEnabled() && this.Body.IsStatic && this.Moves)
         {
-            Vector2 v = new Vector2(this.Body.Position.X, this.Body.Position.Y);
-            Vector2 v2 = new Vector2(this.Body.Position.X, this.Body.Position.Y + this.SpriteHeight * 2f);
-            List<FarseerGames.FarseerPhysics.Collisions.GeomPointPair> list = FarseerGames.FarseerPhysics.Collisions.RayHelper.LineSegmentAllGeomsIntersect(ref v, ref v2, Bootstrap.Physics, true);
+            Vector2 rayStart = new Vector2(this.Body.Position.X, this.Body.Position.Y);
+            Vector2 rayEnd = new Vector2(this.Body.Position.X, this.Body.Position.Y + this.SpriteHeight * 2f);
+            List<FarseerGames.FarseerPhysics.Collisions.GeomPointPair> list = FarseerGames.FarseerPhysics.Collisions.RayHelper.LineSegmentAllGeomsIntersect(ref rayStart, ref rayEnd, Bootstrap.Physics, true);
             foreach (FarseerGames.FarseerPhysics.Collisions.GeomPointPair geomPointPair in list)
             {
                 if (!geomPointPair.Geom.Body.IsDisposed && geomPointPair.Geom.Tag != null && geomPointPair.Geom.CollisionGroup == 5)
@@ -137,10 +137,10 @@ public sealed class Platform2
             }
             if (this.Body.IsStatic)
             {
-                flag = true;
+                swaysSideways = true;
             }
         }
-        if (flag && this.IsEnabled())
+        if (swaysSideways && this.IsEnabled())
         {
             if (this.Direction == 0)
             {
@@ -191,36 +191,36 @@ public sealed class Platform2
                 this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363515)));
                 this.HitWidth = 31f;
                 this.HitHeight = 47f;
-                this.SpriteWidth = (float)this.Textures[0].Width;
-                this.SpriteHeight = (float)this.Textures[0].Height;
+                this.SpriteWidth = this.Textures[0].Width;
+                this.SpriteHeight = this.Textures[0].Height;
             }
             else if (key == StringTable.Get(351359606))
             {
                 this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.Get(351359606))));
                 this.HitWidth = 33f;
                 this.HitHeight = 21f;
-                this.SpriteWidth = (float)this.Textures[0].Width;
-                this.SpriteHeight = (float)this.Textures[0].Height;
+                this.SpriteWidth = this.Textures[0].Width;
+                this.SpriteHeight = this.Textures[0].Height;
             }
             else if (key == StringTable.Get(351359588))
             {
                 this.Direction = GameplayScreen.Rng.Next(2);
-                Position.X = (float)GameplayScreen.Rng.Next(80, 240);
+                Position.X = GameplayScreen.Rng.Next(80, 240);
                 this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.Get(351359588))));
                 this.HitWidth = 29f;
                 this.HitHeight = 37f;
-                this.SpriteWidth = (float)this.Textures[0].Width;
-                this.SpriteHeight = (float)this.Textures[0].Height;
+                this.SpriteWidth = this.Textures[0].Width;
+                this.SpriteHeight = this.Textures[0].Height;
             }
             else if (key == StringTable.Get(351359581))
             {
                 if (Bootstrap.GetTheme() == Themes.WorldCup)
                 {
                     this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(string.Concat(StringTable.Get(351363364), Bootstrap.Country))));
-                    this.HitWidth = (float)this.Textures[0].Width * 0.6f;
-                    this.HitHeight = (float)this.Textures[0].Height * 0.8f;
-                    this.SpriteWidth = (float)this.Textures[0].Width;
-                    this.SpriteHeight = (float)this.Textures[0].Height;
+                    this.HitWidth = this.Textures[0].Width * 0.6f;
+                    this.HitHeight = this.Textures[0].Height * 0.8f;
+                    this.SpriteWidth = this.Textures[0].Width;
+                    this.SpriteHeight = this.Textures[0].Height;
                     this.HitsRemaining = 1;
                     this.MaxHits = 1;
                 }
@@ -229,8 +229,8 @@ public sealed class Platform2
                     this.Textures[0] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(GameplayScreen.ThemeVariantName(StringTable.Get(351359581))));
                     this.HitWidth = 51f;
                     this.HitHeight = 44f;
-                    this.SpriteWidth = (float)this.Textures[0].Width;
-                    this.SpriteHeight = (float)this.Textures[0].Height;
+                    this.SpriteWidth = this.Textures[0].Width;
+                    this.SpriteHeight = this.Textures[0].Height;
                     this.HitsRemaining = 2;
                     this.MaxHits = 2;
                 }
@@ -253,8 +253,8 @@ public sealed class Platform2
                 this.Textures[4] = Bootstrap.LoadContent<Texture2D>(Content, GameplayScreen.ResolveAssetPath(StringTable.Get(351363338)));
                 this.HitWidth = 60f;
                 this.HitHeight = 39f;
-                this.SpriteWidth = (float)this.Textures[0].Width;
-                this.SpriteHeight = (float)this.Textures[0].Height;
+                this.SpriteWidth = this.Textures[0].Width;
+                this.SpriteHeight = this.Textures[0].Height;
             }
             else if (key == StringTable.Get(351359768))
             {
@@ -368,15 +368,15 @@ public sealed class Platform2
     }
     public void Draw(SpriteBatch spriteBatch, Vector2 Position)
     {
-        Color c = Color.White;
+        Color tint = Color.White;
         if (this.Variant == StringTable.Get(351363359) || this.Variant == StringTable.Get(351359599) || this.Variant == StringTable.Get(351359581))
         {
-            c = new Color((byte)255, (byte)0, (byte)0, (byte)(255 / this.MaxHits * (this.MaxHits - this.HitsRemaining)));
+            tint = new Color((byte)255, (byte)0, (byte)0, (byte)(255 / this.MaxHits * (this.MaxHits - this.HitsRemaining)));
         }
-        spriteBatch.Draw(this.Textures[this.FrameIndex], Position, new Rectangle?(new Rectangle(0, 0, this.Textures[this.FrameIndex].Width, this.Textures[this.FrameIndex].Height)), Color.White, 0f, new Vector2((float)(this.Textures[this.FrameIndex].Width / 2), (float)(this.Textures[this.FrameIndex].Height / 2)), 1f, this.spriteEffects, 0f);
-        if (c != Color.White)
+        spriteBatch.Draw(this.Textures[this.FrameIndex], Position, new Rectangle(0, 0, this.Textures[this.FrameIndex].Width, this.Textures[this.FrameIndex].Height), Color.White, 0f, new Vector2(this.Textures[this.FrameIndex].Width / 2, this.Textures[this.FrameIndex].Height / 2), 1f, this.spriteEffects, 0f);
+        if (tint != Color.White)
         {
-            spriteBatch.Draw(this.Textures[this.FrameIndex], Position, new Rectangle?(new Rectangle(0, 0, this.Textures[this.FrameIndex].Width, this.Textures[this.FrameIndex].Height)), c, 0f, new Vector2((float)(this.Textures[this.FrameIndex].Width / 2), (float)(this.Textures[this.FrameIndex].Height / 2)), 1f, this.spriteEffects, 0f);
+            spriteBatch.Draw(this.Textures[this.FrameIndex], Position, new Rectangle(0, 0, this.Textures[this.FrameIndex].Width, this.Textures[this.FrameIndex].Height), tint, 0f, new Vector2(this.Textures[this.FrameIndex].Width / 2, this.Textures[this.FrameIndex].Height / 2), 1f, this.spriteEffects, 0f);
         }
     }
     public void AddToWorld()
@@ -441,9 +441,9 @@ public sealed class Platform2
             if (this.Variant == StringTable.Get(351359581) || this.Variant == StringTable.Get(351359581))
             {
                 GameplayScreen.Instance.Avatar.LastGameTime();
-                if ((float)GameplayScreen.Instance.elapsedTime - this.LastShotTime > 0.5f)
+                if (GameplayScreen.Instance.elapsedTime - this.LastShotTime > 0.5f)
                 {
-                    this.LastShotTime = (float)GameplayScreen.Instance.elapsedTime;
+                    this.LastShotTime = GameplayScreen.Instance.elapsedTime;
                     this.ApplyJump(Me, new Vector2(0f, -21f));
                 }
             }
@@ -491,8 +491,7 @@ public sealed class Platform2
     }
     private bool HandleContact(FarseerGames.FarseerPhysics.Collisions.Geom Me, FarseerGames.FarseerPhysics.Collisions.Geom it, FarseerGames.FarseerPhysics.Collisions.ContactList collisionList)
     {
-        string text = this.Variant;
-        if (text == StringTable.Get(351359758) || text == StringTable.Get(351359747))
+        if (this.Variant == StringTable.Get(351359758) || this.Variant == StringTable.Get(351359747))
         {
             if (it.CollisionGroup == 2 && !GameplayScreen.Instance.Avatar.IsDead() || it.CollisionGroup == 3 && GameplayScreen.Instance.SpringShoes.IsActive)
             {
@@ -507,7 +506,7 @@ public sealed class Platform2
             {
                 if (GameplayScreen.Instance.Avatar.Scale >= 1f)
                 {
-                    this.LastBounceTime = (float)GameplayScreen.Instance.elapsedTime;
+                    this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
                 }
                 if (!GameplayScreen.Instance.Avatar.IsDead())
                 {
@@ -533,7 +532,7 @@ public sealed class Platform2
                 }
             }
         }
-        else if (text == StringTable.Get(351359768))
+        else if (this.Variant == StringTable.Get(351359768))
         {
             if (GameplayScreen.Instance.Avatar.IsVulnerable())
             {
@@ -555,12 +554,7 @@ public sealed class Platform2
                     }
                     GameplayScreen.Instance.Avatar.SetDead(true);
                     GameplayScreen.Instance.Avatar.Scale -= 0.015f;
-                    FarseerGames.FarseerPhysics.Dynamics.Body avatarBody = GameplayScreen.Instance.Avatar.PhysicsBody();
-                    Vector2 position = this.Body.Position;
-                    Vector2 position2 = GameplayScreen.Instance.Avatar.PhysicsBody().Position;
-                    Vector2 position3 = this.Body.Position;
-                    TimeSpan elapsedGameTime = this.gameTime.ElapsedGameTime;
-                    avatarBody.LinearVelocity = position - Vector2.Lerp(position2, position3, (float)elapsedGameTime.TotalSeconds * 4f);
+                    GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity = this.Body.Position - Vector2.Lerp(GameplayScreen.Instance.Avatar.PhysicsBody().Position, this.Body.Position, (float)this.gameTime.ElapsedGameTime.TotalSeconds * 4f);
                     GameplayScreen.Instance.Avatar.PhysicsBody().Rotation += 0.1f;
                     GameplayScreen.Instance.Avatar.PhysicsBody().Position = Vector2.Lerp(GameplayScreen.Instance.Avatar.PhysicsBody().Position, this.Body.Position, (float)this.gameTime.ElapsedGameTime.TotalSeconds * 4f);
                 }
@@ -594,12 +588,12 @@ public sealed class Platform2
         if (!GameplayScreen.Instance.Avatar.IsDead() && this.IsEnabled() && it.CollisionGroup == 2 && it.Body.LinearVelocity.Y >= 0f)
         {
             GameplayScreen.Instance.Avatar.LastGameTime();
-            if ((float)GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.LastJumpTime() > 0.5f)
+            if (GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.LastJumpTime() > 0.5f)
             {
-                this.LastBounceTime = (float)GameplayScreen.Instance.elapsedTime;
+                this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
                 this.BounceCount++;
                 this.HasBounced = true;
-                GameplayScreen.Instance.Avatar.SetLastJumpTime((float)GameplayScreen.Instance.elapsedTime);
+                GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
                 this.ApplyJump(it, Speed);
                 GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
                 GameplayScreen.Instance.initialHeight++;
@@ -615,21 +609,21 @@ public sealed class Platform2
     }
     private Vector2 GetOrbitOffset(float SecondNormalized)
     {
-        Vector2 zero = Vector2.Zero;
+        Vector2 offset = Vector2.Zero;
         if (SecondNormalized <= 0.5f)
         {
-            float num = SecondNormalized * 3.14159274f * 4f;
-            zero.X = -42f + (float)(Math.Cos((double)num) * 42.0);
-            zero.Y = (float)Math.Sin((double)num) * 42f;
+            float angle = SecondNormalized * 3.14159274f * 4f;
+            offset.X = -42f + (float)(Math.Cos(angle) * 42.0);
+            offset.Y = (float)Math.Sin(angle) * 42f;
         }
         else
         {
-            float num = (float)((SecondNormalized - 0.5f) * 12.566370614359172);
-            zero.X = 42f - (float)(Math.Cos((double)num) * 42.0);
-            zero.Y = (float)Math.Sin((double)num) * 42f;
+            float angle = (float)((SecondNormalized - 0.5f) * 12.566370614359172);
+            offset.X = 42f - (float)(Math.Cos(angle) * 42.0);
+            offset.Y = (float)Math.Sin(angle) * 42f;
         }
-        zero /= 4f;
-        return zero;
+        offset /= 4f;
+        return offset;
     }
     public int Id;
     private ContentManager content;

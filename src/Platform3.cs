@@ -12,7 +12,7 @@ using FarseerGames.FarseerPhysics.Factories;
 
 public sealed class Platform3
 {
-    public int Kind;
+    public int Id;
 
     ContentManager content;
     public Vector2 Anchor;
@@ -20,8 +20,8 @@ public sealed class Platform3
     public Texture2D[] Textures;
     public int TextureIndex;
     public string KindName;
-    private Platform monster;
-    private bool monsterNotUsable;
+    private Platform carrier;
+    private bool noCarrier;
     public Body Body;
     public Geom Geom;
     public float Width;
@@ -40,9 +40,9 @@ public sealed class Platform3
     public float CarrierOffset;
     private bool collidable;
 
-    public Platform3(int index, ContentManager pContent, string _Type, Vector2 pos)
+    public Platform3(int index, ContentManager pContent, string type, Vector2 pos)
     {
-        Initialize(index, pContent, _Type, pos);
+        Initialize(index, pContent, type, pos);
     }
 
     /// <summary>
@@ -86,10 +86,10 @@ public sealed class Platform3
     /// </summary>
     public void FindSupport()
     {
-        if (monsterNotUsable)
+        if (noCarrier)
             return;
 
-        for (int y = 0; monster == null && y < 31; y++)
+        for (int y = 0; carrier == null && y < 31; y++)
         {
             float position = Body.Position.X + y * 10;
 
@@ -109,17 +109,17 @@ public sealed class Platform3
                                 int index = (int)pair.Geom.Tag;
                                 if (GameplayScreen.Instance.Platforms[index] != null)
                                 {
-                                    if (monster == null)
+                                    if (carrier == null)
                                     {
-                                        monster = GameplayScreen.Instance.Platforms[index];
-                                        CarrierOffset = Anchor.X - monster.Body.Position.X;
+                                        carrier = GameplayScreen.Instance.Platforms[index];
+                                        CarrierOffset = Anchor.X - carrier.Body.Position.X;
                                     }
                                     else
                                     {
-                                        if (monster.OriginPosition.Y < pair.Geom.Body.Position.Y)
+                                        if (carrier.OriginPosition.Y < pair.Geom.Body.Position.Y)
                                         {
-                                            monster = GameplayScreen.Instance.Platforms[index];
-                                            CarrierOffset = Anchor.X - monster.Body.Position.X;
+                                            carrier = GameplayScreen.Instance.Platforms[index];
+                                            CarrierOffset = Anchor.X - carrier.Body.Position.X;
                                         }
                                     }
                                 }
@@ -145,17 +145,17 @@ public sealed class Platform3
                                 int index = (int)pair.Geom.Tag;
                                 if (GameplayScreen.Instance.Platforms[index] != null)
                                 {
-                                    if (monster == null)
+                                    if (carrier == null)
                                     {
-                                        monster = GameplayScreen.Instance.Platforms[index];
-                                        CarrierOffset = Anchor.X - monster.Body.Position.X;
+                                        carrier = GameplayScreen.Instance.Platforms[index];
+                                        CarrierOffset = Anchor.X - carrier.Body.Position.X;
                                     }
                                     else
                                     {
-                                        if (monster.OriginPosition.Y < pair.Geom.Body.Position.Y)
+                                        if (carrier.OriginPosition.Y < pair.Geom.Body.Position.Y)
                                         {
-                                            monster = GameplayScreen.Instance.Platforms[index];
-                                            CarrierOffset = Anchor.X - monster.Body.Position.X;
+                                            carrier = GameplayScreen.Instance.Platforms[index];
+                                            CarrierOffset = Anchor.X - carrier.Body.Position.X;
                                         }
                                     }
                                 }
@@ -170,15 +170,15 @@ public sealed class Platform3
         if (KindName == "Wood")
             return;
         //move along with the platform below.
-        if (monster != null)
+        if (carrier != null)
         {
             if (IsActive() == false)
                 return;
 
-            Body.Position = new Vector2((int)(monster.Body.Position.X + CarrierOffset), Body.Position.Y);
-            Bounds = new Rectangle((int)(monster.Body.Position.X + CarrierOffset),
+            Body.Position = new Vector2((int)(carrier.Body.Position.X + CarrierOffset), Body.Position.Y);
+            Bounds = new Rectangle((int)(carrier.Body.Position.X + CarrierOffset),
                 Bounds.Y, Bounds.Width, Bounds.Height);
-            Anchor = new Vector2((int)(monster.Body.Position.X + CarrierOffset), Anchor.Y);
+            Anchor = new Vector2((int)(carrier.Body.Position.X + CarrierOffset), Anchor.Y);
         }
         else
         {
@@ -191,9 +191,9 @@ public sealed class Platform3
     /// </summary>
     /// <param name="index"></param>
     /// <param name="pContent"></param>
-    /// <param name="_Type"></param>
+    /// <param name="type"></param>
     /// <param name="pos"></param>
-    public void Initialize(int index, ContentManager pContent, string _Type, Vector2 pos)
+    public void Initialize(int index, ContentManager pContent, string type, Vector2 pos)
     {
         content = pContent;
 
@@ -204,17 +204,17 @@ public sealed class Platform3
         Body = null;
         Geom = null;
 
-        Kind = index;
+        Id = index;
         IsRemoved = false;
-        monster = null;
-        monsterNotUsable = false;
+        carrier = null;
+        noCarrier = false;
         SetActive(false);
         PowerUsed = false;
         UseCount = 0;
         TextureIndex = 0;
         IsAlive = true;
         SetCollidable(true);
-        KindName = _Type;
+        KindName = type;
 
         Textures = new Texture2D[3];
 
@@ -264,7 +264,7 @@ public sealed class Platform3
                 Geom = GeomFactory.Instance.CreateRectangleGeom(Body, Width, Height, new Vector2(0, 3), 0);
                 Geom.FrictionCoefficient = 0;
                 Geom.CollisionGroup = 3;
-                Geom.Tag = Kind;
+                Geom.Tag = Id;
                 Geom.IsSensor = true;
                 break;
             case "Wood":
@@ -283,12 +283,12 @@ public sealed class Platform3
                 Geom = GeomFactory.Instance.CreateRectangleGeom(Body, 50, 50, Vector2.Zero, 0);
                 Geom.FrictionCoefficient = 0;
                 Geom.CollisionGroup = 3;
-                Geom.Tag = Kind;
+                Geom.Tag = Id;
                 Geom.IsSensor = true;
 
                 break;
             case "Broken":
-                monsterNotUsable = true;
+                noCarrier = true;
                 Textures[0] = Bootstrap.LoadContent<Texture2D>(content, "Textures/BrokenDoodle");
 
                 Width = 320;
@@ -325,7 +325,7 @@ public sealed class Platform3
             {
                 Geom = GeomFactory.Instance.CreateGeom(Body, Geom);
             }
-            Geom.Tag = Kind;
+            Geom.Tag = Id;
             Anchor = Body.Position;
         }
 
@@ -336,8 +336,8 @@ public sealed class Platform3
     /// Draw the platform when it's on the screen.
     /// </summary>
     /// <param name="spriteBatch"></param>
-    /// <param name="Drawed"></param>
-    public void Draw(SpriteBatch spriteBatch, Vector2 Drawed)
+    /// <param name="position"></param>
+    public void Draw(SpriteBatch spriteBatch, Vector2 position)
     {
         switch (KindName)
         {
@@ -349,13 +349,13 @@ public sealed class Platform3
                 else
                     TextureIndex = 0;
 
-                Drawed = Drawed + new Vector2(0, -3);
+                position = position + new Vector2(0, -3);
                 break;
         }
 
 
 
-        spriteBatch.Draw(Textures[TextureIndex], Drawed - new Vector2(HalfWidth, HalfHeight - Textures[0].Height), new Rectangle(0, 0,
+        spriteBatch.Draw(Textures[TextureIndex], position - new Vector2(HalfWidth, HalfHeight - Textures[0].Height), new Rectangle(0, 0,
             Textures[TextureIndex].Width, Textures[TextureIndex].Height), Microsoft.Xna.Framework.Graphics.Color.White,
             0.0f, new Vector2(0, Textures[TextureIndex].Height),
              1, SpriteEffects.None, 0.0f);
@@ -524,7 +524,7 @@ public sealed class Platform3
                         UseCount++;
                         PowerUsed = true;
                         TextureIndex = 1;
-                        GameplayScreen.Instance.Avatar.SetLastJumpTime((float)GameplayScreen.Instance.elapsedTime);
+                        GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
                         geom2.Body.ClearForce();
                         geom2.Body.ApplyImpulse(new Vector2(0, Velocity.Y - geom2.Body.Mass * geom2.Body.LinearVelocity.Y));
 

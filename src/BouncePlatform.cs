@@ -23,9 +23,9 @@ public sealed class BouncePlatform {
 	public float ImpactTime;
 	public float LastBounceTime;
 	ContentManager content;
-	public BouncePlatform(ContentManager a) {
-		this.content = a;
-		this.LoadContent(a);
+	public BouncePlatform(ContentManager content) {
+		this.content = content;
+		this.LoadContent(content);
 		this.frames = new Rectangle[5];
 		int w = this.texture.Width / this.frames.Length;
 		for (int i = 0; i < this.frames.Length; i++) {
@@ -69,29 +69,29 @@ public sealed class BouncePlatform {
 		AudioManager.PlaySound(this.content, StringTable.Get(351357190));
 		this.IsSpawned = true;
 	}
-	public bool TrackContact(Geom a, Geom d, ContactList e) {
-		if ((d.CollisionGroup == 5 || d.CollisionGroup == 4) && !GameplayScreen.Instance.Avatar.IsDead() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0 && GameplayScreen.Instance.elapsedTime - this.LastBounceTime > 0.1f) {
-			if (d.CollisionGroup == 5 && GameplayScreen.Instance.Platforms[Convert.ToInt32(d.Tag)].Kind == StringTable.Get(351357204)) {
-				GameplayScreen.Instance.Platforms[Convert.ToInt32(d.Tag)].HitCount++;
+	public bool TrackContact(Geom geom, Geom other, ContactList contactList) {
+		if ((other.CollisionGroup == 5 || other.CollisionGroup == 4) && !GameplayScreen.Instance.Avatar.IsDead() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0 && GameplayScreen.Instance.elapsedTime - this.LastBounceTime > 0.1f) {
+			if (other.CollisionGroup == 5 && GameplayScreen.Instance.Platforms[Convert.ToInt32(other.Tag)].Kind == StringTable.Get(351357204)) {
+				GameplayScreen.Instance.Platforms[Convert.ToInt32(other.Tag)].HitCount++;
 			}
 			else {
 				this.PendingBounce = true;
 				this.ImpactTime = GameplayScreen.Instance.elapsedTime;
-				this.ImpactPosition = d.Position;
+				this.ImpactPosition = other.Position;
 			}
 		}
 		return false;
 	}
-	public bool HandleStomp(Geom a, Geom d, ContactList e) {
-		if (d.CollisionGroup == 5) {
+	public bool HandleStomp(Geom geom, Geom other, ContactList contactList) {
+		if (other.CollisionGroup == 5) {
 			if (!GameplayScreen.Instance.Avatar.IsDead() && this.IsActive && GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y >= 0) {
 				GameplayScreen.Instance.Avatar.LastGameTime();
 				if (this.PendingBounce) {
 					this.PendingBounce = false;
-					int i = Convert.ToInt32(d.Tag);
+					int i = Convert.ToInt32(other.Tag);
 					if (GameplayScreen.Instance.Platforms[i].CanCollide && GameplayScreen.Instance.Platforms[i].IsEnabled() && GameplayScreen.Instance.Platforms[i].IsActive && GameplayScreen.Instance.Platforms[i].Kind != StringTable.Get(351357204)) {
 						this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
-						GameplayScreen.Instance.Avatar.SetLastJumpTime((float)GameplayScreen.Instance.elapsedTime);
+						GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
 						GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
 						GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1500 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
 						GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
@@ -102,7 +102,7 @@ public sealed class BouncePlatform {
 				}
 			}
 		}
-		else if (d.CollisionGroup == 4) {
+		else if (other.CollisionGroup == 4) {
 			this.Bounce();
 		}
 		return false;
@@ -112,7 +112,7 @@ public sealed class BouncePlatform {
 			GameplayScreen.Instance.Avatar.LastGameTime();
 			this.PendingBounce = false;
 			this.LastBounceTime = GameplayScreen.Instance.elapsedTime;
-			GameplayScreen.Instance.Avatar.SetLastJumpTime((float)GameplayScreen.Instance.elapsedTime);
+			GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
 			GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
 			GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1000 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
 			GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
@@ -127,14 +127,14 @@ public sealed class BouncePlatform {
 		this.Body.Dispose();
 		Bootstrap.Physics.Remove(this.Body);
 	}
-	public void LoadContent(ContentManager a) {
-		this.texture = Bootstrap.LoadContent<Texture2D>(a, GameplayScreen.ResolveAssetPath(StringTable.Get(351357190)));
+	public void LoadContent(ContentManager content) {
+		this.texture = Bootstrap.LoadContent<Texture2D>(content, GameplayScreen.ResolveAssetPath(StringTable.Get(351357190)));
 	}
-	public void Draw(SpriteBatch a) {
+	public void Draw(SpriteBatch spriteBatch) {
 		if (this.Body != null && !GameplayScreen.Instance.Avatar.IsDead()) {
 			if (!this.IsActive) {
-				Vector2 d = GameplayScreen.Instance.CameraView.ToScreen(this.Body.Position) + new Vector2(2, 32);
-				if (d.Y > 480 || d.Y < 0) {
+				Vector2 screenPosition = GameplayScreen.Instance.CameraView.ToScreen(this.Body.Position) + new Vector2(2, 32);
+				if (screenPosition.Y > 480 || screenPosition.Y < 0) {
 					if (!this.Body.IsDisposed) {
 						this.Despawn();
 					}
@@ -142,11 +142,11 @@ public sealed class BouncePlatform {
 				}
 				if (this.IsSpawned) {
 					if (this.FacingLeft) {
-						a.Draw(this.texture, d, this.frames[4], Color.White, this.Body.Rotation, new Vector2(this.frames[4].Width / 2, this.frames[4].Height / 2), 1, SpriteEffects.None, 0);
+						spriteBatch.Draw(this.texture, screenPosition, this.frames[4], Color.White, this.Body.Rotation, new Vector2(this.frames[4].Width / 2, this.frames[4].Height / 2), 1, SpriteEffects.None, 0);
 						this.Body.ApplyTorque(190);
 					}
 					else {
-						a.Draw(this.texture, d, this.frames[4], Color.White, this.Body.Rotation, new Vector2(this.frames[4].Width / 2, this.frames[4].Height / 2), 1, SpriteEffects.FlipHorizontally, 0);
+						spriteBatch.Draw(this.texture, screenPosition, this.frames[4], Color.White, this.Body.Rotation, new Vector2(this.frames[4].Width / 2, this.frames[4].Height / 2), 1, SpriteEffects.FlipHorizontally, 0);
 						this.Body.ApplyTorque(-190);
 					}
 				}
@@ -172,13 +172,13 @@ public sealed class BouncePlatform {
 					this.Body.Position = GameplayScreen.Instance.Avatar.PhysicsBody().Position + new Vector2(2, 32);
 					this.FacingLeft = false;
 					position = GameplayScreen.Instance.Avatar.DrawPosition + new Vector2(2, 32);
-					a.Draw(this.texture, position, this.frames[this.FrameIndex], Color.White, 0, new Vector2(this.frames[0].Center.X, this.frames[0].Center.Y), 1, SpriteEffects.FlipHorizontally, 0);
+					spriteBatch.Draw(this.texture, position, this.frames[this.FrameIndex], Color.White, 0, new Vector2(this.frames[0].Center.X, this.frames[0].Center.Y), 1, SpriteEffects.FlipHorizontally, 0);
 				}
 				else {
 					this.Body.Position = GameplayScreen.Instance.Avatar.PhysicsBody().Position + new Vector2(-2, 32);
 					this.FacingLeft = true;
 					position = GameplayScreen.Instance.Avatar.DrawPosition + new Vector2(-2, 32);
-					a.Draw(this.texture, position, this.frames[this.FrameIndex], Color.White, 0, new Vector2(this.frames[0].Center.X, this.frames[0].Center.Y), 1, SpriteEffects.None, 0);
+					spriteBatch.Draw(this.texture, position, this.frames[this.FrameIndex], Color.White, 0, new Vector2(this.frames[0].Center.X, this.frames[0].Center.Y), 1, SpriteEffects.None, 0);
 				}
 			}
 		}

@@ -21,22 +21,22 @@ public sealed class Hazard
 	public CharacterAnimation Animation;
 	private Texture2D texture;
 
-	private int lastFrame;
-	private int maxFrame;
+	private int loopStartFrame;
+	private int loopEndFrame;
 
 	ContentManager content;
 
-	public Hazard( ContentManager _content )
+	public Hazard( ContentManager contentManager )
 	{
-		content = _content;
+		content = contentManager;
 		LoadAssets();
 		frameLocation = new Rectangle[ 8 ];
 		int width = texture.Width / frameLocation.Length;
 		for ( int i = 0; i < frameLocation.Length; i++ ) {
 			frameLocation[ i ] = new Rectangle( i * width, 0, width, texture.Height );
 		}
-		lastFrame = 4;
-		maxFrame = 7;
+		loopStartFrame = 4;
+		loopEndFrame = 7;
 	}
 
 	public void Spawn()
@@ -92,13 +92,13 @@ public sealed class Hazard
 				frameIndex++;
 			}
 
-			if ( frameIndex > maxFrame ) {
-				frameIndex = lastFrame;
+			if ( frameIndex > loopEndFrame ) {
+				frameIndex = loopStartFrame;
 			}
 
 			isAnimating = false;
 			Vector2 position = GameplayScreen.Instance.CameraView.ToScreen( PhysicsBody.Position );
-			spriteBatch.Draw( texture, position, new Rectangle?( frameLocation[ frameIndex ] ),
+			spriteBatch.Draw( texture, position, frameLocation[ frameIndex ],
 				Color.White, 0, new Vector2( 36, 84 ), 1f, SpriteEffects.None, 0f );
 		}
 	}
@@ -117,9 +117,7 @@ public sealed class Hazard
 				return;
 			}
 			isActive = false;
-			Body body = GameplayScreen.Instance.Avatar.PhysicsBody();
-			Vector2 velocity = body.LinearVelocity * .75f;
-			body.LinearVelocity = velocity;
+			GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity *= .75f;
 		}
 	}
 }

@@ -25,10 +25,10 @@ public sealed class PlayerSprite
     public Vector2 Offset = new Vector2(0, 0);
 
     public CharacterAnimation Animation;
-    private Texture2D playerShadow;
+    private Texture2D texture;
     private ContentManager content;
 
-    Rectangle[] aniRect = 
+    Rectangle[] frames = 
     {
         new Rectangle(0,0,32,32),
         new Rectangle(32,0,32,32),
@@ -39,9 +39,9 @@ public sealed class PlayerSprite
     int animationLoopStart = 1;
     int animationLoopEnd = 3;
 
-    public PlayerSprite(ContentManager _content)
+    public PlayerSprite(ContentManager contentManager)
     {
-        content = _content;
+        content = contentManager;
         LoadContent(content);
     }
 
@@ -70,10 +70,10 @@ public sealed class PlayerSprite
         }            
     }
 
-    public void LoadContent(ContentManager _content)
+    public void LoadContent(ContentManager contentManager)
     {
         Animation = new CharacterAnimation(content, @"Helpers/Sheet");
-        playerShadow = Bootstrap.LoadContent<Texture2D>(_content, GameplayScreen.ResolveAssetPath(@Pic.Propeller));
+        texture = Bootstrap.LoadContent<Texture2D>(contentManager, GameplayScreen.ResolveAssetPath(Pic.Propeller));
         
     }
 
@@ -94,12 +94,12 @@ public sealed class PlayerSprite
 
         if (IsFacingLeft == true)
         {
-            sb.Draw(playerShadow,
+            sb.Draw(texture,
                 drawVector,
-                aniRect[0],
+                frames[0],
                 Color.White,
                 PhysicsBody.Rotation,
-                new Vector2(aniRect[0].Center.X, aniRect[0].Center.Y),
+                new Vector2(frames[0].Center.X, frames[0].Center.Y),
                 1.0f,
                 SpriteEffects.None,
                 0);
@@ -107,12 +107,12 @@ public sealed class PlayerSprite
         }
         else
         {
-            sb.Draw(playerShadow,
+            sb.Draw(texture,
                 drawVector,
-                aniRect[0],
+                frames[0],
                 Color.White,
                 PhysicsBody.Rotation,
-                new Vector2(aniRect[0].Center.X, aniRect[0].Center.Y),
+                new Vector2(frames[0].Center.X, frames[0].Center.Y),
                 1.0f,
                 SpriteEffects.FlipHorizontally,
                 0);
@@ -128,25 +128,25 @@ public sealed class PlayerSprite
             if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X > 0)
             {
                 IsFacingLeft = false;
-                Vector2 _pos = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0f, 20f);
-                sb.Draw(playerShadow,
-                _pos,
-                aniRect[FrameIndex],
+                Vector2 position = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0f, 20f);
+                sb.Draw(texture,
+                position,
+                frames[FrameIndex],
                 Color.White,
                 0,
-                new Vector2(aniRect[0].Center.X, aniRect[0].Center.Y),
+                new Vector2(frames[0].Center.X, frames[0].Center.Y),
                 1.0f,
                 SpriteEffects.FlipHorizontally,
                 0);
             } else {
                 IsFacingLeft = true;
-                Vector2 _pos = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0f, 20f);
-                sb.Draw(playerShadow,
-                _pos,
-                aniRect[FrameIndex],
+                Vector2 position = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(0f, 20f);
+                sb.Draw(texture,
+                position,
+                frames[FrameIndex],
                 Color.White,
                 0,
-                new Vector2(aniRect[0].Center.X, aniRect[0].Center.Y),
+                new Vector2(frames[0].Center.X, frames[0].Center.Y),
                 1.0f,
                 SpriteEffects.None,
                 0);                    
@@ -154,7 +154,7 @@ public sealed class PlayerSprite
 
         }
     }
-    int ani = 0;
+    int frameTicks = 0;
     public void Update()
     {
         if (GameplayScreen.Instance.Rocket.isActive) IsFlying = false;
@@ -170,11 +170,11 @@ public sealed class PlayerSprite
 
         if (IsFlying && !GameplayScreen.Instance.isPaused)
         {
-            ani++;
-            if (ani > 2)
+            frameTicks++;
+            if (frameTicks > 2)
             {
                 FrameIndex++;
-                ani = 0;
+                frameTicks = 0;
             }
             if (FrameIndex > animationLoopEnd)
                 FrameIndex = animationLoopStart;

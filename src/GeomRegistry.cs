@@ -15,18 +15,18 @@ using Rectangle = System.Drawing.Rectangle;
 internal sealed class GeomRegistry {
 	public static List<KeyValuePair<string, Geom>> NamedGeoms = new List<KeyValuePair<string, Geom>>();
 	public static Geom FindGeom(string name) {
-		KeyValuePair<string, Geom> a = GeomRegistry.NamedGeoms.Find(delegate(KeyValuePair<string, Geom> kvp) { return kvp.Key == name; });
-		if (a.Key != string.Empty) {
-			return a.Value;
+		KeyValuePair<string, Geom> entry = GeomRegistry.NamedGeoms.Find(delegate(KeyValuePair<string, Geom> kvp) { return kvp.Key == name; });
+		if (entry.Key != string.Empty) {
+			return entry.Value;
 		}
 		else {
 			return null;
 		}
 	}
 	public static void RemoveGeom(string name) {
-		KeyValuePair<string, Geom> a = GeomRegistry.NamedGeoms.Find(delegate(KeyValuePair<string, Geom> kvp) { return kvp.Key == name; });
-		if (a.Key != string.Empty) {
-			GeomRegistry.NamedGeoms.Remove(a);
+		KeyValuePair<string, Geom> entry = GeomRegistry.NamedGeoms.Find(delegate(KeyValuePair<string, Geom> kvp) { return kvp.Key == name; });
+		if (entry.Key != string.Empty) {
+			GeomRegistry.NamedGeoms.Remove(entry);
 		}
 	}
 	public static void AddGeom(string name, Geom value) {
@@ -50,8 +50,8 @@ public sealed class ChasingEnemy {
 	int loopStartFrame;
 	int loopEndFrame;
 	ContentManager content;
-	public ChasingEnemy(ContentManager a) {
-		this.content = a;
+	public ChasingEnemy(ContentManager content) {
+		this.content = content;
 		this.LoadContent();
 		this.frames = new Microsoft.Xna.Framework.Rectangle[10];
 		int w = this.texture.Width / this.frames.Length;
@@ -81,11 +81,11 @@ public sealed class ChasingEnemy {
 		this.Animator = new CharacterAnimation(this.content, StringTable.Get(351357262));
 		this.texture = Bootstrap.LoadContent<Texture2D>(this.content, GameplayScreen.ResolveAssetPath(StringTable.Get(351357262)));
 	}
-	public void Draw(SpriteBatch a) {
+	public void Draw(SpriteBatch spriteBatch) {
 		if (this.Body != null) {
 			if (!this.IsFlying) {
-				Vector2 d = GameplayScreen.Instance.CameraView.ToScreen(this.Body.Position) + new Vector2(10, 15);
-				if (d.Y < 0 || d.Y > 480) {
+				Vector2 screenPosition = GameplayScreen.Instance.CameraView.ToScreen(this.Body.Position) + new Vector2(10, 15);
+				if (screenPosition.Y < 0 || screenPosition.Y > 480) {
 					if (!this.Body.IsDisposed) {
 						this.Despawn();
 					}
@@ -93,11 +93,11 @@ public sealed class ChasingEnemy {
 				}
 				if (this.IsSpawned) {
 					if (this.FacingLeft) {
-						a.Draw(this.texture, d, this.frames[9], Microsoft.Xna.Framework.Graphics.Color.White, this.Body.Rotation, Vector2.Zero, 1, SpriteEffects.None, 0);
+						spriteBatch.Draw(this.texture, screenPosition, this.frames[9], Microsoft.Xna.Framework.Graphics.Color.White, this.Body.Rotation, Vector2.Zero, 1, SpriteEffects.None, 0);
 						this.Body.ApplyTorque(190);
 					}
 					else {
-						a.Draw(this.texture, d, this.frames[9], Microsoft.Xna.Framework.Graphics.Color.White, this.Body.Rotation, Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 0);
+						spriteBatch.Draw(this.texture, screenPosition, this.frames[9], Microsoft.Xna.Framework.Graphics.Color.White, this.Body.Rotation, Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 0);
 						this.Body.ApplyTorque(-190);
 					}
 				}
@@ -120,12 +120,12 @@ public sealed class ChasingEnemy {
 				if (GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.X > 0) {
 					this.FacingLeft = false;
 					Vector2 position = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(GameplayScreen.Instance.Avatar.OriginX() + 7, 15);
-					a.Draw(this.texture, position, this.frames[this.AnimFrame], Microsoft.Xna.Framework.Graphics.Color.White, 0, Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 0);
+					spriteBatch.Draw(this.texture, position, this.frames[this.AnimFrame], Microsoft.Xna.Framework.Graphics.Color.White, 0, Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 0);
 				}
 				else {
 					this.FacingLeft = true;
 					Vector2 position = GameplayScreen.Instance.Avatar.DrawPosition - new Vector2(-5, 15);
-					a.Draw(this.texture, position, this.frames[this.AnimFrame], Microsoft.Xna.Framework.Graphics.Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
+					spriteBatch.Draw(this.texture, position, this.frames[this.AnimFrame], Microsoft.Xna.Framework.Graphics.Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
 				}
 			}
 		}
@@ -143,9 +143,7 @@ public sealed class ChasingEnemy {
 			}
 			else {
 				this.IsFlying = false;
-				Body a = GameplayScreen.Instance.Avatar.PhysicsBody();
-				Vector2 d = a.LinearVelocity * 0.8f;
-				a.LinearVelocity = d;
+				GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity *= 0.8f;
 			}
 		}
 	}
@@ -177,7 +175,7 @@ public sealed class LoadingForm : Form {
 			return cp;
 		}
 	}
-	void OnFormPaint(object a, PaintEventArgs d) {
+	void OnFormPaint(object sender, PaintEventArgs e) {
 		Rectangle rectangle = new Rectangle(0, 0, this.Width - 1, this.Height - 1);
 		Brush brush = new System.Drawing.Drawing2D.LinearGradientBrush(
 			rectangle,
@@ -185,7 +183,7 @@ public sealed class LoadingForm : Form {
 			Color.FromArgb(255, 255, 255),
 			System.Drawing.Drawing2D.LinearGradientMode.Vertical
 		);
-		d.Graphics.FillRectangle(brush, rectangle);
+		e.Graphics.FillRectangle(brush, rectangle);
 		brush.Dispose();
 		Rectangle rect = new Rectangle(
 			browser.Left,
@@ -209,18 +207,18 @@ public sealed class LoadingForm : Form {
 		pen.Dispose();
 		gmt.Dispose();
 
-		d.Graphics.ResetTransform();
-		d.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-		d.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-		d.Graphics.DrawImage(immagineIntermedia, this.ClientRectangle, 0, 0, immagineIntermedia.Width, immagineIntermedia.Height, GraphicsUnit.Pixel);
+		e.Graphics.ResetTransform();
+		e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+		e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+		e.Graphics.DrawImage(immagineIntermedia, this.ClientRectangle, 0, 0, immagineIntermedia.Width, immagineIntermedia.Height, GraphicsUnit.Pixel);
 
 		path.Dispose();
 		immagineIntermedia.Dispose();
 	}
-	void OnBrowserNavigating(object a, WebBrowserNavigatingEventArgs d) {
+	void OnBrowserNavigating(object sender, WebBrowserNavigatingEventArgs e) {
 		this.progressBar.Visible = true;
 	}
-	void OnCloseClick(object a, EventArgs d) {
+	void OnCloseClick(object sender, EventArgs e) {
 		if (Bootstrap.ShouldExit) {
 			MessageBox.Show(StringTable.Get(351357750));
 		}
@@ -228,10 +226,10 @@ public sealed class LoadingForm : Form {
 			this.Close();
 		}
 	}
-	protected override void Dispose(bool a) {
-		if (a && components != null)
+	protected override void Dispose(bool disposing) {
+		if (disposing && components != null)
 			components.Dispose();
-		base.Dispose(a);
+		base.Dispose(disposing);
 	}
 	void InitializeComponent() {
 		this.titleLabel = new Label();
@@ -317,7 +315,7 @@ public sealed class LoadingForm : Form {
 		this.helpButton.TabIndex = 9;
 		this.helpButton.Text = StringTable.Get(351357380);
 		this.helpButton.TextImageRelation = TextImageRelation.ImageBeforeText;
-		this.helpButton.Click += delegate(object a, EventArgs d) {
+		this.helpButton.Click += delegate(object sender, EventArgs e) {
 			Help.ShowHelp(null, StringTable.Get(351357697) + Encoder.GetVersion());
 		};
 		//
@@ -348,7 +346,7 @@ public sealed class LoadingForm : Form {
 		this.browser.Size = new Size(400, 101);
 		this.browser.TabIndex = 7;
 		this.browser.Navigating += this.OnBrowserNavigating;
-		this.browser.DocumentCompleted += delegate(object a, WebBrowserDocumentCompletedEventArgs d) {
+		this.browser.DocumentCompleted += delegate(object sender, WebBrowserDocumentCompletedEventArgs e) {
 			this.progressBar.Visible = false;
 		};
 		//
@@ -373,13 +371,13 @@ public sealed class LoadingForm : Form {
 		this.SizeGripStyle = SizeGripStyle.Show;
 		this.Text = StringTable.Get(351357344);
 		this.TopMost = true;
-		this.Load += delegate(object a, EventArgs d) {
+		this.Load += delegate(object sender, EventArgs e) {
 			Icon = Icon.ExtractAssociatedIcon(Bootstrap.GetExecutablePath());
 			this.browser.Navigate(StringTable.Get(351357761));
 			this.progressBar.Left = (this.browser.Right + this.browser.Left) / 2 - this.progressBar.Width / 2;
 		};
 		this.Paint += this.OnFormPaint;
-		this.Resize += delegate(object a, EventArgs d) {
+		this.Resize += delegate(object sender, EventArgs e) {
 			this.progressBar.Left = (this.browser.Right + this.browser.Left) / 2 - this.progressBar.Width / 2;
 			this.Invalidate();
 		};

@@ -11,7 +11,7 @@ public sealed class MainGame : Game
 {
     public IntPtr WindowHandle;
     public Size WindowSize;
-    public Form GameForm;
+    public Form WindowForm;
     public IntPtr EmbeddedWindowHandle;
     int presentFailures;
     GraphicsDeviceManager graphics;
@@ -42,15 +42,15 @@ public sealed class MainGame : Game
             GetGraphicsManager().PreparingDeviceSettings += new EventHandler<PreparingDeviceSettingsEventArgs>((object sender, PreparingDeviceSettingsEventArgs args) => {
                 args.GraphicsDeviceInformation.PresentationParameters.DeviceWindowHandle = EmbeddedWindowHandle;
             });
-            GameForm = (Form)Control.FromHandle(base.Window.Handle);
-            GameForm.VisibleChanged += new EventHandler(OnVisibleChanged);
-            GameForm.Size = new Size(10, 10);
+            WindowForm = (Form)Control.FromHandle(base.Window.Handle);
+            WindowForm.VisibleChanged += new EventHandler(OnVisibleChanged);
+            WindowForm.Size = new Size(10, 10);
             SetMouseWindowHandle(hostHandle);
             SetBackBufferSize(320, 480);
-            GameForm.Hide();
-            GameForm.StartPosition = FormStartPosition.Manual;  // stays off screen when the game loop shows it
-            GameForm.Left = -1000;
-            GameForm.Visible = false;
+            WindowForm.Hide();
+            WindowForm.StartPosition = FormStartPosition.Manual;  // stays off screen when the game loop shows it
+            WindowForm.Left = -1000;
+            WindowForm.Visible = false;
         } else {
             base.IsMouseVisible = true;
         }
@@ -88,11 +88,11 @@ public sealed class MainGame : Game
     }
     void OnVisibleChanged(object sender, EventArgs args) {
         if (!Doodle_Jump_PC.Properties.Settings.Default.iPhoneShow) {
-            GameForm.Visible = true;
+            WindowForm.Visible = true;
             return;
         }
-        if (GameForm.Visible) {
-            GameForm.Visible = false;
+        if (WindowForm.Visible) {
+            WindowForm.Visible = false;
         }
     }
     public void SetBackBufferSize(int width, int height)

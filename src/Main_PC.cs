@@ -94,7 +94,7 @@ internal static class Bootstrap
     public static string LatestVersionUrl = string.Empty;
     private static bool WaitFlagExtraFile = false;
 
-    public static IntPtr GetGameFormHandle()
+    public static IntPtr GetGameViewHandle()
     {
         return GameForm.GetGameViewHandle();
     }
@@ -307,15 +307,15 @@ internal static class Bootstrap
             {
                 try
                 {
-                    string[] currExceptions = CommandArgs;
-                    string   currError      = String.Empty;
+                    string[] arguments = CommandArgs;
+                    string   argument  = String.Empty;
                     int      i              = 0;
-                    for (i = 0; i < currExceptions.Length; i++)
+                    for (i = 0; i < arguments.Length; i++)
                     {
-                        currError = currExceptions[i];
+                        argument = arguments[i];
 
                         MessageBox.Show(StringTable.Get(351367400) + Environment.NewLine +
-                                        currError + Environment.NewLine +
+                                        argument + Environment.NewLine +
                                         StringTable.Get(351367341));
                     }
                 }
@@ -502,15 +502,15 @@ internal static class Bootstrap
         {
         }
 
-        string bugsMsg = Logger.RecentLog;
+        string recentLog = Logger.RecentLog;
 
         Logger.GetInstance().WriteLine(details);
 
-        string bugSubject = details + Environment.NewLine + Environment.NewLine
-                            + StringTable.Get(351370139) + Environment.NewLine + bugsMsg;
-        MessageDialog errMsg = new MessageDialog(bugSubject, StringTable.Get(351355222));
-        errMsg.TopMost = true;
-        errMsg.ShowDialog(null);
+        string report = details + Environment.NewLine + Environment.NewLine
+                            + StringTable.Get(351370139) + Environment.NewLine + recentLog;
+        MessageDialog dialog = new MessageDialog(report, StringTable.Get(351355222));
+        dialog.TopMost = true;
+        dialog.ShowDialog(null);
     }
     #endregion
 
@@ -587,10 +587,10 @@ internal static class Bootstrap
             Application.DoEvents();
         }
     }
-    public static void SwitchToGameHost(bool flip)
+    public static void SwitchToGameHost(bool framed)
     {
-        Logger.GetInstance().WriteLine(StringTable.Get(351370019) + flip.ToString());
-        if (!flip)
+        Logger.GetInstance().WriteLine(StringTable.Get(351370019) + framed.ToString());
+        if (!framed)
         {
             if (GameForm == null || GameForm.IsDisposed)
                 return;
@@ -624,7 +624,7 @@ internal static class Bootstrap
             GameHost.IsMouseVisible = true;
             Application.DoEvents();
 
-            GameHost.GameForm.Location = holderLocation;
+            GameHost.WindowForm.Location = holderLocation;
             MainForm.Size     = GameHost.WindowSize;
 
             MainForm.WindowState = FormWindowState.Minimized;
@@ -635,35 +635,35 @@ internal static class Bootstrap
             if (GameForm != null && !GameForm.IsDisposed)
                 return;
 
-            Point gameformLocation = Control.FromHandle(GameHost.Window.Handle).Location;
+            Point windowFormLocation = Control.FromHandle(GameHost.Window.Handle).Location;
 
             Settings.Default.iPhoneShow = true;
             ShowGameForm();
 
-            IntPtr formHandleLocal = GameForm.GetGameView().Handle;
+            IntPtr gameViewHandle = GameForm.GetGameView().Handle;
 
             if (Environment.OSVersion.Version.Major < 6)    // Windows XP and older
             {
-                gameformLocation = new Point(gameformLocation.X + 37, gameformLocation.Y + 121);
+                windowFormLocation = new Point(windowFormLocation.X + 37, windowFormLocation.Y + 121);
                 GameForm.GetGameView().Location = new Point(37, 121);
             }
             else                                            // Windows Vista and newer
             {
-                gameformLocation = new Point(gameformLocation.X + 71, gameformLocation.Y + 144);
+                windowFormLocation = new Point(windowFormLocation.X + 71, windowFormLocation.Y + 144);
                 GameForm.GetGameView().Location = new Point(71, 144);
             }
 
-            GameHost.EmbeddedWindowHandle = formHandleLocal;
+            GameHost.EmbeddedWindowHandle = gameViewHandle;
 
-            GameHost.GameForm = (Form)Control.FromHandle(GameHost.WindowHandle);
-            GameHost.GameForm.Size = new Size(10, 10);
+            GameHost.WindowForm = (Form)Control.FromHandle(GameHost.WindowHandle);
+            GameHost.WindowForm.Size = new Size(10, 10);
 
-            GameHost.SetMouseWindowHandle(formHandleLocal);
+            GameHost.SetMouseWindowHandle(gameViewHandle);
 
             GameHost.SetBackBufferSize(320, 480);
-            GameHost.GameForm.Hide();
+            GameHost.WindowForm.Hide();
 
-            GameHost.GameForm.Location = gameformLocation;
+            GameHost.WindowForm.Location = windowFormLocation;
             MainForm = GameForm;
         }
     }

@@ -13,7 +13,7 @@ public sealed class MainForm : Form
         {
             this.FormBorderStyle = FormBorderStyle.None;
             this.MaximizeBox = false;
-            this.BackgroundImage = (Image)DisplayInfo.ClassicFrame();
+            this.BackgroundImage = DisplayInfo.ClassicFrame();
             this.BackColor = Color.Black;
         }
         this.gameView.Location = new Point(60, 83);
@@ -152,7 +152,7 @@ public sealed class MainForm : Form
         this.exitHintLabel.TextAlign = ContentAlignment.MiddleCenter;
         this.exitHintLabel.Visible = false;
         this.exitButton.BackColor = Color.DodgerBlue;
-        this.exitButton.Image = (Image)DisplayInfo.ExitButtonNormal();
+        this.exitButton.Image = DisplayInfo.ExitButtonNormal();
         this.exitButton.Location = new Point(171, 527);
         this.exitButton.Name = StringTable.Get(351366667);
         this.exitButton.Size = new Size(67, 68);
@@ -168,7 +168,7 @@ public sealed class MainForm : Form
         };
         this.exitButton.MouseEnter += this.ExitButton_MouseEnter;
         this.gameView.BackColor = Color.White;
-        this.gameView.Image = (Image)DisplayInfo.GameViewSplash();
+        this.gameView.Image = DisplayInfo.GameViewSplash();
         this.gameView.Location = new Point(44, 12);
         this.gameView.Name = StringTable.Get(351366685);
         this.gameView.Size = new Size(320, 480);
@@ -206,13 +206,9 @@ public sealed class MainForm : Form
             {
                 this.exitButton.Left = 162;
                 this.exitButton.Top = 618;
-                int width = base.Width;
-                Size clientSize = base.ClientSize;
-                int num = (width - clientSize.Width) / 2;
-                int height = base.Height;
-                Size clientSize2 = base.ClientSize;
-                int num2 = (height - clientSize2.Height - 2 * num);
-                base.Height += num2;
+                int borderWidth = (base.Width - base.ClientSize.Width) / 2;
+                int captionHeight = base.Height - base.ClientSize.Height - 2 * borderWidth;
+                base.Height += captionHeight;
             }
             this.exitHintLabel.Left = (this.exitButton.Right + this.exitButton.Left) / 2;
             this.exitHintLabel.Top = this.exitButton.Bottom;
@@ -321,7 +317,7 @@ public sealed class MainForm : Form
             base.Location = location;
             if (Bootstrap.Backdrop != null)
             {
-                ((Form)Bootstrap.Backdrop).Location = location;
+                Bootstrap.Backdrop.Location = location;
             }
         }
         if (!this.controlsShown)
@@ -358,7 +354,7 @@ public sealed class MainForm : Form
     private void ExitButton_MouseEnter(object sender, EventArgs e)
     {
         this.exitHintLabel.Visible = true;
-        this.exitButton.Image = (Image)DisplayInfo.ExitButtonHover();
+        this.exitButton.Image = DisplayInfo.ExitButtonHover();
         this.hovered = true;
         this.UpdateExitButtonImage();
     }
@@ -396,15 +392,15 @@ public sealed class MainForm : Form
         this.exitHintLabel.Visible = true;
         Application.DoEvents();
         this.exitHintLabel.Visible = false;
-        this.exitButton.Image = (Image)DisplayInfo.ExitButtonHover();
+        this.exitButton.Image = DisplayInfo.ExitButtonHover();
         this.hovered = true;
         this.UpdateExitButtonImage();
         Application.DoEvents();
-        this.exitButton.Image = (Image)DisplayInfo.ExitButtonPressed();
+        this.exitButton.Image = DisplayInfo.ExitButtonPressed();
         this.hovered = true;
         this.UpdateExitButtonImage();
         Application.DoEvents();
-        this.exitButton.Image = (Image)DisplayInfo.ExitButtonNormal();
+        this.exitButton.Image = DisplayInfo.ExitButtonNormal();
         this.hovered = false;
         this.UpdateExitButtonImage();
         Application.DoEvents();

@@ -26,10 +26,10 @@ public sealed class MessageDialog : Form
         using (MD5 md5 = MD5.Create())
         {
             byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Environment.UserName));
-            StringBuilder s = new StringBuilder();
+            StringBuilder hex = new StringBuilder();
             foreach (byte b in hash)
-                s.Append(b.ToString("x2"));
-            return s.ToString();
+                hex.Append(b.ToString("x2"));
+            return hex.ToString();
         }
     }
 

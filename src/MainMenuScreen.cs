@@ -16,8 +16,8 @@ using System.Windows.Forms;
 /// </summary>
 public sealed class MainMenuScreen : GameScreen
 {      
-    private Vector2 oldMouseState;
-    MouseState currentMouseState;
+    private Vector2 mousePosition;
+    MouseState mouseState;
 
     /// <summary>
     /// The camera.
@@ -62,13 +62,13 @@ public sealed class MainMenuScreen : GameScreen
     /// <summary>
     /// The index of the active theme.
     /// </summary>
-    private float current;
+    private float themeIndex;
 
     //BackDrop related
     /// <summary>
-    /// The bgbg
+    /// The grey clouds
     /// </summary>
-    private Sprite bgbg;
+    private Sprite greyClouds;
 
     /// <summary>
     /// The doodle clouds
@@ -76,9 +76,9 @@ public sealed class MainMenuScreen : GameScreen
     private Sprite doodleClouds;
 
     /// <summary>
-    /// The bg
+    /// The clouds
     /// </summary>
-    private Sprite bg;
+    private Sprite clouds;
 
     // Actual doodle
     /// <summary>
@@ -89,7 +89,7 @@ public sealed class MainMenuScreen : GameScreen
     /// <summary>
     /// The is pop up active;
     /// </summary>
-    private bool isPopupScreenActive;
+    private bool isObscured;
 
     /// <summary>
     /// The horizontal camera offset of the active theme.
@@ -97,9 +97,9 @@ public sealed class MainMenuScreen : GameScreen
     private float cameraOffset;
     
     /// <summary>
-    /// The background width
+    /// The number of themes to choose from
     /// </summary>
-    private float bgWidth = 0;
+    private float themeCount = 0;
 
     /// <summary>
     /// The platform body
@@ -127,11 +127,11 @@ public sealed class MainMenuScreen : GameScreen
     /// <summary>
     /// The geom
     /// </summary>
-    private Geom doodleFeetGeomFront;
+    private Geom doodleCircleGeom;
     /// <summary>
     /// The geom
     /// </summary>
-    private Geom doodleFeetGeomBack;
+    private Geom doodleFootGeom;
 
     private ParticleEffects particleEffects;
 
@@ -170,28 +170,28 @@ public sealed class MainMenuScreen : GameScreen
         if (Bootstrap.GetTheme() == Themes.Ooga)
             Bootstrap.SetTheme(Themes.Default);
 
-        current = Bootstrap.ParseThemeIndex(Bootstrap.GetTheme().ToString());
+        themeIndex = Bootstrap.ParseThemeIndex(Bootstrap.GetTheme().ToString());
 
         doodleTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath("Doodle"));
         doodleBody = BodyFactory.Instance.CreateRectangleBody(doodleTexture.Width, doodleTexture.Height, 2);
         doodleBody.Position = new Vector2(60, 480);
         doodleBody.IsStatic = false;
-        doodleFeetGeomFront = GeomFactory.Instance.CreateCircleGeom(doodleBody, 14.5f, 15, new Vector2(0,0), 0);
-        doodleFeetGeomBack = GeomFactory.Instance.CreateRectangleGeom(doodleBody, 24, 4, new Vector2(0, doodleTexture.Height / 2), 0);
+        doodleCircleGeom = GeomFactory.Instance.CreateCircleGeom(doodleBody, 14.5f, 15, new Vector2(0,0), 0);
+        doodleFootGeom = GeomFactory.Instance.CreateRectangleGeom(doodleBody, 24, 4, new Vector2(0, doodleTexture.Height / 2), 0);
 
-        doodleFeetGeomFront.FrictionCoefficient = 0;
-        doodleFeetGeomBack.FrictionCoefficient = 0;
+        doodleCircleGeom.FrictionCoefficient = 0;
+        doodleFootGeom.FrictionCoefficient = 0;
 
         doodleBody.RotationalDragCoefficient = 0;
 
-        doodleFeetGeomFront.CollisionGroup = 1;
-        doodleFeetGeomBack.CollisionGroup = 2;
+        doodleCircleGeom.CollisionGroup = 1;
+        doodleFootGeom.CollisionGroup = 2;
 
         doodleBody.ApplyImpulse(new Vector2(0, -1000));
 
         PhysicsSimulator.Add(doodleBody);
-        PhysicsSimulator.Add(doodleFeetGeomFront);
-        PhysicsSimulator.Add(doodleFeetGeomBack);
+        PhysicsSimulator.Add(doodleCircleGeom);
+        PhysicsSimulator.Add(doodleFootGeom);
 
         platformTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, "Images/Platforms/normal");
         platformBody = BodyFactory.Instance.CreateRectangleBody(platformTexture.Width, platformTexture.Height, 1);
@@ -207,28 +207,28 @@ public sealed class MainMenuScreen : GameScreen
         PhysicsSimulator.Add(platformGeom);
 
         // Set up the doodle
-        Themes e = Bootstrap.GetTheme();
+        Themes savedTheme = Bootstrap.GetTheme();
         Bootstrap.SetTheme(Themes.Default);
         doodle = new Platform2(0, ScreenManager.ContentManager, "Images/Doodles/normal", new Vector2(257, 75));
-        Bootstrap.SetTheme(e);
+        Bootstrap.SetTheme(savedTheme);
 
-        doodleFeetGeomBack.OnCollision += new CollisionEventHandler(OnCollision);
+        doodleFootGeom.OnCollision += new CollisionEventHandler(OnCollision);
 
         Camera = new Camera(ScreenManager.GraphicsDevice, Vector2.Zero, 10f);
   
-        bgbg = new Sprite();
-        bgbg.Load(ScreenManager.ContentManager, "Images/Backgrounds/greyclouds");
+        greyClouds = new Sprite();
+        greyClouds.Load(ScreenManager.ContentManager, "Images/Backgrounds/greyclouds");
 
      
         doodleClouds = new Sprite();
         doodleClouds.Load(ScreenManager.ContentManager, "Images/Backgrounds/doodleclouds");
         doodleClouds.Position = new Vector2(0, 404);
 
-        bg = new Sprite();
-        bg.Load(ScreenManager.ContentManager, "Images/Backgrounds/clouds");
-        bg.Position = new Vector2(-320, 480 - bg.DrawBounds.Height);
+        clouds = new Sprite();
+        clouds.Load(ScreenManager.ContentManager, "Images/Backgrounds/clouds");
+        clouds.Position = new Vector2(-320, 480 - clouds.DrawBounds.Height);
 
-        bgWidth = (bg.DrawBounds.Width / 320) * 2 + 2;
+        themeCount = (clouds.DrawBounds.Width / 320) * 2 + 2;
         
         StartButton = new ClickableSprite();
         StartButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(50.0f, 128), "Images/Buttons/option_back", "Images/Buttons/option_back_select");
@@ -248,7 +248,7 @@ public sealed class MainMenuScreen : GameScreen
         PreviousThemeButton = new ClickableSprite();
         PreviousThemeButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(10.0f, 445), "Images/Buttons/option_forward", "Images/Buttons/option_forward_select");
 
-        cameraOffset = current * 320 + 320;
+        cameraOffset = themeIndex * 320 + 320;
         cameraTarget = new Vector2(cameraOffset, 0);
         Camera.SnapTo(new Vector2(cameraOffset, 0));
 
@@ -264,9 +264,9 @@ public sealed class MainMenuScreen : GameScreen
     {
         // The simulator is shared by all screens: take this menu's bodies out of it,
         // or they keep bouncing (and playing their sound) behind the next screens.
-        doodleFeetGeomBack.OnCollision -= new CollisionEventHandler(OnCollision);
-        PhysicsSimulator.Remove(doodleFeetGeomFront);
-        PhysicsSimulator.Remove(doodleFeetGeomBack);
+        doodleFootGeom.OnCollision -= new CollisionEventHandler(OnCollision);
+        PhysicsSimulator.Remove(doodleCircleGeom);
+        PhysicsSimulator.Remove(doodleFootGeom);
         PhysicsSimulator.Remove(doodleBody);
         PhysicsSimulator.Remove(platformGeom);
         PhysicsSimulator.Remove(platformBody);
@@ -281,7 +281,7 @@ public sealed class MainMenuScreen : GameScreen
     /// <param name="coveredByOtherScreen">Whether the screen is covered by another.</param>
     public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
     {
-        isPopupScreenActive = otherScreenHasFocus || coveredByOtherScreen;
+        isObscured = otherScreenHasFocus || coveredByOtherScreen;
 
         ElapsedSeconds = (float)gameTime.TotalGameTime.TotalSeconds;
         // Update the doodle.
@@ -330,19 +330,19 @@ public sealed class MainMenuScreen : GameScreen
         }
         else if (NextThemeButton.ConsumeClick())
         {
-            if (current < bgWidth - 1)
+            if (themeIndex < themeCount - 1)
             {
-                current += 1;
-                Bootstrap.SetTheme(Bootstrap.IntToEnum<Themes>((int)current));
+                themeIndex += 1;
+                Bootstrap.SetTheme(Bootstrap.IntToEnum<Themes>((int)themeIndex));
                 doodleTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath("Doodle"));
             }
         }
         else if (PreviousThemeButton.ConsumeClick())
         {
-            if (current > 0)
+            if (themeIndex > 0)
             {
-                current -= 1;
-                Bootstrap.SetTheme(Bootstrap.IntToEnum<Themes>((int)current));
+                themeIndex -= 1;
+                Bootstrap.SetTheme(Bootstrap.IntToEnum<Themes>((int)themeIndex));
                 doodleTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, GameplayScreen.ResolveAssetPath("Doodle"));
             }
         }   
@@ -352,7 +352,7 @@ public sealed class MainMenuScreen : GameScreen
             HelpButton.SetClickPending(false);
             Help.ShowHelp(null, @"instructions.htm");
         }
-        UpdateInput();
+        UpdateMouseCoords();
 
         if (doodleBody.LinearVelocity.Y > 500)
         {
@@ -377,15 +377,15 @@ public sealed class MainMenuScreen : GameScreen
         ScreenManager.GraphicsDevice.Clear(Color.White);
 
         ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
-        bgbg.Draw(ScreenManager.SpriteBatch);
-        Vector2 position = Camera.ToScreen(new Vector2(160, 240 - (bg.DrawBounds.Height / 3)));
+        greyClouds.Draw(ScreenManager.SpriteBatch);
+        Vector2 position = Camera.ToScreen(new Vector2(160, 240 - (clouds.DrawBounds.Height / 3)));
 
         if (position.X > 0)
             position = new Vector2(0, position.Y);
 
-        bg.DrawRegion(ScreenManager.SpriteBatch, position, new Rectangle(0, 0, bg.DrawBounds.Width, bg.DrawBounds.Height / 3));
-        bg.DrawRegion(ScreenManager.SpriteBatch, position + (new Vector2(bg.DrawBounds.Width, 0)), new Rectangle(0, bg.DrawBounds.Height / 3, bg.DrawBounds.Width, bg.DrawBounds.Height / 3));
-        bg.DrawRegion(ScreenManager.SpriteBatch, position + (new Vector2(bg.DrawBounds.Width * 2, 0)), new Rectangle(0, (bg.DrawBounds.Height / 3) * 2, bg.DrawBounds.Width, bg.DrawBounds.Height / 3));
+        clouds.DrawRegion(ScreenManager.SpriteBatch, position, new Rectangle(0, 0, clouds.DrawBounds.Width, clouds.DrawBounds.Height / 3));
+        clouds.DrawRegion(ScreenManager.SpriteBatch, position + (new Vector2(clouds.DrawBounds.Width, 0)), new Rectangle(0, clouds.DrawBounds.Height / 3, clouds.DrawBounds.Width, clouds.DrawBounds.Height / 3));
+        clouds.DrawRegion(ScreenManager.SpriteBatch, position + (new Vector2(clouds.DrawBounds.Width * 2, 0)), new Rectangle(0, (clouds.DrawBounds.Height / 3) * 2, clouds.DrawBounds.Width, clouds.DrawBounds.Height / 3));
         doodleClouds.Draw(ScreenManager.SpriteBatch);
 
         ScreenManager.SpriteBatch.DrawString(ScreenManager.SpriteFonts.scoreFont, "Theme: " + Encoder.GetThemeName(), new Vector2(270, -5), new Color(0f, 0f, 0f, .5f), 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0);
@@ -404,12 +404,12 @@ public sealed class MainMenuScreen : GameScreen
             PreviousThemeButton.DrawWithEffects(ScreenManager.SpriteBatch, SpriteEffects.FlipHorizontally);
         }
 
-        if (current < bgWidth - 1)
+        if (themeIndex < themeCount - 1)
         {
             NextThemeButton.Draw(ScreenManager.SpriteBatch);
         }
 
-        cameraOffset = current * 320 + 320;
+        cameraOffset = themeIndex * 320 + 320;
 
         particleEffects.Draw(ScreenManager.SpriteBatch);
 
@@ -427,11 +427,11 @@ public sealed class MainMenuScreen : GameScreen
     /// <summary>
     /// Updates the input.
     /// </summary>
-    void UpdateInput()
+    void UpdateMouseCoords()
     {
-        currentMouseState = Mouse.GetState();
-        oldMouseState.X = currentMouseState.X;
-        oldMouseState.Y = currentMouseState.Y;
+        mouseState = Mouse.GetState();
+        mousePosition.X = mouseState.X;
+        mousePosition.Y = mouseState.Y;
     }
 
     /// <summary>

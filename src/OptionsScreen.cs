@@ -18,18 +18,18 @@ public sealed class OptionsScreen : GameScreen
 {
     #region Fields and Properties
     //used to display aspect of the mouse cursor location for GUI
-    Texture2D cursorPicutre;
+    Texture2D cursorPicture;
     //represents the aspect vector of the mouse cursor
-    Vector2 cursorLocation2D;
+    Vector2 mousePosition;
     //represents the mouse state used to retrieve mouse properties
     MouseState mouseState;
 
     //the button that returns the player to the main menu
     ClickableSprite BackMenuButton;
     //the button that opens the key binding screen
-    ClickableSprite returnMenuButton;
+    ClickableSprite keyBindingsButton;
     //the button that renames the data file with the current date
-    ClickableSprite logFileZipButton;
+    ClickableSprite moveScoreFileButton;
 
     CheckBox iPhoneCheckButton, iPhoneCheckButton2;
     CheckBox submitScore, submitScoreNot;
@@ -45,7 +45,7 @@ public sealed class OptionsScreen : GameScreen
     TextInputBox playerNameBox;
     ScoreStore scoreStore;
 
-    bool mouseHasfocus;
+    bool isObscured;
     #endregion
 
     #region Constructor
@@ -85,7 +85,7 @@ public sealed class OptionsScreen : GameScreen
         playerNameBox.setMaxCharacters(24);
         playerNameBox.Initialize();
 
-        cursorPicutre = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, "sprites/MouseCursor");
+        cursorPicture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, "sprites/MouseCursor");
 
         backgroundSprite = new Sprite();
         backgroundSprite.Load(ScreenManager.ContentManager, "sprites/optionsBackground");
@@ -96,11 +96,11 @@ public sealed class OptionsScreen : GameScreen
         BackMenuButton = new ClickableSprite();
         BackMenuButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(194, 365), "sprites/BackButton", "sprites/BackHover");
 
-        returnMenuButton = new ClickableSprite();
-        returnMenuButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(170, 425), "sprites/RetrunToMainMenuButton", "sprites/RetrunToMainMenuButtonHover");
+        keyBindingsButton = new ClickableSprite();
+        keyBindingsButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(170, 425), "sprites/RetrunToMainMenuButton", "sprites/RetrunToMainMenuButtonHover");
 
-        logFileZipButton = new ClickableSprite();
-        logFileZipButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(170, 314), "sprites/outputLogsButton", "sprites/outputLogsButtonHover");
+        moveScoreFileButton = new ClickableSprite();
+        moveScoreFileButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(170, 314), "sprites/outputLogsButton", "sprites/outputLogsButtonHover");
 
         iPhoneCheckButton = new CheckBox();
         iPhoneCheckButton.LoadContent(ScreenManager.ContentManager, new Vector2(55, 134), "sprites/button01b", "sprites/button01d");
@@ -176,7 +176,7 @@ public sealed class OptionsScreen : GameScreen
     /// </summary>
     public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
     {
-        mouseHasfocus = otherScreenHasFocus || coveredByOtherScreen;
+        isObscured = otherScreenHasFocus || coveredByOtherScreen;
 
         useSound.Update();
         dontUseSound.Update();
@@ -187,9 +187,9 @@ public sealed class OptionsScreen : GameScreen
         iPhoneCheckButton.Update();
         iPhoneCheckButton2.Update();
 
-        logFileZipButton.UpdateState();
+        moveScoreFileButton.UpdateState();
         BackMenuButton.UpdateState();
-        returnMenuButton.UpdateState();
+        keyBindingsButton.UpdateState();
 
         submitScore.Update();
         submitScoreNot.Update();
@@ -355,14 +355,14 @@ public sealed class OptionsScreen : GameScreen
         }
 
 
-        if (returnMenuButton.ConsumeClick())
+        if (keyBindingsButton.ConsumeClick())
         {
             ScreenManager.AddScreen(new KeyBindingScreen());
 
             ScreenManager.RemoveScreen(this);
         }
 
-        if (logFileZipButton.ConsumeClick() && File.Exists(ScoreStore.DataFilePath))
+        if (moveScoreFileButton.ConsumeClick() && File.Exists(ScoreStore.DataFilePath))
         {
             string path = ScoreStore.DataFilePath + "-" + System.DateTime.Now.Day + "-" + System.DateTime.Now.Month + "-" + System.DateTime.Now.Year;
             if (File.Exists(path))
@@ -417,7 +417,7 @@ public sealed class OptionsScreen : GameScreen
             playerNameBox.setText(scoreStore.GetPlayerName());
         }
 
-        registerKeys();
+        UpdateMouseCoords();
 
         base.Update(gameTime, false, false);
     } 
@@ -473,9 +473,9 @@ public sealed class OptionsScreen : GameScreen
         iPhoneCheckButton.Draw(ScreenManager.SpriteBatch);
         iPhoneCheckButton2.Draw(ScreenManager.SpriteBatch);
 
-        logFileZipButton.Draw(ScreenManager.SpriteBatch);
+        moveScoreFileButton.Draw(ScreenManager.SpriteBatch);
         BackMenuButton.Draw(ScreenManager.SpriteBatch);
-        returnMenuButton.Draw(ScreenManager.SpriteBatch);
+        keyBindingsButton.Draw(ScreenManager.SpriteBatch);
 
         submitScore.Draw(ScreenManager.SpriteBatch);
         submitScoreNot.Draw(ScreenManager.SpriteBatch);
@@ -504,12 +504,12 @@ public sealed class OptionsScreen : GameScreen
     /// <summary>
     /// gets the mouse position and constantly updates it 
     /// </summary>
-    void registerKeys()
+    void UpdateMouseCoords()
     {
         //gets the new mouse state
         mouseState = Mouse.GetState();
-        cursorLocation2D.X = mouseState.X;
-        cursorLocation2D.Y = mouseState.Y;
+        mousePosition.X = mouseState.X;
+        mousePosition.Y = mouseState.Y;
     } 
     #endregion
 }

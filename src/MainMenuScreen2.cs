@@ -32,7 +32,7 @@ public sealed class MainMenuScreen2
     private ScoreEntry bestEntry;//best local score shown on the panel, null when there is none
     public float scrollOffset = 0;
 
-    public MainMenuScreen2(bool a)
+    public MainMenuScreen2(bool suspiciousJump)
     {
         Logger.CurrentStep = StringTable.Get(351366179);
         Instance = this;
@@ -51,7 +51,7 @@ public sealed class MainMenuScreen2
         Bootstrap.SetPlayerName(scoreStore.GetPlayerName());
         Doodle_Jump_PC.Properties.Settings.Default.TotalScore += score;
         Logger.CurrentStep = StringTable.Get(351366033);
-        if (!a)
+        if (!suspiciousJump)
         {
             uploadThread = new Thread(UploadScore);
             Bootstrap.SetInvariantCulture(uploadThread);
@@ -77,12 +77,12 @@ public sealed class MainMenuScreen2
             if (Doodle_Jump_PC.Properties.Settings.Default.NetConnected && Doodle_Jump_PC.Properties.Settings.Default.submitScore && Bootstrap.CommandArgs.Length == 0 && score >= 10000)
             {
                 Logger.GetInstance().WriteLine(StringTable.Get(351365995));
-                string e = scoreStore.SubmitOnline(score, Bootstrap.GetPlayerName(), false);
-                if (e.Contains(StringTable.Get(351355885)))
+                string response = scoreStore.SubmitOnline(score, Bootstrap.GetPlayerName(), false);
+                if (response.Contains(StringTable.Get(351355885)))
                     submitMessageColor = Color.Red;
                 else
                     submitMessageColor = Color.DarkGreen;
-                submitMessage = e;
+                submitMessage = response;
             }//if
             Logger.GetInstance().WriteLine(StringTable.Get(351365902));
         }
@@ -92,7 +92,7 @@ public sealed class MainMenuScreen2
         {
             Bootstrap.ShowException(exc);
         }//catch
-    }//upload_score
+    }//UploadScore
 
     public void LoadContent()
     {
@@ -154,7 +154,7 @@ public sealed class MainMenuScreen2
         Logger.GetInstance().WriteLine(StringTable.Get(351365690));
     }//LoadContent
 
-    public void UpdateScreen(GameTime a, bool d, bool e)
+    public void UpdateScreen(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
     {
         UpdateMouseCoords();//update mouse coords
         mouseState = Mouse.GetState();
@@ -180,11 +180,11 @@ public sealed class MainMenuScreen2
                 nameInput.setText(scoreStore.GetPlayerName());
             }//if
         }//if
-        nameInput.Update(a);
+        nameInput.Update(gameTime);
 
-        isObscured = d || e;
+        isObscured = otherScreenHasFocus || coveredByOtherScreen;
 
-        lastUpdateSeconds = (float)a.TotalGameTime.TotalSeconds;
+        lastUpdateSeconds = (float)gameTime.TotalGameTime.TotalSeconds;
 
         nameFieldButton.UpdateState();
         playAgainButton.UpdateState();
@@ -210,8 +210,8 @@ public sealed class MainMenuScreen2
 
         if (facebookButton.ConsumeClick())//facebook
         {
-            string newText = score.ToString(StringTable.Get(351365598));
-            string shareText = StringTable.Get(351365612) + newText + StringTable.Get(351365623);
+            string scoreText = score.ToString(StringTable.Get(351365598));
+            string shareText = StringTable.Get(351365612) + scoreText + StringTable.Get(351365623);
             shareText = Uri.EscapeDataString(shareText);
             System.Windows.Forms.Help.ShowHelp(null, StringTable.Get(351365493) + shareText);
             facebookButton.SetClickPending(false);
@@ -221,17 +221,17 @@ public sealed class MainMenuScreen2
         if (twitterButton.ConsumeClick())//twitter
         {
             string twitter_a = Uri.EscapeDataString(StringTable.Get(351365423));
-            string newText = score.ToString(StringTable.Get(351365598));
-            string twitter_b = StringTable.Get(351365612) + newText + StringTable.Get(351365318);
-            twitter_b = Uri.EscapeDataString(twitter_b);
-            System.Windows.Forms.Help.ShowHelp(null, StringTable.Get(351365190) + twitter_a + StringTable.Get(351356089) + twitter_b);
+            string scoreText = score.ToString(StringTable.Get(351365598));
+            string shareText = StringTable.Get(351365612) + scoreText + StringTable.Get(351365318);
+            shareText = Uri.EscapeDataString(shareText);
+            System.Windows.Forms.Help.ShowHelp(null, StringTable.Get(351365190) + twitter_a + StringTable.Get(351356089) + shareText);
             twitterButton.SetClickPending(false);
             twitterButton.IsEnabled = false;
         }//if
 
     }//Update
 
-    public void DrawScreen(GameTime a)
+    public void DrawScreen(GameTime gameTime)
     {
         Matrix matrix = Matrix.CreateTranslation(new Vector3(-160f, scrollOffset + 720f, 0f)) * Matrix.CreateRotationZ(0f) * Matrix.CreateScale(new Vector3(1f, 1f, 0f)) * Matrix.CreateTranslation(new Vector3(160f, 240f, 0f));
 
@@ -260,7 +260,7 @@ public sealed class MainMenuScreen2
         GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Get(351365140) + (bestEntry != null ? bestEntry.Name : string.Empty), new Vector2(20, 195), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
         GameplayScreen.Instance.ScreenManager.SpriteBatch.DrawString(GameplayScreen.Instance.ScreenManager.SpriteFonts.textFont, StringTable.Get(351365183), new Vector2(34, 224), Color.Black, 0f, Vector2.Zero, 0.8f, 0, 0f);
         nameInput.setSpriteBatch(GameplayScreen.Instance.ScreenManager.SpriteBatch);
-        nameInput.Draw(a);
+        nameInput.Draw(gameTime);
 
         if (submitMessage != "")
         {
@@ -277,4 +277,4 @@ public sealed class MainMenuScreen2
         mousePosition.Y = mouseState.Y;
     }//updateMouseCoords
 
-}//high_scores_screen
+}//MainMenuScreen2

@@ -38,10 +38,10 @@ public sealed class KeyBindingScreen : GameScreen
 	
 	public override void LoadContent()
 	{
-		var a = Bootstrap.LoadContent<Texture2D>( ScreenManager.ContentManager, StringTable.Get( 351364486 ) );
-		var d = ScreenManager.SpriteFonts.textFont;
+		var texture = Bootstrap.LoadContent<Texture2D>( ScreenManager.ContentManager, StringTable.Get( 351364486 ) );
+		var font = ScreenManager.SpriteFonts.textFont;
 
-		shootLeftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootLeftBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
 		shootLeftBox.setPosition( new Vector2( 50, 20 ) );
 
 		shootLeftBox.setTextColor( Color.Black );
@@ -52,7 +52,7 @@ public sealed class KeyBindingScreen : GameScreen
 
 		shootLeftBox.Initialize();
 
-		shootTopLeftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootTopLeftBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
 		shootTopLeftBox.setPosition( new Vector2( 50, 80 ) );
 
 		shootTopLeftBox.setTextColor( Color.Black );
@@ -63,7 +63,7 @@ public sealed class KeyBindingScreen : GameScreen
 
 		shootTopLeftBox.Initialize();
 
-		shootUpBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootUpBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
 		shootUpBox.setPosition( new Vector2( 50, 140 ) );
 
 		shootUpBox.setTextColor( Color.Black );
@@ -74,7 +74,7 @@ public sealed class KeyBindingScreen : GameScreen
 
 		shootUpBox.Initialize();
 
-		shootTopRightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootTopRightBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
 		shootTopRightBox.setPosition( new Vector2( 50, 200 ) );
 
 		shootTopRightBox.setTextColor( Color.Black );
@@ -85,7 +85,7 @@ public sealed class KeyBindingScreen : GameScreen
 
 		shootTopRightBox.Initialize();
 
-		shootRightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		shootRightBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
 		shootRightBox.setPosition( new Vector2( 50, 260 ) );
 
 		shootRightBox.setTextColor( Color.Black );
@@ -96,7 +96,7 @@ public sealed class KeyBindingScreen : GameScreen
 
 		shootRightBox.Initialize();
 
-		rightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		rightBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
 		rightBox.setPosition( new Vector2( 166, 368 ) );
 
 		rightBox.setTextColor( Color.Black );
@@ -106,7 +106,7 @@ public sealed class KeyBindingScreen : GameScreen
 
 		rightBox.Initialize();
 
-		leftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		leftBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
 		leftBox.setPosition( new Vector2( 43, 368 ) );
 
 		leftBox.setTextColor( Color.Black );
@@ -116,7 +116,7 @@ public sealed class KeyBindingScreen : GameScreen
 
 		leftBox.Initialize();
 
-		fastLeftBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		fastLeftBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
 		fastLeftBox.setPosition( new Vector2( 187, 231 ) );
 
 		fastLeftBox.setTextColor( Color.Black );
@@ -126,7 +126,7 @@ public sealed class KeyBindingScreen : GameScreen
 
 		fastLeftBox.Initialize();
 
-		fastRightBox = new TextInputBox( ( Game )ScreenManager.Game, a, d );
+		fastRightBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
 		fastRightBox.setPosition( new Vector2( 187, 111 ) );
 
 		fastRightBox.setTextColor( Color.Black );
@@ -160,9 +160,9 @@ public sealed class KeyBindingScreen : GameScreen
 
 	}
 
-	public override void Update( GameTime a, bool d, bool e )
+	public override void Update( GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen )
 	{
-		isCoveredOrInactive = d || e;
+		isCoveredOrInactive = otherScreenHasFocus || coveredByOtherScreen;
 
 		doneButton.UpdateState();
 		backButton.UpdateState();
@@ -252,84 +252,84 @@ public sealed class KeyBindingScreen : GameScreen
 			}
 		}
 
-		KeyboardState n = Keyboard.GetState();
-		Keys[] t = n.GetPressedKeys();
+		KeyboardState keyboardState = Keyboard.GetState();
+		Keys[] pressedKeys = keyboardState.GetPressedKeys();
 
-		if ( t != null && t.Length > 0 )
+		if ( pressedKeys != null && pressedKeys.Length > 0 )
 		{
-			if ( t[ 0 ] == Keys.Escape )
+			if ( pressedKeys[ 0 ] == Keys.Escape )
 			{
 				return;
 			}
 
-			if ( t[ 0 ] == Keys.Enter )
+			if ( pressedKeys[ 0 ] == Keys.Enter )
 			{
 				return;
 			}
 
-			if ( t[ 0 ] == Keys.LeftWindows )
+			if ( pressedKeys[ 0 ] == Keys.LeftWindows )
 			{
 				return;
 			}
 
-			if ( t != null && t.Length > 0 )
+			if ( pressedKeys != null && pressedKeys.Length > 0 )
 			{
 				if ( shootLeftBox.IsFocused() )
 				{
-					Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft = t[ 0 ];
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft = pressedKeys[ 0 ];
 				}
 
 				if ( shootRightBox.IsFocused() )
 				{
-					Doodle_Jump_PC.Properties.Settings.Default.keyShootRight = t[ 0 ];
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootRight = pressedKeys[ 0 ];
 				}
 
 				if ( shootUpBox.IsFocused() )
 				{
-					Doodle_Jump_PC.Properties.Settings.Default.keyShootUp = t[ 0 ];
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootUp = pressedKeys[ 0 ];
 				}
 
 				if ( shootTopLeftBox.IsFocused() )
 				{
-					Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft = t[ 0 ];
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft = pressedKeys[ 0 ];
 				}
 
 				if ( shootTopRightBox.IsFocused() )
 				{
-					Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight = t[ 0 ];
+					Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight = pressedKeys[ 0 ];
 				}
 
 				if ( fastLeftBox.IsFocused() )
 				{
-					Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft = t[ 0 ];
+					Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft = pressedKeys[ 0 ];
 				}
 
 				if ( fastRightBox.IsFocused() )
 				{
-					Doodle_Jump_PC.Properties.Settings.Default.keyFastRight = t[ 0 ];
+					Doodle_Jump_PC.Properties.Settings.Default.keyFastRight = pressedKeys[ 0 ];
 				}
 
 				if ( leftBox.IsFocused() )
 				{
-					Doodle_Jump_PC.Properties.Settings.Default.keyLeft = t[ 0 ];
+					Doodle_Jump_PC.Properties.Settings.Default.keyLeft = pressedKeys[ 0 ];
 				}
 
 				if ( rightBox.IsFocused() )
 				{
-					Doodle_Jump_PC.Properties.Settings.Default.keyRight = t[ 0 ];
+					Doodle_Jump_PC.Properties.Settings.Default.keyRight = pressedKeys[ 0 ];
 				}
 			}
 		}
 
-		leftBox.Update( a );
-		fastLeftBox.Update( a );
-		fastRightBox.Update( a );
-		rightBox.Update( a );
-		shootLeftBox.Update( a );
-		shootRightBox.Update( a );
-		shootTopLeftBox.Update( a );
-		shootTopRightBox.Update( a );
-		shootUpBox.Update( a );
+		leftBox.Update( gameTime );
+		fastLeftBox.Update( gameTime );
+		fastRightBox.Update( gameTime );
+		rightBox.Update( gameTime );
+		shootLeftBox.Update( gameTime );
+		shootRightBox.Update( gameTime );
+		shootTopLeftBox.Update( gameTime );
+		shootTopRightBox.Update( gameTime );
+		shootUpBox.Update( gameTime );
 
 		// the labels always show the bindings, whatever the focused box took as typed text
 		shootLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
@@ -344,10 +344,10 @@ public sealed class KeyBindingScreen : GameScreen
 
 		UpdateMousePosition();
 
-		base.Update( a, false, false );
+		base.Update( gameTime, false, false );
 	}
 
-	public override void Draw( GameTime a )
+	public override void Draw( GameTime gameTime )
 	{
 		ScreenManager.GraphicsDevice.Clear( Color.White );
 
@@ -356,178 +356,178 @@ public sealed class KeyBindingScreen : GameScreen
 		background.Draw( ScreenManager.SpriteBatch );
 
 		shootLeftBox.setSpriteBatch( ScreenManager.SpriteBatch );
-		shootLeftBox.Draw( a );
+		shootLeftBox.Draw( gameTime );
 
 		shootTopLeftBox.setSpriteBatch( ScreenManager.SpriteBatch );
-		shootTopLeftBox.Draw( a );
+		shootTopLeftBox.Draw( gameTime );
 
 		shootUpBox.setSpriteBatch( ScreenManager.SpriteBatch );
-		shootUpBox.Draw( a );
+		shootUpBox.Draw( gameTime );
 
 		shootTopRightBox.setSpriteBatch( ScreenManager.SpriteBatch );
-		shootTopRightBox.Draw( a );
+		shootTopRightBox.Draw( gameTime );
 
 		shootRightBox.setSpriteBatch( ScreenManager.SpriteBatch );
-		shootRightBox.Draw( a );
+		shootRightBox.Draw( gameTime );
 
 		leftBox.setSpriteBatch( ScreenManager.SpriteBatch );
-		leftBox.Draw( a );
+		leftBox.Draw( gameTime );
 
 		fastLeftBox.setSpriteBatch( ScreenManager.SpriteBatch );
-		fastLeftBox.Draw( a );
+		fastLeftBox.Draw( gameTime );
 
 		fastRightBox.setSpriteBatch( ScreenManager.SpriteBatch );
-		fastRightBox.Draw( a );
+		fastRightBox.Draw( gameTime );
 
 		rightBox.setSpriteBatch( ScreenManager.SpriteBatch );
-		rightBox.Draw( a );
+		rightBox.Draw( gameTime );
 
-		Color d = Color.White;
-		Color e = Color.Red;
+		Color normalColor = Color.White;
+		Color focusedColor = Color.Red;
 
-		Color n = d;
-		Vector2 t = new Vector2(30, 30);
+		Color shooterColor = normalColor;
+		Vector2 shooterPosition = new Vector2(30, 30);
 
 		if( shootLeftBox.IsFocused() )
 		{
-			n = e;
+			shooterColor = focusedColor;
 		}
 		else
 		{
-			n = d;
+			shooterColor = normalColor;
 		}
 
-		var s = -0.69813170f;
+		var noseRotation = -0.69813170f;
 
-		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+		ScreenManager.SpriteBatch.Draw( shooterTexture, shooterPosition, null, shooterColor, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
 			0.0f );
 
-		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )shooterPosition.X, ( ( int )shooterPosition.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, shooterColor, noseRotation, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
 			SpriteEffects.None, 0.0f );
 
 		if( shootTopLeftBox.IsFocused() )
 		{
-			n = e;
+			shooterColor = focusedColor;
 		}
 		else
 		{
-			n = d;
+			shooterColor = normalColor;
 		}
 
-		t = new Vector2(30, 90);
-		s = -0.34906585f;
+		shooterPosition = new Vector2(30, 90);
+		noseRotation = -0.34906585f;
 
-		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+		ScreenManager.SpriteBatch.Draw( shooterTexture, shooterPosition, null, shooterColor, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
 			0.0f );
 
-		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )shooterPosition.X, ( ( int )shooterPosition.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, shooterColor, noseRotation, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
 			SpriteEffects.None, 0.0f );
 
 		if( shootUpBox.IsFocused() )
 		{
-			n = e;
+			shooterColor = focusedColor;
 		}
 		else
 		{
-			n = d;
+			shooterColor = normalColor;
 		}
 
-		t = new Vector2(30, 150);
-		s = 0.0f;
+		shooterPosition = new Vector2(30, 150);
+		noseRotation = 0.0f;
 
-		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+		ScreenManager.SpriteBatch.Draw( shooterTexture, shooterPosition, null, shooterColor, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
 			0.0f );
 
-		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )shooterPosition.X, ( ( int )shooterPosition.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, shooterColor, noseRotation, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
 			SpriteEffects.None, 0.0f );
 
 		if( shootTopRightBox.IsFocused() )
 		{
-			n = e;
+			shooterColor = focusedColor;
 		}
 		else
 		{
-			n = d;
+			shooterColor = normalColor;
 		}
 
-		t = new Vector2(30, 210);
-		s = 0.34906584f;
+		shooterPosition = new Vector2(30, 210);
+		noseRotation = 0.34906584f;
 
-		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+		ScreenManager.SpriteBatch.Draw( shooterTexture, shooterPosition, null, shooterColor, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
 			0.0f );
 
-		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )shooterPosition.X, ( ( int )shooterPosition.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, shooterColor, noseRotation, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
 			SpriteEffects.None, 0.0f );
 
 		if( shootRightBox.IsFocused() )
 		{
-			n = e;
+			shooterColor = focusedColor;
 		}
 		else
 		{
-			n = d;
+			shooterColor = normalColor;
 		}
 
-		t = new Vector2(30, 270);
-		s = 0.69813170f;
+		shooterPosition = new Vector2(30, 270);
+		noseRotation = 0.69813170f;
 
-		ScreenManager.SpriteBatch.Draw( shooterTexture, t, null, n, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
+		ScreenManager.SpriteBatch.Draw( shooterTexture, shooterPosition, null, shooterColor, 0.0f, new Vector2( shooterTexture.Width / 2, shooterTexture.Height / 2 ), 1.0f,SpriteEffects.None,
 			0.0f );
 
-		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )t.X, ( ( int )t.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, n, s, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
+		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )shooterPosition.X, ( ( int )shooterPosition.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, shooterColor, noseRotation, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
 			SpriteEffects.None, 0.0f );
 
-		Color cc = Color.White;
+		Color arrowColor = Color.White;
 
 		if( fastRightBox.IsFocused() )
 		{
-			cc = e;
+			arrowColor = focusedColor;
 		}
 		else
 		{
-			cc = d;
+			arrowColor = normalColor;
 		}
 
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 197, 37 ), null, new Color( cc.R, cc.G, cc.B, 25 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 202, 37 ), null, new Color( cc.R, cc.G, cc.B, 50 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 207, 37 ), null, new Color( cc.R, cc.G, cc.B, 100 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 212, 37 ), null, new Color( cc.R, cc.G, cc.B, 255 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 197, 37 ), null, new Color( arrowColor.R, arrowColor.G, arrowColor.B, 25 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 202, 37 ), null, new Color( arrowColor.R, arrowColor.G, arrowColor.B, 50 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 207, 37 ), null, new Color( arrowColor.R, arrowColor.G, arrowColor.B, 100 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 212, 37 ), null, new Color( arrowColor.R, arrowColor.G, arrowColor.B, 255 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
 
 		if( fastLeftBox.IsFocused() )
 		{
-			cc = e;
+			arrowColor = focusedColor;
 		}
 		else
 		{
-			cc = d;
+			arrowColor = normalColor;
 		}
 
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 227, 157 ), null, new Color( cc.R, cc.G, cc.B, 25 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 222, 157 ), null, new Color( cc.R, cc.G, cc.B, 50 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 217, 157 ), null, new Color( cc.R, cc.G, cc.B, 100 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 212, 157 ), null, new Color( cc.R, cc.G, cc.B, 255 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 227, 157 ), null, new Color( arrowColor.R, arrowColor.G, arrowColor.B, 25 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 222, 157 ), null, new Color( arrowColor.R, arrowColor.G, arrowColor.B, 50 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 217, 157 ), null, new Color( arrowColor.R, arrowColor.G, arrowColor.B, 100 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 212, 157 ), null, new Color( arrowColor.R, arrowColor.G, arrowColor.B, 255 ), 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
 
 		if( rightBox.IsFocused() )
 		{
-			cc = e;
+			arrowColor = focusedColor;
 		}
 		else
 		{
-			cc = d;
+			arrowColor = normalColor;
 		}
 
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 188, 302 ), null, cc, 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 188, 302 ), null, arrowColor, 0.0f, Vector2.Zero, 1f,SpriteEffects.None, 0.0f );
 
 		if( leftBox.IsFocused() )
 		{
-			cc = e;
+			arrowColor = focusedColor;
 		}
 		else
 		{
-			cc = d;
+			arrowColor = normalColor;
 		}
 
-		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 69, 302 ), null, cc, 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
+		ScreenManager.SpriteBatch.Draw( arrowTexture, new Vector2( 69, 302 ), null, arrowColor, 0.0f, Vector2.Zero, 1f,SpriteEffects.FlipHorizontally, 0.0f );
 
 		doneButton.Draw( ScreenManager.SpriteBatch );
 		backButton.Draw( ScreenManager.SpriteBatch );
@@ -541,7 +541,7 @@ public sealed class KeyBindingScreen : GameScreen
 			ScreenManager.FadeBackBufferToBlack(255 - TransitionAlpha);
 		}
 
-		base.Draw(a);
+		base.Draw(gameTime);
 	}
 
 	void UpdateMousePosition()

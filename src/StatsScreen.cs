@@ -31,7 +31,7 @@ public sealed class StatsScreen : GameScreen
 	TextPanel statsList, personalList, todayList, monthList, allTimeList, activeList;
 	Sprite gameLogo;
 
-	float scrollTimer;
+	float scrolledRows;
 
 	Color screenColor = new Color( 211, 185, 155 );
 
@@ -315,7 +315,7 @@ public sealed class StatsScreen : GameScreen
 					todayThread.Start();
 				}
 				todayStarted = true;
-				scrollTimer = 0;
+				scrolledRows = 0;
 				activeList = todayList;
 			} else if ( monthButton.IsClicked() ) {
 				SelectTab( monthButton );
@@ -324,7 +324,7 @@ public sealed class StatsScreen : GameScreen
 					monthThread.Start();
 				}
 				monthStarted = true;
-				scrollTimer = 0;
+				scrolledRows = 0;
 				activeList = monthList;
 			} else if ( allTimeButton.IsClicked() ) {
 				allTimeButton.SetClicked( false );
@@ -333,7 +333,7 @@ public sealed class StatsScreen : GameScreen
 					allTimeThread.Start();
 				}
 				allTimeStarted = true;
-				scrollTimer = 0;
+				scrolledRows = 0;
 				activeList = allTimeList;
 			}
 		}
@@ -349,7 +349,7 @@ public sealed class StatsScreen : GameScreen
 			personalButton.showFrom = true;
 			statsButton.showFrom = false;
 			showTopBar = false;
-			scrollTimer = 0;
+			scrolledRows = 0;
 			activeList = personalList;
 		}
 		if ( statsButton.IsClicked() ) {
@@ -357,7 +357,7 @@ public sealed class StatsScreen : GameScreen
 			personalButton.showFrom = false;
 			statsButton.showFrom = true;
 			showTopBar = false;
-			scrollTimer = 0;
+			scrolledRows = 0;
 			activeList = statsList;
 		}
 		if ( onlineButton.IsClicked() ) {
@@ -366,31 +366,31 @@ public sealed class StatsScreen : GameScreen
 			statsButton.showFrom = false;
 			todayButton.isChecked = true;
 			showTopBar = true;
-			scrollTimer = 0;
+			scrolledRows = 0;
 		}
 
 		if ( downButton.IsPressed ) {
-			scrollTimer += .1f;
+			scrolledRows += .1f;
 		}
 		if ( upButton.IsPressed ) {
-			scrollTimer -= .1f;
+			scrolledRows -= .1f;
 		}
-		if ( scrollTimer < 0 ) {
-			scrollTimer = 0;
+		if ( scrolledRows < 0 ) {
+			scrolledRows = 0;
 		}
 
 		lock ( activeList ) {
 			if ( activeList.CountRows() >= 6 ) {
-				if ( scrollTimer > activeList.CountRows() - 6 ) {
-					scrollTimer = activeList.CountRows() - 6;
+				if ( scrolledRows > activeList.CountRows() - 6 ) {
+					scrolledRows = activeList.CountRows() - 6;
 				}
 			} else {
-				scrollTimer = 0;
+				scrolledRows = 0;
 			}
 		}
 
 		UpdateMousePosition();
-		scrollPosition = new Vector2( 0, scrollTimer * activeList.RowHeight );
+		scrollPosition = new Vector2( 0, scrolledRows * activeList.RowHeight );
 		Camera.Update( gameTime, scrollPosition );
 
 		base.Update( gameTime, false, false );
@@ -409,10 +409,10 @@ public sealed class StatsScreen : GameScreen
 		ScreenManager.GraphicsDevice.Clear( screenColor );
 		ScreenManager.SpriteBatch.Begin( SpriteBlendMode.AlphaBlend );
 
-		Vector2 temp = Camera.ToScreen( new Vector2( 50, 108 ) );
+		Vector2 listPosition = Camera.ToScreen( new Vector2( 50, 108 ) );
 
 		lock ( activeList ) {
-			activeList.Draw( ScreenManager.SpriteBatch, temp );
+			activeList.Draw( ScreenManager.SpriteBatch, listPosition );
 		}
 
 		if ( showTopBar ) {

@@ -41,97 +41,97 @@ public sealed class KeyBindingScreen : GameScreen
 		var texture = Bootstrap.LoadContent<Texture2D>( ScreenManager.ContentManager, StringTable.Get( 351364486 ) );
 		var font = ScreenManager.SpriteFonts.textFont;
 
-		shootLeftBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
+		shootLeftBox = new TextInputBox( ScreenManager.Game, texture, font );
 		shootLeftBox.setPosition( new Vector2( 50, 20 ) );
 
 		shootLeftBox.setTextColor( Color.Black );
 		shootLeftBox.setScale( new Vector2( 0.65f ) );
 		shootLeftBox.setAlignment( Alignments.TextAlignment.Left );
-		shootLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootLeftBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootLeftBox.SetPlaceholderText( string.Empty );
 
 		shootLeftBox.Initialize();
 
-		shootTopLeftBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
+		shootTopLeftBox = new TextInputBox( ScreenManager.Game, texture, font );
 		shootTopLeftBox.setPosition( new Vector2( 50, 80 ) );
 
 		shootTopLeftBox.setTextColor( Color.Black );
 		shootTopLeftBox.setScale( new Vector2( 0.65f ) );
 		shootTopLeftBox.setAlignment( Alignments.TextAlignment.Left );
-		shootTopLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootTopLeftBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootTopLeftBox.SetPlaceholderText( string.Empty );
 
 		shootTopLeftBox.Initialize();
 
-		shootUpBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
+		shootUpBox = new TextInputBox( ScreenManager.Game, texture, font );
 		shootUpBox.setPosition( new Vector2( 50, 140 ) );
 
 		shootUpBox.setTextColor( Color.Black );
 		shootUpBox.setScale( new Vector2( 0.65f ) );
 		shootUpBox.setAlignment( Alignments.TextAlignment.Left );
-		shootUpBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootUp ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootUpBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootUp.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootUpBox.SetPlaceholderText( string.Empty );
 
 		shootUpBox.Initialize();
 
-		shootTopRightBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
+		shootTopRightBox = new TextInputBox( ScreenManager.Game, texture, font );
 		shootTopRightBox.setPosition( new Vector2( 50, 200 ) );
 
 		shootTopRightBox.setTextColor( Color.Black );
 		shootTopRightBox.setScale( new Vector2( 0.65f ) );
 		shootTopRightBox.setAlignment( Alignments.TextAlignment.Left );
-		shootTopRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootTopRightBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootTopRightBox.SetPlaceholderText( string.Empty );
 
 		shootTopRightBox.Initialize();
 
-		shootRightBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
+		shootRightBox = new TextInputBox( ScreenManager.Game, texture, font );
 		shootRightBox.setPosition( new Vector2( 50, 260 ) );
 
 		shootRightBox.setTextColor( Color.Black );
 		shootRightBox.setScale( new Vector2( 0.65f ) );
 		shootRightBox.setAlignment( Alignments.TextAlignment.Left );
-		shootRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootRightBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootRight.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		shootRightBox.SetPlaceholderText( string.Empty );
 
 		shootRightBox.Initialize();
 
-		rightBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
+		rightBox = new TextInputBox( ScreenManager.Game, texture, font );
 		rightBox.setPosition( new Vector2( 166, 368 ) );
 
 		rightBox.setTextColor( Color.Black );
 		rightBox.setScale( new Vector2( 0.65f ) );
-		rightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		rightBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyRight.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		rightBox.SetPlaceholderText( string.Empty );
 
 		rightBox.Initialize();
 
-		leftBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
+		leftBox = new TextInputBox( ScreenManager.Game, texture, font );
 		leftBox.setPosition( new Vector2( 43, 368 ) );
 
 		leftBox.setTextColor( Color.Black );
 		leftBox.setScale( new Vector2( 0.65f ) );
-		leftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		leftBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyLeft.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		leftBox.SetPlaceholderText( string.Empty );
 
 		leftBox.Initialize();
 
-		fastLeftBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
+		fastLeftBox = new TextInputBox( ScreenManager.Game, texture, font );
 		fastLeftBox.setPosition( new Vector2( 187, 231 ) );
 
 		fastLeftBox.setTextColor( Color.Black );
 		fastLeftBox.setScale( new Vector2( 0.65f ) );
-		fastLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		fastLeftBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		fastLeftBox.SetPlaceholderText( string.Empty );
 
 		fastLeftBox.Initialize();
 
-		fastRightBox = new TextInputBox( ( Game )ScreenManager.Game, texture, font );
+		fastRightBox = new TextInputBox( ScreenManager.Game, texture, font );
 		fastRightBox.setPosition( new Vector2( 187, 111 ) );
 
 		fastRightBox.setTextColor( Color.Black );
 		fastRightBox.setScale( new Vector2( 0.65f ) );
-		fastRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		fastRightBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyFastRight.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 		fastRightBox.SetPlaceholderText( string.Empty );
 
 		fastRightBox.Initialize();
@@ -332,15 +332,15 @@ public sealed class KeyBindingScreen : GameScreen
 		shootUpBox.Update( gameTime );
 
 		// the labels always show the bindings, whatever the focused box took as typed text
-		shootLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
-		shootRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
-		shootTopLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
-		shootTopRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
-		shootUpBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyShootUp ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
-		leftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
-		fastLeftBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
-		fastRightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyFastRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
-		rightBox.setText( ( ( Keys )Doodle_Jump_PC.Properties.Settings.Default.keyRight ).ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootLeftBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootLeft.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootRightBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootRight.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootTopLeftBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootTopLeft.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootTopRightBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootTopRight.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		shootUpBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyShootUp.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		leftBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyLeft.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		fastLeftBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyFastLeft.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		fastRightBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyFastRight.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
+		rightBox.setText( Doodle_Jump_PC.Properties.Settings.Default.keyRight.ToString ().Replace ( StringTable.Get ( 351364524 ), string.Empty ) );
 
 		UpdateMousePosition();
 
@@ -385,7 +385,7 @@ public sealed class KeyBindingScreen : GameScreen
 		Color normalColor = Color.White;
 		Color focusedColor = Color.Red;
 
-		Color shooterColor = normalColor;
+		Color shooterColor;
 		Vector2 shooterPosition = new Vector2(30, 30);
 
 		if( shootLeftBox.IsFocused() )
@@ -477,7 +477,7 @@ public sealed class KeyBindingScreen : GameScreen
 		ScreenManager.SpriteBatch.Draw( noseTexture, new Rectangle( ( int )shooterPosition.X, ( ( int )shooterPosition.Y ) + 1, noseTexture.Width, noseTexture.Height ), null, shooterColor, noseRotation, new Vector2( noseTexture.Width / 2, noseTexture.Height / 2 ),
 			SpriteEffects.None, 0.0f );
 
-		Color arrowColor = Color.White;
+		Color arrowColor;
 
 		if( fastRightBox.IsFocused() )
 		{

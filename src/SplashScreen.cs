@@ -36,7 +36,7 @@ public sealed class SplashScreen : GameScreen
         generateThread.IsBackground = true;
         generateThread.Start();
 
-        logoTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, @Pic.Welcome);
+        logoTexture = Bootstrap.LoadContent<Texture2D>(ScreenManager.ContentManager, Pic.Welcome);
         logoTextureOrigin = new Vector2(logoTexture.Width / 2f, logoTexture.Height / 2f);
     }
 
@@ -76,7 +76,7 @@ public sealed class SplashScreen : GameScreen
         ScreenManager.GraphicsDevice.Clear(Color.White);
 
         ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
-        Color Col = new Color((byte)(255), (byte)(255), (byte)(255), TransitionAlpha);
+        Color Col = new Color(255, 255, 255, TransitionAlpha);
         ScreenManager.SpriteBatch.Draw(logoTexture, ScreenManager.ScreenCenter, null, Col, 0, logoTextureOrigin, 1f, SpriteEffects.None, 0);
         ScreenManager.SpriteBatch.End();
     }

@@ -23,9 +23,9 @@ internal sealed class ScoreStore
         return null;
     }
 
-    public ScoreEntry GetTopEntryFor(Period t)
+    public ScoreEntry GetTopEntryFor(Period period)
     {
-        List<ScoreEntry> list = FetchOnline(1, t);
+        List<ScoreEntry> list = FetchOnline(1, period);
         if (list.Count >= 1)
         {
             return list[0];
@@ -50,8 +50,8 @@ internal sealed class ScoreStore
                 if (strLine.Contains(StringTable.Get(351355983)))
                 {
                     string[] parts = strLine.Split('|');
-                    ScoreEntry s = new ScoreEntry(parts[0], Convert.ToInt32(parts[1]), parts[2]);
-                    list.Add(s);
+                    ScoreEntry entry = new ScoreEntry(parts[0], Convert.ToInt32(parts[1]), parts[2]);
+                    list.Add(entry);
                     if (intNumElementsWantReturned != 0)
                         intQuantityAdded++;
                 }
@@ -79,33 +79,33 @@ internal sealed class ScoreStore
         return ReadEntries(intNumElementsWantReturned, sort, strFileName, 0);
     }
 
-    private List<ScoreEntry> ReadEntries(int intNumElementsWantReturned, bool sort, String strFileName, int method)
+    private List<ScoreEntry> ReadEntries(int intNumElementsWantReturned, bool sort, String strFileName, int iteration)
     {
         string[] parts;
         List<ScoreEntry> list;
 
         List<ScoreEntry> retList = new List<ScoreEntry>();
 
-        System.IO.StreamReader s = null;
+        System.IO.StreamReader reader = null;
 
         try
         {
             string line;
             int intQuantityAdded = 0;
-            s = new System.IO.StreamReader(strFileName);
+            reader = new System.IO.StreamReader(strFileName);
 
-            while ((intQuantityAdded < (intNumElementsWantReturned + 1)) && ((line = s.ReadLine()) != null))
+            while ((intQuantityAdded < (intNumElementsWantReturned + 1)) && ((line = reader.ReadLine()) != null))
             {
                 if (line.Contains(StringTable.Get(351355983)))
                 {
                     parts = line.Split('|');
                     if (parts.Length < 4)
                         continue;
-                    string zScore = ComputeChecksum(parts[0] + parts[1] + parts[2]);
-                    if (parts[3] == zScore)
+                    string checksum = ComputeChecksum(parts[0] + parts[1] + parts[2]);
+                    if (parts[3] == checksum)
                     {
-                        ScoreEntry s2 = new ScoreEntry(parts[0], Convert.ToInt32(parts[1]), parts[2], parts[3]);
-                        retList.Add(s2);
+                        ScoreEntry entry = new ScoreEntry(parts[0], Convert.ToInt32(parts[1]), parts[2], parts[3]);
+                        retList.Add(entry);
                         if (intNumElementsWantReturned != 0)
                             intQuantityAdded++;
                     }
@@ -119,19 +119,19 @@ internal sealed class ScoreStore
         }
         catch
         {
-            try { s.Close(); }
+            try { reader.Close(); }
             catch { }
-            try { s.Dispose(); }
+            try { reader.Dispose(); }
             catch { }
 
 
-            if (method < 10)
+            if (iteration < 10)
             {
                 Application.DoEvents();
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
                 Thread.Sleep(5);
-                list = ReadEntries(intNumElementsWantReturned, sort, strFileName, method + 1);
+                list = ReadEntries(intNumElementsWantReturned, sort, strFileName, iteration + 1);
             }
             else
             {
@@ -142,9 +142,9 @@ internal sealed class ScoreStore
         }
         finally
         {
-            try { s.Close(); }
+            try { reader.Close(); }
             catch { }
-            try { s.Dispose(); }
+            try { reader.Dispose(); }
             catch { }
         }
         return list;
@@ -161,7 +161,7 @@ internal sealed class ScoreStore
 
         if ((intScore > 1) && (Bootstrap.CommandArgs.Length == 0))
         {
-            System.IO.StreamWriter s = null;
+            System.IO.StreamWriter writer = null;
             try
             {
                 if (strName.Length < 1)
@@ -169,12 +169,10 @@ internal sealed class ScoreStore
 
                 DateTime now = DateTime.Now;
 
-                String strUrlDate = now.ToShortDateString();
-                String strUrlChecksum = String.Empty;
+                String strDate = now.ToShortDateString();
+                String strChecksum = ComputeChecksum(strName + intScore + strDate);
 
-                strUrlChecksum = ComputeChecksum(strName + intScore + strUrlDate);
-
-                String lineToWrite = strName + StringTable.Get(351355983) + intScore + StringTable.Get(351355983) + strUrlDate + StringTable.Get(351355983) + strUrlChecksum;
+                String lineToWrite = strName + StringTable.Get(351355983) + intScore + StringTable.Get(351355983) + strDate + StringTable.Get(351355983) + strChecksum;
                 if (iteration > 4)
                 {
                     do
@@ -187,16 +185,16 @@ internal sealed class ScoreStore
                     } while (File.Exists(LastLogPath));
                 }
 
-                s = File.AppendText(LastLogPath);
-                s.WriteLine(lineToWrite);
+                writer = File.AppendText(LastLogPath);
+                writer.WriteLine(lineToWrite);
             }
             catch
             {
-                try { s.Flush(); }
+                try { writer.Flush(); }
                 catch { }
-                try { s.Close(); }
+                try { writer.Close(); }
                 catch { }
-                try { s.Dispose(); }
+                try { writer.Dispose(); }
                 catch { }
 
                 if (iteration < 10)
@@ -210,11 +208,11 @@ internal sealed class ScoreStore
             }
             finally
             {
-                try { s.Flush(); }
+                try { writer.Flush(); }
                 catch { }
-                try { s.Close(); }
+                try { writer.Close(); }
                 catch { }
-                try { s.Dispose(); }
+                try { writer.Dispose(); }
                 catch { }
             }
         }
@@ -224,7 +222,7 @@ internal sealed class ScoreStore
     {
         try
         {
-            if (Settings.Default.useCustomMaps != 0)
+            if ((CustomMapMode)Settings.Default.useCustomMaps != CustomMapMode.GameLevels)
             {
                 return String.Empty;
             }
@@ -248,28 +246,25 @@ internal sealed class ScoreStore
 
                 DateTime now = DateTime.Now;
                 String strUrlDate = now.ToShortDateString();
-                String strChecksum = String.Empty;
+                String strUrlChecksum = ComputeChecksum(strName + intScore + strUrlDate);
 
-                strChecksum = ComputeChecksum(strName + intScore + strUrlDate);
-                String strUrlChecksum = strChecksum;
-
-                String strUrl = MessageDialog.TryDownload(StringTable.Get(351356003), StringTable.Get(351355944)
+                String response = MessageDialog.TryDownload(StringTable.Get(351356003), StringTable.Get(351355944)
                     + ToBase64(strName)
                     + StringTable.Get(351355967) + ToBase64(intScore.ToString())
                     + StringTable.Get(351355957) + ToBase64(strUrlDate)
                     + StringTable.Get(351355851) + strUrlChecksum
                     + StringTable.Get(351355841) + ToBase64(Settings.Default.CurrentVersion)
                     + StringTable.Get(351355863) + Settings.Default.cpuInfo);
-                if (strUrl.Contains(StringTable.Get(351355885)))
+                if (response.Contains(StringTable.Get(351355885)))
                 {
-                    strUrl = strUrl.Replace(StringTable.Get(351355877), "");
-                    strUrl = strUrl.Replace(StringTable.Get(351355898), "");
-                    strUrl = strUrl.Replace(StringTable.Get(351355791), "");
+                    response = response.Replace(StringTable.Get(351355877), "");
+                    response = response.Replace(StringTable.Get(351355898), "");
+                    response = response.Replace(StringTable.Get(351355791), "");
 
-                    Logger.GetInstance().WriteLine(StringTable.Get(351355781) + strUrl.Substring(0, Math.Min(50, strUrl.Length))
+                    Logger.GetInstance().WriteLine(StringTable.Get(351355781) + response.Substring(0, Math.Min(50, response.Length))
                         + StringTable.Get(351355838));
 
-                    return strUrl;
+                    return response;
                 }
                 else
                 {
@@ -309,7 +304,7 @@ internal sealed class ScoreStore
                 retList.RemoveRange(scoreSaved, retList.Count - scoreSaved);
             }
 
-            int numTriesLeft = 0;
+            int iteration = 0;
             while (true)
             {
                 StreamWriter sw = null;
@@ -332,7 +327,7 @@ internal sealed class ScoreStore
                     catch { }
                     try { sw.Dispose(); }
                     catch { }
-                    if (numTriesLeft++ < 10)
+                    if (iteration++ < 10)
                     {
 
                         Application.DoEvents();
@@ -366,28 +361,28 @@ internal sealed class ScoreStore
         return ReadEntriesByName(name, 0);
     }
 
-    public List<ScoreEntry> ReadEntriesByName(String name, int numTriesLeft)
+    public List<ScoreEntry> ReadEntriesByName(String name, int iteration)
     {
         string[] parts;
         List<ScoreEntry> list;
         List<ScoreEntry> retList = new List<ScoreEntry>();
-        System.IO.StreamReader s = null;
+        System.IO.StreamReader reader = null;
         try
         {
             if (File.Exists(DataFilePath))
             {
-                s = new System.IO.StreamReader(DataFilePath);
+                reader = new System.IO.StreamReader(DataFilePath);
                 string line;
 
 
-                while ((line = s.ReadLine()) != null)
+                while ((line = reader.ReadLine()) != null)
                 {
                     parts = line.Split('|');
                     if (parts.Length < 4)
                         continue;
-                    string zScore = ComputeChecksum(parts[0] + parts[1] + parts[2]);
+                    string checksum = ComputeChecksum(parts[0] + parts[1] + parts[2]);
 
-                    if (parts[3] == zScore && parts[0] == name)
+                    if (parts[3] == checksum && parts[0] == name)
                     {
                         ScoreEntry score = new ScoreEntry(parts[0], Convert.ToInt32(parts[1]), parts[2], parts[3]);
                         retList.Add(score);
@@ -398,19 +393,19 @@ internal sealed class ScoreStore
         }
         catch
         {
-            try { s.Close(); }
+            try { reader.Close(); }
             catch { }
-            try { s.Dispose(); }
+            try { reader.Dispose(); }
             catch { }
 
-            if (numTriesLeft < 10)
+            if (iteration < 10)
             {
 
                 Application.DoEvents();
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
                 Thread.Sleep(5);
-                list = ReadEntriesByName(name, numTriesLeft + 1);
+                list = ReadEntriesByName(name, iteration + 1);
             }
             else
             {
@@ -421,9 +416,9 @@ internal sealed class ScoreStore
         }
         finally
         {
-            try { s.Close(); }
+            try { reader.Close(); }
             catch { }
-            try { s.Dispose(); }
+            try { reader.Dispose(); }
             catch { }
         }
         return list;
@@ -431,8 +426,7 @@ internal sealed class ScoreStore
 
     public List<ScoreEntry> SortEntries(List<ScoreEntry> list)
     {
-        List<ScoreEntry> retList = list;
-        retList.Sort(delegate(ScoreEntry s1, ScoreEntry s2)
+        list.Sort(delegate(ScoreEntry s1, ScoreEntry s2)
         {
             if (s1.Score < s2.Score) return 1;
             else if (s1.Score > s2.Score) return -1;
@@ -444,16 +438,16 @@ internal sealed class ScoreStore
     private String ComputeChecksum(String input)
     {
         input += StringTable.Get(351355726);
-        System.Security.Cryptography.MD5CryptoServiceProvider x = new System.Security.Cryptography.MD5CryptoServiceProvider();
+        System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
         byte[] bs = System.Text.Encoding.UTF8.GetBytes(input);
-        bs = x.ComputeHash(bs);
-        StringBuilder s = new StringBuilder();
+        bs = md5.ComputeHash(bs);
+        StringBuilder hex = new StringBuilder();
         foreach (byte b in bs)
         {
-            s.Append(b.ToString(StringTable.Get(351355713)).ToLower());
+            hex.Append(b.ToString(StringTable.Get(351355713)).ToLower());
         }
-        String password = s.ToString();
-        return password.Substring(0, 15).ToUpper();
+        String digest = hex.ToString();
+        return digest.Substring(0, 15).ToUpper();
     }
 
     public String GetPlayerName()
@@ -468,10 +462,10 @@ internal sealed class ScoreStore
         Settings.Default.Name = setTo;
     }
 
-    public static string ToBase64(string setTo)
+    public static string ToBase64(string text)
     {
-        System.Text.UTF8Encoding aencoder = new System.Text.UTF8Encoding();
-        byte[] encbuff = aencoder.GetBytes(setTo);
+        System.Text.UTF8Encoding encoder = new System.Text.UTF8Encoding();
+        byte[] encbuff = encoder.GetBytes(text);
         string base64 = Convert.ToBase64String(encbuff);
         return base64;
     }

@@ -8,16 +8,16 @@ public sealed class ScoreEntry
     public string Place;
     public string checksum;
 
-    public ScoreEntry(string name, int score, string time)
-        : this(name, score, time, string.Empty)
+    public ScoreEntry(string name, int score, string date)
+        : this(name, score, date, string.Empty)
     {
     }
 
-    public ScoreEntry(string name, int score, string time, string checksum)
+    public ScoreEntry(string name, int score, string date, string checksum)
     {
         this.Name = name;
         this.Score = score;
-        this.Place = time;
+        this.Place = date;
         this.checksum = checksum;
     }
 }

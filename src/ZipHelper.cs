@@ -9,16 +9,15 @@ using System.Windows.Forms;
 
 public static class ZipHelper
 {
-    public static void ZipFolder(string listFile, string OutputFilePath, string password)
+    public static void ZipFolder(string folder, string OutputFilePath, string password)
     {
-        ArrayList ar = new ArrayList();
-        ar = CollectFiles(listFile);
+        ArrayList files = CollectFiles(folder);
 
-        int cus = Directory.GetParent(listFile).ToString().Length;
-        cus++;
+        int prefixLength = Directory.GetParent(folder).ToString().Length;
+        prefixLength++;
 
         //Crate a zip outputstream
-        ZipOutputStream zipoutputstream = new ZipOutputStream(File.Create(listFile + "/" + OutputFilePath));
+        ZipOutputStream zipoutputstream = new ZipOutputStream(File.Create(folder + "/" + OutputFilePath));
         //Set the zip password
         if (password != null && password != String.Empty)
             zipoutputstream.Password = password;
@@ -27,9 +26,9 @@ public static class ZipHelper
         zipoutputstream.SetLevel(9);
         ZipEntry entry;
 
-        foreach (string file in ar)
+        foreach (string file in files)
         {
-            entry = new ZipEntry(file.Remove(0, cus));
+            entry = new ZipEntry(file.Remove(0, prefixLength));
             //Setup each Files Properties
             zipoutputstream.PutNextEntry(entry);
 
@@ -68,9 +67,9 @@ public static class ZipHelper
         if (isEmpty && Directory.GetDirectories(Dir).Length == 0)
             FilesList.Add(Dir + @"\");
 
-        foreach (string dirlist in Directory.GetDirectories(Dir))
+        foreach (string subDirectory in Directory.GetDirectories(Dir))
         {
-            foreach (object obj in CollectFiles(dirlist))
+            foreach (object obj in CollectFiles(subDirectory))
             {
                 FilesList.Add(obj);
             }
@@ -177,13 +176,11 @@ public static class ZipHelper
         {
             ProgressWindow.SetValue((int)(zipInputStream.Position / 1000L));
 
-            string zipPath = OutputPath;
-
             string fileName = Path.GetFileName(zipEntry.Name);
 
-            if ((zipPath != String.Empty) && (!Directory.Exists(zipPath)))
+            if ((OutputPath != String.Empty) && (!Directory.Exists(OutputPath)))
             {
-                Directory.CreateDirectory(zipPath);
+                Directory.CreateDirectory(OutputPath);
             }
 
             if ((fileName != String.Empty) && (zipEntry.Name.IndexOf(@"__MACOSX") < 0))
@@ -191,7 +188,7 @@ public static class ZipHelper
                 numFilesExtracted++;
 
                 // Create File
-                string entryFileName = zipPath + @"/" + zipEntry.Name;
+                string entryFileName = OutputPath + @"/" + zipEntry.Name;
 
                 entryFileName = entryFileName.Replace(@"\", @"/");
                 string directoryName = Path.GetDirectoryName(entryFileName);
@@ -199,7 +196,7 @@ public static class ZipHelper
                 FileStream streamWriter = null;
                 try
                 {
-                    if (!IsInsideDirectory(zipPath + @"/", entryFileName))
+                    if (!IsInsideDirectory(OutputPath + @"/", entryFileName))
                     {
                         throw new IOException(zipEntry.Name);
                     }

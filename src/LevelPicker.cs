@@ -24,14 +24,14 @@ public sealed class LevelPicker
     {
         lock (sync)
         {
-            int mode = Settings.Default.useCustomMaps;
-            if (mode != 2)
+            CustomMapMode mode = (CustomMapMode)Settings.Default.useCustomMaps;
+            if (mode != CustomMapMode.CustomLevelsOnly)
             {
                 LoadFolder(easyPath, easy);
                 LoadFolder(mediumPath, medium);
                 LoadFolder(hardPath, hard);
             }
-            if (mode != 0)
+            if (mode != CustomMapMode.GameLevels)
             {
                 LoadFolder(customPath, custom);
             }

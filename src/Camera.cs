@@ -4,39 +4,39 @@ using Microsoft.Xna.Framework.Graphics;
 public sealed class Camera {
     float vpWidth;
     float vpHeight;
-    float vpHe2;
-    float vpWi2;
-    Vector2 pos = Vector2.Zero;
+    float vpHalfHeight;
+    float vpHalfWidth;
+    Vector2 position = Vector2.Zero;
 
     float CameraSpeed = 3.5f;
     public bool TopLeftOrigin = false;
 
-    public Camera(GraphicsDevice gD, Vector2 initPos, float cameraSpeed) {
-        vpWidth = gD.Viewport.Width;
-        vpHeight = gD.Viewport.Height;
-        vpWi2 = gD.Viewport.Width / 2;
-        vpHe2 = gD.Viewport.Height / 2;
-        pos = initPos;
+    public Camera(GraphicsDevice graphicsDevice, Vector2 initPos, float cameraSpeed) {
+        vpWidth = graphicsDevice.Viewport.Width;
+        vpHeight = graphicsDevice.Viewport.Height;
+        vpHalfWidth = graphicsDevice.Viewport.Width / 2;
+        vpHalfHeight = graphicsDevice.Viewport.Height / 2;
+        position = initPos;
         CameraSpeed = cameraSpeed;
     }
 
-    public void Update(GameTime gt, Vector2 newPos) {
-        FollowTarget(gt, newPos, CameraSpeed);
+    public void Update(GameTime gameTime, Vector2 newPos) {
+        FollowTarget(gameTime, newPos, CameraSpeed);
     }
 
 
 
-    public void FollowTarget(GameTime gt, Vector2 newPos, float speed) {
+    public void FollowTarget(GameTime gameTime, Vector2 newPos, float speed) {
 
-        float elapsed = (float)gt.ElapsedGameTime.TotalSeconds;
+        float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
         if (TopLeftOrigin == false) {
             //makes the camera rely on the center of the screen
-            newPos.X = newPos.X - vpWi2;
-            newPos.Y = newPos.Y - vpHe2;
+            newPos.X = newPos.X - vpHalfWidth;
+            newPos.Y = newPos.Y - vpHalfHeight;
         }
 
-        pos = Vector2.Lerp(pos, newPos, speed * elapsed);
+        position = Vector2.Lerp(position, newPos, speed * elapsed);
     }
 
     public void SnapTo(Vector2 newPos) {
@@ -45,28 +45,26 @@ public sealed class Camera {
             newPos.X = newPos.X - vpWidth / 2;
             newPos.Y = newPos.Y - vpHeight / 2;
         }
-        pos = newPos;
+        position = newPos;
     }
 
-    public void Move(Vector2 pos) {
-        this.pos += pos;
+    public void Move(Vector2 offset) {
+        this.position += offset;
     }
 
-    public Vector2 ToScreen(Vector2 p) {
-        float rX = p.X;
+    public Vector2 ToScreen(Vector2 worldPos) {
 
-        return new Vector2(rX - pos.X, p.Y - this.pos.Y);
+        return new Vector2(worldPos.X - position.X, worldPos.Y - this.position.Y);
     }
 
-    public bool IsVisible(Vector2 p, Texture2D tex) {
-        float rX = p.X;
+    public bool IsVisible(Vector2 screenPos, Texture2D tex) {
 
-        if (rX > vpWidth || p.X + tex.Width < 0) //check to see if we are outside the left and the width
+        if (screenPos.X > vpWidth || screenPos.X + tex.Width < 0) //check to see if we are outside the left and the width
         {
             return false;
         }
 
-        if (p.Y > vpHeight || p.Y + tex.Height < 0) //check to see if we are above and below
+        if (screenPos.Y > vpHeight || screenPos.Y + tex.Height < 0) //check to see if we are above and below
         {
             return false;
         }
@@ -75,6 +73,6 @@ public sealed class Camera {
     }
 
     public Vector2 GetPosition() {
-        return pos;
+        return position;
     }
 }

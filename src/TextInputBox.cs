@@ -40,10 +40,10 @@ public sealed class TextInputBox : Alignments
     private bool wrapEnabled;
 
     //text that is drawn as caret
-    private string placeholderText;
+    private string caretText;
 
     //offset added to the caret location
-    private Vector2 textOffset;
+    private Vector2 caretOffset;
 
     //represents how long it will take for the caret to finish blinking
     private int blinkInterval;
@@ -101,14 +101,14 @@ public sealed class TextInputBox : Alignments
         this.wrapEnabled = wrapEnabled;
     }
 
-    public string GetPlaceholderText()
+    public string GetCaretText()
     {
-        return this.placeholderText;
+        return this.caretText;
     }
 
-    public void SetPlaceholderText(string textIn)
+    public void SetPlaceholderText(string caretText)
     {
-        this.placeholderText = textIn;
+        this.caretText = caretText;
     }
 
     protected Vector2 GetTextSize()
@@ -121,14 +121,14 @@ public sealed class TextInputBox : Alignments
         this.textSize = textSize;
     }
 
-    public Vector2 GetTextOffset()
+    public Vector2 GetCaretOffset()
     {
-        return this.textOffset;
+        return this.caretOffset;
     }
 
-    public void SetTextOffset(Vector2 textOffset)
+    public void SetTextOffset(Vector2 caretOffset)
     {
-        this.textOffset = textOffset;
+        this.caretOffset = caretOffset;
     }
 
     public int GetBlinkInterval()
@@ -177,12 +177,12 @@ public sealed class TextInputBox : Alignments
             {
                 if (getWidthRestriction() >= GetTextSize().X * 2f)
                 {
-                    string users = keyboardListener.GetTypedText();
-                    if (users.Length > 0)
+                    string typed = keyboardListener.GetTypedText();
+                    if (typed.Length > 0)
                     {
                         //only alphanumeric characters are accepted
                         Regex rgx = new Regex("[^a-zA-Z0-9 -]");
-                        setText(getText() + rgx.Replace(users, string.Empty));
+                        setText(getText() + rgx.Replace(typed, string.Empty));
                         if (getMaxCharacters() > 0 && getText().Length > getMaxCharacters())
                         {
                             setText(getText().Substring(0, getMaxCharacters()));
@@ -227,7 +227,7 @@ public sealed class TextInputBox : Alignments
                 textSize = getFont().MeasureString(getText()) * getScale();
             }
 
-            getSpriteBatch().DrawString(getFont(), GetPlaceholderText(), GetTextSize() + getAnchorPoint() + getPosition() + GetTextOffset(),
+            getSpriteBatch().DrawString(getFont(), GetCaretText(), GetTextSize() + getAnchorPoint() + getPosition() + GetCaretOffset(),
                 getTextColor(), getRotation(), getOrigin(), getScale(), SpriteEffects.None, 0.5f);
         }
     }
@@ -316,40 +316,40 @@ public sealed class TextInputBox : Alignments
             canDrawCaret = false;
         }
 
-        string tempString = string.Empty;
-        string returnString = string.Empty;
-        char[] d = new char[] { ' ' }; //delimiters for the split string
+        string line = string.Empty;
+        string result = string.Empty;
+        char[] delimiters = new char[] { ' ' }; //delimiters for the split string
 
         //it will chop up the string by every space it encounters
-        string[] parts = text.Split(d);
+        string[] words = text.Split(delimiters);
         Vector2 bounds = getTextBounds();
 
         bool newLine = false;
-        foreach (string s in parts)
+        foreach (string word in words)
         {
-            if (getFont().MeasureString(tempString + s).X * getScale().X > bounds.X)
+            if (getFont().MeasureString(line + word).X * getScale().X > bounds.X)
             {
-                if ((getFont().MeasureString(returnString).Y + getFont().LineSpacing) * getScale().Y > bounds.Y &&
+                if ((getFont().MeasureString(result).Y + getFont().LineSpacing) * getScale().Y > bounds.Y &&
                     getAlignment() != TextAlignment.LeftDynamicRight)
                 {
                     canDrawCaret = false;
                     break;
                 }
 
-                returnString += tempString + '\n';
+                result += line + '\n';
                 newLine = true;
-                tempString = string.Empty;
+                line = string.Empty;
             }
 
-            tempString += s + ' ';
+            line += word + ' ';
         }
 
         //resets the caret so it's ready for the next frame draw round
-        textSize.X = getFont().MeasureString(tempString).X * getScale().X;
-        textSize.Y = (getFont().MeasureString(returnString).Y +
+        textSize.X = getFont().MeasureString(line).X * getScale().X;
+        textSize.Y = (getFont().MeasureString(result).Y +
             (newLine ? 0 : (float)getFont().LineSpacing)) * getScale().Y;
 
-        return returnString + tempString;
+        return result + line;
     }
     #endregion
 }

@@ -63,13 +63,13 @@ public sealed class PanelLabel
     /// <param name="rightLabel">The right text.</param>
     /// <param name="leftLabel">The left text.</param>
     /// <param name="rightSubLabel">The right sub text.</param>
-    /// <param name="fnt">The font.</param>
-    public void SetText(string rightLabel, string leftLabel, string rightSubLabel, SpriteFont fnt)
+    /// <param name="font">The font.</param>
+    public void SetText(string rightLabel, string leftLabel, string rightSubLabel, SpriteFont font)
     {
         this.rightLabel = rightLabel;
         this.leftLabel = leftLabel;
         this.rightSubLabel = rightSubLabel;
-        this.Font = fnt;
+        this.Font = font;
     }
 
     /// <summary>
@@ -83,28 +83,28 @@ public sealed class PanelLabel
         batch.Draw(Panel, new Vector2(drawLocation.X, drawLocation.Y), new Rectangle(0, 0, drawLocation.Width, drawLocation.Height - 1), tintColor, 0, Vector2.Zero, 1.0f, SpriteEffects.None, 0);
         if (rightLabel != null)
         {
-            Vector2 loc1 = new Vector2(drawLocation.X, drawLocation.Right - rightInset);
-            Vector2 size1 = Font.MeasureString(rightLabel);
-            loc1.X = drawLocation.X + drawLocation.Width - rightInset;
-            loc1.Y = drawLocation.Y + (drawLocation.Height / 2);
-            batch.DrawString(Font, rightLabel, loc1 - new Vector2(0,5), Color.Black, 0, new Vector2(size1.X, size1.Y / 2), 0.5f, SpriteEffects.None, 0);
+            Vector2 rightPos = new Vector2(drawLocation.X, drawLocation.Right - rightInset);
+            Vector2 rightSize = Font.MeasureString(rightLabel);
+            rightPos.X = drawLocation.X + drawLocation.Width - rightInset;
+            rightPos.Y = drawLocation.Y + (drawLocation.Height / 2);
+            batch.DrawString(Font, rightLabel, rightPos - new Vector2(0,5), Color.Black, 0, new Vector2(rightSize.X, rightSize.Y / 2), 0.5f, SpriteEffects.None, 0);
         }
 
         if (leftLabel != string.Empty)
         {
-            Vector2 loc2 = Vector2.Zero;
-            Vector2 size2 = Font.MeasureString(leftLabel);
-            loc2.X = drawLocation.X + leftInset;
-            loc2.Y = drawLocation.Y + (drawLocation.Height / 2);
-            batch.DrawString(Font, leftLabel, loc2 - new Vector2(0, 5), Color.Black, 0, new Vector2(0, size2.Y / 2), 0.5f, SpriteEffects.None, 0);
+            Vector2 leftPos = Vector2.Zero;
+            Vector2 leftSize = Font.MeasureString(leftLabel);
+            leftPos.X = drawLocation.X + leftInset;
+            leftPos.Y = drawLocation.Y + (drawLocation.Height / 2);
+            batch.DrawString(Font, leftLabel, leftPos - new Vector2(0, 5), Color.Black, 0, new Vector2(0, leftSize.Y / 2), 0.5f, SpriteEffects.None, 0);
         }
         if (rightSubLabel != string.Empty)
         {
-            Vector2 loc = new Vector2(drawLocation.X, drawLocation.Right - rightInset);
-            Vector2 size = Font.MeasureString(rightSubLabel);
-            loc.X = drawLocation.X + drawLocation.Width - rightInset;
-            loc.Y = drawLocation.Y + (drawLocation.Height / 2);
-            batch.DrawString(Font, rightSubLabel, loc + new Vector2(0, 10), new Color((byte)72,(byte)94,(byte)109), 0, new Vector2(size.X, size.Y / 2), 0.45f, SpriteEffects.None, 0);
+            Vector2 subPos = new Vector2(drawLocation.X, drawLocation.Right - rightInset);
+            Vector2 subSize = Font.MeasureString(rightSubLabel);
+            subPos.X = drawLocation.X + drawLocation.Width - rightInset;
+            subPos.Y = drawLocation.Y + (drawLocation.Height / 2);
+            batch.DrawString(Font, rightSubLabel, subPos + new Vector2(0, 10), new Color(72, 94, 109), 0, new Vector2(subSize.X, subSize.Y / 2), 0.45f, SpriteEffects.None, 0);
         }
     }
 }

@@ -8,7 +8,7 @@ public sealed class RowLabel {
     public Color RightTextColor = Color.Black;
     public Texture2D Background;
     public string RightText = string.Empty;
-    public float TextOffset;
+    public float LeftMargin;
     public float RightMargin;
     public SpriteFont RightFont;
     public string LeftText = string.Empty;
@@ -25,25 +25,25 @@ public sealed class RowLabel {
         TextScale = scale;
     }
 
-    public void SetRightText(string text, float x, SpriteFont font, bool addPoints) {
+    public void SetRightText(string text, float margin, SpriteFont font, bool addPoints) {
         RightText = text;
-        RightMargin = x;
+        RightMargin = margin;
         RightFont = font;
     }
 
-    public void SetLeftText(string text, float x, SpriteFont font) {
+    public void SetLeftText(string text, float margin, SpriteFont font) {
         LeftText = text;
-        TextOffset = x;
+        LeftMargin = margin;
         LeftFont = font;
     }
 
-    public void SetTexts(string leftText, string rightText, float x, float y, SpriteFont left, SpriteFont right) {
+    public void SetTexts(string leftText, string rightText, float leftMargin, float rightMargin, SpriteFont leftFont, SpriteFont rightFont) {
         LeftText = leftText;
-        TextOffset = x;
-        LeftFont = left;
+        LeftMargin = leftMargin;
+        LeftFont = leftFont;
         RightText = rightText;
-        RightMargin = y;
-        RightFont = right;
+        RightMargin = rightMargin;
+        RightFont = rightFont;
     }
 
     public void Draw(SpriteBatch sb, Color barColor, Rectangle bounds) {
@@ -67,7 +67,7 @@ public sealed class RowLabel {
 
             Vector2 leftSz = LeftFont.MeasureString(LeftText);
 
-            leftPos.X = bounds.X + TextOffset;
+            leftPos.X = bounds.X + LeftMargin;
             leftPos.Y = bounds.Y + bounds.Height / 2;
 
             //Draw the left text

@@ -32,36 +32,36 @@ public sealed class TextPanel
 		return Labels.Count + Rows.Count + RowOffset;
 	}
 
-	public void AddRow( string one, string two, string three, SpriteFont font )
+	public void AddRow( string rightLabel, string leftLabel, string rightSubLabel, SpriteFont font )
 	{
-		PanelLabel qli = new PanelLabel( image, Scale );
-		qli.SetText( one, ( Rows.Count + 1 ) + "." + two, three, font );
-		Rows.Add( qli );
+		PanelLabel row = new PanelLabel( image, Scale );
+		row.SetText( rightLabel, ( Rows.Count + 1 ) + "." + leftLabel, rightSubLabel, font );
+		Rows.Add( row );
 	}
 
-	public void AddCenteredLabel( string input, float model, SpriteFont font, bool stack )
+	public void AddCenteredLabel( string text, float margin, SpriteFont font, bool stack )
 	{
-		RowLabel qli = new RowLabel( image, Scale );
-		qli.SetRightText( input, model, font, true );
-		Labels.Add( qli );
+		RowLabel label = new RowLabel( image, Scale );
+		label.SetRightText( text, margin, font, true );
+		Labels.Add( label );
 	}
 
-	public void AddHeading( string input, float model, SpriteFont font )
+	public void AddHeading( string text, float margin, SpriteFont font )
 	{
-		RowLabel qli = new RowLabel( image, Scale );
-		qli.SetLeftText( input, model, font );
-		Labels.Add( qli );
+		RowLabel label = new RowLabel( image, Scale );
+		label.SetLeftText( text, margin, font );
+		Labels.Add( label );
 
-		qli.LeftTextColor = Color.Maroon;
+		label.LeftTextColor = Color.Maroon;
 	}
 
-	public void AddStat( string input, string two, float model, float model2, SpriteFont font, SpriteFont mII )
+	public void AddStat( string leftText, string rightText, float leftMargin, float rightMargin, SpriteFont leftFont, SpriteFont rightFont )
 	{
-		RowLabel qli = new RowLabel( image, Scale );
-		qli.SetTexts( input, two, model, model2, font, mII );
-		Labels.Add( qli );
-		qli.LeftTextColor = Color.Black;
-		qli.RightTextColor = new Color( 72, 94, 109 );
+		RowLabel label = new RowLabel( image, Scale );
+		label.SetTexts( leftText, rightText, leftMargin, rightMargin, leftFont, rightFont );
+		Labels.Add( label );
+		label.LeftTextColor = Color.Black;
+		label.RightTextColor = new Color( 72, 94, 109 );
 	}
 
 	public void Draw( SpriteBatch spriteBatch, Vector2 position )

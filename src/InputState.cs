@@ -113,14 +113,12 @@ public sealed class InputState
 
     public float GetLeftTriggerDelta()
     {
-        float dir = currentGamePadState.Triggers.Left;
-        return dir - lastGamePadState.Triggers.Left;
+        return currentGamePadState.Triggers.Left - lastGamePadState.Triggers.Left;
     }
 
     public float GetRightTriggerDelta()
     {
-        float dir = currentGamePadState.Triggers.Right;
-        return dir - lastGamePadState.Triggers.Right;
+        return currentGamePadState.Triggers.Right - lastGamePadState.Triggers.Right;
     }
 
     public Vector2 GetMousePosition()
@@ -151,63 +149,63 @@ public sealed class InputState
         return false;
     }
 
-    public bool IsButtonPressed(Buttons b)
+    public bool IsButtonPressed(Buttons button)
     {
-        if (lastGamePadState.IsButtonUp(b) && currentGamePadState.IsButtonDown(b))
+        if (lastGamePadState.IsButtonUp(button) && currentGamePadState.IsButtonDown(button))
         {
             return true;
         }
         return false;
     }
 
-    public bool IsButtonHeld(Buttons b)
+    public bool IsButtonHeld(Buttons button)
     {
-        if (lastGamePadState.IsButtonDown(b) && currentGamePadState.IsButtonDown(b))
+        if (lastGamePadState.IsButtonDown(button) && currentGamePadState.IsButtonDown(button))
         {
             return true;
         }
         return false;
     }
 
-    public bool IsButtonReleased(Buttons b)
+    public bool IsButtonReleased(Buttons button)
     {
-        if (lastGamePadState.IsButtonDown(b) && currentGamePadState.IsButtonUp(b))
+        if (lastGamePadState.IsButtonDown(button) && currentGamePadState.IsButtonUp(button))
         {
             return true;
         }
         return false;
     }
 
-    public bool IsKeyPressed(Keys k)
+    public bool IsKeyPressed(Keys key)
     {
-        if (lastKeyboardState.IsKeyUp(k) && currentKeyboardState.IsKeyDown(k))
+        if (lastKeyboardState.IsKeyUp(key) && currentKeyboardState.IsKeyDown(key))
         {
             return true;
         }
         return false;
     }
 
-    public bool IsKeyHeld(Keys k)
+    public bool IsKeyHeld(Keys key)
     {
-        if (lastKeyboardState.IsKeyDown(k) && currentKeyboardState.IsKeyDown(k))
+        if (lastKeyboardState.IsKeyDown(key) && currentKeyboardState.IsKeyDown(key))
         {
             return true;
         }
         return false;
     }
 
-    public bool IsKeyReleased(Keys k)
+    public bool IsKeyReleased(Keys key)
     {
-        if (lastKeyboardState.IsKeyDown(k) && currentKeyboardState.IsKeyUp(k))
+        if (lastKeyboardState.IsKeyDown(key) && currentKeyboardState.IsKeyUp(key))
         {
             return true;
         }
         return false;
     }
 
-    public bool IsMouseButtonPressed(MouseButton mb)
+    public bool IsMouseButtonPressed(MouseButton button)
     {
-        switch (mb)
+        switch (button)
         {
             case MouseButton.Left:
                 return lastMouseState.LeftButton == ButtonState.Released && currentMouseState.LeftButton == ButtonState.Pressed;
@@ -224,9 +222,9 @@ public sealed class InputState
         }
     }
 
-    public bool IsMouseButtonHeld(MouseButton mb)
+    public bool IsMouseButtonHeld(MouseButton button)
     {
-        switch (mb)
+        switch (button)
         {
             case MouseButton.Left:
                 return lastMouseState.LeftButton == ButtonState.Pressed && currentMouseState.LeftButton == ButtonState.Pressed;
@@ -243,9 +241,9 @@ public sealed class InputState
         }
     }
 
-    public bool IsMouseButtonReleased(MouseButton mb)
+    public bool IsMouseButtonReleased(MouseButton button)
     {
-        switch (mb)
+        switch (button)
         {
             case MouseButton.Left:
                 return lastMouseState.LeftButton == ButtonState.Pressed && currentMouseState.LeftButton == ButtonState.Released;

@@ -56,7 +56,7 @@ public sealed class ClickableSprite {
         Vector2 size = Vector2.Zero;
         Vector2 position = Position;
         if (size == Vector2.Zero) {
-            size = new Vector2((float)scale * (float)normalTexture.Width, (float)scale * (float)normalTexture.Height);
+            size = new Vector2(scale * normalTexture.Width, scale * normalTexture.Height);
         }
         TextureBounds = new Rectangle(0, 0, (int)size.X, (int)size.Y);
         HitBounds = new Rectangle((int)position.X, (int)position.Y, TextureBounds.Width, TextureBounds.Height);
@@ -92,7 +92,7 @@ public sealed class ClickableSprite {
             pressedTexture = Bootstrap.LoadContent<Texture2D>(content, pressedPath);
         }
         if (size == Vector2.Zero) {
-            size = new Vector2((float)normalTexture.Width, (float)normalTexture.Height);
+            size = new Vector2(normalTexture.Width, normalTexture.Height);
         }
         TextureBounds = new Rectangle(0, 0, (int)size.X, (int)size.Y);
         HitBounds = new Rectangle((int)position.X, (int)position.Y, TextureBounds.Width, TextureBounds.Height);
@@ -135,22 +135,21 @@ public sealed class ClickableSprite {
             color = new Color(Tint.R, Tint.G, Tint.B, 100);
         }
         if (hoverTexture != null && IsHovered && !(pressedTexture != null && IsPressed)) {
-            spriteBatch.Draw(hoverTexture, Position, new Rectangle?(new Rectangle(0, 0, hoverTexture.Width, hoverTexture.Height)), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
+            spriteBatch.Draw(hoverTexture, Position, new Rectangle(0, 0, hoverTexture.Width, hoverTexture.Height), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
         } else if (pressedTexture != null && IsPressed) {
-            spriteBatch.Draw(pressedTexture, Position, new Rectangle?(new Rectangle(0, 0, pressedTexture.Width, pressedTexture.Height)), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
+            spriteBatch.Draw(pressedTexture, Position, new Rectangle(0, 0, pressedTexture.Width, pressedTexture.Height), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
         } else if (normalTexture != null) {
-            spriteBatch.Draw(normalTexture, Position, new Rectangle?(new Rectangle(0, 0, normalTexture.Width, normalTexture.Height)), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
+            spriteBatch.Draw(normalTexture, Position, new Rectangle(0, 0, normalTexture.Width, normalTexture.Height), color, 0f, Vector2.Zero, GetScale(), effects, 0f);
         }
         if (Bootstrap.Physics != null && GameScreen.DebugViewEnabled || GameScreen.PhysicsSimulator != null && GameScreen.DebugViewEnabled) {
             if (debugBrush == null) {
                 debugBrush = new LineBrush(1, Color.Red);
                 debugBrush.Load(spriteBatch.GraphicsDevice);
             }
-            LineBrush brush = debugBrush;
-            brush.Draw(spriteBatch, new Vector2((float)HitBounds.Left, (float)HitBounds.Top), new Vector2((float)HitBounds.Right, (float)HitBounds.Top));
-            brush.Draw(spriteBatch, new Vector2((float)HitBounds.Left, (float)HitBounds.Top), new Vector2((float)HitBounds.Left, (float)HitBounds.Bottom));
-            brush.Draw(spriteBatch, new Vector2((float)HitBounds.Right, (float)HitBounds.Top), new Vector2((float)HitBounds.Right, (float)HitBounds.Bottom));
-            brush.Draw(spriteBatch, new Vector2((float)HitBounds.Left, (float)HitBounds.Bottom), new Vector2((float)HitBounds.Right, (float)HitBounds.Bottom));
+            debugBrush.Draw(spriteBatch, new Vector2(HitBounds.Left, HitBounds.Top), new Vector2(HitBounds.Right, HitBounds.Top));
+            debugBrush.Draw(spriteBatch, new Vector2(HitBounds.Left, HitBounds.Top), new Vector2(HitBounds.Left, HitBounds.Bottom));
+            debugBrush.Draw(spriteBatch, new Vector2(HitBounds.Right, HitBounds.Top), new Vector2(HitBounds.Right, HitBounds.Bottom));
+            debugBrush.Draw(spriteBatch, new Vector2(HitBounds.Left, HitBounds.Bottom), new Vector2(HitBounds.Right, HitBounds.Bottom));
         }
     }
 }

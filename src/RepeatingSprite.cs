@@ -30,14 +30,14 @@ public sealed class RepeatingSprite {
         scale = value;
         Vector2 size = Vector2.Zero;
         if (Texture != null) {
-            size = new Vector2((float)scale * (float)Texture.Width, (float)scale * (float)Texture.Height);
+            size = new Vector2(scale * Texture.Width, scale * Texture.Height);
         }
         ScaledRect = new Rectangle(0, 0, (int)size.X, (int)size.Y);
         return GetScale();
     }
     public void LoadTexture(ContentManager content, string assetName) {
         Texture = Bootstrap.LoadContent<Texture2D>(content, assetName);
-        ScaledRect = new Rectangle(0, 0, (int)((float)Texture.Width * GetScale()), (int)((float)Texture.Height * GetScale()));
+        ScaledRect = new Rectangle(0, 0, (int)(Texture.Width * GetScale()), (int)(Texture.Height * GetScale()));
         LastPosition = Position;
         SourceRect = new Rectangle(0, 0, Texture.Width, Texture.Height);
     }
@@ -54,26 +54,26 @@ public sealed class RepeatingSprite {
         if (LastPosition != position) {
             LastPosition = position;
         }
-        spriteBatch.Draw(Texture, position, new Rectangle?(source), color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
+        spriteBatch.Draw(Texture, position, source, color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
         if (mode == AnimationMode.Horizontal || mode == AnimationMode.Both) {
-            if (position.X > (float)wrapBounds.Left) {
-                spriteBatch.Draw(Texture, position - new Vector2((float)source.Width * GetScale(), 0f), new Rectangle?(source), color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
-            } else if (position.X + (float)source.Width * GetScale() < (float)wrapBounds.Right) {
-                spriteBatch.Draw(Texture, position + new Vector2((float)source.Width * GetScale(), 0f), new Rectangle?(source), color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
+            if (position.X > wrapBounds.Left) {
+                spriteBatch.Draw(Texture, position - new Vector2(source.Width * GetScale(), 0f), source, color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
+            } else if (position.X + source.Width * GetScale() < wrapBounds.Right) {
+                spriteBatch.Draw(Texture, position + new Vector2(source.Width * GetScale(), 0f), source, color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
             }
         }
         if (mode == AnimationMode.Vertical || mode == AnimationMode.Both) {
-            if (position.Y > (float)wrapBounds.Top) {
-                spriteBatch.Draw(Texture, position - new Vector2(0f, (float)source.Height * GetScale()), new Rectangle?(source), color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
-            } else if (position.Y + (float)source.Height * GetScale() < (float)wrapBounds.Bottom) {
-                spriteBatch.Draw(Texture, position + new Vector2(0f, (float)source.Height * GetScale()), new Rectangle?(source), color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
+            if (position.Y > wrapBounds.Top) {
+                spriteBatch.Draw(Texture, position - new Vector2(0f, source.Height * GetScale()), source, color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
+            } else if (position.Y + source.Height * GetScale() < wrapBounds.Bottom) {
+                spriteBatch.Draw(Texture, position + new Vector2(0f, source.Height * GetScale()), source, color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
             }
         }
         if (mode == AnimationMode.Both) {
-            spriteBatch.Draw(Texture, position - new Vector2((float)source.Width * GetScale(), (float)source.Height * GetScale()), new Rectangle?(source), color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
-            spriteBatch.Draw(Texture, position + new Vector2((float)source.Width * GetScale(), (float)source.Height * GetScale()), new Rectangle?(source), color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
-            spriteBatch.Draw(Texture, position - new Vector2((float)source.Width * GetScale(), -(float)source.Height * GetScale()), new Rectangle?(source), color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
-            spriteBatch.Draw(Texture, position + new Vector2((float)source.Width * GetScale(), -((float)source.Height * GetScale())), new Rectangle?(source), color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
+            spriteBatch.Draw(Texture, position - new Vector2(source.Width * GetScale(), source.Height * GetScale()), source, color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
+            spriteBatch.Draw(Texture, position + new Vector2(source.Width * GetScale(), source.Height * GetScale()), source, color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
+            spriteBatch.Draw(Texture, position - new Vector2(source.Width * GetScale(), -source.Height * GetScale()), source, color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
+            spriteBatch.Draw(Texture, position + new Vector2(source.Width * GetScale(), -(source.Height * GetScale())), source, color, 0f, Vector2.Zero, GetScale(), SpriteEffects.None, 0f);
         }
     }
 }

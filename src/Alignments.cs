@@ -163,7 +163,7 @@ public abstract class Alignments : DrawableGameComponent
     /// <summary>
     /// Thickness of an outline drawn around the box, 0 draws none.
     /// </summary>
-    public void setDrawBounces(float drawBounds)
+    public void setDrawBounds(float drawBounds)
     {
         this.drawBounds = drawBounds;
         boundsBrush = null;

@@ -44,7 +44,7 @@ public sealed class BouncePlatform {
 			this.BottomGeom.Dispose();
 		}
 		this.IsActive = true;
-		this.StartY = GameplayScreen.Instance.playerBody.Position.Y;
+		this.StartY = GameplayScreen.Instance.highestPointBody.Position.Y;
 		this.Body = BodyFactory.Instance.CreateRectangleBody(30, 24, 1);
 		this.TopGeom = GeomFactory.Instance.CreateRectangleGeom(this.Body, 30, 9, new Vector2(0, -5), 0);
 		this.TopGeom.FrictionCoefficient = 0;
@@ -64,8 +64,8 @@ public sealed class BouncePlatform {
 		GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
 		GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
 		GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1500 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
-		GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
-		GameplayScreen.Instance.initialHeight++;
+		GameplayScreen.Instance.lastJumpHeight = GameplayScreen.Instance.currentHeight;
+		GameplayScreen.Instance.jumpCount++;
 		AudioManager.PlaySound(this.content, StringTable.Get(351357190));
 		this.IsSpawned = true;
 	}
@@ -94,8 +94,8 @@ public sealed class BouncePlatform {
 						GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
 						GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
 						GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1500 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
-						GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
-						GameplayScreen.Instance.initialHeight++;
+						GameplayScreen.Instance.lastJumpHeight = GameplayScreen.Instance.currentHeight;
+						GameplayScreen.Instance.jumpCount++;
 						AudioManager.PlaySound(this.content, StringTable.Get(351357190));
 					}
 					GameplayScreen.Instance.Platforms[i].HitCount++;
@@ -115,8 +115,8 @@ public sealed class BouncePlatform {
 			GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
 			GameplayScreen.Instance.Avatar.PhysicsBody().ClearForce();
 			GameplayScreen.Instance.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0, -1000 - GameplayScreen.Instance.Avatar.PhysicsBody().Mass * GameplayScreen.Instance.Avatar.PhysicsBody().LinearVelocity.Y));
-			GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
-			GameplayScreen.Instance.initialHeight++;
+			GameplayScreen.Instance.lastJumpHeight = GameplayScreen.Instance.currentHeight;
+			GameplayScreen.Instance.jumpCount++;
 			AudioManager.PlaySound(this.content, StringTable.Get(351357190));
 			return true;
 		}
@@ -162,7 +162,7 @@ public sealed class BouncePlatform {
 				else {
 					this.FrameIndex = 4;
 				}
-				if (Math.Abs(GameplayScreen.Instance.playerBody.Position.Y - StartY) > this.DespawnDistance) {
+				if (Math.Abs(GameplayScreen.Instance.highestPointBody.Position.Y - StartY) > this.DespawnDistance) {
 					this.IsActive = false;
 					Bootstrap.Physics.Add(GameplayScreen.Instance.Avatar.FootGeom());
 				}

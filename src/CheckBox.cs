@@ -24,7 +24,7 @@ public sealed class CheckBox
     /// <summary>
     /// The top-left corner the box is drawn and hit at.
     /// </summary>
-    public Vector2 origin;
+    public Vector2 Position;
 
     /// <summary>
     /// The size of the box, at (0,0).
@@ -34,17 +34,17 @@ public sealed class CheckBox
     /// <summary>
     /// The box on screen (its hit area).
     /// </summary>
-    public Rectangle Source;
+    public Rectangle HitBounds;
 
     /// <summary>
     /// Draws the box in its selected ("down") look.
     /// </summary>
-    public bool showFrom;
+    public bool isSelected;
 
     /// <summary>
     /// A click not yet taken by IsClicked.
     /// </summary>
-    public bool isChecked;
+    public bool clickPending;
 
     public void LoadContent(ContentManager content, Vector2 position, string upPath, string downPath)
     {
@@ -66,8 +66,8 @@ public sealed class CheckBox
 
     public void SetPosition(Vector2 position)
     {
-        origin = position;
-        Source = new Rectangle((int)position.X, (int)position.Y, Bounds.Width, Bounds.Height);
+        Position = position;
+        HitBounds = new Rectangle((int)position.X, (int)position.Y, Bounds.Width, Bounds.Height);
     }
 
     /// <summary>
@@ -80,10 +80,10 @@ public sealed class CheckBox
             return;
         }
         mouseState = Mouse.GetState();
-        isHovered = Source.Contains(mouseState.X, mouseState.Y);
+        isHovered = HitBounds.Contains(mouseState.X, mouseState.Y);
         if (isHovered && mouseState.LeftButton == ButtonState.Released && previousMouseState.LeftButton == ButtonState.Pressed)
         {
-            isChecked = true;
+            clickPending = true;
         }
         previousMouseState = mouseState;
     }
@@ -93,20 +93,20 @@ public sealed class CheckBox
     /// </summary>
     public bool IsClicked()
     {
-        bool result = isChecked;
-        isChecked = false;
+        bool result = clickPending;
+        clickPending = false;
         return result;
     }
 
     public void SetClicked(bool value)
     {
-        isChecked = value;
+        clickPending = value;
     }
 
     public void Draw(SpriteBatch spriteBatch)
     {
         Texture2D texture = upTexture;
-        if (showFrom)
+        if (isSelected)
         {
             texture = downTexture;
         }
@@ -114,6 +114,6 @@ public sealed class CheckBox
         {
             texture = hoverTexture;
         }
-        spriteBatch.Draw(texture, origin, null, Color.White);
+        spriteBatch.Draw(texture, Position, null, Color.White);
     }
 }

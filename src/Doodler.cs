@@ -632,18 +632,18 @@ public sealed class Doodler
         SetShootAngle((float)(-(270f - Angle) * Math.PI / 180));
         Angle = (float)(Angle * Math.PI / 180);
 
-        if (GameplayScreen.Instance.Cannons[GameplayScreen.Instance.spawnCounter] != null)
+        if (GameplayScreen.Instance.Cannons[GameplayScreen.Instance.cannonIndex] != null)
         {
-            GameplayScreen.Instance.Cannons[GameplayScreen.Instance.spawnCounter].Release(GameplayScreen.Instance.spawnCounter);
+            GameplayScreen.Instance.Cannons[GameplayScreen.Instance.cannonIndex].Release(GameplayScreen.Instance.cannonIndex);
         }
 
         Vector2 position = physicsBody.Position + GameplayScreen.AngleToVector(Angle) * new Vector2(20, 20);
-        GameplayScreen.Instance.Cannons[GameplayScreen.Instance.spawnCounter] = new Cannon(GameplayScreen.Instance.spawnCounter, position, content, Angle);
-        GameplayScreen.Instance.spawnCounter++;
+        GameplayScreen.Instance.Cannons[GameplayScreen.Instance.cannonIndex] = new Cannon(GameplayScreen.Instance.cannonIndex, position, content, Angle);
+        GameplayScreen.Instance.cannonIndex++;
 
-        if (GameplayScreen.Instance.spawnCounter >= GameplayScreen.Instance.Cannons.Length)
+        if (GameplayScreen.Instance.cannonIndex >= GameplayScreen.Instance.Cannons.Length)
         {
-            GameplayScreen.Instance.spawnCounter = 0;
+            GameplayScreen.Instance.cannonIndex = 0;
         }
         #endregion
     }

@@ -69,7 +69,7 @@ public sealed class GameplayScreen : GameScreen
 
 	public Platform3[] Items;
 
-	public short spawnCounter;
+	public short cannonIndex;
 
 	private short platformIndex;
 
@@ -85,7 +85,7 @@ public sealed class GameplayScreen : GameScreen
 
 	public Camera CameraView;
 
-	public Body playerBody;
+	public Body highestPointBody;
 
 	public static Random Rng = new Random();
 
@@ -143,9 +143,9 @@ public sealed class GameplayScreen : GameScreen
 
 	private bool suspiciousJump = false;
 
-	public float initialHeight = 0f;
+	public float jumpCount = 0f;
 
-	public float pendingHeight = 0f;
+	public float lastJumpHeight = 0f;
 
 	public float currentHeight = 0f;
 
@@ -269,11 +269,11 @@ public sealed class GameplayScreen : GameScreen
 			this.topScores.Remove(duplicate);
 		}
 		Logger.CurrentStep = StringTable.Get(351360969);
-		this.spawnCounter = 0;
+		this.cannonIndex = 0;
 		this.elapsedTime = 0f;
 		this.currentHeight = 0f;
-		this.pendingHeight = 0f;
-		this.initialHeight = 0f;
+		this.lastJumpHeight = 0f;
+		this.jumpCount = 0f;
 		Bootstrap.SetShiftCount(0);
 		this.previousOffset = new Vector2(0f, 480f);
 		this.cameraTarget = new Vector2(160f, -240f);
@@ -339,9 +339,9 @@ public sealed class GameplayScreen : GameScreen
 		this.Avatar.PhysicsBody().ApplyImpulse(new Vector2(0f, -700f));
 		Logger.CurrentStep = StringTable.Get(351360590);
 		this.cameraTarget = new Vector2(160f, -240f);
-		this.playerBody = BodyFactory.Instance.CreateRectangleBody(320f, 3f, 1f);
-		this.playerBody.Position = this.Avatar.PhysicsBody().Position;
-		this.playerBody.IsStatic = true;
+		this.highestPointBody = BodyFactory.Instance.CreateRectangleBody(320f, 3f, 1f);
+		this.highestPointBody.Position = this.Avatar.PhysicsBody().Position;
+		this.highestPointBody.IsStatic = true;
 		this.CameraView = new Camera(base.ScreenManager.GraphicsDevice, this.cameraTarget, this.scrollSpeed);
 		this.CameraView.SnapTo(this.cameraTarget);
 		Logger.CurrentStep = StringTable.Get(351360594);
@@ -479,9 +479,9 @@ public sealed class GameplayScreen : GameScreen
 			{
 				try
 				{
-					if (this.elapsedTime > 1f && this.elapsedTime - this.lastSpawnCheck > 1 && -(this.spawnHeight - this.playerBody.Position.Y) < 1000f)
+					if (this.elapsedTime > 1f && this.elapsedTime - this.lastSpawnCheck > 1 && -(this.spawnHeight - this.highestPointBody.Position.Y) < 1000f)
 					{
-						while (-(this.spawnHeight - this.playerBody.Position.Y) < 4000f)
+						while (-(this.spawnHeight - this.highestPointBody.Position.Y) < 4000f)
 						{
 							if (this.isShifting)
 							{
@@ -658,14 +658,14 @@ public sealed class GameplayScreen : GameScreen
 		if (!this.hasEnded && !this.IsGameOver())
 		{
 			this.previousHeight = this.currentHeight;
-			this.currentHeight = -this.playerBody.Position.Y + (float)Bootstrap.GetShiftCount() * (float)Bootstrap.GetShiftDistance();
+			this.currentHeight = -this.highestPointBody.Position.Y + (float)Bootstrap.GetShiftCount() * (float)Bootstrap.GetShiftDistance();
 		}
 		if (!this.isPaused)
 		{
 			Vector2 avatarPosition = this.Avatar.PhysicsBody().Position;
-			if (avatarPosition.Y < this.playerBody.Position.Y)
+			if (avatarPosition.Y < this.highestPointBody.Position.Y)
 			{
-				this.playerBody.Position = this.Avatar.PhysicsBody().Position;
+				this.highestPointBody.Position = this.Avatar.PhysicsBody().Position;
 			}
 			this.cameraOffset = this.CameraView.ToScreen(Vector2.Zero);
 			this.scrollDelta = this.cameraOffset.Y - this.previousOffset.Y;
@@ -674,7 +674,7 @@ public sealed class GameplayScreen : GameScreen
 		{
 			if (this.IsGameOver())
 			{
-				if (this.playerBody.Position.Y - this.Avatar.PhysicsBody().Position.Y > 960f)
+				if (this.highestPointBody.Position.Y - this.Avatar.PhysicsBody().Position.Y > 960f)
 				{
 					this.hasEnded = true;
 				}
@@ -721,14 +721,14 @@ public sealed class GameplayScreen : GameScreen
 		this.PlayTime = this.PlayTime.Add(gameTime.ElapsedGameTime);
 		if (this.IsGameOver())
 		{
-			this.cameraTarget = new Vector2(this.cameraTarget.X, this.playerBody.Position.Y + 960f);
+			this.cameraTarget = new Vector2(this.cameraTarget.X, this.highestPointBody.Position.Y + 960f);
 			MainMenuScreen2 menu = MainMenuScreen2.Instance;
 			menu.scrollOffset = Vector2.Lerp(new Vector2(0f, menu.scrollOffset), new Vector2(0f, -960f), 2f * (float)gameTime.ElapsedGameTime.TotalSeconds).Y;
 			menu.scrollOffset = menu.scrollOffset - (this.previousOffset.Y - this.cameraOffset.Y) / 2f;
 		}
 		else
 		{
-			this.cameraTarget = new Vector2(this.cameraTarget.X, this.playerBody.Position.Y);
+			this.cameraTarget = new Vector2(this.cameraTarget.X, this.highestPointBody.Position.Y);
 		}
 		Bootstrap.SetCameraY(this.cameraTarget.Y);
 		this.CameraView.FollowTarget(gameTime, this.cameraTarget, this.scrollSpeed);
@@ -922,7 +922,7 @@ public sealed class GameplayScreen : GameScreen
 			{
 				this.scrollSpeed = 4f;
 			}
-			else if (this.Avatar.PhysicsBody().Position.Y < this.playerBody.Position.Y || this.Avatar.IsRotated)
+			else if (this.Avatar.PhysicsBody().Position.Y < this.highestPointBody.Position.Y || this.Avatar.IsRotated)
 			{
 				this.scrollSpeed = 10f;
 			}
@@ -1519,7 +1519,7 @@ public sealed class GameplayScreen : GameScreen
 				this.SpringShoes.StartY += distance;
 				this.spawnHeight = this.spawnHeight + (float)distance;
 				this.Avatar.PhysicsBody().Position = this.Avatar.PhysicsBody().Position + new Vector2(0f, distance);
-				this.playerBody.Position = this.playerBody.Position + shift;
+				this.highestPointBody.Position = this.highestPointBody.Position + shift;
 				this.cameraOffset = this.cameraOffset - shift;
 				this.previousOffset = this.previousOffset - shift;
 				this.cameraTarget = this.cameraTarget + shift;

@@ -67,7 +67,7 @@ public sealed class ChasingEnemy {
 		}
 		this.Animator.Play();
 		this.StartTime = GameplayScreen.Instance.elapsedTime;
-		this.StartY = GameplayScreen.Instance.playerBody.Position.Y;
+		this.StartY = GameplayScreen.Instance.highestPointBody.Position.Y;
 		this.Body = FarseerGames.FarseerPhysics.Factories.BodyFactory.Instance.CreateRectangleBody(2, 20, 1);
 		Bootstrap.Physics.Add(this.Body);
 		this.IsSpawned = true;

@@ -48,7 +48,7 @@ public sealed class Hazard
 		}
 		Animation.Play();
 		startTime = GameplayScreen.Instance.elapsedTime;
-		startY = GameplayScreen.Instance.playerBody.Position.Y;
+		startY = GameplayScreen.Instance.highestPointBody.Position.Y;
 		PhysicsBody = BodyFactory.Instance.CreateRectangleBody( 2, 20, 1f );
 		Bootstrap.Physics.Add( PhysicsBody );
 		isSpawned = true;

@@ -277,7 +277,7 @@ public sealed class MainForm : Form
         {
             Doodle_Jump_PC.Properties.Settings.Default.FirstRun = false;
             Bootstrap.SaveSettings();
-            Bootstrap.GameForm.Dispose();
+            Bootstrap.FramedForm.Dispose();
             Application.Exit();
         }
     }

@@ -129,7 +129,7 @@ public sealed class MainGame : Game
     {
         base.Draw(gameTime);
         try {
-            if (EmbeddedWindowHandle != IntPtr.Zero && Bootstrap.GameForm.Visible) {
+            if (EmbeddedWindowHandle != IntPtr.Zero && Bootstrap.FramedForm.Visible) {
                 base.GraphicsDevice.Present(EmbeddedWindowHandle);
                 presentFailures = 0;
             }

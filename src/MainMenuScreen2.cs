@@ -37,11 +37,11 @@ public sealed class MainMenuScreen2
         Logger.CurrentStep = StringTable.Get(351366179);
         Instance = this;
         Logger.CurrentStep = StringTable.Get(351366089);
-        Doodle_Jump_PC.Properties.Settings.Default.TotalJumps += GameplayScreen.Instance.initialHeight;
-        Doodle_Jump_PC.Properties.Settings.Default.LastJumps = GameplayScreen.Instance.initialHeight;
-        if (GameplayScreen.Instance.initialHeight > Doodle_Jump_PC.Properties.Settings.Default.MaxJumps)
+        Doodle_Jump_PC.Properties.Settings.Default.TotalJumps += GameplayScreen.Instance.jumpCount;
+        Doodle_Jump_PC.Properties.Settings.Default.LastJumps = GameplayScreen.Instance.jumpCount;
+        if (GameplayScreen.Instance.jumpCount > Doodle_Jump_PC.Properties.Settings.Default.MaxJumps)
         {
-            Doodle_Jump_PC.Properties.Settings.Default.MaxJumps = GameplayScreen.Instance.initialHeight;
+            Doodle_Jump_PC.Properties.Settings.Default.MaxJumps = GameplayScreen.Instance.jumpCount;
         }//if
         score = -Convert.ToInt32(Bootstrap.GetCameraY()) + Bootstrap.GetShiftCount() * Bootstrap.GetShiftDistance();
         Logger.GetInstance().WriteLine(StringTable.Get(351355838) + Bootstrap.GetPlayerName() + StringTable.Get(351366125) + score);

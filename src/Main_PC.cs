@@ -30,7 +30,7 @@ internal static class Bootstrap
     public static Form            MainForm;
     public static MainGame        GameHost;
     public static ScreenManager   Screens;
-    public static MainForm        GameForm;
+    public static MainForm        FramedForm;
     public static LevelPicker     Levels;
     public static AlphaBG         Backdrop;
 
@@ -91,12 +91,12 @@ internal static class Bootstrap
         StringTable.Get(351340144)
     };
     public static BackgroundWorker UpdateWorker;
-    public static string LatestVersionUrl = string.Empty;
+    public static string NewVersion = string.Empty;
     private static bool WaitFlagExtraFile = false;
 
     public static IntPtr GetGameViewHandle()
     {
-        return GameForm.GetGameViewHandle();
+        return FramedForm.GetGameViewHandle();
     }
 
     public static string GetIdentifier()
@@ -109,8 +109,8 @@ internal static class Bootstrap
     {
         var result = MainForm.Focused || MainForm.Capture || MainForm.ContainsFocus;
 
-        if (GameForm != null && !result)
-            result = result || GameForm.Capture || GameForm.Focused || GameForm.GetGameView().Capture || GameForm.GetGameView().Focused;
+        if (FramedForm != null && !result)
+            result = result || FramedForm.Capture || FramedForm.Focused || FramedForm.GetGameView().Capture || FramedForm.GetGameView().Focused;
 
         if (Backdrop != null && !result)
             result = result || Backdrop.Capture || Backdrop.Focused;
@@ -344,25 +344,25 @@ internal static class Bootstrap
 
                 Application.DoEvents();
                 // The game view is hidden until the intro, so its handle is made here
-                if (GameForm == null || GameForm.GetGameView() == null || GameForm.GetGameView().Handle == IntPtr.Zero)
+                if (FramedForm == null || FramedForm.GetGameView() == null || FramedForm.GetGameView().Handle == IntPtr.Zero)
                 {
                     // Fall back to the plain window when the framed form could not be created
                     Settings.Default.iPhoneShow = false;
                 }
                 else
                 {
-                    IntPtr hwnd = GameForm.GetGameView().Handle;
+                    IntPtr hwnd = FramedForm.GetGameView().Handle;
 
                     if (Environment.OSVersion.Version.Major < 6)    // Windows XP and older
-                        GameForm.GetGameView().Location = new Point(37, 121);
+                        FramedForm.GetGameView().Location = new Point(37, 121);
                     else                                            // Windows Vista and newer
-                        GameForm.GetGameView().Location = new Point(71, 144);
+                        FramedForm.GetGameView().Location = new Point(71, 144);
 
                     WaitForExtraFileSaving();                       
                     Logger.GetInstance().WriteLine(StringTable.Get(351367291));
                     
                     GameHost = new MainGame(hwnd);
-                    MainForm = GameForm;
+                    MainForm = FramedForm;
                 }
             }
 
@@ -556,21 +556,21 @@ internal static class Bootstrap
 
         if (Settings.Default.iPhoneShow)
         {
-            GameForm         = new MainForm();
+            FramedForm         = new MainForm();
             
-            GameForm.StartPosition = FormStartPosition.CenterScreen;
+            FramedForm.StartPosition = FormStartPosition.CenterScreen;
 
             // Center horizontally on the screen
-            GameForm.Left    = Screen.PrimaryScreen.WorkingArea.Width / 2 - GameForm.Width / 2;
+            FramedForm.Left    = Screen.PrimaryScreen.WorkingArea.Width / 2 - FramedForm.Width / 2;
             
             if (Environment.OSVersion.Version.Major >= 6)
             {
                 Logger.GetInstance().WriteLine(StringTable.Get(351370084));
-                GameForm.Width  = DisplayInfo.GetWin7LooseFitSize().Width;
-                GameForm.Height = DisplayInfo.GetWin7LooseFitSize().Height;
+                FramedForm.Width  = DisplayInfo.GetWin7LooseFitSize().Width;
+                FramedForm.Height = DisplayInfo.GetWin7LooseFitSize().Height;
                 
                 Backdrop = new AlphaBG(DisplayInfo.GetWin7LooseFitSize(),
-                                       GameForm,
+                                       FramedForm,
                                        AlphaBG.Settings.All);
                 
                 Backdrop.Top = 0;
@@ -579,11 +579,11 @@ internal static class Bootstrap
             else
             {
                 Logger.GetInstance().WriteLine(StringTable.Get(351369986));
-                GameForm.Width  = DisplayInfo.GetLooseFitSize().Width;
-                GameForm.Height = DisplayInfo.GetLooseFitSize().Height;
+                FramedForm.Width  = DisplayInfo.GetLooseFitSize().Width;
+                FramedForm.Height = DisplayInfo.GetLooseFitSize().Height;
             }
 
-            GameForm.Show();
+            FramedForm.Show();
             Application.DoEvents();
         }
     }
@@ -592,10 +592,10 @@ internal static class Bootstrap
         Logger.GetInstance().WriteLine(StringTable.Get(351370019) + framed.ToString());
         if (!framed)
         {
-            if (GameForm == null || GameForm.IsDisposed)
+            if (FramedForm == null || FramedForm.IsDisposed)
                 return;
 
-            Point holderLocation = GameForm.GetGameView().PointToScreen(new Point(0, 0));
+            Point holderLocation = FramedForm.GetGameView().PointToScreen(new Point(0, 0));
             Settings.Default.iPhoneShow = false;
 
             GameHost.SetDeviceWindowHandle(GameHost.WindowHandle);
@@ -603,8 +603,8 @@ internal static class Bootstrap
 
             Application.DoEvents();
 
-            GameForm.Hide();
-            GameForm.Dispose();
+            FramedForm.Hide();
+            FramedForm.Dispose();
 
             if (Backdrop != null)
             {
@@ -632,7 +632,7 @@ internal static class Bootstrap
         }
         else
         {
-            if (GameForm != null && !GameForm.IsDisposed)
+            if (FramedForm != null && !FramedForm.IsDisposed)
                 return;
 
             Point windowFormLocation = Control.FromHandle(GameHost.Window.Handle).Location;
@@ -640,17 +640,17 @@ internal static class Bootstrap
             Settings.Default.iPhoneShow = true;
             ShowGameForm();
 
-            IntPtr gameViewHandle = GameForm.GetGameView().Handle;
+            IntPtr gameViewHandle = FramedForm.GetGameView().Handle;
 
             if (Environment.OSVersion.Version.Major < 6)    // Windows XP and older
             {
                 windowFormLocation = new Point(windowFormLocation.X + 37, windowFormLocation.Y + 121);
-                GameForm.GetGameView().Location = new Point(37, 121);
+                FramedForm.GetGameView().Location = new Point(37, 121);
             }
             else                                            // Windows Vista and newer
             {
                 windowFormLocation = new Point(windowFormLocation.X + 71, windowFormLocation.Y + 144);
-                GameForm.GetGameView().Location = new Point(71, 144);
+                FramedForm.GetGameView().Location = new Point(71, 144);
             }
 
             GameHost.EmbeddedWindowHandle = gameViewHandle;
@@ -664,7 +664,7 @@ internal static class Bootstrap
             GameHost.WindowForm.Hide();
 
             GameHost.WindowForm.Location = windowFormLocation;
-            MainForm = GameForm;
+            MainForm = FramedForm;
         }
     }
     #endregion
@@ -842,7 +842,7 @@ internal static class Bootstrap
             {
                 Settings.Default.LatestVersion = false;
                 
-                LatestVersionUrl = newversion;
+                NewVersion = newversion;
 
                 if (version == StringTable.Get(351369645))
                 {
@@ -884,9 +884,9 @@ internal static class Bootstrap
     
     private static void BackGroundWork_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
-        if (LatestVersionUrl != string.Empty)
+        if (NewVersion != string.Empty)
         {
-            LoadingForm NewVersionWindow = new LoadingForm(LatestVersionUrl);
+            LoadingForm NewVersionWindow = new LoadingForm(NewVersion);
             NewVersionWindow.Show();
         }
     }

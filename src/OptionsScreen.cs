@@ -31,7 +31,7 @@ public sealed class OptionsScreen : GameScreen
     //the button that renames the data file with the current date
     ClickableSprite moveScoreFileButton;
 
-    CheckBox iPhoneCheckButton, iPhoneCheckButton2;
+    CheckBox iPhoneCheckButton, noIPhoneCheckButton;
     CheckBox submitScore, submitScoreNot;
     CheckBox useSound, dontUseSound;
     CheckBox showScoreLine, dontShowScoreLine ;
@@ -71,7 +71,7 @@ public sealed class OptionsScreen : GameScreen
         playerNameBox.setPosition(new Vector2(141, 158));
         playerNameBox.setTextColor(Color.Black);
         playerNameBox.setAlpha(0.0f);
-        playerNameBox.setDrawBounces(0.0f);
+        playerNameBox.setDrawBounds(0.0f);
         playerNameBox.setScale(new Vector2(0.75f));
 
         playerNameBox.setAlignment(Alignments.TextAlignment.Center);
@@ -104,56 +104,56 @@ public sealed class OptionsScreen : GameScreen
 
         iPhoneCheckButton = new CheckBox();
         iPhoneCheckButton.LoadContent(ScreenManager.ContentManager, new Vector2(55, 134), "sprites/button01b", "sprites/button01d");
-        iPhoneCheckButton.showFrom = Properties.Settings.Default.iPhoneShow;
+        iPhoneCheckButton.isSelected = Properties.Settings.Default.iPhoneShow;
 
 
-        iPhoneCheckButton2 = new CheckBox();
-        iPhoneCheckButton2.LoadContent(ScreenManager.ContentManager, new Vector2(95, 134), "sprites/button01b", "sprites/button01d");
-        iPhoneCheckButton2.showFrom = !Properties.Settings.Default.iPhoneShow;
+        noIPhoneCheckButton = new CheckBox();
+        noIPhoneCheckButton.LoadContent(ScreenManager.ContentManager, new Vector2(95, 134), "sprites/button01b", "sprites/button01d");
+        noIPhoneCheckButton.isSelected = !Properties.Settings.Default.iPhoneShow;
 
         submitScoreNot = new CheckBox();
         submitScoreNot.LoadContent(ScreenManager.ContentManager, new Vector2(85, 214), "sprites/button01b", "sprites/button01d");
-        submitScoreNot.showFrom = !Properties.Settings.Default.submitScore;
+        submitScoreNot.isSelected = !Properties.Settings.Default.submitScore;
 
         submitScore = new CheckBox();
         submitScore.LoadContent(ScreenManager.ContentManager, new Vector2(125, 214), "sprites/button01b", "sprites/button01d");
-        submitScore.showFrom = Properties.Settings.Default.submitScore;
+        submitScore.isSelected = Properties.Settings.Default.submitScore;
 
         useSound = new CheckBox();
         useSound.LoadContent(ScreenManager.ContentManager, new Vector2(125, 264), "sprites/button01b", "sprites/button01d");
-        useSound.showFrom = Properties.Settings.Default.useSound;
+        useSound.isSelected = Properties.Settings.Default.useSound;
 
         dontUseSound = new CheckBox();
         dontUseSound.LoadContent(ScreenManager.ContentManager, new Vector2(85, 264), "sprites/button01b", "sprites/button01d");
-        dontUseSound.showFrom = !Properties.Settings.Default.useSound;
+        dontUseSound.isSelected = !Properties.Settings.Default.useSound;
 
         showScoreLine = new CheckBox();
         showScoreLine.LoadContent(ScreenManager.ContentManager, new Vector2(105, 309), "sprites/button01b", "sprites/button01d");
-        showScoreLine.showFrom = Properties.Settings.Default.showScoreMarkers;
+        showScoreLine.isSelected = Properties.Settings.Default.showScoreMarkers;
 
         dontShowScoreLine = new CheckBox();
         dontShowScoreLine.LoadContent(ScreenManager.ContentManager, new Vector2(65, 309), "sprites/button01b", "sprites/button01d");
-        dontShowScoreLine.showFrom = !Properties.Settings.Default.showScoreMarkers;
+        dontShowScoreLine.isSelected = !Properties.Settings.Default.showScoreMarkers;
 
         steerWithMouse = new CheckBox();
         steerWithMouse.LoadContent(ScreenManager.ContentManager, new Vector2(125, 354), "sprites/button01b", "sprites/button01d");
-        steerWithMouse.showFrom = Properties.Settings.Default.cursorSteering;
+        steerWithMouse.isSelected = Properties.Settings.Default.cursorSteering;
 
         steerWithMouseNot = new CheckBox();
         steerWithMouseNot.LoadContent(ScreenManager.ContentManager, new Vector2(85, 354), "sprites/button01b", "sprites/button01d");
-        steerWithMouseNot.showFrom = !Properties.Settings.Default.cursorSteering;
+        steerWithMouseNot.isSelected = !Properties.Settings.Default.cursorSteering;
 
         normalscreen = new CheckBox();
         normalscreen.LoadContent(ScreenManager.ContentManager, new Vector2(65, 409), "sprites/button01b", "sprites/button01d");
-        normalscreen.showFrom = Properties.Settings.Default.useCustomMaps == 1;
+        normalscreen.isSelected = Properties.Settings.Default.useCustomMaps == 1;
 
         customscreen = new CheckBox();
         customscreen.LoadContent(ScreenManager.ContentManager, new Vector2(25, 409), "sprites/button01b", "sprites/button01d");
-        customscreen.showFrom = Properties.Settings.Default.useCustomMaps == 0;
+        customscreen.isSelected = Properties.Settings.Default.useCustomMaps == 0;
 
         shrinkscreen = new CheckBox();
         shrinkscreen.LoadContent(ScreenManager.ContentManager, new Vector2(105, 409), "sprites/button01b", "sprites/button01d");
-        shrinkscreen.showFrom = Properties.Settings.Default.useCustomMaps == 2;
+        shrinkscreen.isSelected = Properties.Settings.Default.useCustomMaps == 2;
 
         base.LoadContent();
 
@@ -185,7 +185,7 @@ public sealed class OptionsScreen : GameScreen
         dontShowScoreLine.Update();
 
         iPhoneCheckButton.Update();
-        iPhoneCheckButton2.Update();
+        noIPhoneCheckButton.Update();
 
         moveScoreFileButton.UpdateState();
         BackMenuButton.UpdateState();
@@ -204,9 +204,9 @@ public sealed class OptionsScreen : GameScreen
         if (shrinkscreen.IsClicked())
         {
             MessageBox.Show("Restart game to apply change", "Notice", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            normalscreen.showFrom = false;
-            customscreen.showFrom = false;
-            shrinkscreen.showFrom = true;
+            normalscreen.isSelected = false;
+            customscreen.isSelected = false;
+            shrinkscreen.isSelected = true;
             Properties.Settings.Default.useCustomMaps = 2;
 
             Bootstrap.SaveSettings();
@@ -217,9 +217,9 @@ public sealed class OptionsScreen : GameScreen
         if (normalscreen.IsClicked())
         {
             MessageBox.Show("Restart game to apply change", "Notice", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            normalscreen.showFrom = true;
-            customscreen.showFrom = false;
-            shrinkscreen.showFrom = false;
+            normalscreen.isSelected = true;
+            customscreen.isSelected = false;
+            shrinkscreen.isSelected = false;
             Properties.Settings.Default.useCustomMaps = 1;
          
             Bootstrap.SaveSettings();
@@ -229,9 +229,9 @@ public sealed class OptionsScreen : GameScreen
 
         if (customscreen.IsClicked())
         {
-            normalscreen.showFrom = false;
-            customscreen.showFrom = true;
-            shrinkscreen.showFrom = false;
+            normalscreen.isSelected = false;
+            customscreen.isSelected = true;
+            shrinkscreen.isSelected = false;
             Properties.Settings.Default.useCustomMaps = 0;
        
             Bootstrap.SaveSettings();
@@ -241,8 +241,8 @@ public sealed class OptionsScreen : GameScreen
 
         if (steerWithMouse.IsClicked())
         {
-            steerWithMouse.showFrom = true;
-            steerWithMouseNot.showFrom = false;
+            steerWithMouse.isSelected = true;
+            steerWithMouseNot.isSelected = false;
             Properties.Settings.Default.cursorSteering = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -251,8 +251,8 @@ public sealed class OptionsScreen : GameScreen
 
         if (steerWithMouseNot.IsClicked())
         {
-            steerWithMouse.showFrom = false;
-            steerWithMouseNot.showFrom = true;
+            steerWithMouse.isSelected = false;
+            steerWithMouseNot.isSelected = true;
             Properties.Settings.Default.cursorSteering = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -260,8 +260,8 @@ public sealed class OptionsScreen : GameScreen
         }
         if (iPhoneCheckButton.IsClicked())
         {
-            iPhoneCheckButton.showFrom = true;
-            iPhoneCheckButton2.showFrom = false;
+            iPhoneCheckButton.isSelected = true;
+            noIPhoneCheckButton.isSelected = false;
             Properties.Settings.Default.iPhoneShow = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -269,10 +269,10 @@ public sealed class OptionsScreen : GameScreen
 
         }
 
-        if (iPhoneCheckButton2.IsClicked())
+        if (noIPhoneCheckButton.IsClicked())
         {
-            iPhoneCheckButton.showFrom = false;
-            iPhoneCheckButton2.showFrom = true;
+            iPhoneCheckButton.isSelected = false;
+            noIPhoneCheckButton.isSelected = true;
             Properties.Settings.Default.iPhoneShow = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -282,8 +282,8 @@ public sealed class OptionsScreen : GameScreen
 
         if (useSound.IsClicked())
         {
-            useSound.showFrom = true;
-            dontUseSound.showFrom = false;
+            useSound.isSelected = true;
+            dontUseSound.isSelected = false;
             Properties.Settings.Default.useSound = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -292,8 +292,8 @@ public sealed class OptionsScreen : GameScreen
 
         if (dontUseSound.IsClicked())
         {
-            useSound.showFrom = false;
-            dontUseSound.showFrom = true;
+            useSound.isSelected = false;
+            dontUseSound.isSelected = true;
             Properties.Settings.Default.useSound = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -303,8 +303,8 @@ public sealed class OptionsScreen : GameScreen
 
         if (submitScore.IsClicked())
         {
-            submitScore.showFrom = true;
-            submitScoreNot.showFrom = false;
+            submitScore.isSelected = true;
+            submitScoreNot.isSelected = false;
             Properties.Settings.Default.submitScore = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -315,8 +315,8 @@ public sealed class OptionsScreen : GameScreen
         {
             
 
-            submitScoreNot.showFrom = true;
-            submitScore.showFrom = false;
+            submitScoreNot.isSelected = true;
+            submitScore.isSelected = false;
             Properties.Settings.Default.submitScore = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -329,8 +329,8 @@ public sealed class OptionsScreen : GameScreen
         {
 
           
-            showScoreLine.showFrom = true;
-            dontShowScoreLine.showFrom = false;
+            showScoreLine.isSelected = true;
+            dontShowScoreLine.isSelected = false;
             Properties.Settings.Default.showScoreMarkers = true;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -340,8 +340,8 @@ public sealed class OptionsScreen : GameScreen
         if (dontShowScoreLine.IsClicked())
         {
 
-            showScoreLine.showFrom = false;
-            dontShowScoreLine.showFrom = true;
+            showScoreLine.isSelected = false;
+            dontShowScoreLine.isSelected = true;
             Properties.Settings.Default.showScoreMarkers = false;
             Bootstrap.SaveSettings();
             Properties.Settings.Default.Reload();
@@ -471,7 +471,7 @@ public sealed class OptionsScreen : GameScreen
         steerWithMouseNot.Draw(ScreenManager.SpriteBatch);
 
         iPhoneCheckButton.Draw(ScreenManager.SpriteBatch);
-        iPhoneCheckButton2.Draw(ScreenManager.SpriteBatch);
+        noIPhoneCheckButton.Draw(ScreenManager.SpriteBatch);
 
         moveScoreFileButton.Draw(ScreenManager.SpriteBatch);
         BackMenuButton.Draw(ScreenManager.SpriteBatch);

@@ -536,6 +536,7 @@ public sealed class Platform
             return false;
         }
 
+        GameplayScreen.Instance.Avatar.LastGameTime();
         if ((GameplayScreen.Instance.elapsedTime - GameplayScreen.Instance.Avatar.LastJumpTime()) <= 0.5f)
         {
             return false;
@@ -564,9 +565,9 @@ public sealed class Platform
         }
         geom2.Body.ApplyImpulse(new Vector2(0f, Impulse.Y - geom2.Body.Mass * geom2.Body.LinearVelocity.Y));
 
-        GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
+        GameplayScreen.Instance.lastJumpHeight = GameplayScreen.Instance.currentHeight;
 
-        GameplayScreen.Instance.initialHeight++;
+        GameplayScreen.Instance.jumpCount++;
 
         AudioManager.PlaySound(contentManager, StringTable.Get(351361355));
 

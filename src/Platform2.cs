@@ -595,8 +595,8 @@ public sealed class Platform2
                 this.HasBounced = true;
                 GameplayScreen.Instance.Avatar.SetLastJumpTime(GameplayScreen.Instance.elapsedTime);
                 this.ApplyJump(it, Speed);
-                GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
-                GameplayScreen.Instance.initialHeight++;
+                GameplayScreen.Instance.lastJumpHeight = GameplayScreen.Instance.currentHeight;
+                GameplayScreen.Instance.jumpCount++;
                 return true;
             }
         }

@@ -528,8 +528,8 @@ public sealed class Platform3
                         geom2.Body.ClearForce();
                         geom2.Body.ApplyImpulse(new Vector2(0, Velocity.Y - geom2.Body.Mass * geom2.Body.LinearVelocity.Y));
 
-                        GameplayScreen.Instance.pendingHeight = GameplayScreen.Instance.currentHeight;
-                        GameplayScreen.Instance.initialHeight++;
+                        GameplayScreen.Instance.lastJumpHeight = GameplayScreen.Instance.currentHeight;
+                        GameplayScreen.Instance.jumpCount++;
                         GameplayScreen.Instance.scrollSpeed = 10f;
                         return true;
                     }

@@ -50,7 +50,7 @@ public sealed class PlayerSprite
         if (PhysicsBody != null) PhysicsBody.Dispose();
         Animation.Play();
         StartTime = GameplayScreen.Instance.elapsedTime;
-        StartY = GameplayScreen.Instance.playerBody.Position.Y;
+        StartY = GameplayScreen.Instance.highestPointBody.Position.Y;
         
         PhysicsBody = BodyFactory.Instance.CreateRectangleBody(32f, 32f, 1f);
         Bootstrap.Physics.Add(PhysicsBody);                

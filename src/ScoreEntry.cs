@@ -5,7 +5,7 @@ public sealed class ScoreEntry
 {
     public string Name;
     public int Score;
-    public string Place;
+    public string Date;
     public string checksum;
 
     public ScoreEntry(string name, int score, string date)
@@ -17,7 +17,7 @@ public sealed class ScoreEntry
     {
         this.Name = name;
         this.Score = score;
-        this.Place = date;
+        this.Date = date;
         this.checksum = checksum;
     }
 }

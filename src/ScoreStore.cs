@@ -315,7 +315,7 @@ internal sealed class ScoreStore
                     {
                         if (retList[i].Name.Length >= 1)
                             sw.WriteLine(retList[i].Name + StringTable.Get(351355983) + retList[i].Score + StringTable.Get(351355983) +
-                                retList[i].Place + StringTable.Get(351355983) +
+                                retList[i].Date + StringTable.Get(351355983) +
                                 retList[i].checksum);
                     }
                 }

@@ -61,17 +61,17 @@ public sealed class StatsScreen : GameScreen
 		                            "Sprites/personalbutton-up" );
 
 		statsButton = new CheckBox();
-		statsButton.LoadContent( ScreenManager.ContentManager, new Vector2( personalButton.Source.Right, 325 ), "Sprites/monthbutton-up", "Sprites/monthbutton-down",
+		statsButton.LoadContent( ScreenManager.ContentManager, new Vector2( personalButton.HitBounds.Right, 325 ), "Sprites/monthbutton-up", "Sprites/monthbutton-down",
 		                         "Sprites/monthbutton-up" );
 
 		onlineButton = new CheckBox();
-		onlineButton.LoadContent( ScreenManager.ContentManager, new Vector2( statsButton.Source.Right, 325 ), "Sprites/todaybutton-up", "Sprites/todaybutton-down",
+		onlineButton.LoadContent( ScreenManager.ContentManager, new Vector2( statsButton.HitBounds.Right, 325 ), "Sprites/todaybutton-up", "Sprites/todaybutton-down",
 		                          "Sprites/todaybutton-up" );
 
-		onlineButton.showFrom = false;
+		onlineButton.isSelected = false;
 
-		personalButton.showFrom = true;
-		statsButton.showFrom = false;
+		personalButton.isSelected = true;
+		statsButton.isSelected = false;
 
 		upButton = new ClickableSprite();
 		upButton.LoadHoverTexturePath( ScreenManager.ContentManager, new Vector2( 20, 171 ), "Sprites/arrowup-up", "Sprites/arrowup-down" );
@@ -81,11 +81,11 @@ public sealed class StatsScreen : GameScreen
 		todayButton = new CheckBox();
 		todayButton.LoadContent( ScreenManager.ContentManager, new Vector2( 50, 108 ), "Sprites/resetbutton-up", "Sprites/resetbutton-down" );
 		monthButton = new CheckBox();
-		monthButton.LoadContent( ScreenManager.ContentManager, new Vector2( todayButton.Bounds.Right + todayButton.origin.X,
-		                         todayButton.origin.Y ), "Sprites/musicbutton-up", "Sprites/musicbutton-down" );
+		monthButton.LoadContent( ScreenManager.ContentManager, new Vector2( todayButton.Bounds.Right + todayButton.Position.X,
+		                         todayButton.Position.Y ), "Sprites/musicbutton-up", "Sprites/musicbutton-down" );
 		allTimeButton = new CheckBox();
-		allTimeButton.LoadContent( ScreenManager.ContentManager, new Vector2( monthButton.Bounds.Right + monthButton.origin.X,
-		                           monthButton.origin.Y ), "Sprites/soundbutton-up", "Sprites/soundbutton-down" );
+		allTimeButton.LoadContent( ScreenManager.ContentManager, new Vector2( monthButton.Bounds.Right + monthButton.Position.X,
+		                           monthButton.Position.Y ), "Sprites/soundbutton-up", "Sprites/soundbutton-down" );
 
 		scoreStore = new ScoreStore();
 		ScoreEntry topEntry = scoreStore.GetTopEntry();
@@ -192,7 +192,7 @@ public sealed class StatsScreen : GameScreen
 			List<ScoreEntry> topItems = scoreStore.GetTopEntries( 100, false );
 
 			for ( int i = 0; i < topItems.Count; i++ ) {
-				personalList.AddRow( topItems[ i ].Score.ToString(), topItems[ i ].Name, topItems[ i ].Place, ScreenManager.SpriteFonts.Arial );
+				personalList.AddRow( topItems[ i ].Score.ToString(), topItems[ i ].Name, topItems[ i ].Date, ScreenManager.SpriteFonts.Arial );
 			}
 			if ( personalList.CountRows() < 6 ) {
 				for ( int j = personalList.CountRows(); j < 6; j++ ) {
@@ -261,7 +261,7 @@ public sealed class StatsScreen : GameScreen
 		lock ( list ) {
 			list.RowOffset = 1;
 			for ( int i = 0; i < topItems100.Count; i++ ) {
-				list.AddRow( topItems100[ i ].Score.ToString(), topItems100[ i ].Name, topItems100[ i ].Place, ScreenManager.SpriteFonts.Arial );
+				list.AddRow( topItems100[ i ].Score.ToString(), topItems100[ i ].Name, topItems100[ i ].Date, ScreenManager.SpriteFonts.Arial );
 			}
 			if ( list.CountRows() < 6 ) {
 				for ( int j = list.CountRows(); j < 6; j++ ) {
@@ -345,26 +345,26 @@ public sealed class StatsScreen : GameScreen
 		}
 
 		if ( personalButton.IsClicked() ) {
-			onlineButton.showFrom = false;
-			personalButton.showFrom = true;
-			statsButton.showFrom = false;
+			onlineButton.isSelected = false;
+			personalButton.isSelected = true;
+			statsButton.isSelected = false;
 			showTopBar = false;
 			scrolledRows = 0;
 			activeList = personalList;
 		}
 		if ( statsButton.IsClicked() ) {
-			onlineButton.showFrom = false;
-			personalButton.showFrom = false;
-			statsButton.showFrom = true;
+			onlineButton.isSelected = false;
+			personalButton.isSelected = false;
+			statsButton.isSelected = true;
 			showTopBar = false;
 			scrolledRows = 0;
 			activeList = statsList;
 		}
 		if ( onlineButton.IsClicked() ) {
-			onlineButton.showFrom = true;
-			personalButton.showFrom = false;
-			statsButton.showFrom = false;
-			todayButton.isChecked = true;
+			onlineButton.isSelected = true;
+			personalButton.isSelected = false;
+			statsButton.isSelected = false;
+			todayButton.clickPending = true;
 			showTopBar = true;
 			scrolledRows = 0;
 		}
@@ -398,10 +398,10 @@ public sealed class StatsScreen : GameScreen
 
 	private void SelectTab( CheckBox tab )
 	{
-		allTimeButton.showFrom = false;
-		monthButton.showFrom = false;
-		todayButton.showFrom = false;
-		tab.showFrom = true;
+		allTimeButton.isSelected = false;
+		monthButton.isSelected = false;
+		todayButton.isSelected = false;
+		tab.isSelected = true;
 	}
 
 	public override void Draw( GameTime gameTime )

@@ -40,10 +40,10 @@ public sealed class TextInputBox : Alignments
     private bool wrapEnabled;
 
     //text that is drawn as caret
-    private string caretText;
+    private string placeholderText;
 
     //offset added to the caret location
-    private Vector2 caretOffset;
+    private Vector2 textOffset;
 
     //represents how long it will take for the caret to finish blinking
     private int blinkInterval;
@@ -101,14 +101,14 @@ public sealed class TextInputBox : Alignments
         this.wrapEnabled = wrapEnabled;
     }
 
-    public string GetCaretText()
+    public string GetPlaceholderText()
     {
-        return this.caretText;
+        return this.placeholderText;
     }
 
-    public void SetPlaceholderText(string caretText)
+    public void SetPlaceholderText(string placeholderText)
     {
-        this.caretText = caretText;
+        this.placeholderText = placeholderText;
     }
 
     protected Vector2 GetTextSize()
@@ -121,14 +121,14 @@ public sealed class TextInputBox : Alignments
         this.textSize = textSize;
     }
 
-    public Vector2 GetCaretOffset()
+    public Vector2 GetTextOffset()
     {
-        return this.caretOffset;
+        return this.textOffset;
     }
 
-    public void SetTextOffset(Vector2 caretOffset)
+    public void SetTextOffset(Vector2 textOffset)
     {
-        this.caretOffset = caretOffset;
+        this.textOffset = textOffset;
     }
 
     public int GetBlinkInterval()
@@ -227,7 +227,7 @@ public sealed class TextInputBox : Alignments
                 textSize = getFont().MeasureString(getText()) * getScale();
             }
 
-            getSpriteBatch().DrawString(getFont(), GetCaretText(), GetTextSize() + getAnchorPoint() + getPosition() + GetCaretOffset(),
+            getSpriteBatch().DrawString(getFont(), GetPlaceholderText(), GetTextSize() + getAnchorPoint() + getPosition() + GetTextOffset(),
                 getTextColor(), getRotation(), getOrigin(), getScale(), SpriteEffects.None, 0.5f);
         }
     }

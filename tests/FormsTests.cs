@@ -43,22 +43,22 @@ public class FormsTests
         PlayFramed(() =>
         {
             MainMenuScreen menu = GameHarness.WaitForScreen<MainMenuScreen>();
-            MainForm frame = Bootstrap.GameForm;
+            MainForm frame = Bootstrap.FramedForm;
             Assert.Same(frame, Bootstrap.MainForm);
             Form plain = Control.FromHandle(Bootstrap.GameHost.WindowHandle) as Form;
             ClickAt(menu.AboutButton.HitBounds);
             OptionsScreen options = GameHarness.WaitForScreen<OptionsScreen>();
-            ClickAt(((CheckBox)GameHarness.Field(options, "iPhoneCheckButton2")).Source);
+            ClickAt(((CheckBox)GameHarness.Field(options, "noIPhoneCheckButton")).HitBounds);
             GameHarness.WaitFor(() => frame.IsDisposed && Bootstrap.MainForm == plain && plain.Visible, "the plain window");
             Assert.True(Bootstrap.Backdrop == null || Bootstrap.Backdrop.IsDisposed);   // no backdrop in the XP layout
             Assert.False(Settings.Default.iPhoneShow);
             Assert.Equal(plain.Handle, Microsoft.Xna.Framework.Input.Mouse.WindowHandle);
 
-            ClickAt(((CheckBox)GameHarness.Field(options, "iPhoneCheckButton")).Source);
-            GameHarness.WaitFor(() => Bootstrap.GameForm != frame && Bootstrap.MainForm == Bootstrap.GameForm && Bootstrap.GameForm.Visible && !plain.Visible, "the framed window");
+            ClickAt(((CheckBox)GameHarness.Field(options, "iPhoneCheckButton")).HitBounds);
+            GameHarness.WaitFor(() => Bootstrap.FramedForm != frame && Bootstrap.MainForm == Bootstrap.FramedForm && Bootstrap.FramedForm.Visible && !plain.Visible, "the framed window");
             Assert.True(Settings.Default.iPhoneShow);
             Assert.True(Bootstrap.Backdrop == null || Bootstrap.Backdrop.Visible);
-            Assert.Equal(Bootstrap.GameForm.GetGameViewHandle(), Microsoft.Xna.Framework.Input.Mouse.WindowHandle);
+            Assert.Equal(Bootstrap.FramedForm.GetGameViewHandle(), Microsoft.Xna.Framework.Input.Mouse.WindowHandle);
             ClickAt(((ClickableSprite)GameHarness.Field(options, "BackMenuButton")).HitBounds);
             GameHarness.WaitForScreen<MainMenuScreen>();
         });
@@ -92,7 +92,7 @@ public class FormsTests
         PlayFramed(() =>
         {
             GameHarness.WaitForScreen<MainMenuScreen>();
-            MainForm frame = Bootstrap.GameForm;
+            MainForm frame = Bootstrap.FramedForm;
             ContextMenuStrip menu = frame.ContextMenuStrip;
             int asked = 0, opened = 0;
             GameHarness.OnGameThread(() => { menu.Opening += delegate { asked++; }; menu.Opened += delegate { opened++; }; return 0; });

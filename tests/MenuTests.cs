@@ -66,7 +66,7 @@ public class MenuTests
             }
             Assert.Equal("True False True False True False False True True False False", Game(() => string.Join(" ",
                 "submitScoreNot submitScore dontUseSound useSound dontShowScoreLine showScoreLine steerWithMouseNot steerWithMouse customscreen normalscreen shrinkscreen"
-                .Split(' ').Select(box => ((CheckBox)GameHarness.Field(options, box)).showFrom))));
+                .Split(' ').Select(box => ((CheckBox)GameHarness.Field(options, box)).isSelected))));
 
             GameHarness.Click(230, 332); // move the score file aside (170,314)
             GameHarness.WaitFor(() => File.Exists(aside) && !File.Exists(ScoreStore.DataFilePath), "the file moved aside");
@@ -153,8 +153,8 @@ public class MenuTests
             TextPanel list = (TextPanel)GameHarness.Field(stats, "statsList");
             WaitFor(() => GameHarness.Field(stats, "activeList") == list);
             float last = list.CountRows() - 6; // six rows are in view
-            Hold(32, 227, () => (float)GameHarness.Field(stats, "scrollTimer") >= last); // the down arrow (20,215)
-            Hold(32, 183, () => (float)GameHarness.Field(stats, "scrollTimer") < last); // the up arrow (20,171)
+            Hold(32, 227, () => (float)GameHarness.Field(stats, "scrolledRows") >= last); // the down arrow (20,215)
+            Hold(32, 183, () => (float)GameHarness.Field(stats, "scrolledRows") < last); // the up arrow (20,171)
         });
     }
 

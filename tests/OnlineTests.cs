@@ -104,7 +104,7 @@ public class OnlineTests : IClassFixture<ScoreServerProcess>
             File.WriteAllText(file, "<update><version>" + (version == "current" ? Encoder.GetVersion() : version) + "</version><mandatory>"
                 + mandatory + "</mandatory><caption></caption><message></message><question>no</question><url></url></update>");
         Bootstrap.AllowStart = true;
-        Bootstrap.LatestVersionUrl = string.Empty;
+        Bootstrap.NewVersion = string.Empty;
         Settings.Default.LatestVersion = true;
         Settings.Default.NetConnected = true;
         try
@@ -115,7 +115,7 @@ public class OnlineTests : IClassFixture<ScoreServerProcess>
             Assert.Equal(latest, Settings.Default.LatestVersion);
             Assert.Equal(allowStart, Bootstrap.AllowStart);
             Assert.Equal(shouldExit, Bootstrap.ShouldExit);
-            Assert.Equal(latestVersionUrl, Bootstrap.LatestVersionUrl);
+            Assert.Equal(latestVersionUrl, Bootstrap.NewVersion);
             Assert.Equal(version != null, Settings.Default.NetConnected);
         }
         finally
@@ -123,7 +123,7 @@ public class OnlineTests : IClassFixture<ScoreServerProcess>
             File.Delete(file);
             Bootstrap.AllowStart = true;
             Bootstrap.ShouldExit = false;
-            Bootstrap.LatestVersionUrl = string.Empty;
+            Bootstrap.NewVersion = string.Empty;
             Settings.Default.LatestVersion = true;
         }
     }

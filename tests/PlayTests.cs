@@ -53,7 +53,7 @@ public class PlayTests
     {
         Play((g, start) =>
         {
-            GameHarness.WaitFor(() => Read(() => g.initialHeight) >= 1, "a landing on the start platform");
+            GameHarness.WaitFor(() => Read(() => g.jumpCount) >= 1, "a landing on the start platform");
             float before = Read(() => g.currentHeight);
             WaitForBounceAndTop(g);
             Assert.True(Read(() => g.currentHeight) > before + 50);
@@ -101,7 +101,7 @@ public class PlayTests
     {
         Play((g, start) =>
         {
-            GameHarness.WaitFor(() => Read(() => g.initialHeight) >= 1, "a bounce");
+            GameHarness.WaitFor(() => Read(() => g.jumpCount) >= 1, "a bounce");
             GameHarness.Click(301, 20);   // pause button (289,8; 24 x 24)
             GameHarness.WaitFor(() => Read(() => g.isPaused), "the pause");
             Vector2 frozen = Position(g);
@@ -133,7 +133,7 @@ public class PlayTests
                 m.Geom.OnCollision += m.OnCollision;
                 return g.Monsters[59] = m;
             });
-            GameHarness.WaitFor(() => Read(() => g.initialHeight) >= 1, "a bounce");
+            GameHarness.WaitFor(() => Read(() => g.jumpCount) >= 1, "a bounce");
             GameHarness.Click(160, 40);   // straight above the doodle
             GameHarness.WaitFor(() => Read(() => monster.IsRemoved), "the monster to be shot");
             Assert.Equal(shot + 1, Settings.Default.MonstersShot);

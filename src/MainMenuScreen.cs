@@ -40,14 +40,14 @@ public sealed class MainMenuScreen : GameScreen
     public ClickableSprite HelpButton;
     
     /// <summary>
-    /// The settings button.
+    /// The stats button.
     /// </summary>
-    public ClickableSprite SettingsButton;
+    public ClickableSprite StatsButton;
 
     /// <summary>
-    /// The about button.
+    /// The options button.
     /// </summary>
-    public ClickableSprite AboutButton;
+    public ClickableSprite OptionsButton;
 
     /// <summary>
     /// The next theme button.
@@ -236,11 +236,11 @@ public sealed class MainMenuScreen : GameScreen
         HelpButton = new ClickableSprite();
         HelpButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(82.0f, 188), "Images/Buttons/option_okay", "Images/Buttons/option_okay_select");
 
-        SettingsButton = new ClickableSprite();
-        SettingsButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(193.0f, 300), "Images/Buttons/option_rate", "Images/Buttons/option_rate_select");
+        StatsButton = new ClickableSprite();
+        StatsButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(193.0f, 300), "Images/Buttons/option_rate", "Images/Buttons/option_rate_select");
 
-        AboutButton = new ClickableSprite();
-        AboutButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(160.0f, 360), "Images/Buttons/option_help", "Images/Buttons/option_help_select");
+        OptionsButton = new ClickableSprite();
+        OptionsButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(160.0f, 360), "Images/Buttons/option_help", "Images/Buttons/option_help_select");
                  
         NextThemeButton = new ClickableSprite();
         NextThemeButton.LoadHoverTexturePath(ScreenManager.ContentManager, new Vector2(289.0f, 445), "Images/Buttons/option_forward", "Images/Buttons/option_forward_select");
@@ -290,8 +290,8 @@ public sealed class MainMenuScreen : GameScreen
         // Check if we have touched any of the buttons.
         StartButton.UpdateState();
         HelpButton.UpdateState();
-        SettingsButton.UpdateState();
-        AboutButton.UpdateState();
+        StatsButton.UpdateState();
+        OptionsButton.UpdateState();
         NextThemeButton.UpdateState();
         PreviousThemeButton.UpdateState();
 
@@ -316,13 +316,13 @@ public sealed class MainMenuScreen : GameScreen
                 ScreenManager.RemoveScreen(this);
             }
         }
-        else if (SettingsButton.ConsumeClick())
+        else if (StatsButton.ConsumeClick())
         {
             Logger.GetInstance().WriteLine("Close button");
             ScreenManager.AddScreen(new StatsScreen());
             ScreenManager.RemoveScreen(this);
         }
-        else if (AboutButton.ConsumeClick())
+        else if (OptionsButton.ConsumeClick())
         {
             Logger.GetInstance().WriteLine("Rate button");
             ScreenManager.AddScreen(new OptionsScreen());
@@ -395,8 +395,8 @@ public sealed class MainMenuScreen : GameScreen
 
         StartButton.Draw(ScreenManager.SpriteBatch);
         HelpButton.Draw(ScreenManager.SpriteBatch);
-        SettingsButton.Draw(ScreenManager.SpriteBatch);
-        AboutButton.Draw(ScreenManager.SpriteBatch);
+        StatsButton.Draw(ScreenManager.SpriteBatch);
+        OptionsButton.Draw(ScreenManager.SpriteBatch);
         doodle.Draw(ScreenManager.SpriteBatch, doodle.Body.Position);
        
         if ((int)Bootstrap.GetTheme() > 0)

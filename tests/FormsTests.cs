@@ -46,7 +46,7 @@ public class FormsTests
             MainForm frame = Bootstrap.FramedForm;
             Assert.Same(frame, Bootstrap.MainForm);
             Form plain = Control.FromHandle(Bootstrap.GameHost.WindowHandle) as Form;
-            ClickAt(menu.AboutButton.HitBounds);
+            ClickAt(menu.OptionsButton.HitBounds);
             OptionsScreen options = GameHarness.WaitForScreen<OptionsScreen>();
             ClickAt(((CheckBox)GameHarness.Field(options, "noIPhoneCheckButton")).HitBounds);
             GameHarness.WaitFor(() => frame.IsDisposed && Bootstrap.MainForm == plain && plain.Visible, "the plain window");

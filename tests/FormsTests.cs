@@ -59,6 +59,10 @@ public class FormsTests
             Assert.True(Settings.Default.iPhoneShow);
             Assert.True(Bootstrap.Backdrop == null || Bootstrap.Backdrop.Visible);
             Assert.Equal(Bootstrap.FramedForm.GetGameViewHandle(), Microsoft.Xna.Framework.Input.Mouse.WindowHandle);
+
+            ClickAt(((CheckBox)GameHarness.Field(options, "noIPhoneCheckButton")).HitBounds);   // and off once more
+            GameHarness.WaitFor(() => Bootstrap.FramedForm.IsDisposed && Bootstrap.MainForm == plain && plain.Visible, "the plain window again");
+            Assert.Equal(new System.Drawing.Size(320, 480), GameHarness.OnGameThread(() => plain.ClientSize));
             ClickAt(((ClickableSprite)GameHarness.Field(options, "BackMenuButton")).HitBounds);
             GameHarness.WaitForScreen<MainMenuScreen>();
         });

@@ -43,7 +43,12 @@ static class GameHarness
                 script();
             }
             catch (Exception e) { failure = e; }
-            finally { if (Bootstrap.GameHost != null) Bootstrap.GameHost.Exit(); }
+            finally
+            {
+                foreach (Form report in Application.OpenForms.OfType<MessageDialog>().ToArray())
+                    report.BeginInvoke((Action)report.Close);   // a crash report left open would hold the game
+                if (Bootstrap.GameHost != null) Bootstrap.GameHost.Exit();
+            }
         });
         player.IsBackground = true;
         Bootstrap.GameHost = null;

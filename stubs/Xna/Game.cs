@@ -111,7 +111,7 @@ namespace Microsoft.Xna.Framework
 
 		internal GameWindow()
 		{
-			Form = new Form();
+			Form = new WindowForm();
 			Form.StartPosition = FormStartPosition.CenterScreen;
 			AllowUserResizing = false;
 			SetClientSize(GraphicsDeviceManager.DefaultBackBufferWidth, GraphicsDeviceManager.DefaultBackBufferHeight);
@@ -147,6 +147,16 @@ namespace Microsoft.Xna.Framework
 		internal void SetClientSize(int width, int height)
 		{
 			if (!Form.IsDisposed) Form.ClientSize = new System.Drawing.Size(width, height);
+		}
+
+		/// <summary>As on Windows, the window is never smaller than its frame: under Mono its client area could go below zero.</summary>
+		sealed class WindowForm : Form
+		{
+			protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+			{
+				System.Drawing.Size frame = SizeFromClientSize(System.Drawing.Size.Empty);
+				base.SetBoundsCore(x, y, Math.Max(width, frame.Width), Math.Max(height, frame.Height), specified);
+			}
 		}
 	}
 
